@@ -1,0 +1,13 @@
+using Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas;
+
+namespace Assets.CustomAssets.Scripts.Model.ClientSync.EventDatas
+{
+    /// <summary>
+    /// Carries data only and overrides nothing from the base.
+    /// </summary>
+    public class HeroLotterySyncEventData : UserActionSyncEventData
+    {
+        public int LotteryPoolId;
+        public int Times;
+    }
+}

@@ -1,0 +1,8 @@
+using Assets.CustomAssets.Scripts.Foundation.ModelView;
+
+namespace Assets.CustomAssets.Scripts.ModelView.Ui.Home
+{
+    public class BuildQueueHomeModelView : WindowModelViewBase
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using Assets.CustomAssets.Scripts.Foundation.ModelView;
+
+
+namespace Assets.CustomAssets.Scripts.ModelView.Ui
+{
+
+    public class PaymentModelView : WindowModelViewBase
+    {
+
+    }
+}

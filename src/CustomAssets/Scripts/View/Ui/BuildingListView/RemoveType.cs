@@ -1,0 +1,8 @@
+namespace CustomAssets.Scripts.View.Ui.BuildingListView
+{
+    public enum RemoveType
+    {
+        NoItem,
+        WithItem
+    }
+}

@@ -1,0 +1,16 @@
+using UFramework.HeroTeam;
+using UnityEngine;
+
+/// <summary>
+/// Both Unity callbacks are empty, so this component adds no behaviour.
+/// </summary>
+public class HeroPvpRect : MonoBehaviour {
+
+    void Start () {
+		
+	}
+	
+	void Update () {
+		
+	}
+}
