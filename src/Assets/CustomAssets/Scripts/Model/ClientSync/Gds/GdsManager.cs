@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Assets.CustomAssets.Scripts.Model.Gds;
+using UFramework;
 using UnityEngine;
 
 namespace Assets.CustomAssets.Scripts.Model.ClientSync.Gds
