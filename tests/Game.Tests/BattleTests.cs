@@ -9,9 +9,6 @@ using FixedMath;
 using Start;
 using Xunit;
 
-// The game keeps its tables and battle data in statics, so tests run one at a time.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Game.Tests
 {
     public class BattleTests : IDisposable
