@@ -1,6 +1,6 @@
 using Assets.CustomAssets.Scripts.Foundation.Common;
 using Com.Albetro.Cod.Protocol;
-using Com.Albetro.Cod.Protocol.CmdWrapper.Types;
+using static Com.Albetro.Cod.Protocol.CmdWrapper.Types;
 using Google.Protobuf;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Com.Albetro.Cod.Protocol.CmdWrapper.Types;
+using static Com.Albetro.Cod.Protocol.CmdWrapper.Types;
 using UnityEngine;
 
 namespace Assets.CustomAssets.Scripts.Foundation.Network.Socket

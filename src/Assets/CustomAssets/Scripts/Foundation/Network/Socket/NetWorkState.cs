@@ -1,0 +1,10 @@
+namespace Assets.CustomAssets.Scripts.Foundation.Network.Socket
+{
+    public enum NetWorkState
+    {
+        Connected,
+        Disconnected,
+        Timeout,
+        Error
+    }
+}

@@ -1,0 +1,18 @@
+// Stands in for the game server: runs it on 127.0.0.1 at the port given on the command line.
+using System;
+using System.IO;
+using System.Threading;
+
+namespace GameServer
+{
+    public static class Program
+    {
+        public static void Main(string[] args)
+        {
+            var server = new Server(int.Parse(args[0]), Path.Combine(AppContext.BaseDirectory, "player.json"));
+            server.Start();
+            Console.WriteLine("Listening on 127.0.0.1:" + server.Port);
+            Thread.Sleep(Timeout.Infinite);
+        }
+    }
+}

@@ -1,0 +1,168 @@
+// Stands in for the game server: the ticket and game server in one, answering the client's requests on 127.0.0.1.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Com.Albetro.Cod.Protocol;
+using Com.Albetro.Cod.Protocol.CmdWrapper.Types;
+using Google.Protobuf;
+
+namespace GameServer
+{
+    /// <summary>
+    /// Speaks the client's wire format: each message a CmdWrapper preceded by its length as a
+    /// varint. A request (a ReqX or NotifyX with a number other than 0) gets a reply with the same
+    /// number: ResX built from the request and the player file where the client reads it, else an
+    /// empty ResX. A notify with number 0 gets nothing. Any other command type is answered with
+    /// UnknownCmdTypeException.
+    /// </summary>
+    public class Server
+    {
+        private readonly TcpListener _listener;
+        private readonly ResPlayerInfo _player;
+        private readonly List<NetworkStream> _clients = new List<NetworkStream>();
+
+        public Server(int port, string playerFile)
+        {
+            _listener = new TcpListener(IPAddress.Loopback, port);
+            _player = JsonParser.Default.Parse<ResPlayerInfo>(File.ReadAllText(playerFile));
+        }
+
+        public int Port
+        {
+            get { return ((IPEndPoint)_listener.LocalEndpoint).Port; }
+        }
+
+        public void Start()
+        {
+            _listener.Start();
+            new Thread(Accept) { IsBackground = true }.Start();
+        }
+
+        public void Stop()
+        {
+            _listener.Stop();
+            lock (_clients)
+            {
+                foreach (var client in _clients)
+                {
+                    client.Close();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Sends a push, number 0, to every connected client.
+        /// </summary>
+        public void Push(CmdType cmdType, IMessage msg)
+        {
+            lock (_clients)
+            {
+                foreach (var client in _clients)
+                {
+                    Send(client, new CmdWrapper { CmdType = cmdType, CmdData = msg.ToByteString() });
+                }
+            }
+        }
+
+        private void Accept()
+        {
+            try
+            {
+                while (true)
+                {
+                    var client = _listener.AcceptTcpClient();
+                    new Thread(() => Serve(client)) { IsBackground = true }.Start();
+                }
+            }
+            catch (SocketException)
+            {
+                // Stopped.
+            }
+        }
+
+        private void Serve(TcpClient client)
+        {
+            var stream = client.GetStream();
+            lock (_clients)
+            {
+                _clients.Add(stream);
+            }
+            try
+            {
+                while (true)
+                {
+                    var request = CmdWrapper.Parser.ParseDelimitedFrom(stream);
+                    if (request.CmdNumber != 0)
+                    {
+                        Send(stream, Reply(request));
+                    }
+                }
+            }
+            catch (Exception e) when (e is IOException || e is ObjectDisposedException || e is InvalidProtocolBufferException)
+            {
+                // The client has gone.
+            }
+            finally
+            {
+                lock (_clients)
+                {
+                    _clients.Remove(stream);
+                }
+                client.Close();
+            }
+        }
+
+        private static void Send(NetworkStream stream, CmdWrapper cmd)
+        {
+            lock (stream)
+            {
+                cmd.WriteDelimitedTo(stream);
+            }
+        }
+
+        private CmdWrapper Reply(CmdWrapper request)
+        {
+            var name = request.CmdType.ToString();
+            var reply = new CmdWrapper { CmdType = request.CmdType, CmdNumber = request.CmdNumber };
+            if (!name.StartsWith("Req") && !name.StartsWith("Notify"))
+            {
+                reply.ResultCode = ResultCode.UnknownCmdTypeException;
+                return reply;
+            }
+            CmdType resType;
+            if (name.StartsWith("Req") && Enum.TryParse("Res" + name.Substring(3), out resType))
+            {
+                reply.CmdType = resType;
+            }
+            reply.CmdData = ReplyData(request);
+            return reply;
+        }
+
+        private ByteString ReplyData(CmdWrapper request)
+        {
+            switch (request.CmdType)
+            {
+                case CmdType.ReqHeartBeat:
+                    return new ResHeartBeat { Id = ReqHeartBeat.Parser.ParseFrom(request.CmdData).Id }.ToByteString();
+                case CmdType.ReqGetLoginServerInfo:
+                    return new ResGetLoginServerInfo { ServerId = 1, ServerHost = IPAddress.Loopback.ToString(), ServerPort = Port }.ToByteString();
+                case CmdType.ReqLogin:
+                    return new ResLogin
+                    {
+                        PlayerId = _player.Data.PlayerId,
+                        PlayerName = _player.Data.NickName,
+                        Time = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(),
+                        PlayerInfo = _player,
+                        UpdateStatus = ResLogin.Types.UpdateStatus.Normal
+                    }.ToByteString();
+                case CmdType.ReqPlayerInfo:
+                    return _player.ToByteString();
+                default:
+                    return ByteString.Empty;
+            }
+        }
+    }
+}
