@@ -5,9 +5,19 @@ namespace UnityEngine
 {
     public static class Debug
     {
+        public static bool isDebugBuild
+        {
+            get { return true; }
+        }
+
         public static void Log(object message)
         {
             Console.Error.WriteLine(message);
+        }
+
+        public static void LogFormat(string format, params object[] args)
+        {
+            Console.Error.WriteLine(format, args);
         }
 
         public static void LogWarning(object message)
@@ -18,6 +28,11 @@ namespace UnityEngine
         public static void LogError(object message)
         {
             Console.Error.WriteLine("Error: " + message);
+        }
+
+        public static void LogException(Exception exception)
+        {
+            Console.Error.WriteLine("Exception: " + exception);
         }
     }
 }

@@ -15,9 +15,29 @@ namespace UnityEngine
             return Math.Abs(value);
         }
 
+        public static float Ceil(float f)
+        {
+            return (float)Math.Ceiling(f);
+        }
+
         public static int CeilToInt(float f)
         {
             return (int)Math.Ceiling(f);
+        }
+
+        public static int FloorToInt(float f)
+        {
+            return (int)Math.Floor(f);
+        }
+
+        public static float Round(float f)
+        {
+            return (float)Math.Round(f, MidpointRounding.ToEven);
+        }
+
+        public static int RoundToInt(float f)
+        {
+            return (int)Math.Round(f, MidpointRounding.ToEven);
         }
 
         public static float Min(float a, float b)
@@ -28,6 +48,46 @@ namespace UnityEngine
         public static int Min(int a, int b)
         {
             return a < b ? a : b;
+        }
+
+        public static float Max(float a, float b)
+        {
+            return a > b ? a : b;
+        }
+
+        public static int Max(int a, int b)
+        {
+            return a > b ? a : b;
+        }
+
+        public static float Clamp(float value, float min, float max)
+        {
+            return value < min ? min : value > max ? max : value;
+        }
+
+        public static int Clamp(int value, int min, int max)
+        {
+            return value < min ? min : value > max ? max : value;
+        }
+
+        public static float Pow(float f, float p)
+        {
+            return (float)Math.Pow(f, p);
+        }
+
+        public static float Sqrt(float f)
+        {
+            return (float)Math.Sqrt(f);
+        }
+
+        public static float Sin(float f)
+        {
+            return (float)Math.Sin(f);
+        }
+
+        public static float Cos(float f)
+        {
+            return (float)Math.Cos(f);
         }
     }
 }

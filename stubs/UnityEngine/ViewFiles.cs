@@ -1,0 +1,159 @@
+// Part of the engine stand-in: builds a prefab from its view file and fills the serialized references that the file leaves empty.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+    // A view file is JSON: {"components": ["Full.Type.Name", ...], "children": {"name": {...} or "other/view/path"}}.
+    // A child whose name is a serialized field's name (less a leading "_" or "m_") is what that field points at;
+    // a string names another view file, loaded as a prefab. Every other empty reference gets a blank child.
+    internal static class ViewFiles
+    {
+        private static readonly Dictionary<string, Type> _types = new Dictionary<string, Type>();
+
+        internal static string PathOf(string path)
+        {
+            return Path.Combine(Resources.Folder, path + ".json");
+        }
+
+        internal static GameObject Load(string path)
+        {
+            var file = PathOf(path);
+            if (!File.Exists(file))
+            {
+                return null;
+            }
+            using (var json = JsonDocument.Parse(File.ReadAllText(file)))
+            {
+                return Build(json.RootElement, Path.GetFileName(path));
+            }
+        }
+
+        private static GameObject Build(JsonElement view, string name)
+        {
+            var go = NewObject(name);
+            if (view.TryGetProperty("components", out var components))
+            {
+                foreach (var component in components.EnumerateArray())
+                {
+                    go.AddQuietly(FindType(component.GetString()));
+                }
+            }
+            var named = new Dictionary<string, Object>();
+            if (view.TryGetProperty("children", out var children))
+            {
+                foreach (var child in children.EnumerateObject())
+                {
+                    if (child.Value.ValueKind == JsonValueKind.String)
+                    {
+                        named[child.Name] = Resources.Load<GameObject>(child.Value.GetString());
+                    }
+                    else
+                    {
+                        var built = Build(child.Value, child.Name);
+                        built.transform.SetParent(go.transform, false);
+                        named[child.Name] = built;
+                    }
+                }
+            }
+            Fill(go, named, new HashSet<Type>());
+            return go;
+        }
+
+        private static GameObject NewObject(string name)
+        {
+            var go = new GameObject(name, true);
+            go.AddQuietly(typeof(RectTransform));
+            return go;
+        }
+
+        // chain: the component types on this object and on the objects whose placeholders led here, which stops a loop.
+        private static void Fill(GameObject go, Dictionary<string, Object> named, HashSet<Type> chain)
+        {
+            chain = new HashSet<Type>(chain.Concat(go.Components.Select(c => c.GetType())));
+            foreach (var component in go.Components.ToArray())
+            {
+                foreach (var field in Cloner.SerializedFields(component.GetType()))
+                {
+                    var type = field.FieldType;
+                    if (IsReference(type))
+                    {
+                        if (field.GetValue(component) as Object == null)
+                        {
+                            field.SetValue(component, Reference(go, field, named, chain));
+                        }
+                    }
+                    else if (field.GetValue(component) == null && IsReference(ElementType(type)))
+                    {
+                        field.SetValue(component, type.IsArray ? Array.CreateInstance(type.GetElementType(), 0) : Activator.CreateInstance(type));
+                    }
+                }
+            }
+        }
+
+        private static Object Reference(GameObject go, FieldInfo field, Dictionary<string, Object> named, HashSet<Type> chain)
+        {
+            var type = field.FieldType;
+            var name = field.Name.StartsWith("m_") ? field.Name.Substring(2) : field.Name.TrimStart('_');
+            if (named.TryGetValue(field.Name, out var target) || named.TryGetValue(name, out target))
+            {
+                var targetObject = (GameObject)target;
+                return type == typeof(GameObject) ? targetObject : targetObject?.GetComponent(type) ?? targetObject?.AddQuietly(type);
+            }
+            if (type.IsAbstract || chain.Contains(type))
+            {
+                return null;
+            }
+            var placeholder = NewObject(name);
+            placeholder.transform.SetParent(go.transform, false);
+            if (type == typeof(GameObject))
+            {
+                return placeholder;
+            }
+            var component = placeholder.AddQuietly(type);
+            Fill(placeholder, new Dictionary<string, Object>(), chain);
+            return component;
+        }
+
+        private static bool IsReference(Type type)
+        {
+            return type != null && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type));
+        }
+
+        private static Type ElementType(Type type)
+        {
+            if (type.IsArray)
+            {
+                return type.GetElementType();
+            }
+            return type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
+        }
+
+        private static Type FindType(string name)
+        {
+            if (!_types.TryGetValue(name, out var type))
+            {
+                var types = AppDomain.CurrentDomain.GetAssemblies().SelectMany(Types).Where(t => t != null && typeof(Component).IsAssignableFrom(t)).ToList();
+                type = types.FirstOrDefault(t => t.FullName == name) ?? types.FirstOrDefault(t => t.Name == name);
+                _types[name] = type ?? throw new InvalidOperationException("No component type named " + name);
+            }
+            return type;
+        }
+
+        private static Type[] Types(Assembly assembly)
+        {
+            try
+            {
+                return assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                return e.Types;
+            }
+        }
+    }
+}
