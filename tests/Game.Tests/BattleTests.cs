@@ -6,31 +6,16 @@ using BattleLogic.Entities;
 using BattleLogic.Model;
 using Com.Albetro.Cod.Protocol;
 using FixedMath;
-using Start;
 using Xunit;
 
 namespace Game.Tests
 {
-    public class BattleTests : IDisposable
+    public class BattleTests : WithTables
     {
         private const int SoldierHero = 101;
         private const int TankHero = 102;
         private const int Soldiers = 10101;
         private const int Tanks = 10201;
-
-        public BattleTests()
-        {
-            var tables = TableAssets.Load(TableAssets.FindResources(null));
-            GdsManager.Instance.ReadFileDataFunc = name => tables[name];
-            GdsManager.Instance.InitGds();
-        }
-
-        public void Dispose()
-        {
-            GdsManager.Instance.OnRestartGame();
-            GdsManager.Instance.ReadFileDataFunc = null;
-            GdsManager.Instance.LoadGdsFinish = false;
-        }
 
         [Fact]
         public void PvpBattleResolvesWithTheLossesOfEachSide()

@@ -1,27 +1,11 @@
-using System;
 using Assets.CustomAssets.Scripts.Model.ClientSync.Gds;
 using Assets.CustomAssets.Scripts.Model.Gds;
-using Start;
 using Xunit;
 
 namespace Game.Tests
 {
-    public class TablesTests : IDisposable
+    public class TablesTests : WithTables
     {
-        public TablesTests()
-        {
-            var tables = TableAssets.Load(TableAssets.FindResources(null));
-            GdsManager.Instance.ReadFileDataFunc = name => tables[name];
-            GdsManager.Instance.InitGds();
-        }
-
-        public void Dispose()
-        {
-            GdsManager.Instance.OnRestartGame();
-            GdsManager.Instance.ReadFileDataFunc = null;
-            GdsManager.Instance.LoadGdsFinish = false;
-        }
-
         [Fact]
         public void InitGdsLoadsTheShippedTables()
         {
