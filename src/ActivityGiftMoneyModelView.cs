@@ -639,7 +639,7 @@ public class ActivityGiftMoneyModelView : WindowModelViewBase
             MessageBoxUtils.ShowMessageBox("时间输入错误(0<x<10000)：" + StrNewTime);
             return;
         }
-        NoObjSingleton<PomeloClient>.Instance.Request(CmdWrapper.Types.CmdType.ReqActivityModify,new ReqGMActivityModify()
+        NoObjSingleton<PomeloClient>.Instance.Request(CmdWrapper.Types.CmdType.ReqGmactivityModify,new ReqGMActivityModify()
         {
             Aid = GetActivityData().Static.Aid,
             Delayed= delay
