@@ -75,6 +75,12 @@ namespace UnityEngine
 
         public int layer { get; set; }
 
+        public bool active
+        {
+            get { return activeInHierarchy; }
+            set { SetActive(value); }
+        }
+
         public bool activeSelf
         {
             get { return _activeSelf; }

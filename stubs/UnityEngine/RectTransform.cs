@@ -27,6 +27,20 @@ namespace UnityEngine
             set { _pivot = value; }
         }
 
+        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
+
+        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
+
+        public Vector2 offsetMin { get; set; }
+
+        public Vector2 offsetMax { get; set; }
+
+        public Vector3 anchoredPosition3D
+        {
+            get { return localPosition; }
+            set { localPosition = value; }
+        }
+
         public Vector2 anchoredPosition
         {
             get { return localPosition; }

@@ -6,6 +6,10 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public sealed class SpaceAttribute : Attribute
     {
+        public SpaceAttribute()
+        {
+        }
+
         public SpaceAttribute(float height)
         {
         }

@@ -29,6 +29,11 @@ namespace UnityEngine
             get { return (float)Math.Sqrt(x * x + y * y); }
         }
 
+        public float SqrMagnitude()
+        {
+            return x * x + y * y;
+        }
+
         public static Vector2 operator +(Vector2 a, Vector2 b)
         {
             return new Vector2(a.x + b.x, a.y + b.y);

@@ -79,6 +79,10 @@ namespace UnityEngine
             {
                 foreach (var field in Cloner.SerializedFields(component.GetType()))
                 {
+                    if (field.DeclaringType.Assembly == typeof(ViewFiles).Assembly && !field.IsDefined(typeof(PlaceholderAttribute), false))
+                    {
+                        continue;
+                    }
                     var type = field.FieldType;
                     if (IsReference(type))
                     {

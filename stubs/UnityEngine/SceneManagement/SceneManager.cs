@@ -88,11 +88,6 @@ namespace UnityEngine.SceneManagement
         {
             foreach (var pending in _pending.ToList())
             {
-                if (pending.Operation != null && !pending.Operation.allowSceneActivation)
-                {
-                    pending.Operation.progress = 0.9f;
-                    continue;
-                }
                 _pending.Remove(pending);
                 var scene = pending.Scene;
                 if (pending.Mode == LoadSceneMode.Single)

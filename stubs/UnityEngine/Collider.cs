@@ -1,0 +1,8 @@
+// Stand-in for UnityEngine.Collider: no physics; a collider is only a component.
+namespace UnityEngine
+{
+    public class Collider : Component
+    {
+        public bool enabled { get; set; } = true;
+    }
+}

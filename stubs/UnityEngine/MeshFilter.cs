@@ -1,0 +1,7 @@
+// Stand-in for UnityEngine.MeshFilter: no meshes.
+namespace UnityEngine
+{
+    public class MeshFilter : Component
+    {
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for UnityEngine.RaycastHit: no physics, so never filled.
+namespace UnityEngine
+{
+    public struct RaycastHit
+    {
+        public Vector3 point { get; set; }
+
+        public Transform transform { get; set; }
+    }
+}

@@ -1,0 +1,29 @@
+// Stand-in for UnityEngine.UI.Button: a click invokes onClick.
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class Button : Selectable, IPointerClickHandler
+    {
+        private ButtonClickedEvent _onClick = new ButtonClickedEvent();
+
+        public ButtonClickedEvent onClick
+        {
+            get { return _onClick; }
+            set { _onClick = value; }
+        }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (IsActive() && IsInteractable())
+            {
+                _onClick.Invoke();
+            }
+        }
+
+        public class ButtonClickedEvent : UnityEvent
+        {
+        }
+    }
+}
