@@ -76,6 +76,15 @@ namespace UnityEngine
             }
         }
 
+        // As in Unity, a coroutine that yielded another resumes as soon as that one ends.
+        private static void ResumeWaitingOn(Coroutine finished)
+        {
+            foreach (var waiting in _running.Where(c => c.Waiting == finished && !c.Done).ToList())
+            {
+                Step(waiting);
+            }
+        }
+
         private static void Step(Coroutine coroutine)
         {
             while (!coroutine.Done)
@@ -98,6 +107,7 @@ namespace UnityEngine
                     if (coroutine.Stack.Count == 0)
                     {
                         Stop(coroutine);
+                        ResumeWaitingOn(coroutine);
                     }
                     continue;
                 }

@@ -35,7 +35,12 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time)
         {
-            PlayerLoop.InvokeLater(this, methodName, time);
+            PlayerLoop.InvokeLater(this, methodName, time, 0f);
+        }
+
+        public void InvokeRepeating(string methodName, float time, float repeatRate)
+        {
+            PlayerLoop.InvokeLater(this, methodName, time, repeatRate);
         }
 
         public void CancelInvoke()

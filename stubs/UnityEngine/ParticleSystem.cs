@@ -11,5 +11,9 @@ namespace UnityEngine
         public void Stop()
         {
         }
+
+        public void Stop(bool withChildren)
+        {
+        }
     }
 }

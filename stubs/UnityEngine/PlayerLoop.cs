@@ -12,14 +12,15 @@ namespace UnityEngine
     {
         private static readonly List<Behaviour> _behaviours = new List<Behaviour>();
         private static readonly List<(Object Target, float Time)> _destroys = new List<(Object, float)>();
-        private static readonly List<(MonoBehaviour Target, string Method, float Time)> _invokes = new List<(MonoBehaviour, string, float)>();
+        private static readonly List<(MonoBehaviour Target, string Method, float Time, float Repeat)> _invokes = new List<(MonoBehaviour, string, float, float)>();
         private static readonly Stopwatch _pace = Stopwatch.StartNew();
 
         // Game seconds that each frame lasts.
         public static float FrameTime { get; set; } = 1f / 30f;
 
-        // When set, each frame also waits until FrameTime has passed on the real clock, as a person sees it.
-        public static bool Paced { get; set; }
+        // When set, each frame also waits until FrameTime has passed on the real clock, so that game time keeps
+        // pace with the network and a person; tests clear it to run game time ahead.
+        public static bool Paced { get; set; } = true;
 
         public static void RunFrame()
         {
@@ -68,18 +69,19 @@ namespace UnityEngine
             }
         }
 
-        // Runs frames until the condition holds; false if it still does not after maxFrames.
-        public static bool RunUntil(Func<bool> condition, int maxFrames)
+        // Runs frames until the condition holds; false if it still does not after that many real seconds.
+        public static bool RunUntil(Func<bool> condition, float timeoutSeconds)
         {
-            for (var i = 0; i < maxFrames && !Application.QuitRequested; i++)
+            var end = Time.realtimeSinceStartup + timeoutSeconds;
+            while (!condition())
             {
-                if (condition())
+                if (Time.realtimeSinceStartup > end || Application.QuitRequested)
                 {
-                    return true;
+                    return false;
                 }
                 RunFrame();
             }
-            return condition();
+            return true;
         }
 
         internal static void Register(Behaviour behaviour)
@@ -105,9 +107,10 @@ namespace UnityEngine
             _destroys.Add((target, Time.time + delay));
         }
 
-        internal static void InvokeLater(MonoBehaviour target, string method, float delay)
+        // A repeat of zero calls once.
+        internal static void InvokeLater(MonoBehaviour target, string method, float delay, float repeat)
         {
-            _invokes.Add((target, method, Time.time + delay));
+            _invokes.Add((target, method, Time.time + delay, repeat));
         }
 
         internal static void CancelInvoke(MonoBehaviour target, string method)
@@ -131,10 +134,15 @@ namespace UnityEngine
             foreach (var invoke in _invokes.Where(i => i.Time <= Time.time).ToList())
             {
                 _invokes.Remove(invoke);
-                if (!invoke.Target.Destroyed)
+                if (invoke.Target.Destroyed)
                 {
-                    Messages.Send(invoke.Target, invoke.Method, null);
+                    continue;
                 }
+                if (invoke.Repeat > 0f)
+                {
+                    _invokes.Add((invoke.Target, invoke.Method, invoke.Time + invoke.Repeat, invoke.Repeat));
+                }
+                Messages.Send(invoke.Target, invoke.Method, null);
             }
         }
 

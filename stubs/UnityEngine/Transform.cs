@@ -93,6 +93,7 @@ namespace UnityEngine
         public Vector3 forward
         {
             get { return rotation * Vector3.forward; }
+            set { rotation = Quaternion.LookRotation(value); }
         }
 
         public Vector3 up
@@ -120,6 +121,23 @@ namespace UnityEngine
         public void Rotate(Vector3 eulers)
         {
             _localRotation = _localRotation * Quaternion.Euler(eulers);
+        }
+
+        public void Rotate(Vector3 axis, float angle)
+        {
+            Rotate(axis, angle, Space.Self);
+        }
+
+        public void Rotate(Vector3 axis, float angle, Space relativeTo)
+        {
+            if (relativeTo == Space.Self)
+            {
+                _localRotation = _localRotation * Quaternion.AngleAxis(angle, axis);
+            }
+            else
+            {
+                rotation = Quaternion.AngleAxis(angle, axis) * rotation;
+            }
         }
 
         public void SetParent(Transform parent)

@@ -108,7 +108,7 @@ namespace UnityEngine
                 var targetObject = (GameObject)target;
                 return type == typeof(GameObject) ? targetObject : targetObject?.GetComponent(type) ?? targetObject?.AddQuietly(type);
             }
-            if (type.IsAbstract || chain.Contains(type))
+            if (type.IsAbstract || (chain.Contains(type) && !typeof(Transform).IsAssignableFrom(type)))
             {
                 return null;
             }

@@ -64,6 +64,10 @@ namespace UnityEngine.UI
 
         public class OptionData
         {
+            public OptionData()
+            {
+            }
+
             public OptionData(string text)
             {
                 this.text = text;

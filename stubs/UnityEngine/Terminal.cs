@@ -1,0 +1,191 @@
+// Part of the engine stand-in: the screen and input for a person at a terminal, one command a line.
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace UnityEngine
+{
+    public static class Terminal
+    {
+        private const string Usage = "commands: click <path> | type <path> <text> | frames <n> | screen | quit   (a path is root/child/..., quoted if it has spaces)";
+
+        // Runs commands until "quit" or the end of the input.
+        public static void Run(TextReader input, TextWriter output)
+        {
+            output.WriteLine(Usage);
+            string line;
+            while (!Application.QuitRequested && (line = input.ReadLine()) != null)
+            {
+                Execute(line, output);
+            }
+        }
+
+        public static void Execute(string line, TextWriter output)
+        {
+            line = line.Trim();
+            var space = line.IndexOf(' ');
+            var command = space < 0 ? line : line.Substring(0, space);
+            var rest = space < 0 ? "" : line.Substring(space + 1).Trim();
+            switch (command)
+            {
+                case "":
+                    break;
+                case "click":
+                    Click(rest, output);
+                    break;
+                case "type":
+                    Type(rest, output);
+                    break;
+                case "frames":
+                    PlayerLoop.RunFrames(int.TryParse(rest, out var count) ? count : 1);
+                    break;
+                case "screen":
+                    foreach (var root in GameObject.Roots.ToList())
+                    {
+                        Print(root, 0, output);
+                    }
+                    break;
+                case "quit":
+                    Application.Quit();
+                    break;
+                default:
+                    output.WriteLine(Usage);
+                    break;
+            }
+        }
+
+        // A click reaches the pointer handlers of the nearest object, from the one at the path up, that has any, as in Unity.
+        private static void Click(string path, TextWriter output)
+        {
+            var target = Find(Unquote(path, out _), output);
+            if (target == null)
+            {
+                return;
+            }
+            var data = new PointerEventData(EventSystem.current) { pointerPress = target };
+            Send<IPointerDownHandler>(target, h => h.OnPointerDown(data));
+            Send<IPointerUpHandler>(target, h => h.OnPointerUp(data));
+            if (!Send<IPointerClickHandler>(target, h => h.OnPointerClick(data)))
+            {
+                output.WriteLine("nothing to click at " + path);
+            }
+            PlayerLoop.RunFrame();
+        }
+
+        private static void Type(string arguments, TextWriter output)
+        {
+            var path = Unquote(arguments, out var text);
+            var target = Find(path, output);
+            if (target == null)
+            {
+                return;
+            }
+            var field = target.GetComponent<InputField>();
+            if (field == null)
+            {
+                output.WriteLine("no input field at " + path);
+                return;
+            }
+            field.text = text;
+            field.onEndEdit.Invoke(field.text);
+            PlayerLoop.RunFrame();
+        }
+
+        private static bool Send<T>(GameObject target, Action<T> call)
+        {
+            for (var node = target.transform; node != null; node = node.parent)
+            {
+                var handlers = node.GetComponents<T>().Where(h => !(h is Behaviour b) || b.isActiveAndEnabled).ToList();
+                if (handlers.Count > 0)
+                {
+                    foreach (var handler in handlers)
+                    {
+                        call(handler);
+                    }
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        // Splits off the path, which may be quoted; the rest is what follows it.
+        private static string Unquote(string arguments, out string rest)
+        {
+            int end;
+            string path;
+            if (arguments.StartsWith("\""))
+            {
+                end = arguments.IndexOf('"', 1);
+                end = end < 0 ? arguments.Length : end;
+                path = arguments.Substring(1, end - 1);
+                end = Math.Min(end + 1, arguments.Length);
+            }
+            else
+            {
+                end = arguments.IndexOf(' ');
+                end = end < 0 ? arguments.Length : end;
+                path = arguments.Substring(0, end);
+            }
+            rest = arguments.Substring(end).Trim();
+            return path.Trim('/');
+        }
+
+        private static GameObject Find(string path, TextWriter output)
+        {
+            var names = path.Split('/');
+            var found = GameObject.Roots.ToList().Select(r => Find(r.transform, names, 0)).FirstOrDefault(g => g != null);
+            if (found == null)
+            {
+                output.WriteLine("no active object at " + path);
+            }
+            return found;
+        }
+
+        private static GameObject Find(Transform node, string[] names, int depth)
+        {
+            if (node.name != names[depth] || !node.gameObject.activeInHierarchy)
+            {
+                return null;
+            }
+            if (depth == names.Length - 1)
+            {
+                return node.gameObject;
+            }
+            return node.Children.Select(c => Find(c, names, depth + 1)).FirstOrDefault(g => g != null);
+        }
+
+        private static void Print(GameObject go, int depth, TextWriter output)
+        {
+            if (!go.activeInHierarchy)
+            {
+                return;
+            }
+            var line = new string(' ', depth * 2) + go.name;
+            foreach (var component in go.Components)
+            {
+                switch (component)
+                {
+                    case Text text:
+                        line += " \"" + text.text + "\"";
+                        break;
+                    case InputField field:
+                        line += " [input \"" + field.text + "\"]";
+                        break;
+                    case Toggle toggle:
+                        line += toggle.isOn ? " [toggle on]" : " [toggle off]";
+                        break;
+                    case Button _:
+                        line += " [button]";
+                        break;
+                }
+            }
+            output.WriteLine(line);
+            foreach (var child in go.transform.Children.ToList())
+            {
+                Print(child.gameObject, depth + 1, output);
+            }
+        }
+    }
+}
