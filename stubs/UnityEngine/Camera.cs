@@ -8,7 +8,7 @@ namespace UnityEngine
         // The first enabled camera tagged "MainCamera", as in Unity.
         public static Camera main
         {
-            get { return FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera")); }
+            get { return FindObjectsOfType<Camera>().FirstOrDefault(c => c.tag == "MainCamera"); }
         }
 
         public RenderTexture targetTexture { get; set; }

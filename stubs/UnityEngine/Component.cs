@@ -20,7 +20,6 @@ namespace UnityEngine
         public string tag
         {
             get { return _gameObject.tag; }
-            set { _gameObject.tag = value; }
         }
 
         internal override string NameCore
@@ -48,11 +47,6 @@ namespace UnityEngine
             _gameObject.RemoveComponent(this);
         }
 
-        public bool CompareTag(string tag)
-        {
-            return _gameObject.CompareTag(tag);
-        }
-
         public T GetComponent<T>()
         {
             return _gameObject.GetComponent<T>();
@@ -61,11 +55,6 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             return _gameObject.GetComponent(type);
-        }
-
-        public T[] GetComponents<T>()
-        {
-            return _gameObject.GetComponents<T>();
         }
 
         public T GetComponentInChildren<T>()
@@ -106,16 +95,6 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             _gameObject.SendMessage(methodName, value, options);
-        }
-
-        public void BroadcastMessage(string methodName)
-        {
-            _gameObject.BroadcastMessage(methodName);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter)
-        {
-            _gameObject.BroadcastMessage(methodName, parameter);
         }
     }
 }

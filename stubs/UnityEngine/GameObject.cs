@@ -119,11 +119,6 @@ namespace UnityEngine
             _activeSelf = value;
         }
 
-        public bool CompareTag(string tag)
-        {
-            return this.tag == tag;
-        }
-
         public T AddComponent<T>() where T : Component
         {
             return (T)AddComponent(typeof(T));
@@ -192,11 +187,6 @@ namespace UnityEngine
         public T[] GetComponents<T>()
         {
             return _components.OfType<T>().ToArray();
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            return _components.Where(type.IsInstanceOfType).ToArray();
         }
 
         public T GetComponentInChildren<T>()
@@ -282,24 +272,6 @@ namespace UnityEngine
             if (!received && options == SendMessageOptions.RequireReceiver)
             {
                 Debug.LogError("SendMessage " + methodName + " has no receiver on " + name);
-            }
-        }
-
-        public void BroadcastMessage(string methodName)
-        {
-            BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter)
-        {
-            BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            foreach (var behaviour in GetComponentsInChildren<MonoBehaviour>(false))
-            {
-                Messages.Send(behaviour, methodName, parameter);
             }
         }
 

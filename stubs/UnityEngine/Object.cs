@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine.Object: names, cloning, destruction and the "destroyed equals null" rule.
-using System;
-using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
@@ -23,11 +21,6 @@ namespace UnityEngine
         {
             get { return _name; }
             set { _name = value; }
-        }
-
-        public int GetInstanceID()
-        {
-            return _id;
         }
 
         public override string ToString()
@@ -159,37 +152,16 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object
         {
-            return (T)FindObjectOfType(typeof(T));
+            return FindObjectsOfType<T>().FirstOrDefault();
         }
 
-        public static Object FindObjectOfType(Type type)
-        {
-            return FindObjectsOfType(type).FirstOrDefault();
-        }
-
+        // Active objects' components; a Behaviour only when enabled.
         public static T[] FindObjectsOfType<T>() where T : Object
         {
-            return FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
-        }
-
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            var found = new List<Object>();
-            foreach (var root in GameObject.Roots.ToList())
-            {
-                foreach (var component in root.GetComponentsInChildren(type, false))
-                {
-                    if (!(component is Behaviour behaviour) || behaviour.enabled)
-                    {
-                        found.Add(component);
-                    }
-                }
-                if (type == typeof(GameObject) && root.activeInHierarchy)
-                {
-                    found.AddRange(root.GetComponentsInChildren<Transform>(false).Select(t => t.gameObject));
-                }
-            }
-            return found.ToArray();
+            return GameObject.Roots.ToList()
+                .SelectMany(root => root.GetComponentsInChildren<T>(false))
+                .Where(c => !(c is Behaviour behaviour) || behaviour.enabled)
+                .ToArray();
         }
 
         // A copy of an object that is not part of a GameObject tree (an asset such as a material).

@@ -3,8 +3,8 @@ namespace UnityEngine
 {
     public struct RaycastHit
     {
-        public Vector3 point { get; set; }
+        public Vector3 point { get; }
 
-        public Transform transform { get; set; }
+        public Transform transform { get; }
     }
 }

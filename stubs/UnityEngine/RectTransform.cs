@@ -6,9 +6,6 @@ namespace UnityEngine
         [SerializeField]
         private Vector2 _sizeDelta = new Vector2(100f, 100f);
 
-        [SerializeField]
-        private Vector2 _pivot = new Vector2(0.5f, 0.5f);
-
         public enum Axis
         {
             Horizontal = 0,
@@ -19,12 +16,6 @@ namespace UnityEngine
         {
             get { return _sizeDelta; }
             set { _sizeDelta = value; }
-        }
-
-        public Vector2 pivot
-        {
-            get { return _pivot; }
-            set { _pivot = value; }
         }
 
         public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
@@ -49,7 +40,7 @@ namespace UnityEngine
 
         public Rect rect
         {
-            get { return new Rect(-_sizeDelta.x * _pivot.x, -_sizeDelta.y * _pivot.y, _sizeDelta.x, _sizeDelta.y); }
+            get { return new Rect(-_sizeDelta.x / 2f, -_sizeDelta.y / 2f, _sizeDelta.x, _sizeDelta.y); }
         }
 
         public void SetSizeWithCurrentAnchors(Axis axis, float size)

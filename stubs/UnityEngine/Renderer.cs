@@ -13,7 +13,6 @@ namespace UnityEngine
         public Material material
         {
             get { return _material ?? (_material = new Material()); }
-            set { _material = value; }
         }
 
         public void GetPropertyBlock(MaterialPropertyBlock properties)

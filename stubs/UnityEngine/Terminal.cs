@@ -97,7 +97,7 @@ namespace UnityEngine
         {
             for (var node = target.transform; node != null; node = node.parent)
             {
-                var handlers = node.GetComponents<T>().Where(h => !(h is Behaviour b) || b.isActiveAndEnabled).ToList();
+                var handlers = node.gameObject.GetComponents<T>().Where(h => !(h is Behaviour b) || b.isActiveAndEnabled).ToList();
                 if (handlers.Count > 0)
                 {
                     foreach (var handler in handlers)

@@ -17,9 +17,7 @@ namespace UnityEngine
 
         public static float deltaTime { get; private set; }
 
-        public static float unscaledTime { get; private set; }
-
-        public static float unscaledDeltaTime { get; private set; }
+        internal static float unscaledTime { get; private set; }
 
         public static float timeScale { get; set; } = 1f;
 
@@ -35,7 +33,6 @@ namespace UnityEngine
         internal static void BeginFrame(float frameTime)
         {
             frameCount++;
-            unscaledDeltaTime = frameTime;
             unscaledTime += frameTime;
             deltaTime = frameTime * timeScale;
             time += deltaTime;

@@ -73,19 +73,13 @@ namespace UnityEngine
             set { _localRotation = Quaternion.Euler(value); }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
-
         public Vector3 localScale
         {
             get { return _localScale; }
             set { _localScale = value; }
         }
 
-        public Vector3 lossyScale
+        private Vector3 lossyScale
         {
             get { return _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale); }
         }
@@ -111,7 +105,7 @@ namespace UnityEngine
             return position + rotation * Vector3.Scale(lossyScale, point);
         }
 
-        public Vector3 InverseTransformPoint(Vector3 point)
+        private Vector3 InverseTransformPoint(Vector3 point)
         {
             var scale = lossyScale;
             var local = Quaternion.Inverse(rotation) * (point - position);
@@ -185,12 +179,7 @@ namespace UnityEngine
             return _children[index];
         }
 
-        public int GetSiblingIndex()
-        {
-            return Siblings().IndexOf(this);
-        }
-
-        public void SetSiblingIndex(int index)
+        private void SetSiblingIndex(int index)
         {
             var siblings = Siblings();
             siblings.Remove(this);
@@ -220,18 +209,6 @@ namespace UnityEngine
                 }
             }
             return node;
-        }
-
-        public bool IsChildOf(Transform parent)
-        {
-            for (var node = this; node != null; node = node._parent)
-            {
-                if (node == parent)
-                {
-                    return true;
-                }
-            }
-            return false;
         }
 
         public IEnumerator GetEnumerator()

@@ -14,8 +14,6 @@ namespace UnityEngine.EventSystems
 
         public Vector2 delta { get; set; }
 
-        public int clickCount { get; set; } = 1;
-
         public GameObject pointerPress { get; set; }
     }
 }

@@ -25,8 +25,6 @@ namespace UnityEngine.Networking
 
         public string error { get; private set; }
 
-        public long responseCode { get; private set; }
-
         public DownloadHandler downloadHandler { get; private set; } = new DownloadHandler(new byte[0]);
 
         public static UnityWebRequest Get(string uri)
@@ -59,7 +57,6 @@ namespace UnityEngine.Networking
                 {
                     using (var response = await _client.SendAsync(new HttpRequestMessage(_method, _url) { Content = _content }))
                     {
-                        responseCode = (long)response.StatusCode;
                         downloadHandler = new DownloadHandler(await response.Content.ReadAsByteArrayAsync());
                     }
                 }

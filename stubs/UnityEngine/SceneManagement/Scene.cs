@@ -27,11 +27,6 @@ namespace UnityEngine.SceneManagement
             get { return _scene; }
         }
 
-        public bool IsValid()
-        {
-            return _scene != null;
-        }
-
         public GameObject[] GetRootGameObjects()
         {
             var scene = _scene;

@@ -6,12 +6,11 @@ namespace UnityEngine.UI
 {
     public class Button : Selectable, IPointerClickHandler
     {
-        private ButtonClickedEvent _onClick = new ButtonClickedEvent();
+        private readonly ButtonClickedEvent _onClick = new ButtonClickedEvent();
 
         public ButtonClickedEvent onClick
         {
             get { return _onClick; }
-            set { _onClick = value; }
         }
 
         public virtual void OnPointerClick(PointerEventData eventData)

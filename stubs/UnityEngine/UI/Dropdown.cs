@@ -14,7 +14,7 @@ namespace UnityEngine.UI
         private int _value;
 
         private List<OptionData> _options = new List<OptionData>();
-        private DropdownEvent _onValueChanged = new DropdownEvent();
+        private readonly DropdownEvent _onValueChanged = new DropdownEvent();
 
         public int value
         {
@@ -33,7 +33,6 @@ namespace UnityEngine.UI
         public Text captionText
         {
             get { return _captionText; }
-            set { _captionText = value; }
         }
 
         public List<OptionData> options
@@ -45,21 +44,6 @@ namespace UnityEngine.UI
         public DropdownEvent onValueChanged
         {
             get { return _onValueChanged; }
-            set { _onValueChanged = value; }
-        }
-
-        public void AddOptions(List<string> options)
-        {
-            foreach (var option in options)
-            {
-                _options.Add(new OptionData(option));
-            }
-        }
-
-        public void ClearOptions()
-        {
-            _options.Clear();
-            _value = 0;
         }
 
         public class OptionData

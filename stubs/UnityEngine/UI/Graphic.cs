@@ -8,19 +8,10 @@ namespace UnityEngine.UI
         [SerializeField]
         private Color _color = Color.white;
 
-        [SerializeField]
-        private bool _raycastTarget = true;
-
         public virtual Color color
         {
             get { return _color; }
             set { _color = value; }
-        }
-
-        public bool raycastTarget
-        {
-            get { return _raycastTarget; }
-            set { _raycastTarget = value; }
         }
 
         public RectTransform rectTransform

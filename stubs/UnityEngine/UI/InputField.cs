@@ -8,11 +8,8 @@ namespace UnityEngine.UI
         [SerializeField]
         private string _text = "";
 
-        [SerializeField]
-        private int _characterLimit;
-
-        private SubmitEvent _onEndEdit = new SubmitEvent();
-        private OnChangeEvent _onValueChanged = new OnChangeEvent();
+        private readonly SubmitEvent _onEndEdit = new SubmitEvent();
+        private readonly OnChangeEvent _onValueChanged = new OnChangeEvent();
 
         public string text
         {
@@ -20,10 +17,6 @@ namespace UnityEngine.UI
             set
             {
                 var input = value ?? "";
-                if (_characterLimit > 0 && input.Length > _characterLimit)
-                {
-                    input = input.Substring(0, _characterLimit);
-                }
                 if (input != _text)
                 {
                     _text = input;
@@ -32,22 +25,14 @@ namespace UnityEngine.UI
             }
         }
 
-        public int characterLimit
-        {
-            get { return _characterLimit; }
-            set { _characterLimit = value; }
-        }
-
         public SubmitEvent onEndEdit
         {
             get { return _onEndEdit; }
-            set { _onEndEdit = value; }
         }
 
         public OnChangeEvent onValueChanged
         {
             get { return _onValueChanged; }
-            set { _onValueChanged = value; }
         }
 
         public class SubmitEvent : UnityEvent<string>

@@ -11,16 +11,9 @@ namespace UnityEngine.UI
         [SerializeField]
         private Graphic _targetGraphic;
 
-        public Graphic targetGraphic
-        {
-            get { return _targetGraphic; }
-            set { _targetGraphic = value; }
-        }
-
         public Image image
         {
             get { return _targetGraphic as Image; }
-            set { _targetGraphic = value; }
         }
 
         public bool interactable

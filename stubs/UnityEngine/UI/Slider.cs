@@ -12,12 +12,9 @@ namespace UnityEngine.UI
         private float _maxValue = 1f;
 
         [SerializeField]
-        private bool _wholeNumbers;
-
-        [SerializeField]
         private float _value;
 
-        private SliderEvent _onValueChanged = new SliderEvent();
+        private readonly SliderEvent _onValueChanged = new SliderEvent();
 
         public float minValue
         {
@@ -25,7 +22,7 @@ namespace UnityEngine.UI
             set
             {
                 _minValue = value;
-                Set(_value, true);
+                Set(_value);
             }
         }
 
@@ -35,48 +32,30 @@ namespace UnityEngine.UI
             set
             {
                 _maxValue = value;
-                Set(_value, true);
-            }
-        }
-
-        public bool wholeNumbers
-        {
-            get { return _wholeNumbers; }
-            set
-            {
-                _wholeNumbers = value;
-                Set(_value, true);
+                Set(_value);
             }
         }
 
         public virtual float value
         {
             get { return _value; }
-            set { Set(value, true); }
+            set { Set(value); }
         }
 
         public SliderEvent onValueChanged
         {
             get { return _onValueChanged; }
-            set { _onValueChanged = value; }
         }
 
-        private void Set(float input, bool notify)
+        private void Set(float input)
         {
             var clamped = Mathf.Clamp(input, Mathf.Min(_minValue, _maxValue), Mathf.Max(_minValue, _maxValue));
-            if (_wholeNumbers)
-            {
-                clamped = Mathf.Round(clamped);
-            }
             if (clamped == _value)
             {
                 return;
             }
             _value = clamped;
-            if (notify)
-            {
-                _onValueChanged.Invoke(clamped);
-            }
+            _onValueChanged.Invoke(clamped);
         }
 
         public class SliderEvent : UnityEvent<float>

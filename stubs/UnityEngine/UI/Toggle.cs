@@ -17,7 +17,7 @@ namespace UnityEngine.UI
         public bool isOn
         {
             get { return _isOn; }
-            set { Set(value, true); }
+            set { Set(value); }
         }
 
         public ToggleGroup group
@@ -32,11 +32,6 @@ namespace UnityEngine.UI
                     value.RegisterToggle(this);
                 }
             }
-        }
-
-        public void SetIsOnWithoutNotify(bool value)
-        {
-            Set(value, false);
         }
 
         public virtual void OnPointerClick(PointerEventData eventData)
@@ -57,13 +52,13 @@ namespace UnityEngine.UI
             _group?.UnregisterToggle(this);
         }
 
-        private void Set(bool value, bool notify)
+        private void Set(bool value)
         {
             if (_isOn == value)
             {
                 return;
             }
-            if (!value && _group != null && IsActive() && !_group.allowSwitchOff && !_group.AnyOtherOn(this))
+            if (!value && _group != null && IsActive() && !_group.AnyOtherOn(this))
             {
                 return;
             }
@@ -72,10 +67,7 @@ namespace UnityEngine.UI
             {
                 _group.NotifyToggleOn(this);
             }
-            if (notify)
-            {
-                onValueChanged.Invoke(value);
-            }
+            onValueChanged.Invoke(value);
         }
 
         public class ToggleEvent : UnityEvent<bool>

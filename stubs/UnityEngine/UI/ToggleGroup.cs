@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.ToggleGroup: turns the other toggles off when one turns on.
+// Stand-in for UnityEngine.UI.ToggleGroup: turns the other toggles off when one turns on, and keeps one on.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.EventSystems;
@@ -9,16 +9,7 @@ namespace UnityEngine.UI
     {
         private readonly List<Toggle> _toggles = new List<Toggle>();
 
-        [SerializeField]
-        private bool _allowSwitchOff;
-
-        public bool allowSwitchOff
-        {
-            get { return _allowSwitchOff; }
-            set { _allowSwitchOff = value; }
-        }
-
-        public void NotifyToggleOn(Toggle toggle)
+        internal void NotifyToggleOn(Toggle toggle)
         {
             foreach (var other in _toggles.ToArray())
             {
@@ -29,7 +20,7 @@ namespace UnityEngine.UI
             }
         }
 
-        public void RegisterToggle(Toggle toggle)
+        internal void RegisterToggle(Toggle toggle)
         {
             if (!_toggles.Contains(toggle))
             {
@@ -37,7 +28,7 @@ namespace UnityEngine.UI
             }
         }
 
-        public void UnregisterToggle(Toggle toggle)
+        internal void UnregisterToggle(Toggle toggle)
         {
             _toggles.Remove(toggle);
         }
