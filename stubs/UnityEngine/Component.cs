@@ -81,20 +81,5 @@ namespace UnityEngine
         {
             return _gameObject.GetComponentInParent<T>();
         }
-
-        public void SendMessage(string methodName)
-        {
-            _gameObject.SendMessage(methodName);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            _gameObject.SendMessage(methodName, value);
-        }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            _gameObject.SendMessage(methodName, value, options);
-        }
     }
 }

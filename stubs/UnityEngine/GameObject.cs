@@ -24,15 +24,6 @@ namespace UnityEngine
         {
         }
 
-        public GameObject(string name, params Type[] components)
-            : this(name, false)
-        {
-            foreach (var type in components)
-            {
-                AddComponent(type);
-            }
-        }
-
         internal GameObject(string name, bool isAsset)
         {
             this.name = name;
@@ -179,11 +170,6 @@ namespace UnityEngine
             return _components.FirstOrDefault(type.IsInstanceOfType);
         }
 
-        public Component GetComponent(string type)
-        {
-            return _components.FirstOrDefault(c => c.GetType().Name == type);
-        }
-
         public T[] GetComponents<T>()
         {
             return _components.OfType<T>().ToArray();
@@ -199,11 +185,6 @@ namespace UnityEngine
             return GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
         }
 
-        public Component GetComponentInChildren(Type type)
-        {
-            return GetComponentsInChildren(type, false).FirstOrDefault();
-        }
-
         public T[] GetComponentsInChildren<T>()
         {
             return GetComponentsInChildren<T>(false);
@@ -213,13 +194,6 @@ namespace UnityEngine
         {
             var found = new List<T>();
             Collect(includeInactive, c => { if (c is T t) found.Add(t); });
-            return found.ToArray();
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-        {
-            var found = new List<Component>();
-            Collect(includeInactive, c => { if (type.IsInstanceOfType(c)) found.Add(c); });
             return found.ToArray();
         }
 
@@ -260,6 +234,11 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value)
         {
             SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
+        }
+
+        public void SendMessage(string methodName, SendMessageOptions options)
+        {
+            SendMessage(methodName, null, options);
         }
 
         public void SendMessage(string methodName, object value, SendMessageOptions options)
