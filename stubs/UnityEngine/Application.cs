@@ -42,6 +42,11 @@ namespace UnityEngine
             }
         }
 
+        internal static void Reset()
+        {
+            QuitRequested = false;
+        }
+
         public static void OpenURL(string url)
         {
             Debug.Log("OpenURL " + url);

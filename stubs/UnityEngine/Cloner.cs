@@ -28,12 +28,13 @@ namespace UnityEngine
             var fields = new List<FieldInfo>();
             for (var t = type; t != null && t != typeof(Object); t = t.BaseType)
             {
-                fields.AddRange(t.GetFields(AnyInstance).Where(f => !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))));
+                fields.AddRange(t.GetFields(AnyInstance).Where(f => !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))));
             }
             return _fields[type] = fields.ToArray();
         }
 
-        internal static Object Clone(Object original, Transform parent, bool worldPositionStays)
+        // place, if given, sets where the copy stands before it gets its first messages.
+        internal static Object Clone(Object original, Transform parent, bool worldPositionStays, Action<Transform> place = null)
         {
             var source = TransformOf(original);
             if (source == null)
@@ -52,18 +53,21 @@ namespace UnityEngine
                     CopyFields(component, pair.Value, map, 0);
                 }
             }
+            var activeSelf = root.activeSelf;
+            root.SetActiveQuietly(false);
+            root.IsAsset = false;
             if (parent != null)
             {
                 root.transform.SetParent(parent, worldPositionStays);
-                root.IsAsset = false;
             }
             else
             {
-                root.IsAsset = false;
                 root.Scene = SceneManager.CreationScene;
                 GameObject.Roots.Add(root);
-                root.Refresh();
             }
+            place?.Invoke(root.transform);
+            root.SetActiveQuietly(activeSelf);
+            root.Refresh();
             return map[original];
         }
 
@@ -87,7 +91,7 @@ namespace UnityEngine
         {
             foreach (var field in SerializedFields(source.GetType()))
             {
-                if (TryCopy(field.GetValue(source), field.FieldType, map, depth, out var value))
+                if (TryCopy(field.GetValue(source), map, depth, out var value))
                 {
                     field.SetValue(target, value);
                 }
@@ -95,10 +99,10 @@ namespace UnityEngine
         }
 
         // References into the copied tree point at the copies; lists and [Serializable] classes are copied, other classes skipped.
-        private static bool TryCopy(object value, Type type, Dictionary<Object, Object> map, int depth, out object copy)
+        private static bool TryCopy(object value, Dictionary<Object, Object> map, int depth, out object copy)
         {
             copy = value;
-            if (value == null || type.IsValueType || value is string)
+            if (value == null || value.GetType().IsValueType || value is string)
             {
                 return true;
             }
@@ -113,11 +117,11 @@ namespace UnityEngine
             }
             if (value is Array array)
             {
-                var element = type.GetElementType();
+                var element = array.GetType().GetElementType();
                 var items = Array.CreateInstance(element, array.Length);
                 for (var i = 0; i < array.Length; i++)
                 {
-                    if (TryCopy(array.GetValue(i), element, map, depth + 1, out var item))
+                    if (TryCopy(array.GetValue(i), map, depth + 1, out var item))
                     {
                         items.SetValue(item, i);
                     }
@@ -125,13 +129,13 @@ namespace UnityEngine
                 copy = items;
                 return true;
             }
-            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+            var listType = value.GetType();
+            if (listType.IsGenericType && listType.GetGenericTypeDefinition() == typeof(List<>))
             {
-                var element = type.GetGenericArguments()[0];
-                var list = (IList)Activator.CreateInstance(type);
+                var list = (IList)Activator.CreateInstance(listType);
                 foreach (var entry in (IList)value)
                 {
-                    list.Add(TryCopy(entry, element, map, depth + 1, out var item) ? item : null);
+                    list.Add(TryCopy(entry, map, depth + 1, out var item) ? item : null);
                 }
                 copy = list;
                 return true;

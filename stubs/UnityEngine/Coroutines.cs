@@ -18,6 +18,11 @@ namespace UnityEngine
             return coroutine;
         }
 
+        internal static void Clear()
+        {
+            _running.Clear();
+        }
+
         internal static void Stop(Coroutine coroutine)
         {
             coroutine.Done = true;

@@ -81,14 +81,11 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
         {
-            var clone = Cloner.Clone(original, parent, false);
-            var transform = Cloner.TransformOf(clone);
-            if (transform != null)
+            return Cloner.Clone(original, parent, false, t =>
             {
-                transform.position = position;
-                transform.rotation = rotation;
-            }
-            return clone;
+                t.position = position;
+                t.rotation = rotation;
+            });
         }
 
         public static T Instantiate<T>(T original) where T : Object

@@ -84,6 +84,21 @@ namespace UnityEngine
             return true;
         }
 
+        // Ends the run as quitting the player would, and starts again from one empty scene; for tests.
+        public static void Reset()
+        {
+            foreach (var root in GameObject.Roots.ToList())
+            {
+                root.DestroyNow();
+            }
+            _behaviours.Clear();
+            _destroys.Clear();
+            _invokes.Clear();
+            Coroutines.Clear();
+            SceneManager.Reset();
+            Application.Reset();
+        }
+
         internal static void Register(Behaviour behaviour)
         {
             _behaviours.Add(behaviour);

@@ -10,7 +10,9 @@ namespace UnityEngine
 {
     // A view file is JSON: {"components": ["Full.Type.Name", ...], "children": {"name": {...} or "other/view/path"}}.
     // A child whose name is a serialized field's name (less a leading "_" or "m_") is what that field points at;
-    // a string names another view file, loaded as a prefab. Every other empty reference gets a blank child.
+    // a string names another view file, loaded as a prefab. Every other empty reference gets a blank child with the
+    // field's component on it (none for an abstract type); lists and arrays are left empty. Of the engine's own
+    // components only the fields marked [Placeholder] are filled.
     internal static class ViewFiles
     {
         private static readonly Dictionary<string, Type> _types = new Dictionary<string, Type>();

@@ -9,10 +9,15 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         private static readonly LoadedScene _kept = new LoadedScene("DontDestroyOnLoad") { IsLoaded = true };
-        private static readonly List<LoadedScene> _scenes = new List<LoadedScene> { new LoadedScene("") { IsLoaded = true } };
+        private static readonly List<LoadedScene> _scenes = new List<LoadedScene>();
         private static readonly List<(LoadedScene Scene, LoadSceneMode Mode, AsyncOperation Operation)> _pending = new List<(LoadedScene, LoadSceneMode, AsyncOperation)>();
-        private static LoadedScene _active = _scenes[0];
+        private static LoadedScene _active;
         private static LoadedScene _building;
+
+        static SceneManager()
+        {
+            Reset();
+        }
 
         // Called with a scene's name while the scene loads; the objects it creates are that scene's roots.
         public static Action<string> SceneBuilder { get; set; }
@@ -82,6 +87,15 @@ namespace UnityEngine.SceneManagement
             }
             _active = scene.Loaded;
             return true;
+        }
+
+        // One empty scene, as at start-up, with no listeners.
+        internal static void Reset()
+        {
+            _scenes.Clear();
+            _scenes.Add(_active = new LoadedScene("") { IsLoaded = true });
+            _pending.Clear();
+            sceneLoaded = null;
         }
 
         internal static void LoadPending()

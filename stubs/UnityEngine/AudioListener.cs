@@ -1,0 +1,7 @@
+// Stand-in for UnityEngine.AudioListener: no sound is heard.
+namespace UnityEngine
+{
+    public sealed class AudioListener : Behaviour
+    {
+    }
+}
