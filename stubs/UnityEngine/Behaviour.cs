@@ -21,7 +21,7 @@ namespace UnityEngine
                 if (_enabled != value)
                 {
                     _enabled = value;
-                    Refresh(gameObject.activeInHierarchy);
+                    Refresh();
                 }
             }
         }
@@ -31,13 +31,14 @@ namespace UnityEngine
             get { return _enabled && gameObject.activeInHierarchy; }
         }
 
-        internal override void Refresh(bool active)
+        // Sends Awake, OnEnable and OnDisable as the object's state now calls for; messages may change that state.
+        internal override void Refresh()
         {
             if (Destroyed)
             {
                 return;
             }
-            if (active && !Awoken)
+            if (gameObject.activeInHierarchy && !Awoken)
             {
                 Awoken = true;
                 PlayerLoop.Register(this);

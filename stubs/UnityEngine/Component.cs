@@ -33,7 +33,7 @@ namespace UnityEngine
             _gameObject = owner;
         }
 
-        internal virtual void Refresh(bool active)
+        internal virtual void Refresh()
         {
         }
 

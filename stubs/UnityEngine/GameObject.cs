@@ -149,10 +149,9 @@ namespace UnityEngine
         // Brings each component's awake/enabled state in line with activeInHierarchy, then the children's.
         internal void Refresh()
         {
-            var active = activeInHierarchy;
             foreach (var component in _components.ToArray())
             {
-                component.Refresh(active);
+                component.Refresh();
             }
             foreach (var child in transform.Children.ToArray())
             {

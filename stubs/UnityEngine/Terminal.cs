@@ -64,7 +64,7 @@ namespace UnityEngine
             {
                 return;
             }
-            var data = new PointerEventData(EventSystem.current) { pointerPress = target };
+            var data = new PointerEventData();
             Send<IPointerDownHandler>(target, h => h.OnPointerDown(data));
             Send<IPointerUpHandler>(target, h => h.OnPointerUp(data));
             if (!Send<IPointerClickHandler>(target, h => h.OnPointerClick(data)))
