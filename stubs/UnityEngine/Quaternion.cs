@@ -54,12 +54,8 @@ namespace UnityEngine
             return Euler(euler.x, euler.y, euler.z);
         }
 
+        // With the world's up as up, as the code always has it.
         public static Quaternion LookRotation(Vector3 forward)
-        {
-            return LookRotation(forward, Vector3.up);
-        }
-
-        public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
         {
             var f = forward.normalized;
             if (f == Vector3.zero)

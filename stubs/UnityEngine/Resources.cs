@@ -29,16 +29,38 @@ namespace UnityEngine
 
         public static Object Load(string path)
         {
-            return File.Exists(ViewFiles.PathOf(path)) ? Load(path, typeof(GameObject)) : Load(path, typeof(TextAsset));
+            return FindFile(path, ".json") != null ? Load(path, typeof(GameObject)) : Load(path, typeof(TextAsset));
         }
 
-        public static Object Load(string path, Type type)
+        public static T[] LoadAll<T>(string path) where T : Object
+        {
+            var folder = FindFolder(path);
+            if (folder == null)
+            {
+                return new T[0];
+            }
+            return Directory.GetFiles(folder)
+                .Select(f => Path.GetFileNameWithoutExtension(f)).Distinct()
+                .Select(name => Load<T>(path + "/" + name)).Where(a => a != null).ToArray();
+        }
+
+        // Like Unity's, resource paths ignore case. With no extension, any file of that name will do.
+        internal static string FindFile(string path, string extension)
+        {
+            var folder = FindFolder(Path.GetDirectoryName(path));
+            var name = Path.GetFileName(path) + extension;
+            return folder == null ? null : Directory.GetFiles(folder)
+                .Where(f => string.Equals(extension == null ? Path.GetFileNameWithoutExtension(f) : Path.GetFileName(f), name, StringComparison.OrdinalIgnoreCase))
+                .OrderBy(f => f, StringComparer.Ordinal).FirstOrDefault();
+        }
+
+        private static Object Load(string path, Type type)
         {
             if (typeof(Component).IsAssignableFrom(type))
             {
                 return (Load(path, typeof(GameObject)) as GameObject)?.GetComponent(type);
             }
-            var key = type.FullName + ":" + path;
+            var key = type.FullName + ":" + path.ToLowerInvariant();
             if (!_loaded.TryGetValue(key, out var asset))
             {
                 asset = Read(path, type);
@@ -51,18 +73,6 @@ namespace UnityEngine
             return asset;
         }
 
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            var folder = Path.Combine(Folder, path);
-            if (!Directory.Exists(folder))
-            {
-                return new T[0];
-            }
-            return Directory.GetFiles(folder)
-                .Select(f => Path.GetFileNameWithoutExtension(f)).Distinct()
-                .Select(name => Load<T>(path + "/" + name)).Where(a => a != null).ToArray();
-        }
-
         private static Object Read(string path, Type type)
         {
             if (type == typeof(GameObject))
@@ -71,22 +81,24 @@ namespace UnityEngine
             }
             if (type == typeof(TextAsset))
             {
-                var file = DataFile(path);
+                var file = FindFile(path, null);
                 return file == null ? null : new TextAsset(File.ReadAllBytes(file));
             }
             return (Object)Activator.CreateInstance(type, true);
         }
 
-        private static string DataFile(string path)
+        private static string FindFolder(string path)
         {
-            var full = Path.Combine(Folder, path);
-            var folder = Path.GetDirectoryName(full);
-            if (!Directory.Exists(folder))
+            var folder = Folder;
+            foreach (var part in path.Split('/', '\\').Where(p => p.Length > 0))
             {
-                return null;
+                folder = Directory.Exists(folder) ? Directory.GetDirectories(folder).FirstOrDefault(d => string.Equals(Path.GetFileName(d), part, StringComparison.OrdinalIgnoreCase)) : null;
+                if (folder == null)
+                {
+                    return null;
+                }
             }
-            var name = Path.GetFileName(full);
-            return Directory.GetFiles(folder).Where(f => Path.GetFileNameWithoutExtension(f) == name).OrderBy(f => f).FirstOrDefault();
+            return Directory.Exists(folder) ? folder : null;
         }
 
         private static string FindDefaultFolder()

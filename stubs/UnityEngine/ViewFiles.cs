@@ -17,15 +17,10 @@ namespace UnityEngine
     {
         private static readonly Dictionary<string, Type> _types = new Dictionary<string, Type>();
 
-        internal static string PathOf(string path)
-        {
-            return Path.Combine(Resources.Folder, path + ".json");
-        }
-
         internal static GameObject Load(string path)
         {
-            var file = PathOf(path);
-            if (!File.Exists(file))
+            var file = Resources.FindFile(path, ".json");
+            if (file == null)
             {
                 return null;
             }
