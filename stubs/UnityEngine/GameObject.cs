@@ -24,15 +24,6 @@ namespace UnityEngine
         {
         }
 
-        public GameObject(string name, params Type[] components)
-            : this(name, false)
-        {
-            foreach (var type in components)
-            {
-                AddComponent(type);
-            }
-        }
-
         internal GameObject(string name, bool isAsset)
         {
             this.name = name;
@@ -75,6 +66,12 @@ namespace UnityEngine
 
         public int layer { get; set; }
 
+        public bool active
+        {
+            get { return activeInHierarchy; }
+            set { SetActive(value); }
+        }
+
         public bool activeSelf
         {
             get { return _activeSelf; }
@@ -111,11 +108,6 @@ namespace UnityEngine
         internal void SetActiveQuietly(bool value)
         {
             _activeSelf = value;
-        }
-
-        public bool CompareTag(string tag)
-        {
-            return this.tag == tag;
         }
 
         public T AddComponent<T>() where T : Component
@@ -157,10 +149,9 @@ namespace UnityEngine
         // Brings each component's awake/enabled state in line with activeInHierarchy, then the children's.
         internal void Refresh()
         {
-            var active = activeInHierarchy;
             foreach (var component in _components.ToArray())
             {
-                component.Refresh(active);
+                component.Refresh();
             }
             foreach (var child in transform.Children.ToArray())
             {
@@ -178,19 +169,9 @@ namespace UnityEngine
             return _components.FirstOrDefault(type.IsInstanceOfType);
         }
 
-        public Component GetComponent(string type)
-        {
-            return _components.FirstOrDefault(c => c.GetType().Name == type);
-        }
-
         public T[] GetComponents<T>()
         {
             return _components.OfType<T>().ToArray();
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            return _components.Where(type.IsInstanceOfType).ToArray();
         }
 
         public T GetComponentInChildren<T>()
@@ -203,11 +184,6 @@ namespace UnityEngine
             return GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
         }
 
-        public Component GetComponentInChildren(Type type)
-        {
-            return GetComponentsInChildren(type, false).FirstOrDefault();
-        }
-
         public T[] GetComponentsInChildren<T>()
         {
             return GetComponentsInChildren<T>(false);
@@ -217,13 +193,6 @@ namespace UnityEngine
         {
             var found = new List<T>();
             Collect(includeInactive, c => { if (c is T t) found.Add(t); });
-            return found.ToArray();
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-        {
-            var found = new List<Component>();
-            Collect(includeInactive, c => { if (type.IsInstanceOfType(c)) found.Add(c); });
             return found.ToArray();
         }
 
@@ -266,6 +235,11 @@ namespace UnityEngine
             SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
         }
 
+        public void SendMessage(string methodName, SendMessageOptions options)
+        {
+            SendMessage(methodName, null, options);
+        }
+
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             var received = false;
@@ -276,24 +250,6 @@ namespace UnityEngine
             if (!received && options == SendMessageOptions.RequireReceiver)
             {
                 Debug.LogError("SendMessage " + methodName + " has no receiver on " + name);
-            }
-        }
-
-        public void BroadcastMessage(string methodName)
-        {
-            BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter)
-        {
-            BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            foreach (var behaviour in GetComponentsInChildren<MonoBehaviour>(false))
-            {
-                Messages.Send(behaviour, methodName, parameter);
             }
         }
 

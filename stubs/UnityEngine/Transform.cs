@@ -73,19 +73,13 @@ namespace UnityEngine
             set { _localRotation = Quaternion.Euler(value); }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
-
         public Vector3 localScale
         {
             get { return _localScale; }
             set { _localScale = value; }
         }
 
-        public Vector3 lossyScale
+        private Vector3 lossyScale
         {
             get { return _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale); }
         }
@@ -93,6 +87,7 @@ namespace UnityEngine
         public Vector3 forward
         {
             get { return rotation * Vector3.forward; }
+            set { rotation = Quaternion.LookRotation(value); }
         }
 
         public Vector3 up
@@ -110,7 +105,7 @@ namespace UnityEngine
             return position + rotation * Vector3.Scale(lossyScale, point);
         }
 
-        public Vector3 InverseTransformPoint(Vector3 point)
+        private Vector3 InverseTransformPoint(Vector3 point)
         {
             var scale = lossyScale;
             var local = Quaternion.Inverse(rotation) * (point - position);
@@ -120,6 +115,23 @@ namespace UnityEngine
         public void Rotate(Vector3 eulers)
         {
             _localRotation = _localRotation * Quaternion.Euler(eulers);
+        }
+
+        public void Rotate(Vector3 axis, float angle)
+        {
+            Rotate(axis, angle, Space.Self);
+        }
+
+        public void Rotate(Vector3 axis, float angle, Space relativeTo)
+        {
+            if (relativeTo == Space.Self)
+            {
+                _localRotation = _localRotation * Quaternion.AngleAxis(angle, axis);
+            }
+            else
+            {
+                rotation = Quaternion.AngleAxis(angle, axis) * rotation;
+            }
         }
 
         public void SetParent(Transform parent)
@@ -167,12 +179,7 @@ namespace UnityEngine
             return _children[index];
         }
 
-        public int GetSiblingIndex()
-        {
-            return Siblings().IndexOf(this);
-        }
-
-        public void SetSiblingIndex(int index)
+        private void SetSiblingIndex(int index)
         {
             var siblings = Siblings();
             siblings.Remove(this);
@@ -202,18 +209,6 @@ namespace UnityEngine
                 }
             }
             return node;
-        }
-
-        public bool IsChildOf(Transform parent)
-        {
-            for (var node = this; node != null; node = node._parent)
-            {
-                if (node == parent)
-                {
-                    return true;
-                }
-            }
-            return false;
         }
 
         public IEnumerator GetEnumerator()

@@ -10,20 +10,17 @@ namespace UnityEngine
 {
     // A view file is JSON: {"components": ["Full.Type.Name", ...], "children": {"name": {...} or "other/view/path"}}.
     // A child whose name is a serialized field's name (less a leading "_" or "m_") is what that field points at;
-    // a string names another view file, loaded as a prefab. Every other empty reference gets a blank child.
+    // a string names another view file, loaded as a prefab. Every other empty reference gets a blank child with the
+    // field's component on it (none for an abstract type); lists and arrays are left empty. Of the engine's own
+    // components only the fields marked [Placeholder] are filled.
     internal static class ViewFiles
     {
         private static readonly Dictionary<string, Type> _types = new Dictionary<string, Type>();
 
-        internal static string PathOf(string path)
-        {
-            return Path.Combine(Resources.Folder, path + ".json");
-        }
-
         internal static GameObject Load(string path)
         {
-            var file = PathOf(path);
-            if (!File.Exists(file))
+            var file = Resources.FindFile(path, ".json");
+            if (file == null)
             {
                 return null;
             }
@@ -79,6 +76,10 @@ namespace UnityEngine
             {
                 foreach (var field in Cloner.SerializedFields(component.GetType()))
                 {
+                    if (field.DeclaringType.Assembly == typeof(ViewFiles).Assembly && !field.IsDefined(typeof(PlaceholderAttribute), false))
+                    {
+                        continue;
+                    }
                     var type = field.FieldType;
                     if (IsReference(type))
                     {
@@ -104,7 +105,7 @@ namespace UnityEngine
                 var targetObject = (GameObject)target;
                 return type == typeof(GameObject) ? targetObject : targetObject?.GetComponent(type) ?? targetObject?.AddQuietly(type);
             }
-            if (type.IsAbstract || chain.Contains(type))
+            if (type.IsAbstract || (chain.Contains(type) && !typeof(Transform).IsAssignableFrom(type)))
             {
                 return null;
             }
