@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Assets.CustomAssets.Scripts.Foundation.Common;
 using Assets.CustomAssets.Scripts.Foundation.Network.Socket;
 using Assets.CustomAssets.Scripts.Model.ClientSync.Gds;
-using Assets.CustomAssets.Scripts.Utils;
 using BattleLogic;
 using Com.Albetro.Cod.Protocol;
 using UnityEngine;

@@ -2,7 +2,6 @@ using Assets.CustomAssets.Scripts.Foundation.ModelView;
 using Com.Albetro.Cod.Protocol;
 using UFramework;
 using UnityEngine;
-using UnityEngine.Assertions;
 
 namespace Assets.CustomAssets.Scripts.ModelView.Ui
 {

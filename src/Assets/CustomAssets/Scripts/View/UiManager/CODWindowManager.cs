@@ -1,12 +1,7 @@
-using Assets.CustomAssets.Scripts.Attribute;
 using Assets.CustomAssets.Scripts.Foundation.Common;
 using Assets.CustomAssets.Scripts.Foundation.UI;
-using Assets.CustomAssets.Scripts.Model.Battle;
 using Assets.CustomAssets.Scripts.Model.ClientSync;
-using Assets.CustomAssets.Scripts.Model.Com.Albetro.Cod.Protocol;
 using Assets.CustomAssets.Scripts.Model.World;
-using Assets.CustomAssets.Scripts.Utils;
-using Assets.CustomAssets.Scripts.View.Animator;
 using Com.Albetro.Cod.Protocol;
 using UnityEngine;
 

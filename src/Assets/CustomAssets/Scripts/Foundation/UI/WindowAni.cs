@@ -1,0 +1,8 @@
+namespace Assets.CustomAssets.Scripts.Foundation.UI
+{
+    public enum WindowAni
+    {
+        DefaultOpen,
+        CloseAniNone
+    }
+}
