@@ -8,7 +8,7 @@ public static class FunUtil
     /// <summary>
     /// Invokes the action when it has listeners.
     /// </summary>
-    public static void SafePostEvent(Action action)
+    public static void SafePostEvent(this Action action)
     {
         if (action != null)
         {
