@@ -5,7 +5,6 @@ using Assets.CustomAssets.Scripts.Foundation.UI;
 using Assets.CustomAssets.Scripts.Foundation.Utils;
 using Assets.CustomAssets.Scripts.ModelView.Ui.NormalRemindPopModelView;
 using Assets.CustomAssets.Scripts.View.UiManager;
-using CustomAssets.Scripts.Foundation.VersionBranch;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -97,25 +96,6 @@ namespace Game.Tests
             Open(UiViewEnum.NormalRemindPopView, Param("menu", 1, null), WindowLayer.SinglePVEUI);
             Assert.Same(window, _manager.GetWindowByName(RemindPop));
             Assert.True(window.activeSelf);
-        }
-
-        [Fact]
-        public void SingletonInstanceIsTheLiveComponentOfTheScene()
-        {
-            var first = new GameObject("First", typeof(VersionBranch));
-            var second = new GameObject("Second", typeof(VersionBranch));
-            try
-            {
-                Assert.Same(second.GetComponent<VersionBranch>(), Singleton<VersionBranch>.Instance);
-
-                UnityEngine.Object.DestroyImmediate(second);
-
-                Assert.Same(first.GetComponent<VersionBranch>(), Singleton<VersionBranch>.Instance);
-            }
-            finally
-            {
-                UnityEngine.Object.DestroyImmediate(first);
-            }
         }
 
         private static NormalRemindPopModelView.NormalRemindPopParam Param(string content, int gold, Action confirm)

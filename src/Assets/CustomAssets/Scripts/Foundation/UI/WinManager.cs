@@ -30,7 +30,7 @@ namespace Assets.CustomAssets.Scripts.Foundation.UI
             InstanceWin = this;
             foreach (WindowLayer layer in Enum.GetValues(typeof(WindowLayer)))
             {
-                var root = new GameObject(layer.ToString(), typeof(RectTransform));
+                var root = new GameObject(layer.ToString());
                 root.transform.SetParent(transform, false);
                 _roots[layer] = root.transform;
                 _windows[layer] = new List<GameObject>();
