@@ -6,7 +6,6 @@ using Assets.CustomAssets.Scripts.Foundation.ModelView;
 using Assets.CustomAssets.Scripts.Model.ClientSync.Gds;
 using Com.Albetro.Cod.Protocol;
 using Google.Protobuf.Collections;
-using MessageInterface;
 using UFramework;
 
 public class HospitalNewModelView : WindowModelViewBase

@@ -23,8 +23,6 @@ using Assets.CustomAssets.Scripts.Model.Skill;
 using Assets.CustomAssets.Scripts.Model.SluggishScene.SluggishSceneService.SsService;
 using CustomAssets.Scripts.Model.Mail;
 using Fabric.Crashlytics;
-using JsonFx.Json;
-using Proto35;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

@@ -15,8 +15,6 @@ using CustomAssets.Scripts.ModelView.Ui.Activity;
 using System.Collections.Generic;
 using System;
 using Com.Albetro.Cod.Protocol;
-using Asgard.Resource;
-using CodProto;
 using Google.Protobuf;
 using Google.Protobuf.Collections;
 using Assets.CustomAssets.Scripts.Foundation.Network.Socket;

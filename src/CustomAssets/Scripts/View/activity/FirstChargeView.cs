@@ -17,7 +17,6 @@ using CustomAssets.Scripts.View.Ui.BackPackView;
 using UFramework;
 using Com.Albetro.Cod.Protocol;
 using Assets.CustomAssets.Scripts.Foundation.Network.Socket;
-using CodProto;
 using Assets.CustomAssets.Scripts.Model.Player;
 using CustomAssets.Scripts.ModelView.Ui.PveHome;
 using Assets.CustomAssets.Scripts.View.UiManager;

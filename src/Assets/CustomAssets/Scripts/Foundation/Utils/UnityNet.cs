@@ -3,7 +3,6 @@ using System.Collections;
 using System.Text;
 using Assets.CustomAssets.Scripts.Foundation.Common;
 using Google.Protobuf;
-using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.Networking;
 using NetworkInterface = System.Net.NetworkInformation.NetworkInterface;

@@ -1,5 +1,4 @@
 using System.Collections;
-using BuildSettings;
 using UnityEngine;
 using UnityEngine.UI;
 using Assets.CustomAssets.Scripts.Foundation.Common;

@@ -13,7 +13,6 @@ using Assets.CustomAssets.Scripts.Model.Player;
 using Assets.CustomAssets.Scripts.Model.Runtime.RuntimeData;
 using Com.Albetro.Cod.Protocol;
 using UnityEngine;
-using ProtoBuf;
 using System.Collections.Generic;
 
 namespace Assets.CustomAssets.Scripts.Model.NetHelper

@@ -1,6 +1,5 @@
 using Assets.CustomAssets.Scripts.Foundation.ModelView;
 using Com.Albetro.Cod.Protocol;
-using MessageInterface;
 using UFramework;
 namespace Assets.CustomAssets.Scripts.ModelView.Ui
 {

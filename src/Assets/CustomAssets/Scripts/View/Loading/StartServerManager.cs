@@ -1,6 +1,5 @@
 using Assets.CustomAssets.Scripts.Foundation.Common;
 using Assets.CustomAssets.Scripts.Foundation.Http;
-using BestHTTP;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Assets.CustomAssets.Scripts.Foundation;

@@ -8,7 +8,6 @@ using Assets.CustomAssets.Scripts.View.Ui.Common;
 using Assets.CustomAssets.Scripts.Foundation.UI;
 using Assets.CustomAssets.Scripts.Model.Player;
 using Assets.CustomAssets.Scripts.Model.ClientSync.Battle;
-using GameDataCore;
 using Assets.CustomAssets.Scripts.Foundation.Utils;
 using Assets.CustomAssets.Scripts.Model.ClientSync.Gds;
 using Assets.CustomAssets.Scripts.View.Components;

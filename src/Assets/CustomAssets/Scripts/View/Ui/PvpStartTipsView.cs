@@ -4,7 +4,6 @@ using Assets.CustomAssets.Scripts.Foundation.UI;
 using Assets.CustomAssets.Scripts.Foundation.Utils;
 using Assets.CustomAssets.Scripts.ModelView.Ui;
 using Assets.CustomAssets.Scripts.View.PvpBattle;
-using UI.Common;
 using UnityEngine;
 
 namespace Assets.CustomAssets.Scripts.View.Ui

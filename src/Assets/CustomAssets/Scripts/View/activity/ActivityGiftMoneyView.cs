@@ -13,7 +13,6 @@ using UnityEngine.UI;
 using System.Collections;
 using System.Text;
 using Com.Albetro.Cod.Protocol;
-using CodProto;
 using UFramework;
 using Assets.CustomAssets.Scripts.ModelView.Ui.Activity;
 using Google.Protobuf.Collections;

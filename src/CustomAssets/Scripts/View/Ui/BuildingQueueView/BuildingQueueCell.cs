@@ -12,7 +12,6 @@ using Assets.CustomAssets.Scripts.Model.Resource;
 using Assets.CustomAssets.Scripts.View.Ui.Common;
 using Assets.CustomAssets.Scripts.View.Ui.Guild;
 using Assets.CustomAssets.Scripts.View.World;
-using HOTFIXFreamWorks;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -21,7 +20,6 @@ using Assets.CustomAssets.Scripts.Model.ClientSync;
 using CustomAssets.Scripts.ModelView.Ui.BuildingQueueView;
 using CustomAssets.Scripts.View.Ui.BuildingQueueView;
 using Google.Protobuf.Collections;
-using GameDataCore;
 
 namespace CustomAssets.Scripts.View.Ui.BuildingQueueView
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Assets.CustomAssets.Scripts.Foundation.ModelView;
 using Assets.CustomAssets.Scripts.Foundation.Common;
 using Assets.CustomAssets.Scripts.Foundation.UI;
-using HOTFIXFreamWorks;
 using UnityEngine;
 using UnityEngine.UI;
 using UFramework;
@@ -11,7 +10,6 @@ using Assets.CustomAssets.Scripts.Foundation.BusinessLogic;
 using Assets.CustomAssets.Scripts.Model.ClientSync.Battle;
 using Assets.CustomAssets.Scripts.Protocol.Model;
 using Assets.CustomAssets.Scripts.Model.ClientSync;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 namespace CustomAssets.Scripts.View.Ui.BuildingQueueView
 {

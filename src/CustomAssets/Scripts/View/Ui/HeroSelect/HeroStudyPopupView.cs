@@ -15,7 +15,6 @@ using Assets.CustomAssets.Scripts.Model.Player;
 using Assets.CustomAssets.Scripts.Model.Protocol;
 using Assets.CustomAssets.Scripts.View.Ui.Common;
 using Assets.CustomAssets.Scripts.View.Ui.HeroSelect;
-using ModelData;
 using UFramework.AssetRef;
 using UnityEngine;
 using UnityEngine.UI;

@@ -20,7 +20,6 @@ using Assets.CustomAssets.Scripts.Model.Log;
 using Assets.CustomAssets.Scripts.Model.Database.Tables;
 using Assets.CustomAssets.Scripts.Model.Monster;
 using Assets.CustomAssets.Scripts.Model.Player;
-using SimpleJSON;
 using Assets.CustomAssets.Scripts.Model;
 
 namespace CustomAssets.Scripts.View.Ui.Mail

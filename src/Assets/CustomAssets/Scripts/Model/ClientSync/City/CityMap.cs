@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Assets._3rd.TiledSharp;
 using Assets.CustomAssets.Scripts.Model.ClientSync.Gds;
 using Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas;
 using Com.Albetro.Cod.Protocol;

@@ -7,7 +7,6 @@ using Assets.CustomAssets.Scripts.Model.ClientSync;
 using Assets.CustomAssets.Scripts.Model.ClientSync.Gds;
 using Assets.CustomAssets.Scripts.Protocol.Model;
 using Assets.CustomAssets.Scripts.View.World;
-using HOTFIXFreamWorks;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

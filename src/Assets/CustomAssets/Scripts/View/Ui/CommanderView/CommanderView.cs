@@ -29,8 +29,6 @@ using Assets.CustomAssets.Scripts.Model.Player;
 using Assets.CustomAssets.Scripts.Model.Tip;
 using Assets.CustomAssets.Scripts.View.UiManager;
 using Com.Albetro.Cod.Protocol;
-using Firebase.Analytics;
-using ICSharpCode.SharpZipLib.Zip;
 using UFramework;
 using UnityEngine;
 using UnityEngine.UI;

@@ -24,7 +24,6 @@ using Assets.CustomAssets.Scripts.View.World;
 using CustomAssets.Scripts.View.Components;
 using Com.Albetro.Cod.Protocol;
 using DG.Tweening;
-using LuaInterface;
 using UnityEngine;
 using UnityEngine.UI;
 

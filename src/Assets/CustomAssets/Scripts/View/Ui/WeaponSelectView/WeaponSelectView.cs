@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Assets.Plugins.Utilities.Common;
 using Assets.CustomAssets.Scripts.Foundation.UI;
 using Assets.CustomAssets.Scripts.Foundation.Utils;
 using Assets.CustomAssets.Scripts.ModelView.Ui.Weapon;
