@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using DG.Tweening;
 using System;
 using Com.Albetro.Cod.Protocol;
 using Assets.CustomAssets.Scripts.Foundation.Constants;

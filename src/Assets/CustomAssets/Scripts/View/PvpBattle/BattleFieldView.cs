@@ -12,7 +12,6 @@ using Assets.CustomAssets.Scripts.View.UiManager;
 using BattleLogic;
 using BattleLogic.Entities;
 using BattleLogic.Model;
-using DG.Tweening;
 using FixedMath;
 using Google.Protobuf.Collections;
 using PathologicalGames;

@@ -1,7 +1,6 @@
 using Assets.CustomAssets.Scripts.View.PvpBattle.Entities;
 using BattleLogic;
 using BattleLogic.StateMachine;
-using DG.Tweening;
 
 namespace Assets.CustomAssets.Scripts.View.PvpBattle.States
 {

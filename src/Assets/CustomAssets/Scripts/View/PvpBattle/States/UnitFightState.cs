@@ -1,6 +1,5 @@
 using Assets.CustomAssets.Scripts.View.PvpBattle.Entities;
 using BattleLogic.StateMachine;
-using DG.Tweening;
 
 namespace Assets.CustomAssets.Scripts.View.PvpBattle.States
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Text;
 using System.Xml.Serialization;
-using DG.Tweening;
 using Assets.CustomAssets.Scripts.Foundation.Common;
 using Assets.CustomAssets.Scripts.Foundation.Manager;
 using Assets.CustomAssets.Scripts.Foundation.ModelView;

@@ -24,7 +24,6 @@ using Assets.CustomAssets.Scripts.Model.Tip;
 using Assets.CustomAssets.Scripts.View.Components;
 using Assets.CustomAssets.Scripts.View.UiManager;
 using CustomAssets.Scripts.View.Components;
-using DG.Tweening;
 using Com.Albetro.Cod.Protocol;
 using UFramework;
 using UFrameworkExtend;

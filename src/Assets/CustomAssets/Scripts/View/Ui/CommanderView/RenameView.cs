@@ -28,7 +28,6 @@ using Assets.CustomAssets.Scripts.View.Components;
 using Assets.CustomAssets.Scripts.View.UiManager;
 using Com.Albetro.Cod.Protocol;
 using CustomAssets.Scripts.View.Components;
-using DG.Tweening;
 using UFramework;
 using UFrameworkExtend;
 using UnityEngine;

@@ -10,7 +10,6 @@ using Assets.CustomAssets.Scripts.View.CameraView;
 using Assets.CustomAssets.Scripts.View.Ui.WeaponSelectView;
 using Assets.CustomAssets.Scripts.View.World;
 using Com.Albetro.Cod.Protocol;
-using DG.Tweening;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
