@@ -14,7 +14,6 @@ using BattleLogic;
 using BattleLogic.Model;
 using BattleLogic.StateMachine;
 using FixedMath;
-using PathologicalGames;
 using UnityEngine;
 using UnityEngine.AI;
 
