@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Text;
 using System.Xml.Serialization;
-using DG.Tweening;
 using Assets.CustomAssets.Scripts.Foundation.Common;
 using Assets.CustomAssets.Scripts.Foundation.Manager;
 using Assets.CustomAssets.Scripts.Foundation.ModelView;
@@ -29,8 +28,6 @@ using Assets.CustomAssets.Scripts.Model.Player;
 using Assets.CustomAssets.Scripts.Model.Tip;
 using Assets.CustomAssets.Scripts.View.UiManager;
 using Com.Albetro.Cod.Protocol;
-using Firebase.Analytics;
-using ICSharpCode.SharpZipLib.Zip;
 using UFramework;
 using UnityEngine;
 using UnityEngine.UI;
