@@ -1,6 +1,6 @@
 // Stand-in for TiledSharp's TmxLayer: a named tile layer, its properties and its tiles row by row.
+using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Xml.Linq;
 
 namespace Assets._3rd.TiledSharp
@@ -11,15 +11,9 @@ namespace Assets._3rd.TiledSharp
         {
             Name = (string)layer.Attribute("name");
             Properties = new PropertyDict(layer.Element("properties"));
-            XElement data = layer.Element("data");
-            if ((string)data.Attribute("encoding") != "csv")
-            {
-                throw new InvalidDataException("Only CSV-encoded tile layers are read.");
-            }
-
             int width = (int)layer.Attribute("width");
             Tiles = new List<TmxLayerTile>();
-            string[] gids = data.Value.Split(new[] { ',', '\n', '\r', ' ', '\t' }, System.StringSplitOptions.RemoveEmptyEntries);
+            string[] gids = layer.Element("data").Value.Split(new[] { ',', '\n', '\r', ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
             for (int i = 0; i < gids.Length; i++)
             {
                 Tiles.Add(new TmxLayerTile(int.Parse(gids[i]), i % width, i / width));
