@@ -125,8 +125,8 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.Manager
         /// <param name="queue">Queue.</param>
         public static void ChangeMarchQueue(PlayerData playerData, QueueInfo queue)
 		{
-			// Only applies to unfinished TrainSoldier-type queues that carry a march. It moves
-			// GoTo to Battle, then Battle to GoBack.
+			// Only applies to unfinished ArmsBuild-type queues that carry a march. It moves
+			// GoOut to Battle, then Battle to GoBack.
 			if(queue.FinishTime > playerData.UpdateTime && queue.Type == QueueType.ArmsBuild && queue.MarchQueue != null)
 			{
 				if(queue.MarchQueue.State == MarchState.GoOut)
