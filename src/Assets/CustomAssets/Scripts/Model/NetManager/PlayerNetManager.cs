@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Assets.CustomAssets.Scripts.Foundation.Common;
-using Assets.CustomAssets.Scripts.Foundation.Network.Network;
 using Assets.CustomAssets.Scripts.Foundation.Network.Socket;
 using Assets.CustomAssets.Scripts.Model.ClientSync;
 using Assets.CustomAssets.Scripts.Model.ClientSync.EventDatas;

@@ -4,23 +4,14 @@ using Com.Albetro.Cod.Protocol;
 using Assets.CustomAssets.Scripts.Foundation.Common;
 using Assets.CustomAssets.Scripts.Foundation.Utils;
 using Assets.CustomAssets.Scripts.Foundation.Network.Socket;
-using Assets.CustomAssets.Scripts.Model.Hero;
 using Assets.CustomAssets.Scripts.Model.NetManager;
-using Assets.CustomAssets.Scripts.Model.Serialization;
 using Assets.CustomAssets.Scripts.Model.Tip;
-using Assets.CustomAssets.Scripts.Model.User;
 using Assets.CustomAssets.Scripts.Model.World;
 using UnityEngine;
 using Assets.CustomAssets.Scripts.Model.ClientSync;
-using Assets.CustomAssets.Scripts.Model.Guild;
 using Assets.CustomAssets.Scripts.Model.Player;
-using Assets.CustomAssets.Scripts.Model.World.Maps;
 using Assets.CustomAssets.Scripts.Model.ClientSync.EventDatas;
 using System.Collections.Generic; 
-using Assets.CustomAssets.Scripts.Model.GuildV2;
-using Assets.CustomAssets.Scripts.Model.Data;
-using Assets.CustomAssets.Scripts.Model.Mail;
-using Assets.CustomAssets.Scripts.Model.Shop;
 
 namespace Assets.CustomAssets.Scripts.Model.NetManager
 {

@@ -7,7 +7,7 @@ using Assets.CustomAssets.Scripts.Model.ClientSync;
 using Assets.CustomAssets.Scripts.Model.NetHelper;
 using Assets.CustomAssets.Scripts.Model.Player;
 using UnityEngine;
-using Com.Albetro.Cod.Protocol.CmdWrapper.Types;
+using static Com.Albetro.Cod.Protocol.CmdWrapper.Types;
 
 
 namespace Assets.CustomAssets.Scripts.Model.Tip
