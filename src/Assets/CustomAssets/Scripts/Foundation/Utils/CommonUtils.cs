@@ -1,4 +1,5 @@
 using System.Globalization;
+using UnityEngine;
 
 namespace Assets.CustomAssets.Scripts.Foundation.Utils
 {
@@ -10,6 +11,14 @@ namespace Assets.CustomAssets.Scripts.Foundation.Utils
         public static string Num_CMD(long num)
         {
             return num.ToString("#,0", CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// An event for the game's own statistics, with one value by key; written to the log.
+        /// </summary>
+        public static void SendLog(string eventName, string key = null, string value = null)
+        {
+            Debug.Log("Log " + eventName + (key == null ? string.Empty : " " + key + "=" + value));
         }
     }
 }
