@@ -23,10 +23,10 @@ namespace Assets.CustomAssets.Scripts.Foundation.Utils
         {
             // Falls back to the local address when Unity reports no external address for the
             // player.
-            string ip = Network.player.externalIP;
+            string ip = UnityEngine.Network.player.externalIP;
             if (ip.Equals("UNASSIGNED_SYSTEM_ADDRESS"))
             {
-                ip = Network.player.ipAddress;
+                ip = UnityEngine.Network.player.ipAddress;
             }
 
             return ip;

@@ -2,7 +2,6 @@ using System;
 using Assets.CustomAssets.Scripts.Foundation.Sound;
 using Assets.CustomAssets.Scripts.Foundation.Utils;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 using Object = UnityEngine.Object;
 
 namespace Assets.CustomAssets.Scripts.View.Audio

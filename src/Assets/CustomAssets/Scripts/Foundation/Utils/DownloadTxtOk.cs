@@ -1,0 +1,4 @@
+namespace Assets.CustomAssets.Scripts.Foundation.Utils
+{
+    public delegate void DownloadTxtOk(string text);
+}
