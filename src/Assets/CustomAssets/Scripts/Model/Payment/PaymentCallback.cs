@@ -1,0 +1,4 @@
+namespace Assets.CustomAssets.Scripts.Model.Payment
+{
+    public delegate void PaymentCallback(PaymentCallbackInfo info);
+}
