@@ -120,7 +120,7 @@ namespace Assets.CustomAssets.Scripts.Model.Account
             ResGetLoginServerInfo info = ResGetLoginServerInfo.Parser.ParseFrom(obj);
             // A failing result code silently stops the login; nothing is saved and no connection
             // is made.
-            if (info.ResultCode != ResultCode.ResultSucc)
+            if (info.ResultCode != ResGetLoginServerInfo.Types.ResultCode.Success)
             {
                 return;
             }

@@ -3,7 +3,6 @@ using Assets.CustomAssets.Scripts.Foundation.Network;
 using Assets.CustomAssets.Scripts.Foundation.Common;
 using Assets.CustomAssets.Scripts.Foundation.NativeCaller;
 using Assets.CustomAssets.Scripts.Foundation.Network.Socket;
-using Assets.CustomAssets.Scripts.Foundation.Notification;
 using Assets.CustomAssets.Scripts.Foundation.PlatformLogin;
 using Assets.CustomAssets.Scripts.Foundation.Utils;
 using Assets.CustomAssets.Scripts.Model.ClientSync;
