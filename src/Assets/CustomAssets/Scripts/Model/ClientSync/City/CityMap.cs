@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using Assets.CustomAssets.Scripts.Model.ClientSync.Gds;
 using Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas;
+using Assets._3rd.TiledSharp;
 using Com.Albetro.Cod.Protocol;
 using UFramework;
 

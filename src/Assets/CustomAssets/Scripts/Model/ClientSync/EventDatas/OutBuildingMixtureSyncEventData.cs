@@ -1,7 +1,7 @@
-using Assets.CustomAssets.Scripts.Model.Event;
 using Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas;
 using Assets.CustomAssets.Scripts.Model.ClientSync.Manager;
 using Assets.CustomAssets.Scripts.Model.ClientSync.Gds;
+using Google.Protobuf;
 using System;
 
 namespace Assets.CustomAssets.Scripts.Model.ClientSync.EventDatas
@@ -22,8 +22,8 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.EventDatas
             if (!base.IsEventValid(playerData))
                 return false;
 
-            Com.Albetro.Cod.Protocol.ErrCode res = BuildingManager.CheckOutBuildingMixture(playerData, NotifyOutBuildingMixture);
-            if (res != Com.Albetro.Cod.Protocol.ErrCode.Ok)
+            Com.Albetro.Cod.Protocol.CmdWrapper.Types.ResultCode res = BuildingManager.CheckOutBuildingMixture(playerData, NotifyOutBuildingMixture);
+            if (res != Com.Albetro.Cod.Protocol.CmdWrapper.Types.ResultCode.Success)
                 return false;
 
             return true;

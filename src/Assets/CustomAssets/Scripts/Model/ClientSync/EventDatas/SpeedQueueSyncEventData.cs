@@ -1,4 +1,3 @@
-using Assets.CustomAssets.Scripts.Model.Event;
 using Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas;
 using Com.Albetro.Cod.Protocol;
 using Google.Protobuf;

@@ -20,7 +20,7 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.Manager {
             int tmpGoldCost = 0;
             // The resource part of the gold cost is discarded here; only the combined total is
             // returned.
-            int totalCost = (int)ResourceManager.ConvetResAndTimeToGold(playerData, armyId, count, SpeedType.TrainSoldier,out tmpResCost,out tmpGoldCost);
+            int totalCost = (int)ResourceManager.ConvetResAndTimeToGold(playerData, armyId, count, (int)SpeedType.TrainSoldier,out tmpResCost,out tmpGoldCost);
             return totalCost;
         }
 
@@ -30,7 +30,7 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.Manager {
             resGold = 0;
             // resGold receives only the resource-to-gold part, so a caller can split the total
             // into resources and training time.
-            int totalCost = (int)ResourceManager.ConvetResAndTimeToGold(playerData, armyId, count, SpeedType.TrainSoldier, out tmpResCost, out resGold);
+            int totalCost = (int)ResourceManager.ConvetResAndTimeToGold(playerData, armyId, count, (int)SpeedType.TrainSoldier, out tmpResCost, out resGold);
             return totalCost;
         }
 

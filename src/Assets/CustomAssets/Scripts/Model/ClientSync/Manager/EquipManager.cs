@@ -5,7 +5,6 @@ using UFramework;
 using Com.Albetro.Cod.Protocol;
 using Assets.CustomAssets.Scripts.Model;
 using Assets.CustomAssets.Scripts.Model.Gds;
-using Assets.CustomAssets.Scripts.Model.Userdata;
 using Assets.CustomAssets.Scripts.Model.ClientSync.Gds;
 using Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas;
 using UnityEngine;

@@ -5,7 +5,6 @@ using UFramework;
 using Assets.CustomAssets.Scripts.Model.Gds;
 using Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas;
 using Assets.CustomAssets.Scripts.Model.ClientSync.Gds;
-using Assets.CustomAssets.Scripts.Model.Userdata;
 using Google.Protobuf.Collections;
 using Assets.CustomAssets.Scripts.Model;
 

@@ -2,7 +2,6 @@ using Assets.CustomAssets.Scripts.Model;
 using Assets.CustomAssets.Scripts.Model.ClientSync.Gds;
 using Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas;
 using Assets.CustomAssets.Scripts.Model.Gds;
-using Assets.CustomAssets.Scripts.Model.Userdata;
 using Com.Albetro.Cod.Protocol;
 using Google.Protobuf.WellKnownTypes;
 using System;
@@ -126,11 +125,11 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.Manager
         /// <param name="queue">Queue.</param>
         public static void ChangeMarchQueue(PlayerData playerData, QueueInfo queue)
 		{
-			// Only applies to unfinished TrainSoldier-type queues that carry a march. It moves
-			// GoTo to Battle, then Battle to GoBack.
-			if(queue.FinishTime > playerData.UpdateTime && queue.Type == ArmyQueue.Types.ArmyQueueType.TrainSoldier && queue.MarchQueue != null)
+			// Only applies to unfinished ArmsBuild-type queues that carry a march. It moves
+			// GoOut to Battle, then Battle to GoBack.
+			if(queue.FinishTime > playerData.UpdateTime && queue.Type == QueueType.ArmsBuild && queue.MarchQueue != null)
 			{
-				if(queue.MarchQueue.State == MarchState.GoTo)
+				if(queue.MarchQueue.State == MarchState.GoOut)
 				{
 					queue.MarchQueue.State = MarchState.Battle;
 					queue.FinishTime = queue.FinishTime + BattleTime * 1000;

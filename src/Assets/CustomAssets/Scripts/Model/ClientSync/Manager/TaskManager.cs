@@ -5,7 +5,6 @@ using Com.Albetro.Cod.Protocol;
 using Google.Protobuf.Collections;
 using Assets.CustomAssets.Scripts.Model;
 using Assets.CustomAssets.Scripts.Model.Gds;
-using Assets.CustomAssets.Scripts.Model.Userdata;
 using Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas;
 using Assets.CustomAssets.Scripts.Model.ClientSync.Gds;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.CustomAssets.Scripts.Model.ClientSync.City.CityMap;
+using static Assets.CustomAssets.Scripts.Model.ClientSync.City.CityMap;
 using Assets.CustomAssets.Scripts.Model.ClientSync.EventDatas;
 using Assets.CustomAssets.Scripts.Model.ClientSync.Gds;
 using Assets.CustomAssets.Scripts.Model.ClientSync.Manager;
@@ -3079,7 +3079,7 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas
             {
                 foreach (ProtoHero hero in HeroData)
                 {
-                    if (hero.HeroState == HeroState.Normal)
+                    if (hero.HeroState == HeroState.Idle)
                     {
                         list.Add(hero);
                     }

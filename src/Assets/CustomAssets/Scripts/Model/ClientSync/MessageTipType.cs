@@ -1,0 +1,12 @@
+namespace Assets.CustomAssets.Scripts.Model.ClientSync
+{
+    /// <summary>
+    /// The layout of a message box.
+    /// </summary>
+    public enum MessageTipType
+    {
+        CommonTips,
+        ItemTips,
+        ItemLikeTips
+    }
+}
