@@ -28,5 +28,14 @@ namespace Assets.CustomAssets.Scripts.Foundation.Res
             yield return null;
             onLoaded(Load<T>(path));
         }
+
+        /// <summary>
+        /// The loaders that ask for the asset to be kept for later loads; Resources keeps every
+        /// loaded asset here, so this is the same load.
+        /// </summary>
+        public static Coroutine LoadAsync<T>(string path, Action<T> onLoaded, bool cache) where T : UnityEngine.Object
+        {
+            return LoadAsync(path, onLoaded);
+        }
     }
 }

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+namespace Assets.CustomAssets.Scripts.Foundation.Common
+{
+    public static class UtilityExtension
+    {
+        /// <summary>
+        /// Puts the object and everything under it on the named layer.
+        /// </summary>
+        public static void ChangeLayersRecursively(this Transform root, string layerName)
+        {
+            root.gameObject.layer = LayerMask.NameToLayer(layerName);
+            foreach (Transform child in root)
+            {
+                child.ChangeLayersRecursively(layerName);
+            }
+        }
+    }
+}
