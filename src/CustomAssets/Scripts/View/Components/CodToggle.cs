@@ -27,8 +27,13 @@ namespace CustomAssets.Scripts.View.Components
             set { Toggle.isOn = value; }
         }
 
+        // A view that puts the Toggle on this toggle's own object leaves the field to be found here.
         protected void Awake()
         {
+            if (Toggle == null)
+            {
+                Toggle = GetComponent<Toggle>();
+            }
             Toggle.onValueChanged.AddListener(OnToggleValueChanged);
         }
 
