@@ -15,5 +15,13 @@ namespace Assets.CustomAssets.Scripts.Foundation.Common
                 child.ChangeLayersRecursively(layerName);
             }
         }
+
+        /// <summary>
+        /// Instantiates the prefab as the last child of the parent.
+        /// </summary>
+        public static T AddChildAsLastSibling<T>(this T prefab, Transform parent) where T : Component
+        {
+            return Utility.AddChildAsLastSibling(prefab, parent);
+        }
     }
 }
