@@ -17,9 +17,15 @@ namespace Assets.CustomAssets.Scripts.Foundation.UI.TableView
 
         public void UpdateTable(TableViewDataSource dataSource, GameObject cellTemplate, int count)
         {
+            foreach (var cell in _usedCells)
+            {
+                cell.gameObject.SetActive(false);
+                _freeCells.Push(cell);
+            }
+            _usedCells.Clear();
             if (_cellTemplate != cellTemplate)
             {
-                // Cells of another template cannot be reused for this one.
+                // Cells of another template cannot show this one's rows.
                 foreach (var cell in _freeCells)
                 {
                     Destroy(cell.gameObject);
@@ -27,12 +33,6 @@ namespace Assets.CustomAssets.Scripts.Foundation.UI.TableView
                 _freeCells.Clear();
                 _cellTemplate = cellTemplate;
             }
-            foreach (var cell in _usedCells)
-            {
-                cell.gameObject.SetActive(false);
-                _freeCells.Push(cell);
-            }
-            _usedCells.Clear();
 
             var offset = 0f;
             for (var idx = 0; idx < count; idx++)
