@@ -22,6 +22,11 @@ namespace UnityEngine
             _parameters[name] = value;
         }
 
+        public int GetInteger(string name)
+        {
+            return _parameters.TryGetValue(name, out var value) && value is int i ? i : 0;
+        }
+
         public void SetFloat(string name, float value)
         {
             _parameters[name] = value;

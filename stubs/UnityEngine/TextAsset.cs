@@ -12,7 +12,7 @@ namespace UnityEngine
         {
         }
 
-        internal TextAsset(byte[] bytes)
+        public TextAsset(byte[] bytes)
         {
             _bytes = bytes;
         }

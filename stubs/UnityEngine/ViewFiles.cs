@@ -9,6 +9,9 @@ using System.Text.Json;
 namespace UnityEngine
 {
     // A view file is JSON: {"components": ["Full.Type.Name", ...], "children": {"name": {...} or "other/view/path"}}.
+    // A component may also be {"type": "Full.Type.Name", "values": {"Field": value}}: the data a scene or prefab holds
+    // for that field; a reference, or a list of them, is given as the path of an object from the file's root.
+    // "active": false makes an object that starts inactive.
     // A child whose name is a serialized field's name (less a leading "_" or "m_") is what that field points at;
     // a string names another view file, loaded as a prefab. Every other empty reference gets a blank child with the
     // field's component on it (none for an abstract type); lists and arrays are left empty. Of the engine's own
@@ -26,18 +29,37 @@ namespace UnityEngine
             }
             using (var json = JsonDocument.Parse(File.ReadAllText(file)))
             {
-                return Build(json.RootElement, Path.GetFileName(path));
+                var values = new List<KeyValuePair<Component, JsonElement>>();
+                var fills = new List<Action>();
+                var root = Build(json.RootElement, Path.GetFileName(path), values, fills);
+                foreach (var pair in values)
+                {
+                    SetValues(root, pair.Key, pair.Value);
+                }
+                fills.ForEach(fill => fill());
+                return root;
             }
         }
 
-        private static GameObject Build(JsonElement view, string name)
+        private static GameObject Build(JsonElement view, string name, List<KeyValuePair<Component, JsonElement>> values, List<Action> fills)
         {
             var go = NewObject(name);
+            if (view.TryGetProperty("active", out var active))
+            {
+                go.SetActiveQuietly(active.GetBoolean());
+            }
             if (view.TryGetProperty("components", out var components))
             {
                 foreach (var component in components.EnumerateArray())
                 {
-                    go.AddQuietly(FindType(component.GetString()));
+                    if (component.ValueKind == JsonValueKind.String)
+                    {
+                        go.AddQuietly(FindType(component.GetString()));
+                    }
+                    else
+                    {
+                        values.Add(new KeyValuePair<Component, JsonElement>(go.AddQuietly(FindType(component.GetProperty("type").GetString())), component.GetProperty("values").Clone()));
+                    }
                 }
             }
             var named = new Dictionary<string, Object>();
@@ -51,14 +73,56 @@ namespace UnityEngine
                     }
                     else
                     {
-                        var built = Build(child.Value, child.Name);
+                        var built = Build(child.Value, child.Name, values, fills);
                         built.transform.SetParent(go.transform, false);
                         named[child.Name] = built;
                     }
                 }
             }
-            Fill(go, named, new HashSet<Type>());
+            fills.Add(() => Fill(go, named, new HashSet<Type>()));
             return go;
+        }
+
+        private static void SetValues(GameObject root, Component component, JsonElement values)
+        {
+            foreach (var value in values.EnumerateObject())
+            {
+                var field = Cloner.SerializedFields(component.GetType()).First(f => f.Name == value.Name);
+                var type = field.FieldType;
+                object result;
+                if (IsReference(type))
+                {
+                    result = Find(root, value.Value.GetString(), type);
+                }
+                else if (IsReference(ElementType(type)))
+                {
+                    var items = value.Value.EnumerateArray().Select(item => Find(root, item.GetString(), ElementType(type))).ToList();
+                    var list = type.IsArray ? (System.Collections.IList)Array.CreateInstance(type.GetElementType(), items.Count) : (System.Collections.IList)Activator.CreateInstance(type);
+                    for (var i = 0; i < items.Count; i++)
+                    {
+                        if (type.IsArray)
+                        {
+                            list[i] = items[i];
+                        }
+                        else
+                        {
+                            list.Add(items[i]);
+                        }
+                    }
+                    result = list;
+                }
+                else
+                {
+                    result = JsonSerializer.Deserialize(value.Value.GetRawText(), type, new JsonSerializerOptions { IncludeFields = true });
+                }
+                field.SetValue(component, result);
+            }
+        }
+
+        private static object Find(GameObject root, string path, Type type)
+        {
+            var target = path == "" ? root.transform : root.transform.Find(path);
+            return type == typeof(GameObject) ? (object)target.gameObject : target.GetComponent(type);
         }
 
         private static GameObject NewObject(string name)

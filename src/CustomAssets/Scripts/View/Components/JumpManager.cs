@@ -3,7 +3,6 @@ using Assets.CustomAssets.Scripts.Foundation.UI;
 using Assets.CustomAssets.Scripts.Foundation.Utils;
 using Assets.CustomAssets.Scripts.Model.Player;
 using Assets.CustomAssets.Scripts.ModelView.Building;
-using Assets.CustomAssets.Scripts.View.CameraView;
 using Assets.CustomAssets.Scripts.View.Ui.Home;
 using Assets.CustomAssets.Scripts.View.Ui.PveHomeNewView;
 using Assets.CustomAssets.Scripts.View.UiManager;

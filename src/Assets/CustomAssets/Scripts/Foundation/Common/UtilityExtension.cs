@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Assets.CustomAssets.Scripts.Foundation.Common
@@ -22,6 +24,33 @@ namespace Assets.CustomAssets.Scripts.Foundation.Common
         public static T AddChildAsLastSibling<T>(this T prefab, Transform parent) where T : Component
         {
             return Utility.AddChildAsLastSibling(prefab, parent);
+        }
+
+        /// <summary>
+        /// Makes the list at least as long as the data, adding each missing component with addChild.
+        /// </summary>
+        public static List<T> AddChild<T, TData>(this List<T> list, List<TData> data, T prefab, Transform parent, Func<T, Transform, T> addChild) where T : Component
+        {
+            while (list.Count < data.Count)
+            {
+                list.Add(addChild(prefab, parent));
+            }
+            return list;
+        }
+
+        /// <summary>
+        /// Shows one component for each datum, processed with it, and hides the ones left over.
+        /// </summary>
+        public static void RefreshComponentList<T, TData>(this List<T> list, List<TData> data, Action<T, TData> process) where T : Component
+        {
+            for (var i = 0; i < list.Count; i++)
+            {
+                list[i].gameObject.SetActive(i < data.Count);
+                if (i < data.Count)
+                {
+                    process(list[i], data[i]);
+                }
+            }
         }
     }
 }

@@ -60,6 +60,9 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync
         public static Action<MarchInfo> OnMyMarchInfoAdd;
         public static Action<Dictionary<long, MarchInfo>> OnMyMarchListUpdate;
         public static Action<MarchInfo> OnUpdateSimulateMarchInfo;
+        public static Action<MarchInfo> OnMyMarchInfoUpdate;
+        public static Action<long> OnMyMarchInfoRemove;
+        public static Action OnMarchQueueDelete;
         public static Action OnQueueInfoChanged;
 
         public static Action<PushResourceType> ResourceUpdate;

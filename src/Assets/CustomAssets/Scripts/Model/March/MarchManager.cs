@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using Assets.CustomAssets.Scripts.Foundation.Common;
+using Assets.CustomAssets.Scripts.Model.ClientSync;
+using Assets.CustomAssets.Scripts.Model.Player;
 using Com.Albetro.Cod.Protocol;
 using UnityEngine;
 using static Com.Albetro.Cod.Protocol.CmdWrapper.Types;
@@ -8,25 +10,36 @@ using static Com.Albetro.Cod.Protocol.CmdWrapper.Types;
 namespace Assets.CustomAssets.Scripts.Model.March
 {
     /// <summary>
-    /// The marches on the world map, the player's own and the others' that the server pushes,
-    /// each moved on every frame until it reaches its target.
+    /// The marches on the world map: the player's own, kept in PlayerData, and the others' that the
+    /// server pushes. Each moves on every frame; the player's own is gone once it is back home.
     /// </summary>
     public class MarchManager : NoObjSingleton<MarchManager>
     {
-        private readonly Dictionary<long, MarchInfo> _marches = new Dictionary<long, MarchInfo>();
+        private readonly Dictionary<long, MarchInfo> _otherMarches = new Dictionary<long, MarchInfo>();
 
         public static void RegisterEvents()
         {
             var client = NoObjSingleton<PomeloClient>.Instance;
-            client.On(CmdType.PushMyMarchInfo, data => Instance.SetMarch(PushMyMarchInfo.Parser.ParseFrom(data).MarchInfo));
-            client.On(CmdType.PushOtherMarchUpdate, data => Instance.SetMarch(PushOtherMarchUpdate.Parser.ParseFrom(data).MarchInfo));
-            client.On(CmdType.PushMyMarchList, data => Instance.SetMarches(PushMyMarchList.Parser.ParseFrom(data).MyMarchList.Values));
-            client.On(CmdType.PushOtherMarchAdd, data => Instance.SetMarches(PushOtherMarchAdd.Parser.ParseFrom(data).OtherMarchList.Values));
+            client.On(CmdType.PushMyMarchInfo, data =>
+            {
+                var march = PushMyMarchInfo.Parser.ParseFrom(data).MarchInfo;
+                PlayerModel.PlayerData.MarchInfoData[march.MarchId] = march;
+                Utility.SafePostEvent(EventHelper.OnMyMarchInfoUpdate, march);
+            });
+            client.On(CmdType.PushMyMarchList, data => PlayerModel.PlayerData.SetMarchInfoData(PushMyMarchList.Parser.ParseFrom(data).MyMarchList));
+            client.On(CmdType.PushOtherMarchUpdate, data => Instance.SetOtherMarch(PushOtherMarchUpdate.Parser.ParseFrom(data).MarchInfo));
+            client.On(CmdType.PushOtherMarchAdd, data =>
+            {
+                foreach (var march in PushOtherMarchAdd.Parser.ParseFrom(data).OtherMarchList.Values)
+                {
+                    Instance.SetOtherMarch(march);
+                }
+            });
             client.On(CmdType.PushOtherMarchDel, data =>
             {
                 foreach (var marchId in PushOtherMarchDel.Parser.ParseFrom(data).MarchId)
                 {
-                    Instance._marches.Remove(marchId);
+                    Instance._otherMarches.Remove(marchId);
                 }
             });
         }
@@ -34,31 +47,40 @@ namespace Assets.CustomAssets.Scripts.Model.March
         public void Update()
         {
             var passed = (long)(Time.deltaTime * 1000);
-            foreach (var march in _marches.Values)
+            foreach (var march in _otherMarches.Values)
             {
                 march.PassTime = System.Math.Min(march.TotalTime, march.PassTime + passed);
+            }
+            var myMarches = PlayerModel.PlayerData.MarchInfoData;
+            if (myMarches == null)
+            {
+                return;
+            }
+            foreach (var march in myMarches.Values.ToList())
+            {
+                march.PassTime = System.Math.Min(march.TotalTime, march.PassTime + passed);
+                if (march.MarchState == MarchState.GoBack && march.PassTime >= march.TotalTime)
+                {
+                    myMarches.Remove(march.MarchId);
+                    Utility.SafePostEvent(EventHelper.OnMyMarchInfoRemove, march.MarchId);
+                    Utility.SafePostEvent(EventHelper.OnMarchQueueDelete);
+                }
             }
         }
 
         /// <summary>
-        /// The march that stands at or heads for the point, or null.
+        /// The march, the player's own first, that stands at or heads for the point, or null.
         /// </summary>
         public MarchInfo GetMarchInfoByPoint(TileCoordinate coord)
         {
-            return _marches.Values.FirstOrDefault(march => coord.Equals(march.To));
+            var myMarches = PlayerModel.PlayerData.MarchInfoData;
+            var marches = myMarches == null ? _otherMarches.Values : myMarches.Values.Concat(_otherMarches.Values);
+            return marches.FirstOrDefault(march => coord.Equals(march.To));
         }
 
-        private void SetMarches(IEnumerable<MarchInfo> marches)
+        private void SetOtherMarch(MarchInfo march)
         {
-            foreach (var march in marches)
-            {
-                SetMarch(march);
-            }
-        }
-
-        private void SetMarch(MarchInfo march)
-        {
-            _marches[march.MarchId] = march;
+            _otherMarches[march.MarchId] = march;
         }
     }
 }

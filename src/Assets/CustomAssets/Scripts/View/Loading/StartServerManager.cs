@@ -1,15 +1,11 @@
 using Assets.CustomAssets.Scripts.Foundation.Common;
-using Assets.CustomAssets.Scripts.Foundation.Http;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Assets.CustomAssets.Scripts.Foundation;
 using Assets.CustomAssets.Scripts.Foundation.NativeCaller;
 using Assets.CustomAssets.Scripts.Model.ClientSync.Gds;
 using Assets.CustomAssets.Scripts.Model.Gds;
-using Assets.CustomAssets.Scripts.Model.Serializable;
-using Assets.CustomAssets.Scripts.View.Common;
 using Assets.CustomAssets.Scripts.View.UiManager;
-using Assets.CustomAssets.Scripts.View.UiManager.JsonDataEnum;
 
 namespace Assets.CustomAssets.Scripts.View.Loading
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Assets.CustomAssets.Scripts.Foundation.Common;
-using Assets.CustomAssets.Scripts.Foundation.Log;
 using Assets.CustomAssets.Scripts.Foundation.Utils;
 using Assets.CustomAssets.Scripts.Model.Account;
 using Assets.CustomAssets.Scripts.ModelView.UiModelView;

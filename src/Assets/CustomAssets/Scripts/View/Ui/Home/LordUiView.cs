@@ -1,11 +1,9 @@
 using CustomAssets.Scripts.Foundation.VersionBranch;
 using Assets.CustomAssets.Scripts.Foundation;
-using Assets.CustomAssets.Scripts.Foundation.BinaryData;
 using Assets.CustomAssets.Scripts.Foundation.Common;
 using Assets.CustomAssets.Scripts.Foundation.ModelView;
 using Assets.CustomAssets.Scripts.Foundation.UI;
 using Assets.CustomAssets.Scripts.Model.Player;
-using Assets.CustomAssets.Scripts.ModelView.BinaryData;
 using Assets.CustomAssets.Scripts.ModelView.Building;
 using Assets.CustomAssets.Scripts.ModelView.Ui.Home;
 using Assets.CustomAssets.Scripts.ModelView.Ui.InnerCity;

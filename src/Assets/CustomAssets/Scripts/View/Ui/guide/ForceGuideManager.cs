@@ -17,7 +17,6 @@ using Assets.CustomAssets.Scripts.Model.Player;
 using Assets.CustomAssets.Scripts.Model.World;
 using Assets.CustomAssets.Scripts.ModelView.Building;
 using Assets.CustomAssets.Scripts.ModelView.Ui.InnerCity;
-using Assets.CustomAssets.Scripts.View.CameraView;
 using Assets.CustomAssets.Scripts.View.UiManager;
 using Assets.CustomAssets.Scripts.View.World;
 using BattleLogic.Model;

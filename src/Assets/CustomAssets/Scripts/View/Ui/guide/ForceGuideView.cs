@@ -6,7 +6,6 @@ using Assets.CustomAssets.Scripts.ModelView.Building;
 using Assets.CustomAssets.Scripts.ModelView.Ui;
 using Assets.CustomAssets.Scripts.ModelView.Ui.InnerCity;
 using Assets.CustomAssets.Scripts.View.Building;
-using Assets.CustomAssets.Scripts.View.CameraView;
 using Assets.CustomAssets.Scripts.View.Ui.WeaponSelectView;
 using Assets.CustomAssets.Scripts.View.World;
 using Com.Albetro.Cod.Protocol;
