@@ -93,7 +93,7 @@ public class BuildingUpgradeFrontBuildingItemModelView : ModelViewBase
             // Looks up the display-name key in the building table by the prerequisite config id,
             // then localizes it through LangUtil.
             var typeId = GdsManager.Instance.GetGds<GdsBuildingBasic>().GetItemById(FrontBuildingCfgId).Name;
-            return Assets.CustomAssets.Scripts.Foundation.Utils.LangUtil.GetString(typeId);
+            return LangUtil.GetString(typeId);
         }
     }
     

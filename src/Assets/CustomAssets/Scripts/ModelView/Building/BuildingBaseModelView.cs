@@ -6,7 +6,6 @@ using Assets.CustomAssets.Scripts.Foundation.ModelView;
 using Assets.CustomAssets.Scripts.Foundation.Utils;
 using Assets.CustomAssets.Scripts.Model.ClientSync;
 using Assets.CustomAssets.Scripts.Model.ClientSync.City;
-using Assets.CustomAssets.Scripts.Model.ClientSync.Event;
 using Assets.CustomAssets.Scripts.Model.ClientSync.Gds;
 using Assets.CustomAssets.Scripts.Model.ClientSync.Manager;
 using Assets.CustomAssets.Scripts.Model.Player;

@@ -258,7 +258,7 @@ namespace CustomAssets.Scripts.View.Ui.BackPackView
 				case SpeedUpSender.Commision:
 					// Each sender reports the cost type in its own form: a ResourceType, a
 					// building or unlock enum, or an isGold flag of 1 or 0.
-					ModelView.CurrentData.CommisionSendMsg((_currentSelectData.ItemId == 13 ? ResourceType.TypeRechargecurrency : ResourceType.TypeItem), _currentSelectData.Id, (int) DragBar.value);
+					ModelView.CurrentData.CommisionSendMsg((_currentSelectData.ItemId == 13 ? ResourceType.Currency : ResourceType.None), _currentSelectData.Id, (int) DragBar.value);
 					break;
 				case SpeedUpSender.Building:
                     var type = NotifyBuildingSpeedup.Types.SpeedupCostType.TypeItem;

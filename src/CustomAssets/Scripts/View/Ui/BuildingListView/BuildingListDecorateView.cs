@@ -4,6 +4,7 @@ using UnityEngine;
 
 namespace CustomAssets.Scripts.View.Ui.BuildingListView
 {
+    using Components = CustomAssets.Scripts.View.Components;
     /// <summary>
     /// Decoration list filtered by category (1-4), by everything (0), or by what the player holds
     /// in storage.

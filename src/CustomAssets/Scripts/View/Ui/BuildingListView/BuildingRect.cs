@@ -6,7 +6,6 @@ using Assets.CustomAssets.Scripts.Foundation.Utils;
 using Assets.CustomAssets.Scripts.Model;
 using Assets.CustomAssets.Scripts.Model.ClientSync.Gds;
 using Assets.CustomAssets.Scripts.Model.ClientSync.Manager;
-using Assets.CustomAssets.Scripts.Model.CODComponent;
 using Assets.CustomAssets.Scripts.Model.Gds;
 using Assets.CustomAssets.Scripts.Model.Player;
 using Com.Albetro.Cod.Protocol;

@@ -5,10 +5,6 @@ using Assets.CustomAssets.Scripts.Foundation.UI;
 using UnityEngine;
 using UnityEngine.UI;
 using UFramework;
-using Assets.CustomAssets.Scripts.Foundation.IO.Event;
-using Assets.CustomAssets.Scripts.Foundation.BusinessLogic;
-using Assets.CustomAssets.Scripts.Model.ClientSync.Battle;
-using Assets.CustomAssets.Scripts.Protocol.Model;
 using Assets.CustomAssets.Scripts.Model.ClientSync;
 
 namespace CustomAssets.Scripts.View.Ui.BuildingQueueView

@@ -7,7 +7,6 @@ using UnityEngine.EventSystems;
 using Assets.CustomAssets.Scripts.View.UiManager;
 using Assets.CustomAssets.Scripts.Model.ClientSync.Gds;
 using Assets.CustomAssets.Scripts.ModelView.Ui.InnerCity;
-using Assets.CustomAssets.Scripts.Utils;
 using Assets.CustomAssets.Scripts.Foundation.Sound;
 using CustomAssets.Scripts.ModelView.Ui.BackPack;
 using CustomAssets.Scripts.View.Ui.InnerCity;
