@@ -67,5 +67,10 @@ namespace UnityEngine
         {
             return HashCode.Combine(r, g, b, a);
         }
+
+        public static Color gray
+        {
+            get { return new Color(0.5f, 0.5f, 0.5f, 1f); }
+        }
     }
 }

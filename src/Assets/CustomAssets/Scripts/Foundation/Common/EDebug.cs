@@ -21,5 +21,17 @@ namespace Assets.CustomAssets.Scripts.Foundation.Common
         {
             Debug.LogError(message);
         }
+
+        public static void Log(object message, bool isError)
+        {
+            if (isError)
+            {
+                LogError(message);
+            }
+            else
+            {
+                Log(message);
+            }
+        }
     }
 }

@@ -92,5 +92,7 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync
         public static Action<int, IMessage> OnHandleChangeActivity;
 
         public static Action<string> SyncErrorEvent;
+
+        public static Action<bool, int> BackPackCheckBoxAction;
     }
 }

@@ -5,7 +5,6 @@ using Assets.CustomAssets.Scripts.Model;
 using Assets.CustomAssets.Scripts.Model.BackPack;
 using Assets.CustomAssets.Scripts.Model.ClientSync;
 using Assets.CustomAssets.Scripts.Model.ClientSync.Gds;
-using Assets.CustomAssets.Scripts.Model.Common;
 using Assets.CustomAssets.Scripts.Model.Gds;
 using Com.Albetro.Cod.Protocol;
 using UFramework;

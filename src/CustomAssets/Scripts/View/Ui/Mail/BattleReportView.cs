@@ -3,7 +3,6 @@ using Assets.CustomAssets.Scripts.Foundation.Common;
 using Assets.CustomAssets.Scripts.Model.ClientSync;
 using Assets.CustomAssets.Scripts.Model.ClientSync.Gds;
 using Assets.CustomAssets.Scripts.Model.Gds;
-using Assets.CustomAssets.Scripts.Model.MapData;
 using Assets.CustomAssets.Scripts.Model.World;
 using Assets.CustomAssets.Scripts.ModelView.Ui.Mail;
 using Assets.CustomAssets.Scripts.View;
@@ -11,14 +10,10 @@ using Assets.CustomAssets.Scripts.View.Ui.Mail;
 using Com.Albetro.Cod.Protocol;
 using UFramework;
 using UnityEngine;
-using UFramework.UI;
 using UnityEngine.UI;
 using Assets.CustomAssets.Scripts.Foundation.ModelView;
 using Assets.CustomAssets.Scripts.View.UiManager;
 using Assets.CustomAssets.Scripts.Foundation.Utils;
-using Assets.CustomAssets.Scripts.Model.Log;
-using Assets.CustomAssets.Scripts.Model.Database.Tables;
-using Assets.CustomAssets.Scripts.Model.Monster;
 using Assets.CustomAssets.Scripts.Model.Player;
 using Assets.CustomAssets.Scripts.Model;
 
@@ -411,7 +406,7 @@ namespace CustomAssets.Scripts.View.Ui.Mail
                 {
                     ReqPvpReplay reqPvpReplay = new ReqPvpReplay();
                     reqPvpReplay.BattleId = this.ModelView.CurrentMailInfo.BattleContent.BattleId;
-                    NoObjSingleton<Assets.CustomAssets.Scripts.Foundation.Network.Socket.PomeloClient>.Instance.Request(CmdWrapper.Types.CmdType.ReqPvpReplay, reqPvpReplay, new System.Action<byte[]>(this.RequestCallback));
+                    NoObjSingleton<Assets.CustomAssets.Scripts.Foundation.Common.PomeloClient>.Instance.Request(CmdWrapper.Types.CmdType.ReqPvpReplay, reqPvpReplay, new System.Action<byte[]>(this.RequestCallback));
                     return;
                 }
                 else

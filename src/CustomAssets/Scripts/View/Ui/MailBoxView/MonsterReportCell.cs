@@ -6,6 +6,7 @@ using Assets.CustomAssets.Scripts.Foundation.UI.TableView;
 using Assets.CustomAssets.Scripts.Foundation.Utils;
 using Assets.CustomAssets.Scripts.Model;
 using Assets.CustomAssets.Scripts.Model.ClientSync;
+using Assets.CustomAssets.Scripts.Model.ClientSync.Gds;
 using Assets.CustomAssets.Scripts.Model.Gds;
 using Assets.CustomAssets.Scripts.Model.World;
 using Assets.CustomAssets.Scripts.View;

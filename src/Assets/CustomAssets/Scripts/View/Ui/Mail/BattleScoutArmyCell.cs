@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Com.Albetro.Cod.Protocol;
 using Assets.CustomAssets.Scripts.Model;
-using Assets.CustomAssets.Scripts.Model.Log;
 using Assets.CustomAssets.Scripts.Model.ClientSync.Gds;
 using Assets.CustomAssets.Scripts.Model.Gds;
 using UFramework;

@@ -3,7 +3,6 @@ using Assets.CustomAssets.Scripts.Foundation.Common;
 using Assets.CustomAssets.Scripts.Foundation.UI;
 using Assets.CustomAssets.Scripts.Foundation.UI.TableView;
 using Assets.CustomAssets.Scripts.Foundation.Utils;
-using Assets.CustomAssets.Scripts.Model.Mail;
 using Assets.CustomAssets.Scripts.Foundation.Network.Socket;
 using Assets.CustomAssets.Scripts.View.UiManager;
 using Com.Albetro.Cod.Protocol;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Assets.CustomAssets.Scripts.Foundation.Common;
-using Assets.CustomAssets.Scripts.Foundation.Event;
-using Assets.CustomAssets.Scripts.Foundation.Model;
 using Assets.CustomAssets.Scripts.Foundation.ModelView;
 using Assets.CustomAssets.Scripts.Foundation.UI;
 using Assets.CustomAssets.Scripts.Foundation.UI.TableView;
@@ -16,7 +14,7 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using Assets.CustomAssets.Scripts.Foundation.Network.Socket;
 using Assets.CustomAssets.Scripts.Model.Tip;
-using Com.Albetro.Cod.Protocol.CmdWrapper.Types;
+using static Com.Albetro.Cod.Protocol.CmdWrapper.Types;
 using CustomAssets.Scripts.Model.Mail;
 using CustomAssets.Scripts.View.Components;
 using CustomAssets.Scripts.View.Ui.MailBoxView;

@@ -4,7 +4,7 @@ using Assets.CustomAssets.Scripts.Foundation.Network.Socket;
 using Assets.CustomAssets.Scripts.Foundation.Utils;
 using Assets.CustomAssets.Scripts.Model.Tip;
 using Com.Albetro.Cod.Protocol;
-using Com.Albetro.Cod.Protocol.CmdWrapper.Types;
+using static Com.Albetro.Cod.Protocol.CmdWrapper.Types;
 using CustomAssets.Scripts.Model.Mail;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,7 +1,6 @@
 using System;
 using Assets.CustomAssets.Scripts.Foundation.Common;
 using Assets.CustomAssets.Scripts.Foundation.Network.Socket;
-using Assets.CustomAssets.Scripts.Foundation.Singleton;
 using Assets.CustomAssets.Scripts.Foundation.UI;
 using Assets.CustomAssets.Scripts.Foundation.Utils;
 using CustomAssets.Scripts.Model.Mail;
