@@ -1,0 +1,118 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Threading;
+using Assets.CustomAssets.Scripts.Foundation.Common;
+using Assets.CustomAssets.Scripts.Foundation.Network.Socket;
+using Assets.CustomAssets.Scripts.Foundation.UI;
+using Assets.CustomAssets.Scripts.Foundation.Utils;
+using Assets.CustomAssets.Scripts.Model.ClientSync.Gds;
+using Assets.CustomAssets.Scripts.Model.Player;
+using Assets.CustomAssets.Scripts.View.UiManager;
+using Com.Albetro.Cod.Protocol;
+using CustomAssets.Scripts.Model.Mail;
+using Google.Protobuf;
+using GameServer;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static Com.Albetro.Cod.Protocol.CmdWrapper.Types;
+
+namespace Game.Tests
+{
+    public class WorldMailTests : WithTables
+    {
+        private const string Cell = "UiRoot/Window/MailListView/TableView/Content/MailListCell 0";
+        private readonly string _prefs = Path.Combine(Path.GetTempPath(), "world-mail-tests-" + Guid.NewGuid());
+        private readonly Server _server = new Server(0, Path.Combine(AppContext.BaseDirectory, "player.json"));
+        private readonly GameObject _uiRoot = new GameObject("UiRoot");
+
+        public WorldMailTests()
+        {
+            PlayerPrefs.Folder = _prefs;
+            LangUtil.GetValueFunc = GdsManager.Instance.GetValueFunc;
+            FileUtil.LoadPathFile("LocalFilePath");
+            _uiRoot.AddComponent<CODWindowManager>();
+            PlayerModel.IsPlayerDataReady = true;
+            PlayerModel.PlayerData.RefreshPlayerInfo(JsonParser.Default.Parse<ResPlayerInfo>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "player.json"))));
+            _server.Start();
+            var connected = false;
+            Action<NetWorkState> onState = state => connected |= state == NetWorkState.Connected;
+            PomeloClient.NetWorkStateChangedEvent += onState;
+            NoObjSingleton<PomeloClient>.Instance.InitClient(IPAddress.Loopback.ToString(), _server.Port);
+            RunUntil(() => connected);
+            PomeloClient.NetWorkStateChangedEvent -= onState;
+        }
+
+        public override void Dispose()
+        {
+            UnityEngine.Object.DestroyImmediate(_uiRoot);
+            NoObjSingleton<PomeloClient>.Instance.Disconnect();
+            _server.Stop();
+            MailManager.ClearAllLocalMails();
+            PlayerLoop.Reset();
+            PlayerModel.IsPlayerDataReady = false;
+            LangUtil.GetValueFunc = null;
+            PlayerPrefs.Folder = null;
+            Directory.Delete(_prefs, true);
+            base.Dispose();
+        }
+
+        [Fact]
+        public void PushedMailIsListedOpenedMarkedAndDeleted()
+        {
+            MailManager.RegisterPushMailInfo();
+            _server.Push(CmdType.PushMailInfo, new PushMailInfo { MailInfo = { BattleMail(7, true) } });
+            Assert.True(RunUntil(() => MailManager.Instance.GetAllMailList().Count == 1));
+
+            CODWindowManager.Instance.Open(UiViewEnum.MailListView);
+            PlayerLoop.RunFrames(3);
+            Assert.Equal("UI_Mail_List_Title_Assault_Win", Find(Cell + "/NameText").GetComponent<Text>().text);
+
+            Click(Cell + "/MarkTog");
+            Assert.True(MailManager.Instance.GetAllMailList()[0].IsMark);
+            Click(Cell + "/MarkTog");
+
+            Click(Cell + "/TouchButton");
+            PlayerLoop.RunFrames(3);
+            var mail = MailManager.Instance.GetAllMailList()[0];
+            Assert.True(mail.IsRead);
+            Assert.False(mail.IsMark);
+            Assert.Equal("Me", Find("UiRoot/Window/BattleReportView/PlayerName1").GetComponent<Text>().text);
+
+            Click("UiRoot/Window/BattleReportView/Operatebar/DeleteButton");
+            PlayerLoop.RunFrames(3);
+            Assert.Empty(MailManager.Instance.GetAllMailList());
+            Assert.Null(Find(Cell));
+        }
+
+        private static ProtoMailInfo BattleMail(long id, bool win)
+        {
+            var report = new FightReport { TileCoordinate = new TileCoordinate { X = 10, Z = 20 } };
+            report.AttPlayer.Add(new FightReport.Types.FightPlayer { Uid = PlayerModel.PlayerData.Id, Name = "Me", IsWin = win });
+            report.DefPlayer.Add(new FightReport.Types.FightPlayer { Uid = PlayerModel.PlayerData.Id + 1, Name = "Foe", IsWin = !win });
+            return new ProtoMailInfo { Id = id, MailType = MailType.BattlePlayer, CreateTime = 1000 * id, Content = report.ToByteString() };
+        }
+
+        private static void Click(string path)
+        {
+            Terminal.Execute("click \"" + path + "\"", Console.Out);
+        }
+
+        private static GameObject Find(string path)
+        {
+            return GameObject.Find(path);
+        }
+
+        // Frames until the condition holds, with a pause for the socket threads between them.
+        private static bool RunUntil(Func<bool> condition)
+        {
+            for (var i = 0; i < 200 && !condition(); i++)
+            {
+                PlayerLoop.RunFrame();
+                Thread.Sleep(10);
+            }
+            return condition();
+        }
+    }
+}
