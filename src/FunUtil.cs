@@ -18,7 +18,7 @@ public static class FunUtil
         }
     }
 
-    public static void SafePostEvent<T>(Action<T> action, T arg)
+    public static void SafePostEvent<T>(this Action<T> action, T arg)
     {
         if (action != null)
         {

@@ -11,7 +11,7 @@ public static class LangUtil
     /// <summary>
     /// The text for the key, with the arguments put in its {0}, {1}, ... places.
     /// </summary>
-    public static string GetString(string key, params object[] args)
+    public static string GetString(this string key, params object[] args)
     {
         var text = GetValueFunc(key);
         return args.Length == 0 ? text : string.Format(text, args);

@@ -1,4 +1,3 @@
-using Assets.CustomAssets.Scripts.AssetsLoader;
 using UnityEngine;
 using UnityEngine.UI;
 

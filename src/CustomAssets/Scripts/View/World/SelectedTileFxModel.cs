@@ -172,7 +172,7 @@ namespace CustomAssets.Scripts.View.World
             TilePointData vpPos = ViewportData.Instance.GetPoint(point);
             // A tile is free when the viewport has no data for it or it is empty, its terrain is
             // plain, and it does not cross a border.
-            bool canMove = (vpPos == null || vpPos.Type == WorldPointType.PointtypeEmpty) && WorldMapOrgData.Instance.IsPlain(point.X, point.Z);
+            bool canMove = (vpPos == null || vpPos.Type == WorldPointType.PointtypeNone) && WorldMapOrgData.Instance.IsPlain(point.X, point.Z);
             if (canMove)
             {
                 canMove = !WorldMapHelper.IsCrossBorder(point);

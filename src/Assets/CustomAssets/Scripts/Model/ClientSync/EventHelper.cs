@@ -94,5 +94,11 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync
         public static Action<string> SyncErrorEvent;
 
         public static Action<bool, int> BackPackCheckBoxAction;
+
+        public static Action<MarchInfo> OnMyMarchInfoUpdate;
+        public static Action<long> OnMyMarchInfoRemove;
+        public static Action<Dictionary<long, MarchInfo>> OnOtherMarchAdd;
+        public static Action<List<long>> OnOtherMarchRemove;
+        public static Action<MarchInfo> OnOtherMarchUpdate;
     }
 }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Assets.CustomAssets.Scripts.Foundation.Common;
+using Assets.CustomAssets.Scripts.Model.ClientSync;
 using Com.Albetro.Cod.Protocol;
 using UnityEngine;
 using static Com.Albetro.Cod.Protocol.CmdWrapper.Types;
@@ -18,16 +19,33 @@ namespace Assets.CustomAssets.Scripts.Model.March
         public static void RegisterEvents()
         {
             var client = NoObjSingleton<PomeloClient>.Instance;
-            client.On(CmdType.PushMyMarchInfo, data => Instance.SetMarch(PushMyMarchInfo.Parser.ParseFrom(data).MarchInfo));
-            client.On(CmdType.PushOtherMarchUpdate, data => Instance.SetMarch(PushOtherMarchUpdate.Parser.ParseFrom(data).MarchInfo));
+            client.On(CmdType.PushMyMarchInfo, data =>
+            {
+                var march = PushMyMarchInfo.Parser.ParseFrom(data).MarchInfo;
+                Instance.SetMarch(march);
+                Utility.SafePostEvent(EventHelper.OnMyMarchInfoUpdate, march);
+            });
+            client.On(CmdType.PushOtherMarchUpdate, data =>
+            {
+                var march = PushOtherMarchUpdate.Parser.ParseFrom(data).MarchInfo;
+                Instance.SetMarch(march);
+                Utility.SafePostEvent(EventHelper.OnOtherMarchUpdate, march);
+            });
             client.On(CmdType.PushMyMarchList, data => Instance.SetMarches(PushMyMarchList.Parser.ParseFrom(data).MyMarchList.Values));
-            client.On(CmdType.PushOtherMarchAdd, data => Instance.SetMarches(PushOtherMarchAdd.Parser.ParseFrom(data).OtherMarchList.Values));
+            client.On(CmdType.PushOtherMarchAdd, data =>
+            {
+                var marches = new Dictionary<long, MarchInfo>(PushOtherMarchAdd.Parser.ParseFrom(data).OtherMarchList);
+                Instance.SetMarches(marches.Values);
+                Utility.SafePostEvent(EventHelper.OnOtherMarchAdd, marches);
+            });
             client.On(CmdType.PushOtherMarchDel, data =>
             {
-                foreach (var marchId in PushOtherMarchDel.Parser.ParseFrom(data).MarchId)
+                var marchIds = PushOtherMarchDel.Parser.ParseFrom(data).MarchId.ToList();
+                foreach (var marchId in marchIds)
                 {
                     Instance._marches.Remove(marchId);
                 }
+                Utility.SafePostEvent(EventHelper.OnOtherMarchRemove, marchIds);
             });
         }
 

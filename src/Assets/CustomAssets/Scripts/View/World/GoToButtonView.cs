@@ -11,7 +11,7 @@ namespace Assets.CustomAssets.Scripts.View.World
     /// </summary>
     public class GoToButtonView : MonoBehaviour
     {
-        public static Action<ClientSync.TilePoint> OnNavigationTo;
+        public static Action<TilePoint> OnNavigationTo;
 
         [SerializeField]
         protected InputField InputX;
@@ -28,7 +28,7 @@ namespace Assets.CustomAssets.Scripts.View.World
             }
             var x = int.Parse(InputX.text);
             var y = int.Parse(InputY.text);
-            Common.Utility.SafePostEvent(OnNavigationTo, new ClientSync.TilePoint(x, y));
+            Common.Utility.SafePostEvent(OnNavigationTo, new TilePoint(x, y));
         }
     }
 }

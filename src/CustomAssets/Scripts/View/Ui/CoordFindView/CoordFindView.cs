@@ -7,7 +7,6 @@ using Assets.CustomAssets.Scripts.Model.ClientSync;
 using Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas;
 using Assets.CustomAssets.Scripts.Model.World;
 using Assets.CustomAssets.Scripts.ModelView.Ui;
-using Assets.CustomAssets.Scripts.Util;
 using Assets.CustomAssets.Scripts.View.World;
 using UnityEngine;
 using UnityEngine.UI;

@@ -5,7 +5,6 @@ using Assets.CustomAssets.Scripts.Foundation.Network.Socket;
 using Assets.CustomAssets.Scripts.Foundation.UI;
 using Assets.CustomAssets.Scripts.Model.ClientSync;
 using Assets.CustomAssets.Scripts.Model.ClientSync.Gds;
-using Assets.CustomAssets.Scripts.Protocol.Model;
 using Assets.CustomAssets.Scripts.View.World;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -17,7 +16,6 @@ using Assets.CustomAssets.Scripts.Foundation.Utils;
 using UFramework;
 using Assets.CustomAssets.Scripts.Model.Gds;
 using Assets.CustomAssets.Scripts.Foundation.Res;
-using Assets.CustomAssets.Scripts.Foundation.Common.EventSystem;
 
 namespace Assets.CustomAssets.Scripts.View.Ui.CollectionCoord
 {

@@ -85,7 +85,7 @@ namespace Assets.CustomAssets.Scripts.View.Ui.MarchSpeedupView
 			if (m_ViewType == MarchViewType.MarchSpeed)
 			{
 				// Speed-up sends the owned item's Id; recall also passes its ItemId.
-				RequestNetManager.SpeedQueue(m_MarchId, QueueType.March, m_Item.Id, 1);
+				RequestNetManager.SpeedQueue(m_MarchId, QueueType.March, m_Item.Id, 1, 0);
 			}
 			else if (m_ViewType == MarchViewType.MarchRecall)
 			{

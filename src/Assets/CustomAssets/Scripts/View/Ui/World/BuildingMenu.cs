@@ -12,7 +12,6 @@ using Assets.CustomAssets.Scripts.Model.Player;
 using Assets.CustomAssets.Scripts.Model.Tip;
 using Assets.CustomAssets.Scripts.Model.World;
 using Assets.CustomAssets.Scripts.ModelView.Ui.World;
-using Assets.CustomAssets.Scripts.View.Cell;
 using Assets.CustomAssets.Scripts.View.UiManager;
 using Assets.CustomAssets.Scripts.View.World;
 using CustomAssets.Scripts.View.Ui.InnerCity;

@@ -18,7 +18,6 @@ using UnityEngine.EventSystems;
 using Assets.CustomAssets.Scripts.View.Ui.Components;
 using Assets.CustomAssets.Scripts.Model.World;
 using Assets.CustomAssets.Scripts.View.World;
-using Assets.CustomAssets.Scripts.Controller.Battle;
 
 namespace Assets.CustomAssets.Scripts.View.Ui.World
 {

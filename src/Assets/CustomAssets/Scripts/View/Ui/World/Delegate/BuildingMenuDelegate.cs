@@ -9,8 +9,6 @@ using Assets.CustomAssets.Scripts.Foundation.UI;
 using Assets.CustomAssets.Scripts.Model.ClientSync;
 using Assets.CustomAssets.Scripts.ModelView.Ui.World;
 using CustomAssets.Scripts.ModelView.Ui;
-using Assets.CustomAssets.Scripts.View.Container;
-using Assets.CustomAssets.Scripts.View.Cell;
 using Assets.CustomAssets.Scripts.View.UiManager;
 using Assets.CustomAssets.Scripts.View.World;
 using CustomAssets.Scripts.View.Ui.InnerCity;
