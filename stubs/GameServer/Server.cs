@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -15,14 +16,15 @@ namespace GameServer
     /// Speaks the client's wire format: each message a CmdWrapper preceded by its length as a
     /// varint. A request (a ReqX or NotifyX with a number other than 0) gets a reply with the same
     /// number: ResX built from the request and the player file where the client reads it, else an
-    /// empty ResX. A notify with number 0 gets nothing. Any other command type is answered with
-    /// UnknownCmdTypeException.
+    /// empty ResX. A notify with number 0 gets no reply. Any other command type is answered with
+    /// UnknownCmdTypeException. The world's requests also get pushes (see WorldPush).
     /// </summary>
     public class Server
     {
         private readonly TcpListener _listener;
         private readonly ResPlayerInfo _player;
         private readonly List<NetworkStream> _clients = new List<NetworkStream>();
+        private readonly Dictionary<long, MarchInfo> _marches = new Dictionary<long, MarchInfo>();
 
         public Server(int port, string playerFile)
         {
@@ -99,6 +101,7 @@ namespace GameServer
                     {
                         Send(stream, Reply(request));
                     }
+                    WorldPush(stream, request);
                 }
             }
             catch (Exception e) when (e is IOException || e is ObjectDisposedException || e is InvalidProtocolBufferException)
@@ -163,6 +166,79 @@ namespace GameServer
                 default:
                     return ByteString.Empty;
             }
+        }
+
+        /// <summary>
+        /// The world's answers come as pushes: the points in a requested viewport, and the march
+        /// that a start or a recall made.
+        /// </summary>
+        private void WorldPush(NetworkStream stream, CmdWrapper request)
+        {
+            switch (request.CmdType)
+            {
+                case CmdType.NotifyViewport:
+                    var viewport = NotifyViewport.Parser.ParseFrom(request.CmdData);
+                    var add = new PushViewportAdd();
+                    add.Point.AddRange(WorldPoints().Where(point =>
+                        Math.Abs(point.Coord.X - viewport.Coord.X) <= viewport.Width / 2 &&
+                        Math.Abs(point.Coord.Z - viewport.Coord.Z) <= viewport.High / 2));
+                    Send(stream, new CmdWrapper { CmdType = CmdType.PushViewportAdd, CmdData = add.ToByteString() });
+                    break;
+                case CmdType.ReqMarchStart:
+                    var start = ReqMarchStart.Parser.ParseFrom(request.CmdData);
+                    var march = new MarchInfo
+                    {
+                        MarchId = start.SimulateMarchId,
+                        SimulateMarchId = start.SimulateMarchId,
+                        From = start.From,
+                        To = start.To,
+                        ActiveId = _player.Data.PlayerId,
+                        ActiveName = _player.Data.NickName,
+                        MarchAction = start.MarchAction,
+                        MarchState = MarchState.GoOut
+                    };
+                    _marches[march.MarchId] = march;
+                    Send(stream, new CmdWrapper { CmdType = CmdType.PushMyMarchInfo, CmdData = new PushMyMarchInfo { MarchInfo = march }.ToByteString() });
+                    break;
+                case CmdType.NotifyRecallWorldMarch:
+                    MarchInfo recalled;
+                    if (_marches.TryGetValue(NotifyRecallWorldMarch.Parser.ParseFrom(request.CmdData).MarchQueueId, out recalled))
+                    {
+                        recalled.MarchState = MarchState.GoBack;
+                        Send(stream, new CmdWrapper { CmdType = CmdType.PushMyMarchInfo, CmdData = new PushMyMarchInfo { MarchInfo = recalled }.ToByteString() });
+                    }
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// The player's city at its coordinate, with a monster camp and a resource field beside it.
+        /// </summary>
+        private IEnumerable<WorldPoint> WorldPoints()
+        {
+            var home = _player.Data.Coord;
+            yield return new WorldPoint
+            {
+                UUID = 1,
+                Coord = home,
+                Type = WorldPointType.PointtypeUser,
+                HostUUID = _player.Data.PlayerId,
+                PlayerMsg = new PlayerMsg { NickName = _player.Data.NickName, CastleLevel = 1 }
+            };
+            yield return new WorldPoint
+            {
+                UUID = 2,
+                Coord = new TileCoordinate { X = home.X + 4, Z = home.Z + 2 },
+                Type = WorldPointType.PointtypeMonster,
+                MonsterMsg = new MonsterMsg { CfgId = 1 }
+            };
+            yield return new WorldPoint
+            {
+                UUID = 3,
+                Coord = new TileCoordinate { X = home.X - 4, Z = home.Z + 2 },
+                Type = WorldPointType.PointtypeResourceSteel,
+                ResourceField = new ResourceFieldMsg { CfgId = 1, RemainNum = 1000 }
+            };
         }
     }
 }

@@ -1,13 +1,18 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Threading;
 using Assets.CustomAssets.Scripts.Foundation.Common;
 using Assets.CustomAssets.Scripts.Foundation.Network.Socket;
 using Assets.CustomAssets.Scripts.Foundation.UI;
 using Assets.CustomAssets.Scripts.Foundation.Utils;
+using Assets.CustomAssets.Scripts.Model.ClientSync;
 using Assets.CustomAssets.Scripts.Model.ClientSync.Gds;
+using Assets.CustomAssets.Scripts.Model.March;
 using Assets.CustomAssets.Scripts.Model.Player;
+using Assets.CustomAssets.Scripts.Model.World;
+using Assets.CustomAssets.Scripts.ModelView.World;
 using Assets.CustomAssets.Scripts.View.UiManager;
 using Com.Albetro.Cod.Protocol;
 using CustomAssets.Scripts.Model.Mail;
@@ -34,6 +39,7 @@ namespace Game.Tests
             FileUtil.LoadPathFile("LocalFilePath");
             _uiRoot.AddComponent<CODWindowManager>();
             PlayerModel.IsPlayerDataReady = true;
+            Utility.SetSeverTime(DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
             PlayerModel.PlayerData.RefreshPlayerInfo(JsonParser.Default.Parse<ResPlayerInfo>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "player.json"))));
             _server.Start();
             var connected = false;
@@ -50,6 +56,7 @@ namespace Game.Tests
             NoObjSingleton<PomeloClient>.Instance.Disconnect();
             _server.Stop();
             MailManager.ClearAllLocalMails();
+            NoObjSingleton<ViewportData>.Instance.Points.Clear();
             PlayerLoop.Reset();
             PlayerModel.IsPlayerDataReady = false;
             LangUtil.GetValueFunc = null;
@@ -84,6 +91,73 @@ namespace Game.Tests
             PlayerLoop.RunFrames(3);
             Assert.Empty(MailManager.Instance.GetAllMailList());
             Assert.Null(Find(Cell));
+        }
+
+        [Fact]
+        public void WorldPointsAroundTheCentreComeFromTheServer()
+        {
+            var modelView = WorldMap();
+            var ready = false;
+            modelView.AreaDataReady += () => ready = true;
+            PlayerLoop.RunFrame();
+
+            modelView.UpdateAreaDataWithCenter(PlayerModel.PlayerData.Coord);
+
+            Assert.True(RunUntil(() => ready));
+            var points = NoObjSingleton<ViewportData>.Instance;
+            var home = PlayerModel.PlayerData.Coord;
+            Assert.Equal(WorldPointType.PointtypeMonster, points.GetPoint(new TilePoint(home.X + 4, home.Z + 2)).Type);
+            Assert.Equal(WorldPointType.PointtypeResourceSteel, points.GetPoint(new TilePoint(home.X - 4, home.Z + 2)).Type);
+            var city = points.GetPoint(home);
+            Assert.Equal(WorldPointType.PointtypeUser, city.Type);
+            // The city's function points around it are made here, not sent.
+            Assert.All(WorldMapHelper.GetNeighbours(home), coord => Assert.Same(city, points.GetPoint(coord).BasePointData));
+        }
+
+        [Fact]
+        public void ScoutMarchReachesTheServerAndIsRecalled()
+        {
+            WorldMap();
+            MarchManager.RegisterEvents();
+            var home = PlayerModel.PlayerData.Coord;
+            var target = new TilePointData
+            {
+                Coord = new TilePoint(home.X, home.Z + 5),
+                Type = WorldPointType.PointtypeUser,
+                HostUUID = PlayerModel.PlayerData.Id + 1,
+                PlayerInfo = new PlayerMsg { NickName = "Neighbour" }
+            };
+            CODWindowManager.Instance.Open(UiViewEnum.DetectView, target, WindowLayer.Popup);
+            PlayerLoop.RunFrames(3);
+            Assert.Equal("Neighbour", Find("UiRoot/Popup/DetectView/UserName").GetComponent<Text>().text);
+
+            Click("UiRoot/Popup/DetectView/DetectBtn");
+
+            Assert.True(RunUntil(() => NoObjSingleton<MarchManager>.Instance.GetMarchInfoByPoint(target.Coord.ToProto()) != null));
+            var march = PlayerModel.PlayerData.MarchInfoData.Values.Single(m => m.To.Equals(target.Coord.ToProto()));
+            Assert.Equal(MarchAction.Scout, march.MarchAction);
+
+            var items = PlayerModel.PlayerData.GetProtoItemByCfgId(1001).Count;
+            CommonViewUtil.MarchQueueRecall(march);
+            PlayerLoop.RunFrames(3);
+            Click("UiRoot/Popup/MarchSpeedupView/ScrollContent/MarchSpeedupCell(Clone)/UseBtn");
+
+            Assert.Equal(MarchState.GoBack, march.MarchState);
+            Assert.True(RunUntil(() => NoObjSingleton<MarchManager>.Instance.GetMarchInfoByPoint(target.Coord.ToProto()).MarchState == MarchState.GoBack));
+            Assert.Equal(items - 1, PlayerModel.PlayerData.GetProtoItemByCfgId(1001).Count);
+        }
+
+        // The world scene's model view, with the ground's origin that it hands to the map helper.
+        private static WorldMapModelView WorldMap()
+        {
+            var map = new GameObject("WorldMap");
+            map.SetActive(false);
+            map.AddComponent<ViewportArea>();
+            var modelView = map.AddComponent<WorldMapModelView>();
+            modelView.OriginTransform = new GameObject("Origin").transform;
+            modelView.OriginTransform.SetParent(map.transform);
+            map.SetActive(true);
+            return modelView;
         }
 
         private static ProtoMailInfo BattleMail(long id, bool win)

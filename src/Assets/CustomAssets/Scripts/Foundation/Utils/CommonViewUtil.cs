@@ -1,5 +1,10 @@
 using Assets.CustomAssets.Scripts.Foundation.Common;
+using Assets.CustomAssets.Scripts.Foundation.UI;
+using Assets.CustomAssets.Scripts.Model.ClientSync;
 using Assets.CustomAssets.Scripts.Model.World;
+using Assets.CustomAssets.Scripts.ModelView.Ui.MarchSpeedupModelView;
+using Assets.CustomAssets.Scripts.View.UiManager;
+using Com.Albetro.Cod.Protocol;
 
 namespace Assets.CustomAssets.Scripts.Foundation.Utils
 {
@@ -17,6 +22,29 @@ namespace Assets.CustomAssets.Scripts.Foundation.Utils
             worldMapData.MoveToPoint = point;
             worldMapData.IsMoveToPoint = true;
             Singleton<SceneLoadManager>.Instance.LoadScene(SceneStateEnum.WorldMapEnter);
+        }
+
+        /// <summary>
+        /// Opens the march items window, whose items call the march back.
+        /// </summary>
+        public static void MarchQueueRecall(MarchInfo march)
+        {
+            OpenMarchItems(march, MarchViewType.MarchRecall);
+        }
+
+        /// <summary>
+        /// Opens the march items window, whose items speed the march up.
+        /// </summary>
+        public static void MarchQueueSpeedUp(MarchInfo march)
+        {
+            OpenMarchItems(march, MarchViewType.MarchSpeed);
+        }
+
+        // A march takes the general speed-up items.
+        private static void OpenMarchItems(MarchInfo march, MarchViewType viewType)
+        {
+            var param = new MarchSpeedParam { ViewType = viewType, Speedtype = SpeedType.Normal, March = march };
+            CODWindowManager.Instance.Open(UiViewEnum.MarchSpeedupView, param, WindowLayer.Popup);
         }
     }
 }

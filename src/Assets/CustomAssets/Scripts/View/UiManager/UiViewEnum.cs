@@ -65,6 +65,7 @@ namespace Assets.CustomAssets.Scripts.View.UiManager
         TaskView,
         WeaponChangeView,
         WeaponSelectView,
-        WorldSearchView
+        WorldSearchView,
+        MarchSpeedupView
     }
 }
