@@ -97,5 +97,9 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync
         public static Action<string> SyncErrorEvent;
 
         public static Action<bool, int> BackPackCheckBoxAction;
+
+        public static Action<Dictionary<long, MarchInfo>> OnOtherMarchAdd;
+        public static Action<List<long>> OnOtherMarchRemove;
+        public static Action<MarchInfo> OnOtherMarchUpdate;
     }
 }

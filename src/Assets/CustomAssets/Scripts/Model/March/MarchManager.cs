@@ -27,20 +27,29 @@ namespace Assets.CustomAssets.Scripts.Model.March
                 Utility.SafePostEvent(EventHelper.OnMyMarchInfoUpdate, march);
             });
             client.On(CmdType.PushMyMarchList, data => PlayerModel.PlayerData.SetMarchInfoData(PushMyMarchList.Parser.ParseFrom(data).MyMarchList));
-            client.On(CmdType.PushOtherMarchUpdate, data => Instance.SetOtherMarch(PushOtherMarchUpdate.Parser.ParseFrom(data).MarchInfo));
+            client.On(CmdType.PushOtherMarchUpdate, data =>
+            {
+                var march = PushOtherMarchUpdate.Parser.ParseFrom(data).MarchInfo;
+                Instance.SetOtherMarch(march);
+                Utility.SafePostEvent(EventHelper.OnOtherMarchUpdate, march);
+            });
             client.On(CmdType.PushOtherMarchAdd, data =>
             {
-                foreach (var march in PushOtherMarchAdd.Parser.ParseFrom(data).OtherMarchList.Values)
+                var marches = new Dictionary<long, MarchInfo>(PushOtherMarchAdd.Parser.ParseFrom(data).OtherMarchList);
+                foreach (var march in marches.Values)
                 {
                     Instance.SetOtherMarch(march);
                 }
+                Utility.SafePostEvent(EventHelper.OnOtherMarchAdd, marches);
             });
             client.On(CmdType.PushOtherMarchDel, data =>
             {
-                foreach (var marchId in PushOtherMarchDel.Parser.ParseFrom(data).MarchId)
+                var marchIds = PushOtherMarchDel.Parser.ParseFrom(data).MarchId.ToList();
+                foreach (var marchId in marchIds)
                 {
                     Instance._otherMarches.Remove(marchId);
                 }
+                Utility.SafePostEvent(EventHelper.OnOtherMarchRemove, marchIds);
             });
         }
 
