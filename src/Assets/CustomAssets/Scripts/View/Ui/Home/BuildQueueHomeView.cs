@@ -10,7 +10,7 @@ using Assets.CustomAssets.Scripts.Foundation.ModelView;
 using Assets.CustomAssets.Scripts.Foundation.UI;
 using Assets.CustomAssets.Scripts.Foundation.Utils;
 using Assets.CustomAssets.Scripts.Model.ClientSync;
-using Assets.CustomAssets.Scripts.Model.ClientSync.City.CityMap;
+using static Assets.CustomAssets.Scripts.Model.ClientSync.City.CityMap;
 using Assets.CustomAssets.Scripts.Model.ClientSync.Gds;
 using Assets.CustomAssets.Scripts.Model.ClientSync.Manager;
 using Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas;
