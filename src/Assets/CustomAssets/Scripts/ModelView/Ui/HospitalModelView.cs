@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Assets.CustomAssets.Scripts.ModelView.InnerCityUi;
 using Assets.CustomAssets.Scripts.Model.Player;
 using Assets.CustomAssets.Scripts.Foundation.ModelView;
 using Assets.CustomAssets.Scripts.Model.ClientSync.Gds;
@@ -8,7 +7,6 @@ using UFramework;
 using Google.Protobuf;
 using Google.Protobuf.Collections;
 
-using Assets.CustomAssets.Scripts.Model.Hero;
 
 namespace Assets.CustomAssets.Scripts.ModelView.Ui {
     /// <summary>
