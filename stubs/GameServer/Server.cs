@@ -99,12 +99,6 @@ namespace GameServer
                     {
                         Send(stream, Reply(request));
                     }
-                    if (request.CmdType == CmdType.ReqLogin)
-                    {
-                        // The client reads the wounded only from this push, not from the login reply.
-                        var hospital = new PushHospital { ArmsInfo = { _player.ArmsInfoHospital }, ArmsQueue = { _player.ArmsQueueHospital } };
-                        Send(stream, new CmdWrapper { CmdType = CmdType.PushHospital, CmdData = hospital.ToByteString() });
-                    }
                 }
             }
             catch (Exception e) when (e is IOException || e is ObjectDisposedException || e is InvalidProtocolBufferException)

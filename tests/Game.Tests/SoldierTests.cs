@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using Assets.CustomAssets.Scripts.Foundation.Common;
 using Assets.CustomAssets.Scripts.Foundation.Network.Socket;
 using Assets.CustomAssets.Scripts.Foundation.UI;
@@ -26,6 +28,7 @@ namespace Game.Tests
 {
     public class SoldierTests : WithTables
     {
+        private const long Barracks = 4;
         private static readonly string PlayerFile = Path.Combine(AppContext.BaseDirectory, "player.json");
         private readonly long _now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
         private readonly GameObject _uiRoot = new GameObject("UiRoot");
@@ -51,13 +54,22 @@ namespace Game.Tests
             UnityEngine.Object.DestroyImmediate(_uiRoot);
             UnityEngine.Object.DestroyImmediate(_boxes);
             NoObjSingleton<PomeloClient>.Instance.Disconnect();
+            if (PlayerModel.IsPlayerDataReady)
+            {
+                // The next test that sets the player finds the resources of the player file and
+                // no wounded.
+                PlayerModel.PlayerData.GetPlayerInfo().Data = PlayerInfo().Data;
+                PlayerModel.PlayerData.MapHospitalSoldier.Clear();
+            }
+            // The hospital building is cached in a static, for every player data.
+            typeof(PlayerData).GetField("_buildHospitalMax", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             PlayerModel.IsPlayerDataReady = false;
             LangUtil.GetValueFunc = null;
             base.Dispose();
         }
 
         [Fact]
-        public void HospitalHealsAllTheWoundedThatThePushFromTheServerBrought()
+        public void HospitalHealsAllTheWoundedThatTheLoginFromTheServerBrought()
         {
             var server = new Server(0, PlayerFile);
             server.Start();
@@ -74,11 +86,12 @@ namespace Game.Tests
                 Assert.Equal("1K/5K", TextOf(window, "ConsumeRect/SteelItem/NumTxt"));
                 Assert.Equal("00:02:50", TextOf(window, "ConsumeRect/TxtConsumeTime"));
 
-                var replies = 0;
-                Action<System.Collections.Generic.Dictionary<int, ArmyInfo>> counted = _ => replies++;
+                // The wounded change once as the client heals and once as the server's reply comes.
+                var changes = 0;
+                Action<Dictionary<int, ArmyInfo>> counted = _ => changes++;
                 EventHelper.InitHospitalListAction += counted;
                 Click(window, "ConsumeRect/BtnTreatNormal");
-                Assert.True(RunUntil(() => replies == 2));
+                Assert.True(RunUntil(() => changes == 2));
                 EventHelper.InitHospitalListAction -= counted;
 
                 Assert.Equal(3500, player.GetAllResourceByResourceType(ResourceType.Can));
@@ -96,28 +109,178 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void SoldierListShowsTheCountOfEachTypeAndACardOpensItsInfo()
+        {
+            Ready();
+            var list = Open(UiViewEnum.SoldierListView);
+            const string Card = "Scroll/content/SoldierTypeBox(Clone)/SolBox/SoldierCard(Clone)";
+            Assert.Equal("100", TextOf(list, Card + "/CountNum"));
+            Assert.Equal("Arms_Name_10101", TextOf(list, Card + "/SoldierName"));
+
+            Click(list, Card + "/InfoBtn");
+            PlayerLoop.RunFrames(5);
+
+            var info = _manager.GetPopupScreen();
+            Assert.Equal("SoldierInfoView", info.name);
+            Assert.Equal("Arms_Name_10101", TextOf(info, "NameTxt"));
+            Assert.Equal("UI_Army_Text_Load5", TextOf(info, "LoadTxt"));
+        }
+
+        [Fact]
+        public void DismissingFromAHospitalRowTakesThatManyWounded()
+        {
+            var player = Ready();
+            var hospital = Open(UiViewEnum.HospitalNewView);
+            const string Row = "WoundedList/RectScrollView/content/SoldierTreatRect(Clone)";
+            for (var i = 0; i < 3; i++)
+            {
+                Click(hospital, Row + "/BtnAddNum");
+            }
+            Assert.Equal("3", TextOf(hospital, Row + "/TxtNumCur"));
+
+            Click(hospital, Row + "/BtnSendAway");
+
+            Assert.Equal(17, player.MapHospitalSoldier[10101].Count);
+            Assert.Equal(100, player.GetArmyInfoByArmsId(10101).Count);
+            Assert.Equal("27/500", TextOf(hospital, "WoundedTxt"));
+        }
+
+        [Fact]
+        public void HealingWithTooFewResourcesSpendsWhatIsHeldAndGoldForTheRest()
+        {
+            var player = Ready();
+            player.CostResource(ResourceType.Can, 4000);
+            var hospital = Open(UiViewEnum.HospitalNewView);
+            Click(hospital, "SelectAllToggle");
+            Assert.Equal("<color=#ff0000>1.5K/1K</color>", TextOf(hospital, "ConsumeRect/CanItem/NumTxt"));
+
+            Click(hospital, "ConsumeRect/BtnTreatNormal");
+
+            // Each type's shortfall is priced against the whole stock: only 10102's 1,100 cans
+            // are 100 short, one gold.
+            Assert.Equal(0, player.GetAllResourceByResourceType(ResourceType.Can));
+            Assert.Equal(4000, player.GetAllResourceByResourceType(ResourceType.Steel));
+            Assert.Equal(999, player.Gold);
+            Assert.Equal(2, player.MapHospitalTreatQue.Count);
+        }
+
+        [Fact]
+        public void HealingWithNothingChosenSendsNothing()
+        {
+            var player = Ready();
+            var hospital = Open(UiViewEnum.HospitalNewView);
+
+            Click(hospital, "ConsumeRect/BtnTreatNormal");
+            Click(hospital, "ConsumeRect/BtnTreatNow");
+
+            Assert.Empty(player.MapHospitalTreatQue);
+            Assert.Equal(20, player.MapHospitalSoldier[10101].Count);
+            Assert.Equal(5000, player.GetAllResourceByResourceType(ResourceType.Can));
+        }
+
+        [Fact]
+        public void TrainingPaysAtOnceAndAddsOneSoldierEachUnitTime()
+        {
+            var player = Ready();
+
+            PlayerNetManager.RequestTrainArmy(10101, 10, Barracks, false);
+
+            ArmyQueue queue = player.GetArmyQueueListFromBuildingUid(Barracks).Single();
+            Assert.Equal(ArmyQueue.Types.ArmyQueueStatus.Training, queue.Status);
+            Assert.Equal(200000, queue.TotalTime);
+            Assert.Equal(4000, player.GetAllResourceByResourceType(ResourceType.Can));
+            Assert.Equal(4500, player.GetAllResourceByResourceType(ResourceType.Steel));
+
+            var start = player.UpdateTime;
+            PlayerState.UpdateState(player, null, start + 45000);
+            Assert.Equal(102, player.GetArmyInfoByArmsId(10101).Count);
+            Assert.Equal(8, queue.LeftCount);
+
+            PlayerState.UpdateState(player, null, start + 200000);
+            Assert.Equal(110, player.GetArmyInfoByArmsId(10101).Count);
+            Assert.Empty(player.GetArmyQueueListFromBuildingUid(Barracks));
+        }
+
+        [Fact]
+        public void ASecondBatchWaitsUnpaidUntilTheFirstEndsAndOnlyAWaitingOneCanBeCanceled()
+        {
+            var player = Ready();
+            PlayerNetManager.RequestTrainArmy(10101, 10, Barracks, false);
+            PlayerNetManager.RequestTrainArmy(10101, 5, Barracks, false);
+            PlayerNetManager.RequestTrainArmy(10101, 5, Barracks, false);
+
+            var queues = player.GetArmyQueueListFromBuildingUid(Barracks);
+            Assert.Equal(2, queues.Count);
+            ArmyQueue training = queues.Single(q => q.Status == ArmyQueue.Types.ArmyQueueStatus.Training);
+            ArmyQueue waiting = queues.Single(q => q.Status == ArmyQueue.Types.ArmyQueueStatus.NormalWaiting);
+            Assert.Equal(4000, player.GetAllResourceByResourceType(ResourceType.Can));
+
+            PlayerNetManager.CancelTrainArmy(training.Id);
+            PlayerNetManager.CancelTrainArmy(waiting.Id);
+            Assert.Same(training, player.GetArmyQueueListFromBuildingUid(Barracks).Single());
+            Assert.Equal(4000, player.GetAllResourceByResourceType(ResourceType.Can));
+
+            PlayerNetManager.RequestTrainArmy(10101, 5, Barracks, false);
+            PlayerState.UpdateState(player, null, player.UpdateTime + 200000);
+            ArmyQueue next = player.GetArmyQueueListFromBuildingUid(Barracks).Single();
+            Assert.Equal(ArmyQueue.Types.ArmyQueueStatus.Training, next.Status);
+            Assert.Equal(110, player.GetArmyInfoByArmsId(10101).Count);
+            Assert.Equal(3500, player.GetAllResourceByResourceType(ResourceType.Can));
+        }
+
+        [Fact]
+        public void TrainingIsRefusedOverTheQueueCapacityWithTooFewResourcesOrWhileLocked()
+        {
+            var player = Ready();
+
+            PlayerNetManager.RequestTrainArmy(10101, 51, Barracks, false);
+            player.CostResource(ResourceType.Can, 4100);
+            PlayerNetManager.RequestTrainArmy(10101, 10, Barracks, false);
+            PlayerNetManager.RequestTrainArmy(10102, 1, Barracks, false);
+
+            Assert.Empty(player.GetArmyQueueListFromBuildingUid(Barracks));
+            Assert.Equal(900, player.GetAllResourceByResourceType(ResourceType.Can));
+        }
+
         private PlayerData Login(Server server)
         {
-            PlayerNetManager.RegisterEvents();
             var client = NoObjSingleton<PomeloClient>.Instance;
-            client.InitClient(IPAddress.Loopback.ToString(), server.Port);
-            ResLogin login = null;
             var connected = false;
             Action<NetWorkState> onState = state => connected = state == NetWorkState.Connected;
             PomeloClient.NetWorkStateChangedEvent += onState;
+            client.InitClient(IPAddress.Loopback.ToString(), server.Port);
             Assert.True(RunUntil(() => connected));
             PomeloClient.NetWorkStateChangedEvent -= onState;
+            ResLogin login = null;
             client.Request(CmdType.ReqLogin, new ReqLogin(), data => login = ResLogin.Parser.ParseFrom(data));
             Assert.True(RunUntil(() => login != null));
+            return Ready(login.PlayerInfo);
+        }
+
+        /// <summary>
+        /// Sets the player model as the login does, from the player file unless given another.
+        /// </summary>
+        private PlayerData Ready(ResPlayerInfo info = null)
+        {
+            info = info ?? PlayerInfo();
             PlayerModel.IsPlayerDataReady = true;
             var player = PlayerModel.PlayerData;
+            // An earlier test's queues go before the clock is set, so that none of them runs.
+            player.SetArmyQueueData(info.ArmsQueue);
+            player.SetHospitalData(new PushHospital());
             PlayerState.UpdateState(player, null, _now);
-            player.SetBuildingData(login.PlayerInfo.BuildingList, true);
-            player.SetArmyData(login.PlayerInfo.ArmsInfo);
-            player.SetArmyQueueData(login.PlayerInfo.ArmsQueue);
-            player.RefreshPlayerInfo(login.PlayerInfo);
-            Assert.True(RunUntil(() => player.MapHospitalSoldier.Count > 0));
+            player.SetBuildingData(info.BuildingList, true);
+            player.SetArmyData(info.ArmsInfo);
+            player.RefreshPlayerInfo(info);
+            // Only the first player info is kept whole; the resources of a later one are not read.
+            player.GetPlayerInfo().Data = info.Data;
             return player;
+        }
+
+        private static ResPlayerInfo PlayerInfo()
+        {
+            return JsonParser.Default.Parse<ResPlayerInfo>(File.ReadAllText(PlayerFile));
         }
 
         private GameObject Open(UiViewEnum view)

@@ -12,7 +12,7 @@ namespace Game.Tests
             var gds = GdsManager.Instance;
 
             Assert.True(gds.LoadGdsFinish);
-            Assert.Equal(1, gds.GetGds<GdsSetting>().GetItemById(1).TrainQueueNum);
+            Assert.Equal(2, gds.GetGds<GdsSetting>().GetItemById(1).TrainQueueNum);
             Assert.Equal(3, gds.GetGds<GdsBuildingBasic>().GetItemById(101).MaxLevel);
             Assert.Equal("41;1000", gds.GetGds<GdsBuildingLevel>().GetItemById(206, 2).Buff);
             Assert.Equal(201, gds.GetGds<GdsArmsData>().GetItemById(10101).HostBuilding);
