@@ -20,6 +20,7 @@ using Assets.CustomAssets.Scripts.Model.Player;
 using Assets.CustomAssets.Scripts.Model.Tip;
 using Assets.CustomAssets.Scripts.ModelView.Building;
 using Assets.CustomAssets.Scripts.ModelView.Ui.Home;
+using Assets.CustomAssets.Scripts.View.CameraView;
 using Assets.CustomAssets.Scripts.View.UiManager;
 using Com.Albetro.Cod.Protocol;
 using UFramework;
