@@ -10,12 +10,12 @@ using static Com.Albetro.Cod.Protocol.CmdWrapper.Types;
 namespace Assets.CustomAssets.Scripts.Model.March
 {
     /// <summary>
-    /// The marches on the world map: the player's own, kept in PlayerData, and the others' that the
-    /// server pushes. Each moves on every frame; the player's own is gone once it is back home.
+    /// The marches on the world map: the player's own, kept in PlayerData, and those that the server
+    /// pushes. Each moves on every frame; the player's own is gone once it is back home.
     /// </summary>
     public class MarchManager : NoObjSingleton<MarchManager>
     {
-        private readonly Dictionary<long, MarchInfo> _otherMarches = new Dictionary<long, MarchInfo>();
+        private readonly Dictionary<long, MarchInfo> _pushedMarches = new Dictionary<long, MarchInfo>();
 
         public static void RegisterEvents()
         {
@@ -23,14 +23,14 @@ namespace Assets.CustomAssets.Scripts.Model.March
             client.On(CmdType.PushMyMarchInfo, data =>
             {
                 var march = PushMyMarchInfo.Parser.ParseFrom(data).MarchInfo;
-                PlayerModel.PlayerData.MarchInfoData[march.MarchId] = march;
+                Instance.SetPushedMarch(march);
                 Utility.SafePostEvent(EventHelper.OnMyMarchInfoUpdate, march);
             });
             client.On(CmdType.PushMyMarchList, data => PlayerModel.PlayerData.SetMarchInfoData(PushMyMarchList.Parser.ParseFrom(data).MyMarchList));
             client.On(CmdType.PushOtherMarchUpdate, data =>
             {
                 var march = PushOtherMarchUpdate.Parser.ParseFrom(data).MarchInfo;
-                Instance.SetOtherMarch(march);
+                Instance.SetPushedMarch(march);
                 Utility.SafePostEvent(EventHelper.OnOtherMarchUpdate, march);
             });
             client.On(CmdType.PushOtherMarchAdd, data =>
@@ -38,7 +38,7 @@ namespace Assets.CustomAssets.Scripts.Model.March
                 var marches = new Dictionary<long, MarchInfo>(PushOtherMarchAdd.Parser.ParseFrom(data).OtherMarchList);
                 foreach (var march in marches.Values)
                 {
-                    Instance.SetOtherMarch(march);
+                    Instance.SetPushedMarch(march);
                 }
                 Utility.SafePostEvent(EventHelper.OnOtherMarchAdd, marches);
             });
@@ -47,7 +47,7 @@ namespace Assets.CustomAssets.Scripts.Model.March
                 var marchIds = PushOtherMarchDel.Parser.ParseFrom(data).MarchId.ToList();
                 foreach (var marchId in marchIds)
                 {
-                    Instance._otherMarches.Remove(marchId);
+                    Instance._pushedMarches.Remove(marchId);
                 }
                 Utility.SafePostEvent(EventHelper.OnOtherMarchRemove, marchIds);
             });
@@ -56,7 +56,7 @@ namespace Assets.CustomAssets.Scripts.Model.March
         public void Update()
         {
             var passed = (long)(Time.deltaTime * 1000);
-            foreach (var march in _otherMarches.Values)
+            foreach (var march in _pushedMarches.Values)
             {
                 march.PassTime = System.Math.Min(march.TotalTime, march.PassTime + passed);
             }
@@ -83,13 +83,13 @@ namespace Assets.CustomAssets.Scripts.Model.March
         public MarchInfo GetMarchInfoByPoint(TileCoordinate coord)
         {
             var myMarches = PlayerModel.PlayerData.MarchInfoData;
-            var marches = myMarches == null ? _otherMarches.Values : myMarches.Values.Concat(_otherMarches.Values);
+            var marches = myMarches == null ? _pushedMarches.Values : myMarches.Values.Concat(_pushedMarches.Values);
             return marches.FirstOrDefault(march => coord.Equals(march.To));
         }
 
-        private void SetOtherMarch(MarchInfo march)
+        private void SetPushedMarch(MarchInfo march)
         {
-            _otherMarches[march.MarchId] = march;
+            _pushedMarches[march.MarchId] = march;
         }
     }
 }
