@@ -1,4 +1,3 @@
-using UFramework.HeroTeam;
 using UnityEngine;
 
 /// <summary>

@@ -32,6 +32,7 @@ namespace BattleLogic.Entities
             Side = side;
             ArmyId = config.ArmyId;
             Data = new ArmyData(config);
+            Formation = new Formation(Data.FormationId);
             _slot = config.Position;
         }
 
@@ -42,6 +43,13 @@ namespace BattleLogic.Entities
         public ArmyFrameState FrameState { get; private set; }
         public TargetInfo TargetInfo { get; set; }
         public StateMachine<ArmyEntity> Fsm { get; private set; }
+
+        /// <summary>
+        /// The troops' formation, by the arms' formation id; the view lays out its units by it.
+        /// </summary>
+        public Formation Formation { get; private set; }
+
+        public IEntityRenderer<ArmyEntity> ImplRenderer { get; set; }
 
         public bool IsDead
         {

@@ -40,7 +40,7 @@ namespace FixedMath
             return value._raw / One;
         }
 
-        public static explicit operator float(Fix32 value)
+        public static implicit operator float(Fix32 value)
         {
             return (float)((double)value._raw / One);
         }

@@ -556,8 +556,7 @@ namespace CustomAssets.Scripts.View.Ui
             else if (tilePointData.Type == WorldPointType.PointtypeResourceCan
                      || tilePointData.Type == WorldPointType.PointtypeResourceOil
                      || tilePointData.Type == WorldPointType.PointtypeResourceSteel
-                     || tilePointData.Type == WorldPointType.PointtypeResourceTombarthite
-                     || tilePointData.Type == WorldPointType.TileTypeCommon)
+                     || tilePointData.Type == WorldPointType.PointtypeResourceTombarthite)
             {
                 type = MarchAction.Collect;
             }
@@ -612,7 +611,7 @@ namespace CustomAssets.Scripts.View.Ui
             // change and disables SAVE.
             _curretSelectFormation = rectInfolist;
             UpdateFormationButton();
-            NoObjSingleton<Assets.CustomAssets.Scripts.Foundation.Network.Socket.PomeloClient>.Instance.Notify(CmdWrapper.Types.CmdType
+            NoObjSingleton<Assets.CustomAssets.Scripts.Foundation.Common.PomeloClient>.Instance.Notify(CmdWrapper.Types.CmdType
                 .NotifyFormationChange, req);
         }
 

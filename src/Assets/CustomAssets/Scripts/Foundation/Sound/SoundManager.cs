@@ -192,7 +192,7 @@ namespace Assets.CustomAssets.Scripts.Foundation.Sound {
         /// <summary>
         /// delayTime is accepted but not read here.
         /// </summary>
-        public static void SetBgmVolume(float bgmvalue, float delayTime) {
+        public static void SetBgmVolume(float bgmvalue, float delayTime = 0f) {
             _volume = bgmvalue;
             if (_bgAudioSource != null) {
                 _bgAudioSource.volume = _volume;

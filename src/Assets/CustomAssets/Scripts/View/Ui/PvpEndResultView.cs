@@ -17,7 +17,6 @@ using Assets.CustomAssets.Scripts.View.Ui.guide;
 using Assets.CustomAssets.Scripts.Model.Player;
 using Assets.CustomAssets.Scripts.View.Ui.Mail;
 using Assets.CustomAssets.Scripts.Foundation.Sound;
-using Assets.CustomAssets.Scripts.Pbe.MessageSender;
 
 namespace Assets.CustomAssets.Scripts.View.Ui
 {

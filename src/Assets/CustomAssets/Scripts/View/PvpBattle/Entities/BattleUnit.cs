@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Assets.CustomAssets.Scripts.Foundation.Common;
-using Assets.CustomAssets.Scripts.Foundation.Fsm;
 using Assets.CustomAssets.Scripts.Foundation.Sound;
 using Assets.CustomAssets.Scripts.Foundation.UI;
 using Assets.CustomAssets.Scripts.Model;

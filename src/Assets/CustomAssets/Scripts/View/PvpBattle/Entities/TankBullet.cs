@@ -1,4 +1,3 @@
-using Assets.CustomAssets.Scripts.Model.BattleUnits.UnitWeapon;
 using DG.Tweening;
 using UnityEngine;
 

@@ -14,9 +14,7 @@ using UnityEngine;
 using BattleLogic.Entities;
 using Assets.CustomAssets.Scripts.Model.Player;
 using Assets.CustomAssets.Scripts.Foundation.Sound;
-using Assets.CustomAssets.Scripts.ModelView.Ui.PveHome;
 using Assets.CustomAssets.Scripts.View.UiManager;
-using Assets.CustomAssets.Scripts.ModelView.Ui.MailList;
 
 namespace Assets.CustomAssets.Scripts.View.Ui.PvpHudView
 {
