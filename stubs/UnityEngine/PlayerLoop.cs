@@ -33,6 +33,12 @@ namespace UnityEngine
                     Messages.Send(behaviour, "Start", null);
                 }
             }
+            // Like Unity, FixedUpdate runs once for each fixed step of game time that the frame has passed.
+            while (Time.fixedTime + Time.fixedDeltaTime <= Time.time)
+            {
+                Time.fixedTime += Time.fixedDeltaTime;
+                Call("FixedUpdate");
+            }
             Call("Update");
             RunInvokes();
             Coroutines.Resume(false);

@@ -25,6 +25,8 @@ namespace UnityEngine
 
         public static int frameCount { get; private set; }
 
+        public static float fixedTime { get; internal set; }
+
         public static float timeSinceLevelLoad
         {
             get { return time - _levelLoadTime; }

@@ -1,0 +1,31 @@
+using Assets.CustomAssets.Scripts.Foundation.UI;
+using Assets.CustomAssets.Scripts.View.PvpBattle;
+using BitBenderGames;
+using PathologicalGames;
+using UnityEngine;
+
+namespace Start
+{
+    /// <summary>
+    /// The root objects of the PvP battle scene: the main camera with its touch input, the battle
+    /// field with its effect pool and army prefab, and the holder of the units' follow UI.
+    /// </summary>
+    public static class ScenePvp
+    {
+        public static void Build(string sceneName)
+        {
+            if (sceneName != "PVPScene")
+            {
+                return;
+            }
+            var camera = new GameObject("Main Camera") { tag = "MainCamera" };
+            camera.AddComponent<Camera>();
+            camera.AddComponent<TouchInputController>();
+            camera.AddComponent<BattleCameraBehavior>();
+            new GameObject("SceneUi").AddComponent<SceneUIManager>();
+            var field = new GameObject("BattleField");
+            field.AddComponent<SpawnPool>();
+            field.AddComponent<BattleFieldView>().ArmyNodePrefab = Resources.Load<GameObject>("Prefabs/PvpBattle/ArmyNode");
+        }
+    }
+}
