@@ -15,6 +15,7 @@ using Assets.CustomAssets.Scripts.View.UiManager;
 using BattleLogic;
 using BattleLogic.Model;
 using Com.Albetro.Cod.Protocol;
+using Google.Protobuf.Collections;
 using Start;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -22,7 +23,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class PvpTests : WithTables
+    public partial class PvpTests : WithTables
     {
         private readonly string _prefs = Path.Combine(Path.GetTempPath(), "pvp-tests-" + Guid.NewGuid());
 
@@ -31,11 +32,20 @@ namespace Game.Tests
             PlayerPrefs.Folder = _prefs;
             PlayerLoop.Paced = false;
             FileUtil.LoadPathFile("LocalFilePath");
+            LangUtil.GetValueFunc = GdsManager.Instance.GetValueFunc;
             PlayerModel.IsPlayerDataReady = true;
-            var info = new ResPlayerInfo { Data = new ProtoPlayerData { PlayerId = 1001, NickName = "Commander", Level = 1, Coord = new TileCoordinate() } };
-            info.Heros.Add(new ProtoHero { TypeId = 101, KeyId = 1, Level = 1, Rank = 1, ArmsId = 10101, ArmsNum = 300 });
-            info.Heros.Add(new ProtoHero { TypeId = 102, KeyId = 2, Level = 1, Rank = 1, ArmsId = 10201, ArmsNum = 200 });
-            PlayerModel.PlayerData.RefreshPlayerInfo(info);
+            var heroes = new RepeatedField<ProtoHero>
+            {
+                new ProtoHero { TypeId = 101, KeyId = 1, Level = 1, Rank = 1, ArmsId = 10101, ArmsNum = 300 },
+                new ProtoHero { TypeId = 102, KeyId = 2, Level = 1, Rank = 1, ArmsId = 10201, ArmsNum = 200 }
+            };
+            PlayerModel.PlayerData.SetHeroData(heroes);
+            new GameObject("UiRoot").AddComponent<CODWindowManager>();
+            var loader = new GameObject("SceneLoadManager");
+            loader.SetActive(false);
+            typeof(SceneLoadManager).GetField("Mask", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(loader.AddComponent<SceneLoadManager>(), new GameObject("Mask"));
+            loader.SetActive(true);
+            SceneManager.SceneBuilder = ScenePvp.Build;
         }
 
         public override void Dispose()
@@ -45,6 +55,7 @@ namespace Game.Tests
             SceneManager.SceneBuilder = null;
             NoObjSingleton<WorldMapData>.Instance.CurrentPvpData = null;
             PlayerModel.IsPlayerDataReady = false;
+            LangUtil.GetValueFunc = null;
             PlayerPrefs.Folder = null;
             if (Directory.Exists(_prefs))
             {
@@ -65,7 +76,7 @@ namespace Game.Tests
             expected.InitWithProtobuf(battle);
             expected.RunStandalone();
             var winner = expected.ResultData.WinerInfo.EntityId;
-            Assert.Equal(expected.BattleState == BattleState.Win ? 1001 : 2, winner);
+            Assert.Equal(expected.BattleState == BattleState.Win ? PlayerModel.PlayerData.Id : PlayerModel.PlayerData.Id + 1, winner);
             var armies = service.BattleManager.AliveTroops.Values.Concat(service.BattleManager.DeadTroops.Values).ToList();
             foreach (var damage in expected.ResultData.WinerInfo.BattleDamage.Concat(expected.ResultData.LoserInfo.BattleDamage))
             {
@@ -101,12 +112,6 @@ namespace Game.Tests
         /// </summary>
         private static BattleService StartBattle(ReqBattleInfo battle)
         {
-            new GameObject("UiRoot").AddComponent<CODWindowManager>();
-            var loader = new GameObject("SceneLoadManager");
-            loader.SetActive(false);
-            typeof(SceneLoadManager).GetField("Mask", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(loader.AddComponent<SceneLoadManager>(), new GameObject("Mask"));
-            loader.SetActive(true);
-            SceneManager.SceneBuilder = ScenePvp.Build;
             NoObjSingleton<WorldMapData>.Instance.CurrentPvpData = battle;
 
             SceneLoadManager.Instance.LoadScene(SceneStateEnum.PvpPlaybackEnter);
@@ -135,7 +140,7 @@ namespace Game.Tests
             {
                 red.PvpArmyConfig.Add(Army(hero.KeyId, hero.TypeId, hero.ArmsId, hero.ArmsNum));
             }
-            var blue = new PvpPlayerConfig { Uid = 2, PlayerName = "Enemy", Level = 1, EntityType = BattleEntityType.Player };
+            var blue = new PvpPlayerConfig { Uid = PlayerModel.PlayerData.Id + 1, PlayerName = "Enemy", Level = 1, EntityType = BattleEntityType.Player };
             blue.PvpArmyConfig.Add(Army(101, 101, 10101, 280));
             blue.PvpArmyConfig.Add(Army(102, 102, 10201, 220));
             battle.ActiveConfig.Add(red);

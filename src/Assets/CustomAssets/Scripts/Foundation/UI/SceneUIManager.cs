@@ -37,5 +37,13 @@ namespace Assets.CustomAssets.Scripts.Foundation.UI
                 _follows.Remove(ui);
             }
         }
+
+        /// <summary>
+        /// Where scene UI that fills the screen goes, beside the follow UIs.
+        /// </summary>
+        public Transform UiRoot()
+        {
+            return transform;
+        }
     }
 }
