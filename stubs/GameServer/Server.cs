@@ -22,12 +22,14 @@ namespace GameServer
     {
         private readonly TcpListener _listener;
         private readonly ResPlayerInfo _player;
+        private readonly string _battleFile;
         private readonly List<NetworkStream> _clients = new List<NetworkStream>();
 
         public Server(int port, string playerFile)
         {
             _listener = new TcpListener(IPAddress.Loopback, port);
             _player = JsonParser.Default.Parse<ResPlayerInfo>(File.ReadAllText(playerFile));
+            _battleFile = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(playerFile)), "battle.json");
         }
 
         public int Port
@@ -160,6 +162,9 @@ namespace GameServer
                     }.ToByteString();
                 case CmdType.ReqPlayerInfo:
                     return _player.ToByteString();
+                case CmdType.ReqPvpReplay:
+                    // The one battle kept beside the player file, whatever id is asked for: the player's heroes against a defender.
+                    return JsonParser.Default.Parse<ReqBattleInfo>(File.ReadAllText(_battleFile)).ToByteString();
                 default:
                     return ByteString.Empty;
             }
