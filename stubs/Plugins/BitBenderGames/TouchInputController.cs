@@ -1,12 +1,23 @@
-// Stand-in for the touch camera plug-in's BitBenderGames.TouchInputController: the input events of a camera.
+// Stand-in for the Mobile Touch Camera asset's input (BitBenderGames.TouchInputController): the terminal has no drags or pinches, so its events never fire.
+using System;
 using UnityEngine;
 
 namespace BitBenderGames
 {
     public class TouchInputController : MonoBehaviour
     {
-        public delegate void InputClickDelegate(Vector3 clickPosition, bool isDoubleClick, bool isLongTap);
+        public event Action<Vector3, bool> OnDragStart;
 
-        public event InputClickDelegate OnInputClick;
+        public event Action<Vector3, Vector3> OnDragStop;
+
+        public event Action<Vector3, Vector3, Vector3> OnDragUpdate;
+
+        public event Action<Vector3, float> OnPinchStart;
+
+        public event Action OnPinchStop;
+
+        public event Action<PinchUpdateData> OnPinchUpdateExtended;
+
+        public event Action<Vector3, bool, bool> OnInputClick;
     }
 }
