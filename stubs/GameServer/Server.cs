@@ -23,6 +23,7 @@ namespace GameServer
     {
         private readonly TcpListener _listener;
         private readonly ResPlayerInfo _player;
+        private readonly string _battleFile;
         private readonly List<NetworkStream> _clients = new List<NetworkStream>();
         private readonly Dictionary<long, MarchInfo> _marches = new Dictionary<long, MarchInfo>();
 
@@ -30,6 +31,7 @@ namespace GameServer
         {
             _listener = new TcpListener(IPAddress.Loopback, port);
             _player = JsonParser.Default.Parse<ResPlayerInfo>(File.ReadAllText(playerFile));
+            _battleFile = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(playerFile)), "battle.json");
         }
 
         public int Port
@@ -163,6 +165,9 @@ namespace GameServer
                     }.ToByteString();
                 case CmdType.ReqPlayerInfo:
                     return _player.ToByteString();
+                case CmdType.ReqPvpReplay:
+                    // The one battle kept beside the player file, whatever id is asked for: the player's heroes against a defender.
+                    return JsonParser.Default.Parse<ReqBattleInfo>(File.ReadAllText(_battleFile)).ToByteString();
                 default:
                     return ByteString.Empty;
             }

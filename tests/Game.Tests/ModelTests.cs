@@ -111,6 +111,8 @@ namespace Game.Tests
             info.Data.Resources.Add(new ResourceMsg { Type = ResourceType.Can, Count = can });
             info.Data.Resources.Add(new ResourceMsg { Type = ResourceType.Steel, Count = 5000 });
             info.BuildingList.Add(new BuildingInfo { BuildingId = 1, TypeId = 101, Level = 1, Position = new TileCoordinate { X = 8, Z = 8 } });
+            // The hospital has the player file's id: PlayerData keeps the first hospital it finds in a static field.
+            info.BuildingList.Add(new BuildingInfo { BuildingId = 2, TypeId = 206, Level = 1, Position = new TileCoordinate { X = 14, Z = 10 } });
             return info;
         }
     }
