@@ -133,7 +133,7 @@ namespace Game.Tests
 
             Click("UiRoot/Popup/DetectView/DetectBtn");
 
-            Assert.True(RunUntil(() => NoObjSingleton<MarchManager>.Instance.GetMarchInfoByPoint(target.Coord.ToProto()) != null));
+            Assert.True(RunUntil(() => NoObjSingleton<MarchManager>.Instance.GetMarchInfoByPoint(target.Coord) != null));
             var march = PlayerModel.PlayerData.MarchInfoData.Values.Single(m => m.To.Equals(target.Coord.ToProto()));
             Assert.Equal(MarchAction.Scout, march.MarchAction);
 
@@ -143,7 +143,7 @@ namespace Game.Tests
             Click("UiRoot/Popup/MarchSpeedupView/ScrollContent/MarchSpeedupCell(Clone)/UseBtn");
 
             Assert.Equal(MarchState.GoBack, march.MarchState);
-            Assert.True(RunUntil(() => NoObjSingleton<MarchManager>.Instance.GetMarchInfoByPoint(target.Coord.ToProto()).MarchState == MarchState.GoBack));
+            Assert.True(RunUntil(() => NoObjSingleton<MarchManager>.Instance.GetMarchInfoByPoint(target.Coord).MarchState == MarchState.GoBack));
             Assert.Equal(items - 1, PlayerModel.PlayerData.GetProtoItemByCfgId(1001).Count);
         }
 

@@ -8,7 +8,7 @@ namespace Assets.CustomAssets.Scripts.Foundation.ModelView
     /// </summary>
     public abstract class Window<T> : ViewBase<T> where T : WindowModelViewBase
     {
-        protected void Close(WindowAni ani = WindowAni.CloseAniNone, Action onClosed = null)
+        public void Close(WindowAni ani = WindowAni.CloseAniNone, Action onClosed = null)
         {
             WinManager.InstanceWin.Close(gameObject, ani);
             if (onClosed != null)

@@ -100,5 +100,8 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync
         public static Action<Dictionary<long, MarchInfo>> OnOtherMarchAdd;
         public static Action<List<long>> OnOtherMarchRemove;
         public static Action<MarchInfo> OnOtherMarchUpdate;
+        public static Action<TilePointData> OnWorldPointClick;
+        public static Action<TilePointData> OnWorldSearchData;
+        public static Action OnMarchQueueDelete;
     }
 }

@@ -29,5 +29,7 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync
         {
             return Type == WorldPointType.PointtypeUser;
         }
+
+        public string GlobalTimerGuid;
     }
 }

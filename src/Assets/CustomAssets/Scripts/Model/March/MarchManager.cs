@@ -61,9 +61,9 @@ namespace Assets.CustomAssets.Scripts.Model.March
         /// <summary>
         /// The march that stands at or heads for the point, or null.
         /// </summary>
-        public MarchInfo GetMarchInfoByPoint(TileCoordinate coord)
+        public MarchInfo GetMarchInfoByPoint(TilePoint coord)
         {
-            return _marches.Values.FirstOrDefault(march => coord.Equals(march.To));
+            return _marches.Values.FirstOrDefault(march => coord.Equals(new TilePoint(march.To)));
         }
 
         private void SetMarches(IEnumerable<MarchInfo> marches)

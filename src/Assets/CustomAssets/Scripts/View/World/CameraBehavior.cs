@@ -246,7 +246,7 @@ namespace Assets.CustomAssets.Scripts.View.World
                 // The viewport is keyed by the tile coordinate under the screen centre, not by the
                 // camera position.
                 var coord = WorldMapHelper.GetCoordByPosition(result);
-                MapView.OnMoveViewport(coord);
+                MapView.OnMoveViewport(coord, false);
                 if (NoObjSingleton<WorldMapData>.Instance.IsMoveCity && !_isOnDragStop)
                 {
                     MapView.UpdateSelectTileFx(result);

@@ -11,6 +11,7 @@ using Assets.CustomAssets.Scripts.Model;
 using Assets.CustomAssets.Scripts.Model.NetHelper;
 using Assets.CustomAssets.Scripts.Model.Player;
 using Assets.CustomAssets.Scripts.Model.ClientSync;
+using PlayerDatas = Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas;
 using Assets.CustomAssets.Scripts.Model.World;
 using Assets.CustomAssets.Scripts.ModelView.Building;
 using Assets.CustomAssets.Scripts.Model.March;
@@ -674,7 +675,7 @@ namespace Assets.CustomAssets.Scripts.View.World
             switch (wp.Type)
             {
                 case WorldPointType.PointtypeUser:
-                    if (wp.CastleFunType == WorldFunBuildType.None)
+                    if (wp.CastleFunType == WorldCastleFunType.None)
                     {
                         building = _objectPool.Spawn(HeadquaterPrefab.transform, _buildingLayerRoot).gameObject;
                         BuildingView bv = building.GetComponent<BuildingView>();

@@ -9,6 +9,7 @@ using Assets.CustomAssets.Scripts.Foundation.UI;
 using Assets.CustomAssets.Scripts.Model.ClientSync;
 using Assets.CustomAssets.Scripts.ModelView.Ui.World;
 using CustomAssets.Scripts.ModelView.Ui;
+using MoveCityModelView = CustomAssets.Scripts.ModelView.Ui.MoveCityModelView;
 using Assets.CustomAssets.Scripts.View.UiManager;
 using Assets.CustomAssets.Scripts.View.World;
 using CustomAssets.Scripts.View.Ui.InnerCity;
