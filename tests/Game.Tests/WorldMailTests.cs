@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Net;
 using System.Threading;
 using Assets.CustomAssets.Scripts.Foundation.Common;
@@ -145,6 +146,70 @@ namespace Game.Tests
             Assert.Equal(MarchState.GoBack, march.MarchState);
             Assert.True(RunUntil(() => NoObjSingleton<MarchManager>.Instance.GetMarchInfoByPoint(target.Coord).MarchState == MarchState.GoBack));
             Assert.Equal(items - 1, PlayerModel.PlayerData.GetProtoItemByCfgId(1001).Count);
+        }
+
+        [Fact]
+        public void DeletingSelectedMailsKeepsTheMarkedOnes()
+        {
+            MailManager.SaveMail(BattleMail(1, true));
+            var marked = BattleMail(2, false);
+            marked.IsMark = true;
+            MailManager.SaveMail(marked);
+            CODWindowManager.Instance.Open(UiViewEnum.MailListView);
+            PlayerLoop.RunFrames(3);
+
+            Click("UiRoot/Window/MailListView/EditButton");
+            Click("UiRoot/Window/MailListView/SelectAllTog");
+            Click("UiRoot/Window/MailListView/DeleteButton");
+
+            Assert.Equal(new long[] { 2 }, MailManager.Instance.GetAllMailList().Select(mail => mail.Id));
+            var content = Find("UiRoot/Window/MailListView/TableView/Content").transform;
+            var shown = Enumerable.Range(0, content.childCount).Select(content.GetChild).Where(cell => cell.gameObject.activeSelf);
+            Assert.Equal("UI_Mail_List_Title_Assault_Defeated", Assert.Single(shown).Find("NameText").GetComponent<Text>().text);
+        }
+
+        [Fact]
+        public void ViewportKeepsOnlyKnownPointsAndMarksDeletedOnes()
+        {
+            var area = WorldMap().ViewportArea;
+            var changed = 0;
+            area.ViewportDataChanged += () => changed++;
+            var add = new PushViewportAdd();
+            add.Point.Add(new WorldPoint { Coord = new TileCoordinate { X = 1, Z = 1 }, Type = WorldPointType.PointtypeMonster });
+            area.AddData(add);
+            var update = new PushViewportUpdate();
+            update.Point.Add(new WorldPoint { Coord = new TileCoordinate { X = 2, Z = 2 }, Type = WorldPointType.PointtypeMonster });
+
+            area.UpdateData(update);
+            var delete = new PushViewportDel();
+            delete.Coord.Add(new TileCoordinate { X = 1, Z = 1 });
+            area.DeleteData(delete);
+            PlayerLoop.RunFrame();
+
+            var points = NoObjSingleton<ViewportData>.Instance;
+            Assert.Null(points.GetPoint(new TilePoint(2, 2)));
+            Assert.True(points.GetPoint(new TilePoint(1, 1)).MarkDel);
+            Assert.True(changed > 0);
+        }
+
+        [Fact]
+        public void GroundTilesWrapAndAgreeBetweenTheGroundDataAndTheTileMap()
+        {
+            var ground = new GameObject("Ground");
+            ground.SetActive(false);
+            var org = ground.AddComponent<WorldMapOrgData>();
+            var tiles = ground.AddComponent<WorldMapTileMapData>();
+            typeof(WorldMapOrgData).GetField("OrgData", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(org, Resources.Load<TextAsset>("data/WorldMapOrg"));
+            typeof(WorldMapTileMapData).GetField("TiledMapData", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(tiles, Resources.Load<TextAsset>("data/WorldMap"));
+            ground.SetActive(true);
+            PlayerLoop.RunFrame();
+
+            Assert.True(org.IsObstacle(75, 80));
+            Assert.Equal("Tile_Barrier", tiles.GetPrefabName(75, 80, "BarrierLayer"));
+            Assert.True(org.IsPlain(-30, 80));
+            Assert.Equal("Tile_Ground", tiles.GetPrefabName(-30, 80, "GroundLayer"));
+            Assert.Equal(string.Empty, tiles.GetPrefabName(-30, 80, "BarrierLayer"));
+            UnityEngine.Object.DestroyImmediate(ground);
         }
 
         // The world scene's model view, with the ground's origin that it hands to the map helper.
