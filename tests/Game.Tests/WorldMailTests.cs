@@ -123,7 +123,7 @@ namespace Game.Tests
             var home = PlayerModel.PlayerData.Coord;
             var target = new TilePointData
             {
-                Coord = new TilePoint(home.X, home.Z + 5),
+                Coord = new TilePoint(home.X, home.Z + 40),
                 Type = WorldPointType.PointtypeUser,
                 HostUUID = PlayerModel.PlayerData.Id + 1,
                 PlayerInfo = new PlayerMsg { NickName = "Neighbour" }
