@@ -80,11 +80,11 @@ namespace Assets.CustomAssets.Scripts.Model.March
         /// <summary>
         /// The march, the player's own first, that stands at or heads for the point, or null.
         /// </summary>
-        public MarchInfo GetMarchInfoByPoint(TileCoordinate coord)
+        public MarchInfo GetMarchInfoByPoint(TilePoint coord)
         {
             var myMarches = PlayerModel.PlayerData.MarchInfoData;
             var marches = myMarches == null ? _pushedMarches.Values : myMarches.Values.Concat(_pushedMarches.Values);
-            return marches.FirstOrDefault(march => coord.Equals(march.To));
+            return marches.FirstOrDefault(march => coord.Equals(new TilePoint(march.To)));
         }
 
         private void SetPushedMarch(MarchInfo march)
