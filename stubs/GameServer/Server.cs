@@ -95,6 +95,7 @@ namespace GameServer
                 while (true)
                 {
                     var request = CmdWrapper.Parser.ParseDelimitedFrom(stream);
+                    Received?.Invoke(request);
                     if (request.CmdNumber != 0)
                     {
                         Send(stream, Reply(request));
@@ -164,5 +165,11 @@ namespace GameServer
                     return ByteString.Empty;
             }
         }
+
+        /// <summary>
+        /// Each message from a client, requests and notifies alike, as it arrives (on the
+        /// client's thread).
+        /// </summary>
+        public event Action<CmdWrapper> Received;
     }
 }

@@ -169,7 +169,7 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.EventDatas
             // of Level + 1.
             BuildingManager.SubAllCost(playerData, building.TypeId, building.Level + 1, NotifyBuildingUpgrade.IsInstantFinish);
             BuildingManager.UpgradeBuilding(playerData, building.BuildingId, building.Level + 1, NotifyBuildingUpgrade.IsInstantFinish);
-            FunUtil.SafePostEvent(EventHelper.BuildingBeginUpgradeAction, building);
+            FunUtil.SafePostEvent(EventHelper.BuildingBeginUpgradeAction, playerData.GetBuildingInfoById(building.BuildingId));
         }
     }
 }
