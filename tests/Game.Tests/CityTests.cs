@@ -8,13 +8,16 @@ using Assets.CustomAssets.Scripts.Foundation.Common;
 using Assets.CustomAssets.Scripts.Foundation.PlatformLogin;
 using Assets.CustomAssets.Scripts.Foundation.Utils;
 using Assets.CustomAssets.Scripts.Model.ClientSync.City;
+using Assets.CustomAssets.Scripts.Model.ClientSync.EventDatas;
 using Assets.CustomAssets.Scripts.Model.ClientSync.Gds;
+using Assets.CustomAssets.Scripts.Model.ClientSync.Manager;
 using Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas;
 using Assets.CustomAssets.Scripts.Model.NetHelper;
 using Assets.CustomAssets.Scripts.Model.NetManager;
 using Assets.CustomAssets.Scripts.Model.Player;
 using Assets.CustomAssets.Scripts.Model.Tip;
 using Assets.CustomAssets.Scripts.ModelView.Building;
+using Assets.CustomAssets.Scripts.View.Building;
 using Assets.CustomAssets.Scripts.View.UiManager;
 using Com.Albetro.Cod.Protocol;
 using CustomAssets.Scripts.Foundation.VersionBranch;
@@ -22,6 +25,7 @@ using CustomAssets.Scripts.ModelView.Ui.BuildingListView;
 using GameServer;
 using Google.Protobuf;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using static Com.Albetro.Cod.Protocol.CmdWrapper.Types;
 
@@ -29,6 +33,7 @@ namespace Game.Tests
 {
     public class CityTests : WithTables
     {
+        private const int OilWell = 302;
         private readonly string _prefs = Path.Combine(Path.GetTempPath(), "city-tests-" + Guid.NewGuid());
         private readonly Server _server = new Server(0, Path.Combine(AppContext.BaseDirectory, "player.json"));
         private readonly ConcurrentQueue<CmdWrapper> _received = new ConcurrentQueue<CmdWrapper>();
@@ -70,8 +75,10 @@ namespace Game.Tests
             }
             UnityEngine.Object.DestroyImmediate(_uiRoot);
             UnityEngine.Object.DestroyImmediate(_boxes);
-            // The player's data lives for the whole session; the next login starts it afresh.
+            // The player's data, and the hospital it keeps for all players, live for the whole
+            // session; the next login starts them afresh.
             typeof(PlayerData).GetField("_playerinfo", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(PlayerModel.PlayerData, null);
+            typeof(PlayerData).GetField("_buildHospitalMax", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             PlayerModel.IsPlayerDataReady = false;
             LangUtil.GetValueFunc = null;
             PlayerLoop.Reset();
@@ -99,6 +106,99 @@ namespace Game.Tests
             Assert.Equal(900000, commandCenter.EndTime - commandCenter.StartTime);
         }
 
+        [Fact]
+        public void NewBuildingIsPlacedBuiltForItsCostAndFinishesAtItsTime()
+        {
+            CityView.CreateBuildingByTypeId(OilWell);
+            var building = CityModelView.TempBuildingBaseModelViewDic.Values.Single();
+            Assert.True(building.Init);
+            Assert.True(building.CanPlace);
+
+            Build(building);
+
+            var notify = Receive<NotifyBuildingBuild>(CmdType.NotifyBuildingBuild);
+            Assert.Equal(OilWell, notify.TypeId);
+            Assert.Equal(building.XCoord, notify.Position.X);
+            Assert.False(building.Init);
+            Assert.Same(building, CityModelView.GetBuildingBaseModelViewByUId(building.Id));
+            Assert.True(building.IsUpgrading);
+            Assert.Equal(4500, PlayerModel.PlayerData.GetAllResourceByResourceType(ResourceType.Can));
+            Assert.Equal(4800, PlayerModel.PlayerData.GetAllResourceByResourceType(ResourceType.Steel));
+
+            PlayerState.UpdateState(PlayerModel.PlayerData, null, building.EndTime - 1000);
+            Assert.Equal(0, building.Level);
+            PlayerState.UpdateState(PlayerModel.PlayerData, null, building.EndTime + 1000);
+            Assert.False(building.IsUpgrading);
+            Assert.Equal(1, building.Level);
+        }
+
+        [Fact]
+        public void UpgradeShortOfResourcesOnlyAsksForGold()
+        {
+            PlayerModel.PlayerData.CostResource(ResourceType.Can, 4000);
+            OpenWindow(UiViewEnum.BuildingDetailView, new BuildingDetailData { Bbmv = CityModelView.GetBuildingBaseModelViewByUId(1), Type = BuildingDetailType.Upgrade });
+
+            Click("UiRoot/Window/BuildingDetailView/UpgradeBox/BuildBtn");
+            _box.ConfirnAction();
+            PlayerLoop.RunFrames(3);
+
+            Assert.Empty(_received.Where(c => c.CmdType == CmdType.NotifyBuildingUpgrade));
+            Assert.False(PlayerModel.PlayerData.GetBuildingInfoById(1).IsUpgrade);
+            Assert.Equal(1000, PlayerModel.PlayerData.GetAllResourceByResourceType(ResourceType.Can));
+        }
+
+        [Fact]
+        public void FullQueueListsTheQueuedBuildingsWithTimeLeftAndRefusesTheUpgrade()
+        {
+            for (var i = 0; i < 2; i++)
+            {
+                CityView.CreateBuildingByTypeId(OilWell);
+                Build(CityModelView.TempBuildingBaseModelViewDic.Values.Single());
+            }
+            Assert.False(BuildingManager.CheckBuildingQueueCountVaild(PlayerModel.PlayerData));
+            OpenWindow(UiViewEnum.BuildingDetailView, new BuildingDetailData { Bbmv = CityModelView.GetBuildingBaseModelViewByUId(1), Type = BuildingDetailType.Upgrade });
+
+            var queue = GameObject.Find("UiRoot/Window/BuildingDetailView/UpgradeBox/BuildingQueueFullParent").GetComponentsInChildren<BuildingQueueFullItemView>();
+            Assert.Equal(2, queue.Length);
+            Assert.Contains("00:01:00", Text(queue[0].gameObject, "BuildingSpeedTimeText"));
+
+            Click("UiRoot/Window/BuildingDetailView/UpgradeBox/BuildBtn");
+            Assert.Equal("Complete current building now?", _box.Contents);
+            Assert.False(PlayerModel.PlayerData.GetBuildingInfoById(1).IsUpgrade);
+        }
+
+        [Fact]
+        public void SpeedUpWithItemsFromTheSpeedUpWindowShortensTheUpgrade()
+        {
+            PlayerNetManager.NotifyBuildingUpgrade(1, false);
+            var commandCenter = CityModelView.GetBuildingBaseModelViewByUId(1);
+            var endTime = commandCenter.EndTime;
+            OpenWindow(UiViewEnum.BuildingDetailView, new BuildingDetailData { Bbmv = commandCenter, Type = BuildingDetailType.Upgrade });
+
+            Click("UiRoot/Window/BuildingDetailView/UpgradeBox/BuildingSpeedUpButton");
+            Assert.True(PlayerLoop.RunUntil(() => CODWindowManager.Instance.CheckOpenWindow(UiViewEnum.ItemSpeedUpView), 10));
+            PlayerLoop.RunFrame();
+            // The window's file cannot hold which tab starts on, so the player picks the building's.
+            Click("UiRoot/Popup/ItemSpeedUpView/BuildTog/Toggle");
+            Click("UiRoot/Popup/ItemSpeedUpView/UseBtn");
+
+            // Three of the 300-second items cover the 900 seconds.
+            var notify = Receive<NotifyBuildingSpeedup>(CmdType.NotifyBuildingSpeedup);
+            Assert.Equal(NotifyBuildingSpeedup.Types.SpeedupCostType.TypeItem, notify.CostType);
+            Assert.Equal(4, notify.ItemId);
+            Assert.Equal(3, notify.Num);
+            Assert.Equal(2, PlayerModel.PlayerData.GetItemNumByCgfId(1004));
+            Assert.InRange(endTime - commandCenter.EndTime, 895000, 900000);
+        }
+
+        // What the new building's menu does on "build". The client names a new building by the
+        // clock's millisecond until the server's push, so the build waits for one not in use.
+        private static void Build(BuildingBaseModelView building)
+        {
+            SpinWait.SpinUntil(() => !PlayerModel.PlayerData.BuildingDic.ContainsKey(DateTime.Now.Millisecond));
+            PlayerNetManager.NotifyBuildingBuild(building.BuildingTypeId, building.XCoord, building.YCoord, building.BuildingDirection, false);
+        }
+
         private void OpenWindow(UiViewEnum window, object data)
         {
             CODWindowManager.Instance.Open(window, data);
@@ -111,6 +211,11 @@ namespace Game.Tests
             var screen = new StringWriter();
             Terminal.Execute("click " + path, screen);
             Assert.Equal(string.Empty, screen.ToString());
+        }
+
+        private static string Text(GameObject root, string child)
+        {
+            return root.transform.Find(child).GetComponent<Text>().text;
         }
 
         private T Receive<T>(CmdType cmdType) where T : IMessage<T>, new()
