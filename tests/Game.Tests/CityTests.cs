@@ -18,6 +18,7 @@ using Assets.CustomAssets.Scripts.Model.Player;
 using Assets.CustomAssets.Scripts.Model.Tip;
 using Assets.CustomAssets.Scripts.ModelView.Building;
 using Assets.CustomAssets.Scripts.View.Building;
+using Assets.CustomAssets.Scripts.View.Ui.InnerCity;
 using Assets.CustomAssets.Scripts.View.UiManager;
 using Com.Albetro.Cod.Protocol;
 using CustomAssets.Scripts.Foundation.VersionBranch;
@@ -189,6 +190,41 @@ namespace Game.Tests
             Assert.Equal(3, notify.Num);
             Assert.Equal(2, PlayerModel.PlayerData.GetItemNumByCgfId(1004));
             Assert.InRange(endTime - commandCenter.EndTime, 895000, 900000);
+        }
+
+        [Fact]
+        public void LockedAreaIsUnlockedFromItsBoardAndShowsItsTimeLeft()
+        {
+            Click("City/area_2/LockPointResponser");
+            PlayerLoop.RunFrame();
+            var board = UnityEngine.Object.FindObjectOfType<InnerCityLockBoard>();
+            Click("SceneUI/" + board.name + "/UnlockBtn");
+
+            var notify = Receive<NotifyUnlockArea>(CmdType.NotifyUnlockArea);
+            Assert.Equal(2, notify.AreaId);
+            Assert.False(notify.IsInstantUnlock);
+            Assert.Equal(4000, PlayerModel.PlayerData.GetAllResourceByResourceType(ResourceType.Can));
+            var area = CityModelView.GetLockAreaModelViewById(2);
+            Assert.True(area.IsUnlocking);
+            Assert.Equal(600000, area.EndTime - area.StartTime);
+            PlayerLoop.RunFrames(2);
+            var progress = UnityEngine.Object.FindObjectOfType<InnerCityWorkList>();
+            Assert.Matches("^00:(10:00|09:5\\d)$", Text(progress.gameObject, "TimeTxt"));
+        }
+
+        [Fact]
+        public void ResourcesAreCollectedFromAResourceBuilding()
+        {
+            var farm = CityModelView.GetBuildingBaseModelViewByUId(3);
+            Assert.True(farm.CanCollectResource);
+
+            // What the building's menu does on "collect".
+            Assert.True(PlayerNetManager.NotifyBuildingRec(farm.Id));
+
+            Assert.Equal(3, Receive<NotifyBuildingResourceRec>(CmdType.NotifyBuildingResourceRec).BuildingId);
+            Assert.Equal(5600, PlayerModel.PlayerData.GetAllResourceByResourceType(ResourceType.Can));
+            Assert.False(farm.CanCollectResource);
+            Assert.False(PlayerNetManager.NotifyBuildingRec(farm.Id));
         }
 
         // What the new building's menu does on "build". The client names a new building by the
