@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Threading;
 using Assets.CustomAssets.Scripts.Foundation.Common;
 using Assets.CustomAssets.Scripts.Foundation.PlatformLogin;
+using Assets.CustomAssets.Scripts.Foundation.UI;
 using Assets.CustomAssets.Scripts.Foundation.Utils;
 using Assets.CustomAssets.Scripts.Model.ClientSync.City;
 using Assets.CustomAssets.Scripts.Model.ClientSync.EventDatas;
@@ -23,6 +24,7 @@ using Assets.CustomAssets.Scripts.View.UiManager;
 using Com.Albetro.Cod.Protocol;
 using CustomAssets.Scripts.Foundation.VersionBranch;
 using CustomAssets.Scripts.ModelView.Ui.BuildingListView;
+using CustomAssets.Scripts.View.Ui.BuildingListView;
 using GameServer;
 using Google.Protobuf;
 using UnityEngine;
@@ -225,6 +227,23 @@ namespace Game.Tests
             Assert.Equal(5600, PlayerModel.PlayerData.GetAllResourceByResourceType(ResourceType.Can));
             Assert.False(farm.CanCollectResource);
             Assert.False(PlayerNetManager.NotifyBuildingRec(farm.Id));
+        }
+
+        [Fact]
+        public void OutbuildingIsSetIntoABuildingsSlotFromTheList()
+        {
+            var commandCenter = CityModelView.GetBuildingBaseModelViewByUId(1);
+            Utility.UtilityStartCoroutine(CODWindowManager.Instance.OpenWindow("SubBuildingListView", new SubBuildingData { BaseModelView = commandCenter, Index = 1 }, WindowLayer.Window, WindowAni.DefaultOpen));
+            PlayerLoop.RunFrames(3);
+            var row = UnityEngine.Object.FindObjectOfType<SubBuildRect>();
+
+            Click("UiRoot/Window/SubBuildingListView/Scroll/content/" + row.name + "/Btn");
+
+            var notify = Receive<NotifyOutBuildingInset>(CmdType.NotifyOutBuildingInset);
+            Assert.Equal(1, notify.BuildingId);
+            Assert.Equal(1, notify.IndexId);
+            Assert.Equal(1, notify.OutBuildingUid);
+            Assert.Equal(501, commandCenter.OutBuildingDic[1]);
         }
 
         // What the new building's menu does on "build". The client names a new building by the

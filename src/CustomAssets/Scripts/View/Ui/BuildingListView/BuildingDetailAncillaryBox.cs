@@ -7,7 +7,7 @@ namespace CustomAssets.Scripts.View.Ui.BuildingListView
 {
     /// <summary>
     /// The outbuildings tab of the building detail window: one slot a configured outbuilding
-    /// place, locked below the level that opens it, else showing what is set there.
+    /// place, locked below the level that opens it, else showing the outbuilding set there.
     /// </summary>
     public class BuildingDetailAncillaryBox : MonoBehaviour
     {
@@ -18,7 +18,8 @@ namespace CustomAssets.Scripts.View.Ui.BuildingListView
 
         private readonly List<BuildIngSubBuildRect> _list = new List<BuildIngSubBuildRect>();
 
-        // The building's table row lists, a slot each, the level that opens the slot.
+        // The building's table row lists, a slot each, the level that opens the slot; slots count
+        // from 1 and hold the config id of their outbuilding, 0 when empty.
         public void SetData(BuildingBaseModelView buildingBaseModelView)
         {
             foreach (var rect in _list)
@@ -26,14 +27,14 @@ namespace CustomAssets.Scripts.View.Ui.BuildingListView
                 Destroy(rect.gameObject);
             }
             _list.Clear();
-            var levels = buildingBaseModelView.GdsBuildingBasic.Outbuildings;
+            var levels = buildingBaseModelView.GdsBuildingBasic.UnlockLevel;
             for (int i = 0; i < levels.Count; i++)
             {
                 var rect = Utility.AddChildAsLastSibling(Rect, Content);
-                rect.SetIndex(i);
+                rect.SetIndex(i + 1);
                 rect.SetType(buildingBaseModelView.Level < levels[i], buildingBaseModelView.BuildingTypeId, levels[i]);
                 int id;
-                buildingBaseModelView.OutBuildingDic.TryGetValue(i, out id);
+                buildingBaseModelView.OutBuildingDic.TryGetValue(i + 1, out id);
                 rect.SetData(id, buildingBaseModelView.BuildingTypeId);
                 _list.Add(rect);
             }
