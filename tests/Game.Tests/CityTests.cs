@@ -37,6 +37,7 @@ namespace Game.Tests
     public class CityTests : WithTables
     {
         private const int OilWell = 302;
+        private const int Statue = 401;
         private readonly string _prefs = Path.Combine(Path.GetTempPath(), "city-tests-" + Guid.NewGuid());
         private readonly Server _server = new Server(0, Path.Combine(AppContext.BaseDirectory, "player.json"));
         private readonly ConcurrentQueue<CmdWrapper> _received = new ConcurrentQueue<CmdWrapper>();
@@ -244,6 +245,29 @@ namespace Game.Tests
             Assert.Equal(1, notify.IndexId);
             Assert.Equal(1, notify.OutBuildingUid);
             Assert.Equal(501, commandCenter.OutBuildingDic[1]);
+        }
+
+        [Fact]
+        public void StoredDecorationIsPlacedOnTheMapAndPickedUpAgain()
+        {
+            var decoration = CityModelView.PackageDecorationBuildingBaseModelViewDic[4];
+            Assert.False(decoration.gameObject.activeSelf);
+
+            CityView.PlaceDecorationBuildingByTypeId(Statue);
+            Assert.True(decoration.WaitToPlace);
+            Assert.True(decoration.CanPlace);
+
+            // What the decoration's menu does on "place", then on "pick up".
+            PlayerNetManager.NotifyDecorationBuildingPlace(decoration.Id, decoration.XCoord, decoration.YCoord, decoration.BuildingDirection);
+            var place = Receive<NotifyPlaceDecorationBuilding>(CmdType.NotifyPlaceDecorationBuilding);
+            Assert.Equal(decoration.XCoord, place.TargetPosition.X);
+            Assert.False(decoration.WaitToPlace);
+            Assert.Empty(PlayerModel.PlayerData.PackageDecorationBuildingDic);
+
+            PlayerNetManager.NotifyDecorationBuildingPickup(decoration.Id);
+            Assert.Equal(4, Receive<NotifyPickUpDecorationBuilding>(CmdType.NotifyPickUpDecorationBuilding).BuildingId);
+            Assert.True(decoration.IsDecortionPickUp);
+            Assert.False(decoration.gameObject.activeSelf);
         }
 
         // What the new building's menu does on "build". The client names a new building by the
