@@ -23,5 +23,22 @@ namespace Assets.CustomAssets.Scripts.Foundation.Common
         {
             return Utility.AddChildAsLastSibling(prefab, parent);
         }
+
+        /// <summary>
+        /// The first object of that name under root, at any depth, searched child by child; null
+        /// when there is none.
+        /// </summary>
+        public static Transform FindChildDeep(this Transform root, string name)
+        {
+            foreach (Transform child in root)
+            {
+                var found = child.name == name ? child : child.FindChildDeep(name);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return null;
+        }
     }
 }

@@ -10,6 +10,25 @@ namespace CustomAssets.Scripts.View.Ui.InnerCity
         Both = 2,
         Upgrading = 3,
         Working = 4,
-        Normal = 5
+        Normal = 5,
+        Move,
+        LevelUp,
+        Build,
+        BuildAccelerate,
+        BuildUpgrade,
+        SubBuild,
+        BuildDelete,
+        BuildEstablished,
+        QuickResource,
+        ArmyQuickOpen,
+        ArmyTrain,
+        DefendFormation,
+        QuickSlice,
+        ArmyList,
+        ArmyCure,
+        SpceStation,
+        RotateRight,
+        PlaceArchitecture,
+        HelpTip
     }
 }

@@ -138,7 +138,7 @@ namespace Assets.CustomAssets.Scripts.View.Ui.BuildingListView
                 CityView.CreateBuildingByTypeId(typeId);
             }
             // Closes every window above the home view before this one closes itself.
-            CODWindowManager.Instance.CloseUntil(UiViewEnum.PveHomeNewView);
+            CODWindowManager.Instance.CloseUntil(UiViewEnum.PveHomeNewView, true);
             
             Close(WindowAni.CloseAniNone);
         }
