@@ -137,6 +137,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ResourceWindowFromAMissingCostShowsTheStockAndUsesAResourceItem()
+        {
+            // The cost row offers its shortcut only while the resource is short.
+            PlayerModel.PlayerData.CostResource(ResourceType.Can, 4000);
+            OpenWindow(UiViewEnum.BuildingDetailView, new BuildingDetailData { Bbmv = CityModelView.GetBuildingBaseModelViewByUId(1), Type = BuildingDetailType.Upgrade });
+
+            Click("UiRoot/Window/BuildingDetailView/UpgradeBox/ResourceConditionParent/ResourceRect(Clone)/Btn");
+            Assert.True(PlayerLoop.RunUntil(() => CODWindowManager.Instance.CheckOpenWindow(UiViewEnum.ResourceView), 10));
+            PlayerLoop.RunFrame();
+            var window = GameObject.Find("UiRoot/Window/ResourceView");
+            Assert.Equal("1K", Text(window, "Bar/NumTxt"));
+            Click("UiRoot/Window/ResourceView/UseBtn");
+
+            var request = Receive<ReqUseItem>(CmdType.ReqUseItem);
+            Assert.Equal(5, request.Id);
+            Assert.Equal(1, request.Count);
+            Assert.Equal(2000, PlayerModel.PlayerData.GetAllResourceByResourceType(ResourceType.Can));
+            Assert.Equal(1, PlayerModel.PlayerData.GetItemNumByCgfId(2001));
+        }
+
+        [Fact]
         public void UpgradeShortOfResourcesOnlyAsksForGold()
         {
             PlayerModel.PlayerData.CostResource(ResourceType.Can, 4000);
