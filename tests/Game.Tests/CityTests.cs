@@ -42,7 +42,7 @@ namespace Game.Tests
         private readonly Server _server = new Server(0, Path.Combine(AppContext.BaseDirectory, "player.json"));
         private readonly ConcurrentQueue<CmdWrapper> _received = new ConcurrentQueue<CmdWrapper>();
         private readonly GameObject _uiRoot = new GameObject("UiRoot");
-        private readonly GameObject _boxes = new GameObject("MessageBoxes");
+        private readonly GameObject _game = new GameObject("Game");
         private MessageBoxInfo _box;
 
         public CityTests()
@@ -52,9 +52,9 @@ namespace Game.Tests
             LangUtil.GetValueFunc = GdsManager.Instance.GetValueFunc;
             CityMap.InitTileMap(Assets.CustomAssets.Scripts.Foundation.Res.Assets.Load<TextAsset>("data/InnerCity").bytes);
             _uiRoot.AddComponent<CODWindowManager>();
-            _boxes.AddComponent<PlatformLoginController>();
-            _boxes.AddComponent<VersionBranch>();
-            _boxes.AddComponent<MessageBoxManager>().SetHandleFun(tip => true, box => { _box = box; return true; }, () => true);
+            _game.AddComponent<PlatformLoginController>();
+            _game.AddComponent<VersionBranch>();
+            _game.AddComponent<MessageBoxManager>().SetHandleFun(tip => true, box => { _box = box; return true; }, () => true);
             _server.Received += _received.Enqueue;
             _server.Start();
 
@@ -78,7 +78,7 @@ namespace Game.Tests
                 UnityEngine.Object.DestroyImmediate(GameObject.Find(root));
             }
             UnityEngine.Object.DestroyImmediate(_uiRoot);
-            UnityEngine.Object.DestroyImmediate(_boxes);
+            UnityEngine.Object.DestroyImmediate(_game);
             // The player's data, and the hospital it keeps for all players, live for the whole
             // session; the next login starts them afresh.
             typeof(PlayerData).GetField("_playerinfo", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(PlayerModel.PlayerData, null);
