@@ -99,6 +99,7 @@ namespace GameServer
                 while (true)
                 {
                     var request = CmdWrapper.Parser.ParseDelimitedFrom(stream);
+                    Received?.Invoke(request);
                     if (request.CmdNumber != 0)
                     {
                         Send(stream, Reply(request));
@@ -245,5 +246,11 @@ namespace GameServer
                 ResourceField = new ResourceFieldMsg { CfgId = 1, RemainNum = 1000 }
             };
         }
+
+        /// <summary>
+        /// Each message from a client, requests and notifies alike, as it arrives (on the
+        /// client's thread).
+        /// </summary>
+        public event Action<CmdWrapper> Received;
     }
 }

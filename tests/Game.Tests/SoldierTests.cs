@@ -28,7 +28,7 @@ namespace Game.Tests
 {
     public class SoldierTests : WithTables
     {
-        private const long Barracks = 4;
+        private const long Barracks = 5;
         private static readonly string PlayerFile = Path.Combine(AppContext.BaseDirectory, "player.json");
         private readonly long _now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
         private readonly GameObject _uiRoot = new GameObject("UiRoot");

@@ -1,0 +1,340 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Assets.CustomAssets.Scripts.Foundation.Common;
+using Assets.CustomAssets.Scripts.Foundation.PlatformLogin;
+using Assets.CustomAssets.Scripts.Foundation.UI;
+using Assets.CustomAssets.Scripts.Foundation.Utils;
+using Assets.CustomAssets.Scripts.Model.ClientSync.City;
+using Assets.CustomAssets.Scripts.Model.ClientSync.EventDatas;
+using Assets.CustomAssets.Scripts.Model.ClientSync.Gds;
+using Assets.CustomAssets.Scripts.Model.ClientSync.Manager;
+using Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas;
+using Assets.CustomAssets.Scripts.Model.NetHelper;
+using Assets.CustomAssets.Scripts.Model.NetManager;
+using Assets.CustomAssets.Scripts.Model.Player;
+using Assets.CustomAssets.Scripts.Model.Tip;
+using Assets.CustomAssets.Scripts.ModelView.Building;
+using Assets.CustomAssets.Scripts.View.Building;
+using Assets.CustomAssets.Scripts.View.Ui.InnerCity;
+using Assets.CustomAssets.Scripts.View.UiManager;
+using Com.Albetro.Cod.Protocol;
+using CustomAssets.Scripts.Foundation.VersionBranch;
+using CustomAssets.Scripts.ModelView.Ui.BuildingListView;
+using CustomAssets.Scripts.View.Ui.BuildingListView;
+using GameServer;
+using Google.Protobuf;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static Com.Albetro.Cod.Protocol.CmdWrapper.Types;
+
+namespace Game.Tests
+{
+    public class CityTests : WithTables
+    {
+        private const int OilWell = 302;
+        private const int Statue = 401;
+        private readonly string _prefs = Path.Combine(Path.GetTempPath(), "city-tests-" + Guid.NewGuid());
+        private readonly Server _server = new Server(0, Path.Combine(AppContext.BaseDirectory, "player.json"));
+        private readonly ConcurrentQueue<CmdWrapper> _received = new ConcurrentQueue<CmdWrapper>();
+        private readonly GameObject _uiRoot = new GameObject("UiRoot");
+        private readonly GameObject _game = new GameObject("Game");
+        private MessageBoxInfo _box;
+
+        public CityTests()
+        {
+            PlayerPrefs.Folder = _prefs;
+            FileUtil.LoadPathFile("LocalFilePath");
+            LangUtil.GetValueFunc = GdsManager.Instance.GetValueFunc;
+            CityMap.InitTileMap(Assets.CustomAssets.Scripts.Foundation.Res.Assets.Load<TextAsset>("data/InnerCity").bytes);
+            _uiRoot.AddComponent<CODWindowManager>();
+            _game.AddComponent<PlatformLoginController>();
+            _game.AddComponent<VersionBranch>();
+            _game.AddComponent<MessageBoxManager>().SetHandleFun(tip => true, box => { _box = box; return true; }, () => true);
+            _server.Received += _received.Enqueue;
+            _server.Start();
+
+            // The game's own login, against the server stand-in.
+            PlayerPrefs.SetString("LastGameServerHostName", "127.0.0.1");
+            PlayerPrefs.SetInt("LastGameServerPort", _server.Port);
+            NetHelper.InitPlayerDataAction += PlayerNetManager.InitByPlayerInfo;
+            NoObjSingleton<NetHelper>.Instance.Connect();
+            Assert.True(RunUntil(() => PlayerModel.IsPlayerDataReady));
+            Start.CityScene.Create();
+            PlayerLoop.RunFrames(2);
+        }
+
+        public override void Dispose()
+        {
+            NetHelper.InitPlayerDataAction -= PlayerNetManager.InitByPlayerInfo;
+            NoObjSingleton<PomeloClient>.Instance.Disconnect();
+            _server.Stop();
+            foreach (var root in new[] { "City", "Main Camera", "SceneUI" })
+            {
+                UnityEngine.Object.DestroyImmediate(GameObject.Find(root));
+            }
+            UnityEngine.Object.DestroyImmediate(_uiRoot);
+            UnityEngine.Object.DestroyImmediate(_game);
+            // The player's data, and the hospital it keeps for all players, live for the whole
+            // session; the next login starts them afresh.
+            typeof(PlayerData).GetField("_playerinfo", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(PlayerModel.PlayerData, null);
+            typeof(PlayerData).GetField("_buildHospitalMax", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            PlayerModel.IsPlayerDataReady = false;
+            LangUtil.GetValueFunc = null;
+            PlayerLoop.Reset();
+            PlayerPrefs.Folder = null;
+            if (Directory.Exists(_prefs))
+            {
+                Directory.Delete(_prefs, true);
+            }
+            base.Dispose();
+        }
+
+        [Fact]
+        public void UpgradeFromTheDetailWindowSpendsResourcesFillsTheQueueAndReachesTheServer()
+        {
+            var commandCenter = CityModelView.GetBuildingBaseModelViewByUId(1);
+            OpenWindow(UiViewEnum.BuildingDetailView, new BuildingDetailData { Bbmv = commandCenter, Type = BuildingDetailType.Upgrade });
+
+            Click("UiRoot/Window/BuildingDetailView/UpgradeBox/BuildBtn");
+
+            var notify = Receive<NotifyBuildingUpgrade>(CmdType.NotifyBuildingUpgrade);
+            Assert.Equal(1, notify.BuildingId);
+            Assert.False(notify.IsInstantFinish);
+            Assert.True(commandCenter.IsUpgrading);
+            Assert.Equal(3000, PlayerModel.PlayerData.GetAllResourceByResourceType(ResourceType.Can));
+            Assert.Equal(900000, commandCenter.EndTime - commandCenter.StartTime);
+        }
+
+        [Fact]
+        public void NewBuildingIsPlacedBuiltForItsCostAndFinishesAtItsTime()
+        {
+            CityView.CreateBuildingByTypeId(OilWell);
+            var building = CityModelView.TempBuildingBaseModelViewDic.Values.Single();
+            Assert.True(building.Init);
+            Assert.True(building.CanPlace);
+
+            Build(building);
+
+            var notify = Receive<NotifyBuildingBuild>(CmdType.NotifyBuildingBuild);
+            Assert.Equal(OilWell, notify.TypeId);
+            Assert.Equal(building.XCoord, notify.Position.X);
+            Assert.False(building.Init);
+            Assert.Same(building, CityModelView.GetBuildingBaseModelViewByUId(building.Id));
+            Assert.True(building.IsUpgrading);
+            Assert.Equal(4500, PlayerModel.PlayerData.GetAllResourceByResourceType(ResourceType.Can));
+            Assert.Equal(4800, PlayerModel.PlayerData.GetAllResourceByResourceType(ResourceType.Steel));
+
+            PlayerState.UpdateState(PlayerModel.PlayerData, null, building.EndTime - 1000);
+            Assert.Equal(0, building.Level);
+            PlayerState.UpdateState(PlayerModel.PlayerData, null, building.EndTime + 1000);
+            Assert.False(building.IsUpgrading);
+            Assert.Equal(1, building.Level);
+        }
+
+        [Fact]
+        public void ResourceWindowFromAMissingCostShowsTheStockAndUsesAResourceItem()
+        {
+            // The cost row offers its shortcut only while the resource is short.
+            PlayerModel.PlayerData.CostResource(ResourceType.Can, 4000);
+            OpenWindow(UiViewEnum.BuildingDetailView, new BuildingDetailData { Bbmv = CityModelView.GetBuildingBaseModelViewByUId(1), Type = BuildingDetailType.Upgrade });
+
+            Click("UiRoot/Window/BuildingDetailView/UpgradeBox/ResourceConditionParent/ResourceRect(Clone)/Btn");
+            Assert.True(PlayerLoop.RunUntil(() => CODWindowManager.Instance.CheckOpenWindow(UiViewEnum.ResourceView), 10));
+            PlayerLoop.RunFrame();
+            var window = GameObject.Find("UiRoot/Window/ResourceView");
+            Assert.Equal("1K", Text(window, "Bar/NumTxt"));
+            Click("UiRoot/Window/ResourceView/UseBtn");
+
+            var request = Receive<ReqUseItem>(CmdType.ReqUseItem);
+            Assert.Equal(5, request.Id);
+            Assert.Equal(1, request.Count);
+            Assert.Equal(2000, PlayerModel.PlayerData.GetAllResourceByResourceType(ResourceType.Can));
+            Assert.Equal(1, PlayerModel.PlayerData.GetItemNumByCgfId(2001));
+        }
+
+        [Fact]
+        public void UpgradeShortOfResourcesOnlyAsksForGold()
+        {
+            PlayerModel.PlayerData.CostResource(ResourceType.Can, 4000);
+            OpenWindow(UiViewEnum.BuildingDetailView, new BuildingDetailData { Bbmv = CityModelView.GetBuildingBaseModelViewByUId(1), Type = BuildingDetailType.Upgrade });
+
+            Click("UiRoot/Window/BuildingDetailView/UpgradeBox/BuildBtn");
+            _box.ConfirnAction();
+            PlayerLoop.RunFrames(3);
+
+            Assert.Empty(_received.Where(c => c.CmdType == CmdType.NotifyBuildingUpgrade));
+            Assert.False(PlayerModel.PlayerData.GetBuildingInfoById(1).IsUpgrade);
+            Assert.Equal(1000, PlayerModel.PlayerData.GetAllResourceByResourceType(ResourceType.Can));
+        }
+
+        [Fact]
+        public void FullQueueListsTheQueuedBuildingsWithTimeLeftAndRefusesTheUpgrade()
+        {
+            for (var i = 0; i < 2; i++)
+            {
+                CityView.CreateBuildingByTypeId(OilWell);
+                Build(CityModelView.TempBuildingBaseModelViewDic.Values.Single());
+            }
+            Assert.False(BuildingManager.CheckBuildingQueueCountVaild(PlayerModel.PlayerData));
+            OpenWindow(UiViewEnum.BuildingDetailView, new BuildingDetailData { Bbmv = CityModelView.GetBuildingBaseModelViewByUId(1), Type = BuildingDetailType.Upgrade });
+
+            var queue = GameObject.Find("UiRoot/Window/BuildingDetailView/UpgradeBox/BuildingQueueFullParent").GetComponentsInChildren<BuildingQueueFullItemView>();
+            Assert.Equal(2, queue.Length);
+            Assert.Contains("00:01:00", Text(queue[0].gameObject, "BuildingSpeedTimeText"));
+
+            Click("UiRoot/Window/BuildingDetailView/UpgradeBox/BuildBtn");
+            Assert.Equal("Complete current building now?", _box.Contents);
+            Assert.False(PlayerModel.PlayerData.GetBuildingInfoById(1).IsUpgrade);
+        }
+
+        [Fact]
+        public void SpeedUpWithItemsFromTheSpeedUpWindowShortensTheUpgrade()
+        {
+            PlayerNetManager.NotifyBuildingUpgrade(1, false);
+            var commandCenter = CityModelView.GetBuildingBaseModelViewByUId(1);
+            var endTime = commandCenter.EndTime;
+            OpenWindow(UiViewEnum.BuildingDetailView, new BuildingDetailData { Bbmv = commandCenter, Type = BuildingDetailType.Upgrade });
+
+            Click("UiRoot/Window/BuildingDetailView/UpgradeBox/BuildingSpeedUpButton");
+            Assert.True(PlayerLoop.RunUntil(() => CODWindowManager.Instance.CheckOpenWindow(UiViewEnum.ItemSpeedUpView), 10));
+            PlayerLoop.RunFrame();
+            // The window's file cannot hold which tab starts on, so the player picks the building's.
+            Click("UiRoot/Popup/ItemSpeedUpView/BuildTog/Toggle");
+            Click("UiRoot/Popup/ItemSpeedUpView/UseBtn");
+
+            // Three of the 300-second items cover the 900 seconds.
+            var notify = Receive<NotifyBuildingSpeedup>(CmdType.NotifyBuildingSpeedup);
+            Assert.Equal(NotifyBuildingSpeedup.Types.SpeedupCostType.TypeItem, notify.CostType);
+            Assert.Equal(4, notify.ItemId);
+            Assert.Equal(3, notify.Num);
+            Assert.Equal(2, PlayerModel.PlayerData.GetItemNumByCgfId(1004));
+            Assert.InRange(endTime - commandCenter.EndTime, 895000, 900000);
+        }
+
+        [Fact]
+        public void LockedAreaIsUnlockedFromItsBoardAndShowsItsTimeLeft()
+        {
+            Click("City/area_2/LockPointResponser");
+            PlayerLoop.RunFrame();
+            var board = UnityEngine.Object.FindObjectOfType<InnerCityLockBoard>();
+            Click("SceneUI/" + board.name + "/UnlockBtn");
+
+            var notify = Receive<NotifyUnlockArea>(CmdType.NotifyUnlockArea);
+            Assert.Equal(2, notify.AreaId);
+            Assert.False(notify.IsInstantUnlock);
+            Assert.Equal(4000, PlayerModel.PlayerData.GetAllResourceByResourceType(ResourceType.Can));
+            var area = CityModelView.GetLockAreaModelViewById(2);
+            Assert.True(area.IsUnlocking);
+            Assert.Equal(600000, area.EndTime - area.StartTime);
+            PlayerLoop.RunFrames(2);
+            var progress = UnityEngine.Object.FindObjectOfType<InnerCityWorkList>();
+            Assert.Matches("^00:(10:00|09:5\\d)$", Text(progress.gameObject, "TimeTxt"));
+        }
+
+        [Fact]
+        public void ResourcesAreCollectedFromAResourceBuilding()
+        {
+            var farm = CityModelView.GetBuildingBaseModelViewByUId(3);
+            Assert.True(farm.CanCollectResource);
+
+            // What the building's menu does on "collect".
+            Assert.True(PlayerNetManager.NotifyBuildingRec(farm.Id));
+
+            Assert.Equal(3, Receive<NotifyBuildingResourceRec>(CmdType.NotifyBuildingResourceRec).BuildingId);
+            Assert.Equal(5600, PlayerModel.PlayerData.GetAllResourceByResourceType(ResourceType.Can));
+            Assert.False(farm.CanCollectResource);
+            Assert.False(PlayerNetManager.NotifyBuildingRec(farm.Id));
+        }
+
+        [Fact]
+        public void OutbuildingIsSetIntoABuildingsSlotFromTheList()
+        {
+            var commandCenter = CityModelView.GetBuildingBaseModelViewByUId(1);
+            Utility.UtilityStartCoroutine(CODWindowManager.Instance.OpenWindow("SubBuildingListView", new SubBuildingData { BaseModelView = commandCenter, Index = 1 }, WindowLayer.Window, WindowAni.DefaultOpen));
+            PlayerLoop.RunFrames(3);
+            var row = UnityEngine.Object.FindObjectOfType<SubBuildRect>();
+
+            Click("UiRoot/Window/SubBuildingListView/Scroll/content/" + row.name + "/Btn");
+
+            var notify = Receive<NotifyOutBuildingInset>(CmdType.NotifyOutBuildingInset);
+            Assert.Equal(1, notify.BuildingId);
+            Assert.Equal(1, notify.IndexId);
+            Assert.Equal(1, notify.OutBuildingUid);
+            Assert.Equal(501, commandCenter.OutBuildingDic[1]);
+        }
+
+        [Fact]
+        public void StoredDecorationIsPlacedOnTheMapAndPickedUpAgain()
+        {
+            var decoration = CityModelView.PackageDecorationBuildingBaseModelViewDic[4];
+            Assert.False(decoration.gameObject.activeSelf);
+
+            CityView.PlaceDecorationBuildingByTypeId(Statue);
+            Assert.True(decoration.WaitToPlace);
+            Assert.True(decoration.CanPlace);
+
+            // What the decoration's menu does on "place", then on "pick up".
+            PlayerNetManager.NotifyDecorationBuildingPlace(decoration.Id, decoration.XCoord, decoration.YCoord, decoration.BuildingDirection);
+            var place = Receive<NotifyPlaceDecorationBuilding>(CmdType.NotifyPlaceDecorationBuilding);
+            Assert.Equal(decoration.XCoord, place.TargetPosition.X);
+            Assert.False(decoration.WaitToPlace);
+            Assert.Empty(PlayerModel.PlayerData.PackageDecorationBuildingDic);
+
+            PlayerNetManager.NotifyDecorationBuildingPickup(decoration.Id);
+            Assert.Equal(4, Receive<NotifyPickUpDecorationBuilding>(CmdType.NotifyPickUpDecorationBuilding).BuildingId);
+            Assert.True(decoration.IsDecortionPickUp);
+            Assert.False(decoration.gameObject.activeSelf);
+        }
+
+        // What the new building's menu does on "build". The client names a new building by the
+        // clock's millisecond until the server's push, so the build waits for one not in use.
+        private static void Build(BuildingBaseModelView building)
+        {
+            SpinWait.SpinUntil(() => !PlayerModel.PlayerData.BuildingDic.ContainsKey(DateTime.Now.Millisecond));
+            PlayerNetManager.NotifyBuildingBuild(building.BuildingTypeId, building.XCoord, building.YCoord, building.BuildingDirection, false);
+        }
+
+        private void OpenWindow(UiViewEnum window, object data)
+        {
+            CODWindowManager.Instance.Open(window, data);
+            Assert.True(PlayerLoop.RunUntil(() => CODWindowManager.Instance.CheckOpenWindow(window), 10));
+            PlayerLoop.RunFrame();
+        }
+
+        private static void Click(string path)
+        {
+            var screen = new StringWriter();
+            Terminal.Execute("click " + path, screen);
+            Assert.Equal(string.Empty, screen.ToString());
+        }
+
+        private static string Text(GameObject root, string child)
+        {
+            return root.transform.Find(child).GetComponent<Text>().text;
+        }
+
+        private T Receive<T>(CmdType cmdType) where T : IMessage<T>, new()
+        {
+            Assert.True(RunUntil(() => _received.Any(c => c.CmdType == cmdType)));
+            var cmd = _received.First(c => c.CmdType == cmdType);
+            return new MessageParser<T>(() => new T()).ParseFrom(cmd.CmdData);
+        }
+
+        // Frames until the condition holds, with a pause for the socket threads between them.
+        private static bool RunUntil(Func<bool> condition)
+        {
+            var deadline = DateTime.UtcNow.AddSeconds(5);
+            while (!condition() && DateTime.UtcNow < deadline)
+            {
+                PlayerLoop.RunFrame();
+                Thread.Sleep(1);
+            }
+            return condition();
+        }
+    }
+}
