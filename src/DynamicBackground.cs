@@ -1,8 +1,6 @@
 using Assets.CustomAssets.Scripts.Foundation.Common;
-using Assets.CustomAssets.Scripts.Foundation.EventManager;
 using Assets.CustomAssets.Scripts.Foundation.Utils;
 using Assets.CustomAssets.Scripts.Model.ClientSync;
-using Assets.CustomAssets.Scripts.Util;
 using UnityEngine;
 
 public class DynamicBackground : MonoBehaviour

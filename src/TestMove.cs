@@ -1,11 +1,8 @@
 using Com.Albetro.Cod.Protocol;
 using Assets.CustomAssets.Scripts.Foundation.UI;
 using Assets.CustomAssets.Scripts.Foundation.Utils;
-using Assets.CustomAssets.Scripts.Model.ClientSync.Battle;
 using Assets.CustomAssets.Scripts.Model.ClientSync.City;
 using Assets.CustomAssets.Scripts.Model.Player;
-using Assets.CustomAssets.Scripts.Model.Setting.GDS;
-using Assets.CustomAssets.Scripts.View.CameraView;
 using UnityEngine;
 using UnityEngine.EventSystems;
 

@@ -2,9 +2,8 @@ using UnityEngine;
 using Assets.CustomAssets.Scripts.Foundation.ModelView;
 using Google.Protobuf;
 using Com.Albetro.Cod.Protocol;
-using Assets.CustomAssets.Scripts.Model.Item;
 using Assets.CustomAssets.Scripts.Model.Tip;
-using Assets.CustomAssets.Scripts.Model.Player.PlayerModel;
+using static Assets.CustomAssets.Scripts.Model.Player.PlayerModel;
 
 namespace CustomAssets.Scripts.ModelView.Ui.Activity
 {

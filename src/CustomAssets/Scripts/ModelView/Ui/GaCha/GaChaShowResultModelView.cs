@@ -1,4 +1,3 @@
-using Assets.CustomAssets.Scripts.Foundation.Controller;
 using Assets.CustomAssets.Scripts.Foundation.ModelView;
 using Com.Albetro.Cod.Protocol;
 using Google.Protobuf.Collections;

@@ -3,7 +3,6 @@ using Assets.CustomAssets.Scripts.Foundation.Common;
 using Assets.CustomAssets.Scripts.Foundation.ModelView;
 using Assets.CustomAssets.Scripts.Foundation.UI;
 using Assets.CustomAssets.Scripts.Foundation.Utils;
-using Assets.CustomAssets.Scripts.Foundation.View;
 using Assets.CustomAssets.Scripts.Model;
 using Assets.CustomAssets.Scripts.Model.ClientSync;
 using Assets.CustomAssets.Scripts.Model.Player;
@@ -11,7 +10,6 @@ using CustomAssets.Scripts.Model;
 using CustomAssets.Scripts.ModelView;
 using CustomAssets.Scripts.ModelView.Ui;
 using CustomAssets.Scripts.View.Components;
-using CustomAssets.Scripts.View.Ui.Card;
 using UnityEngine;
 using UnityEngine.UI;
 

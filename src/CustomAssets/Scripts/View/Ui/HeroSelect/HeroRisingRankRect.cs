@@ -1,6 +1,5 @@
 using System;
 using UFramework;
-using UFramework.HeroTeam;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Assets.CustomAssets.Scripts.Foundation.Common;
 using Assets.CustomAssets.Scripts.Foundation.ModelView;
 using Assets.CustomAssets.Scripts.Foundation.Network.Socket;
-using Assets.CustomAssets.Scripts.Foundation.Timer;
 using Assets.CustomAssets.Scripts.Foundation.UI;
 using Assets.CustomAssets.Scripts.Model;
 using Assets.CustomAssets.Scripts.Model.ClientSync;

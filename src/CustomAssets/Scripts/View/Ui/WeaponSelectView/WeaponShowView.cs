@@ -9,7 +9,6 @@ using Assets.CustomAssets.Scripts.Model.ClientSync.Gds;
 using Assets.CustomAssets.Scripts.Model.Gds;
 using Assets.CustomAssets.Scripts.Model.Player;
 using CustomAssets.Scripts.View.Components;
-using CustomAssets.Scripts.Foundation.ModelData;
 using Com.Albetro.Cod.Protocol;
 using DG.Tweening;
 using UFramework;

@@ -2,7 +2,6 @@ using Assets.CustomAssets.Scripts.Foundation.UI;
 using Assets.CustomAssets.Scripts.Model;
 using Assets.CustomAssets.Scripts.Model.ClientSync.Gds;
 using Assets.CustomAssets.Scripts.Model.Gds;
-using Assets.CustomAssets.Scripts.Model.View.World;
 using Assets.CustomAssets.Scripts.View.Ui.WeaponSelectView;
 using Assets.CustomAssets.Scripts.View.World;
 using Com.Albetro.Cod.Protocol;
@@ -10,7 +9,6 @@ using UFramework;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using LangUtil = Assets.CustomAssets.Scripts.Foundation.Utils.LangUtil;
 
 namespace Assets.CustomAssets.Scripts.View.Ui.HeroSelect
 {

@@ -18,7 +18,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Assets.CustomAssets.Scripts.Foundation.UI;
 using UnityEngine.EventSystems;
-using ViewEventHelper = Assets.CustomAssets.Scripts.View.Components.ViewEventHelper;
+using ViewEventHelper = Assets.CustomAssets.Scripts.Foundation.UI.ViewEventHelper;
 
 namespace Assets.CustomAssets.Scripts.View.Ui.HeroSelect
 {

@@ -141,13 +141,13 @@ namespace Assets.CustomAssets.Scripts.View.Ui.SettingView
             Debug.Log("OnBindClick");
             // Binding and switching open the same view; the operation type passed in decides which
             // flow it runs.
-            CODWindowManager.Instance.Open(UiViewEnum.BindingAccountView, SettingModelView.AccountOperateType.BindAccount);
+            CODWindowManager.Instance.Open(UiViewEnum.BindingAccountView, Scripts.ModelView.Ui.SettingModelView.AccountOperateType.BindAccount);
         }
 
         private void OnSwitchClick()
         {
             Debug.Log("OnSwitchClick");
-            CODWindowManager.Instance.Open(UiViewEnum.BindingAccountView, SettingModelView.AccountOperateType.SwitchAccount);
+            CODWindowManager.Instance.Open(UiViewEnum.BindingAccountView, Scripts.ModelView.Ui.SettingModelView.AccountOperateType.SwitchAccount);
         }
 
         private void OnNewGameClick()

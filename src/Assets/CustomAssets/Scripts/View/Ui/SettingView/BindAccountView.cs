@@ -2,6 +2,7 @@ using Assets.CustomAssets.Scripts.Foundation.ModelView;
 using Assets.CustomAssets.Scripts.ModelView.Ui.SettingModelView;
 using Assets.CustomAssets.Scripts.Foundation.Common;
 using Com.Albetro.Cod.Protocol;
+using static Com.Albetro.Cod.Protocol.ReqLogin.Types;
 using Assets.CustomAssets.Scripts.Model.Player;
 using UnityEngine;
 using UnityEngine.UI;

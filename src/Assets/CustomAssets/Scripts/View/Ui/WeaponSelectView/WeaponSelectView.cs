@@ -9,7 +9,6 @@ using Assets.CustomAssets.Scripts.Model.ClientSync.Manager;
 using Assets.CustomAssets.Scripts.Model.Gds;
 using Assets.CustomAssets.Scripts.Model.Player;
 using Assets.CustomAssets.Scripts.View.Ui.Components;
-using CustomAssets.Scripts.Foundation.ModelData;
 using Com.Albetro.Cod.Protocol;
 using UFramework;
 using UnityEngine;
