@@ -18,7 +18,7 @@ public static class FunUtil
         }
     }
 
-    public static void SafePostEvent<T>(Action<T> action, T arg)
+    public static void SafePostEvent<T>(this Action<T> action, T arg)
     {
         if (action != null)
         {
@@ -26,7 +26,7 @@ public static class FunUtil
         }
     }
 
-    public static void SafePostEvent<T1, T2>(Action<T1, T2> action, T1 arg1, T2 arg2)
+    public static void SafePostEvent<T1, T2>(this Action<T1, T2> action, T1 arg1, T2 arg2)
     {
         if (action != null)
         {

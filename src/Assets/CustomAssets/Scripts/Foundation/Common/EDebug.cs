@@ -21,5 +21,13 @@ namespace Assets.CustomAssets.Scripts.Foundation.Common
         {
             Debug.LogError(message);
         }
+
+        /// <summary>
+        /// The flag asks for the line to be reported too; here every line only goes to the log.
+        /// </summary>
+        public static void Log(object message, bool report)
+        {
+            Debug.Log(message);
+        }
     }
 }

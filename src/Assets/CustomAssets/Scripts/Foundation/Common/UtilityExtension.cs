@@ -23,5 +23,23 @@ namespace Assets.CustomAssets.Scripts.Foundation.Common
         {
             return Utility.AddChildAsLastSibling(prefab, parent);
         }
+
+        /// <summary>
+        /// Instantiates the prefab as the last child of the parent, under the given name if there is one.
+        /// </summary>
+        public static T AddChildAsLastSibling<T>(this T prefab, Transform parent, string name) where T : Component
+        {
+            return Utility.AddChildAsLastSibling(prefab, parent, name);
+        }
+
+        /// <summary>
+        /// Instantiates the prefab as the first child of the parent, under the given name if there is one.
+        /// </summary>
+        public static T AddChildAsFirstSibling<T>(this T prefab, Transform parent, string name) where T : Component
+        {
+            var child = Utility.AddChildAsLastSibling(prefab, parent, name);
+            child.transform.SetAsFirstSibling();
+            return child;
+        }
     }
 }
