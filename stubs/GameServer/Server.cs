@@ -160,9 +160,39 @@ namespace GameServer
                     }.ToByteString();
                 case CmdType.ReqPlayerInfo:
                     return _player.ToByteString();
+                case CmdType.ReqItemLottery:
+                    return LotteryReply(ReqItemLottery.Parser.ParseFrom(request.CmdData));
+                case CmdType.ReqHeroRankUp:
+                    return RankUpReply(ReqHeroRankUp.Parser.ParseFrom(request.CmdData));
                 default:
                     return ByteString.Empty;
             }
+        }
+    
+
+        // One draw gives the first item of the player file, a ten draw (times 2) ten of them.
+        private ByteString LotteryReply(ReqItemLottery request)
+        {
+            var reply = new ResItemLottery();
+            for (var i = 0; i < (request.Times == 2 ? 10 : 1); i++)
+            {
+                reply.LotteryInfo.Add(new RewardInfo { RewardType = RewardType.Item, Id = _player.Items[0].ItemId, Value = 1 });
+            }
+            return reply.ToByteString();
+        }
+
+        private ByteString RankUpReply(ReqHeroRankUp request)
+        {
+            var reply = new ResHeroRankUp();
+            foreach (var hero in _player.Heros)
+            {
+                if (hero.KeyId == request.HeroKeyId)
+                {
+                    hero.Rank++;
+                    reply.Hero = hero;
+                }
+            }
+            return reply.ToByteString();
         }
     }
 }

@@ -1,0 +1,115 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using Assets.CustomAssets.Scripts.Foundation.Common;
+using Assets.CustomAssets.Scripts.Foundation.Network.Socket;
+using Assets.CustomAssets.Scripts.Foundation.UI;
+using Assets.CustomAssets.Scripts.Foundation.Utils;
+using Assets.CustomAssets.Scripts.Model.ClientSync.Gds;
+using Assets.CustomAssets.Scripts.Model.Player;
+using Assets.CustomAssets.Scripts.View.UiManager;
+using Com.Albetro.Cod.Protocol;
+using CustomAssets.Scripts.View.Ui.GaCha;
+using GameServer;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class HeroMiscTests : WithTables
+    {
+        private readonly string _prefs = Path.Combine(Path.GetTempPath(), "hero-tests-" + Guid.NewGuid());
+        private readonly string _playerFile = Path.Combine(AppContext.BaseDirectory, "player.json");
+        private readonly GameObject _uiRoot = new GameObject("UiRoot");
+        private readonly Server _server;
+        private NetWorkState? _state;
+
+        public HeroMiscTests()
+        {
+            PlayerPrefs.Folder = _prefs;
+            LangUtil.GetValueFunc = GdsManager.Instance.GetValueFunc;
+            FileUtil.LoadPathFile("LocalFilePath");
+            _uiRoot.AddComponent<CODWindowManager>();
+            _server = new Server(0, _playerFile);
+            _server.Start();
+            PomeloClient.NetWorkStateChangedEvent += OnStateChanged;
+            NoObjSingleton<PomeloClient>.Instance.InitClient(IPAddress.Loopback.ToString(), _server.Port);
+            Assert.True(PlayerLoop.RunUntil(() => _state == NetWorkState.Connected, 5));
+            PlayerModel.IsPlayerDataReady = true;
+            var info = ResPlayerInfo.Parser.ParseJson(File.ReadAllText(_playerFile));
+            PlayerModel.PlayerData.RefreshPlayerInfo(info);
+            // Only the first player info of the process is taken whole; later ones keep its resources.
+            var resources = PlayerModel.PlayerData.GetPlayerInfo().Data.Resources;
+            resources.Clear();
+            resources.Add(info.Data.Resources);
+        }
+
+        public override void Dispose()
+        {
+            UnityEngine.Object.DestroyImmediate(_uiRoot);
+            PomeloClient.NetWorkStateChangedEvent -= OnStateChanged;
+            NoObjSingleton<PomeloClient>.Instance.Disconnect();
+            _server.Stop();
+            PlayerModel.IsPlayerDataReady = false;
+            PlayerLoop.Reset();
+            PlayerPrefs.Folder = null;
+            LangUtil.GetValueFunc = null;
+            if (Directory.Exists(_prefs))
+            {
+                Directory.Delete(_prefs, true);
+            }
+            base.Dispose();
+        }
+
+        [Fact]
+        public void RankUpReachesTheServerAndTheHeroTakesTheNewRank()
+        {
+            var window = Open(UiViewEnum.HeroRisingRankView, PlayerModel.PlayerData.GetHeroDataByKeyId(1));
+
+            Terminal.Execute("click UiRoot/Window/HeroRisingRankView/SureBtn", TextWriter.Null);
+
+            Assert.True(PlayerLoop.RunUntil(() => PlayerModel.PlayerData.GetHeroDataByKeyId(1).Rank == 2, 5));
+            // Rank 3 asks for more exploit than the player has.
+            Assert.False(window.transform.Find("SureBtn").GetComponent<Button>().interactable);
+        }
+
+        [Fact]
+        public void SingleDrawReachesTheServerAndShowsItsReward()
+        {
+            Open(UiViewEnum.GaChaView, null);
+
+            Terminal.Execute("click UiRoot/Window/GaChaView/Content/SingleBtn", TextWriter.Null);
+
+            Assert.True(PlayerLoop.RunUntil(() => CODWindowManager.Instance.CheckOpenWindow(UiViewEnum.GaChaShowResultView), 5));
+            PlayerLoop.RunFrames(3);
+            var result = CODWindowManager.Instance.GetWindowByName("GaChaShowResultView");
+            var names = result.GetComponentsInChildren<GaChaItemCard>().Select(card => card.transform.Find("NameTxt").GetComponent<Text>().text);
+            Assert.Single(names, LangUtil.GetString("Item_Name_1001"));
+        }
+
+        [Fact]
+        public void MusicToggleIsSavedInPlayerPrefs()
+        {
+            Open(UiViewEnum.SettingOptions, null);
+
+            Terminal.Execute("click UiRoot/Window/SettingOptions/MusicToggle/Toggle", TextWriter.Null);
+
+            Assert.Equal(1, PlayerPrefs.GetInt("PlayerBGMusicFlag"));
+        }
+
+        private static GameObject Open(UiViewEnum window, object data)
+        {
+            CODWindowManager.Instance.Open(window, data);
+            Assert.True(PlayerLoop.RunUntil(() => CODWindowManager.Instance.CheckOpenWindow(window), 5));
+            PlayerLoop.RunFrames(3);
+            return CODWindowManager.Instance.GetWindowByName(window.ToString());
+        }
+
+        private void OnStateChanged(NetWorkState state)
+        {
+            _state = state;
+        }
+    }
+}
