@@ -2,6 +2,7 @@ using Assets.CustomAssets.Scripts.Foundation.Utils;
 using Assets.CustomAssets.Scripts.Foundation.Res;
 using Assets.CustomAssets.Scripts.Foundation.Common;
 using Assets.CustomAssets.Scripts.Foundation.UI;
+using Assets.CustomAssets.Scripts.View.Building;
 using Assets.CustomAssets.Scripts.View.Components;
 using Assets.CustomAssets.Scripts.View.Ui.Components;
 using System;

@@ -7,6 +7,7 @@ using Assets.CustomAssets.Scripts.Model.ClientSync;
 using Assets.CustomAssets.Scripts.Model.ClientSync.Gds;
 using Assets.CustomAssets.Scripts.Model.Gds;
 using Assets.CustomAssets.Scripts.Model.Player;
+using Assets.CustomAssets.Scripts.View.Building;
 using Assets.CustomAssets.Scripts.View.Ui.Components;
 using Assets.CustomAssets.Scripts.View.UiManager;
 using Com.Albetro.Cod.Protocol;
