@@ -7,7 +7,7 @@ using UFramework;
 namespace Com.Albetro.Cod.Protocol
 {
     /// <summary>
-    /// What the client reads from a weapon through its tables.
+    /// A weapon's table row and quality, as the views read them.
     /// </summary>
     public sealed partial class WeaponInfo
     {
@@ -16,6 +16,9 @@ namespace Com.Albetro.Cod.Protocol
             return GdsManager.Instance.GetGds<GdsWeaponBasic>().GetItemById(WeaponConfigId);
         }
 
+        /// <summary>
+        /// The rarity the weapon was made with; its level shows beside it as "+N".
+        /// </summary>
         public int getCurrentQuality()
         {
             return InitRare;
