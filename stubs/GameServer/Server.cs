@@ -95,6 +95,7 @@ namespace GameServer
                 while (true)
                 {
                     var request = CmdWrapper.Parser.ParseDelimitedFrom(stream);
+                    Received?.Invoke(request);
                     if (request.CmdNumber != 0)
                     {
                         Send(stream, Reply(request));
@@ -168,7 +169,12 @@ namespace GameServer
                     return ByteString.Empty;
             }
         }
-    
+
+        /// <summary>
+        /// Each message from a client, requests and notifies alike, as it arrives (on the
+        /// client's thread).
+        /// </summary>
+        public event Action<CmdWrapper> Received;
 
         // One draw gives the first item of the player file, a ten draw (times 2) ten of them.
         private ByteString LotteryReply(ReqItemLottery request)
