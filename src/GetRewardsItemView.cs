@@ -2,6 +2,7 @@ using System.Collections;
 using CustomAssets.Scripts.ModelView.Ui;
 using CustomAssets.Scripts.View.Ui.BackPackView;
 using Assets.CustomAssets.Scripts.Foundation.UI;
+using Assets.CustomAssets.Scripts.Foundation.ModelView;
 using Com.Albetro.Cod.Protocol;
 using DG.Tweening;
 using Google.Protobuf.Collections;

@@ -46,9 +46,9 @@ namespace CustomAssets.Scripts.View.activity
         {
             _index = index;
             Btn.interactable = false;
-            BtnTxt.text = Assets.CustomAssets.Scripts.Foundation.Utils.LangUtil.GetString("UI_Button_NoSign");
+            BtnTxt.text = LangUtil.GetString("UI_Button_NoSign");
             NumTxt.text = index.ToString();
-            DayTxt.text = Assets.CustomAssets.Scripts.Foundation.Utils.LangUtil.GetString("UI_Activity_Day" + index);
+            DayTxt.text = LangUtil.GetString("UI_Activity_Day" + index);
             var setting = GdsManager.Instance.GetGds<GdsDropShow>().GetItemById(dropshowid);
             for (int i = 0; i < setting.ItemId.Count; i++)
             {
@@ -70,13 +70,13 @@ namespace CustomAssets.Scripts.View.activity
         public void SetAble()
         {
             Btn.interactable = true;
-            BtnTxt.text = Assets.CustomAssets.Scripts.Foundation.Utils.LangUtil.GetString("UI_Button_Receive");
+            BtnTxt.text = LangUtil.GetString("UI_Button_Receive");
         }
 
         public void SetGetReward()
         {
             Btn.interactable = false;
-            BtnTxt.text = Assets.CustomAssets.Scripts.Foundation.Utils.LangUtil.GetString("UI_Activity_Text_Received");
+            BtnTxt.text = LangUtil.GetString("UI_Activity_Text_Received");
         }
     }
 }

@@ -35,7 +35,7 @@ namespace Assets.CustomAssets.Scripts.Foundation.Common
         /// <summary>
         /// Instantiates the prefab as the first child of the parent, under the given name if there is one.
         /// </summary>
-        public static T AddChildAsFirstSibling<T>(this T prefab, Transform parent, string name) where T : Component
+        public static T AddChildAsFirstSibling<T>(this T prefab, Transform parent, string name = null) where T : Component
         {
             var child = Utility.AddChildAsLastSibling(prefab, parent, name);
             child.transform.SetAsFirstSibling();

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Assets.CustomAssets.Scripts.Foundation.Common;
 using Assets.CustomAssets.Scripts.Foundation.Network.Socket;
-using Assets.CustomAssets.Scripts.Foundation.ResMgr;
 using Assets.CustomAssets.Scripts.Foundation.UI;
 using Assets.CustomAssets.Scripts.Foundation.Utils;
 using Assets.CustomAssets.Scripts.Model;

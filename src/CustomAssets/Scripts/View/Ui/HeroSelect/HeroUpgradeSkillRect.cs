@@ -3,7 +3,6 @@ using Assets.CustomAssets.Scripts.Foundation.Common;
 using Assets.CustomAssets.Scripts.View.Ui.BackPackView;
 using CustomAssets.Scripts.View.Ui.BackPackView;
 using Com.Albetro.Cod.Protocol;
-using Assets.CustomAssets.Scripts.Model.Protocol;
 using Assets.CustomAssets.Scripts.Model.Player;
 using UnityEngine;
 using UnityEngine.EventSystems;
