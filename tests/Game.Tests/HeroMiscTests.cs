@@ -1,14 +1,12 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Net;
 using Assets.CustomAssets.Scripts.Foundation.Common;
 using Assets.CustomAssets.Scripts.Foundation.Network.Socket;
 using Assets.CustomAssets.Scripts.Foundation.UI;
 using Assets.CustomAssets.Scripts.Foundation.Utils;
 using Assets.CustomAssets.Scripts.Model.ClientSync.Gds;
-using Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas;
 using Assets.CustomAssets.Scripts.Model.Player;
 using Assets.CustomAssets.Scripts.View.UiManager;
 using Com.Albetro.Cod.Protocol;
@@ -41,7 +39,6 @@ namespace Game.Tests
             Assert.True(PlayerLoop.RunUntil(() => _state == NetWorkState.Connected, 5));
             PlayerModel.IsPlayerDataReady = true;
             var info = ResPlayerInfo.Parser.ParseJson(File.ReadAllText(_playerFile));
-            ForgetHospital();
             PlayerModel.PlayerData.SetBuildingData(info.BuildingList, true);
             PlayerModel.PlayerData.RefreshPlayerInfo(info);
             // Only the first player info of the process is taken whole; later ones keep its resources.
@@ -56,7 +53,6 @@ namespace Game.Tests
             PomeloClient.NetWorkStateChangedEvent -= OnStateChanged;
             NoObjSingleton<PomeloClient>.Instance.Disconnect();
             _server.Stop();
-            ForgetHospital();
             PlayerModel.IsPlayerDataReady = false;
             PlayerLoop.Reset();
             PlayerPrefs.Folder = null;
@@ -110,12 +106,6 @@ namespace Game.Tests
             Assert.True(PlayerLoop.RunUntil(() => CODWindowManager.Instance.CheckOpenWindow(window), 5));
             PlayerLoop.RunFrames(3);
             return CODWindowManager.Instance.GetWindowByName(window.ToString());
-        }
-
-        // PlayerData keeps the hospital it finds in a static, which would outlive the test's player.
-        private static void ForgetHospital()
-        {
-            typeof(PlayerData).GetField("_buildHospitalMax", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
 
         private void OnStateChanged(NetWorkState state)

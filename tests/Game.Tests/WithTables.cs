@@ -1,5 +1,7 @@
 using System;
+using System.Reflection;
 using Assets.CustomAssets.Scripts.Model.ClientSync.Gds;
+using Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas;
 using Start;
 
 namespace Game.Tests
@@ -14,6 +16,7 @@ namespace Game.Tests
             var tables = TableAssets.Load(TableAssets.FindResources(null));
             GdsManager.Instance.ReadFileDataFunc = name => tables[name];
             GdsManager.Instance.InitGds();
+            ForgetHospital();
         }
 
         public virtual void Dispose()
@@ -21,6 +24,13 @@ namespace Game.Tests
             GdsManager.Instance.OnRestartGame();
             GdsManager.Instance.ReadFileDataFunc = null;
             GdsManager.Instance.LoadGdsFinish = false;
+            ForgetHospital();
+        }
+
+        // PlayerData keeps the hospital it finds in a static, which would outlive a test's player.
+        private static void ForgetHospital()
+        {
+            typeof(PlayerData).GetField("_buildHospitalMax", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
     }
 }
