@@ -165,6 +165,8 @@ namespace GameServer
                     return LotteryReply(ReqItemLottery.Parser.ParseFrom(request.CmdData));
                 case CmdType.ReqHeroRankUp:
                     return RankUpReply(ReqHeroRankUp.Parser.ParseFrom(request.CmdData));
+                case CmdType.ReqWeaponUp:
+                    return WeaponUpReply(ReqWeaponUp.Parser.ParseFrom(request.CmdData));
                 default:
                     return ByteString.Empty;
             }
@@ -196,6 +198,21 @@ namespace GameServer
                 {
                     hero.Rank++;
                     reply.Hero = hero;
+                }
+            }
+            return reply.ToByteString();
+        }
+
+        private ByteString WeaponUpReply(ReqWeaponUp request)
+        {
+            var reply = new ResWeaponUp { UpWeaponId = request.WeaponId };
+            foreach (var hero in _player.Heros)
+            {
+                if (hero.KeyId == request.HeroId)
+                {
+                    reply.DownWeaponId = hero.WeaponId;
+                    hero.WeaponId = request.WeaponId;
+                    reply.HeroInfo = hero;
                 }
             }
             return reply.ToByteString();

@@ -10,6 +10,7 @@ using Assets.CustomAssets.Scripts.Model.ClientSync.Gds;
 using Assets.CustomAssets.Scripts.Model.Player;
 using Assets.CustomAssets.Scripts.View.UiManager;
 using Com.Albetro.Cod.Protocol;
+using CustomAssets.Scripts.Foundation.VersionBranch;
 using CustomAssets.Scripts.View.Ui.GaCha;
 using GameServer;
 using UnityEngine;
@@ -32,6 +33,7 @@ namespace Game.Tests
             LangUtil.GetValueFunc = GdsManager.Instance.GetValueFunc;
             FileUtil.LoadPathFile("LocalFilePath");
             _uiRoot.AddComponent<CODWindowManager>();
+            _uiRoot.AddComponent<VersionBranch>();
             _server = new Server(0, _playerFile);
             _server.Start();
             PomeloClient.NetWorkStateChangedEvent += OnStateChanged;
@@ -74,6 +76,17 @@ namespace Game.Tests
             Assert.True(PlayerLoop.RunUntil(() => PlayerModel.PlayerData.GetHeroDataByKeyId(1).Rank == 2, 5));
             // Rank 3 asks for more exploit than the player has.
             Assert.False(window.transform.Find("SureBtn").GetComponent<Button>().interactable);
+        }
+
+        [Fact]
+        public void EquipReachesTheServerAndTheHeroCarriesTheWeapon()
+        {
+            Open(UiViewEnum.WeaponChangeView, PlayerModel.PlayerData.GetHeroDataByKeyId(1));
+
+            Terminal.Execute("click UiRoot/Window/WeaponChangeView/UnloadBtn", TextWriter.Null);
+
+            Assert.True(PlayerLoop.RunUntil(() => PlayerModel.PlayerData.GetHeroDataByKeyId(1).WeaponId == 11, 5));
+            Assert.Equal(1, PlayerModel.PlayerData.GetWeaponInfoByLongId(11).HeroId);
         }
 
         [Fact]

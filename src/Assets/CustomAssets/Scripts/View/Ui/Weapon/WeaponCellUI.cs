@@ -37,6 +37,7 @@ namespace Assets.CustomAssets.Scripts.View.Ui.Weapon
 
         protected override void Awake()
         {
+            base.Awake();
             TxtEquiped.text = LangUtil.GetString("UI_Button_Equipe");
         }
 

@@ -58,6 +58,7 @@ namespace Assets.CustomAssets.Scripts.View.Ui.Weapon
 
         protected override void Awake()
         {
+            base.Awake();
             _weaponPropViewBig = ui_weaponPropViewBig.GetComponent<WeaponPropPartView>();
             _weaponPropViewLeft = ui_weaponPropViewLeft.GetComponent<WeaponPropPartView>();
             _weaponPropViewRight = ui_weaponPropViewRight.GetComponent<WeaponPropPartView>();
