@@ -165,6 +165,8 @@ namespace GameServer
                     return LotteryReply(ReqItemLottery.Parser.ParseFrom(request.CmdData));
                 case CmdType.ReqHeroRankUp:
                     return RankUpReply(ReqHeroRankUp.Parser.ParseFrom(request.CmdData));
+                case CmdType.ReqRefreshCommission:
+                    return RefreshCommissionReply(ReqRefreshCommission.Parser.ParseFrom(request.CmdData));
                 case CmdType.ReqWeaponUp:
                     return WeaponUpReply(ReqWeaponUp.Parser.ParseFrom(request.CmdData));
                 default:
@@ -216,6 +218,24 @@ namespace GameServer
                 }
             }
             return reply.ToByteString();
+        }
+    
+
+        // The refreshed commission is a new one, of the same configuration rows.
+        private static ByteString RefreshCommissionReply(ReqRefreshCommission request)
+        {
+            return new ResRefreshCommission
+            {
+                CommissionInfo = new CommissionInfo
+                {
+                    EntityId = request.EntityId + 1,
+                    CommissionConfigId = 1,
+                    CommissionHeroConfigId = 1,
+                    CommissionTimeConfigId = 1,
+                    CommissionRewardConfigId = 1,
+                    CommissionExtraRewardConfigId = 1
+                }
+            }.ToByteString();
         }
     }
 }

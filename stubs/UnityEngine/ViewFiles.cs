@@ -88,7 +88,7 @@ namespace UnityEngine
                             field.SetValue(component, Reference(go, field, named, chain));
                         }
                     }
-                    else if (field.GetValue(component) == null && IsReference(ElementType(type)))
+                    else if (field.GetValue(component) == null && ElementType(type) != null)
                     {
                         field.SetValue(component, type.IsArray ? Array.CreateInstance(type.GetElementType(), 0) : Activator.CreateInstance(type));
                     }

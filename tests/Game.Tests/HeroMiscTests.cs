@@ -11,7 +11,9 @@ using Assets.CustomAssets.Scripts.Model.Player;
 using Assets.CustomAssets.Scripts.View.UiManager;
 using Com.Albetro.Cod.Protocol;
 using CustomAssets.Scripts.Foundation.VersionBranch;
+using CustomAssets.Scripts.View.Ui.CommisionTaskView;
 using CustomAssets.Scripts.View.Ui.GaCha;
+using Google.Protobuf;
 using GameServer;
 using UnityEngine;
 using UnityEngine.UI;
@@ -90,6 +92,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void RefreshedCommissionFromTheServerTakesThePlaceOfTheOldOne()
+        {
+            var task = new CommissionInfo { EntityId = 1, CommissionConfigId = 1, CommissionHeroConfigId = 1, CommissionTimeConfigId = 1, CommissionRewardConfigId = 1, CommissionExtraRewardConfigId = 1 };
+            PlayerModel.PlayerData.OnCommissionRelatedInfoUpdate(new PushCommissionRelatedInfo().ToByteArray());
+            PlayerModel.PlayerData.OnCommisionInfoUpdate(new PushCommissionInfo { CommissionInfos = { task } }.ToByteArray());
+            Utility.UtilityStartCoroutine(CODWindowManager.Instance.OpenWindow("CommisionTaskView", null, WindowLayer.Window, WindowAni.DefaultOpen));
+            PlayerLoop.RunFrames(3);
+
+            var refresh = _uiRoot.GetComponentInChildren<CommisionTaskRect>().transform.Find("RefleshBtn");
+            Terminal.Execute("click " + PathOf(refresh), TextWriter.Null);
+
+            Assert.True(PlayerLoop.RunUntil(() => PlayerModel.PlayerData.CommisionInfoData.CommissionInfos[0].EntityId == 2, 5));
+            Assert.Single(PlayerModel.PlayerData.CommisionInfoData.CommissionInfos);
+        }
+
+        [Fact]
         public void SingleDrawReachesTheServerAndShowsItsReward()
         {
             Open(UiViewEnum.GaChaView, null);
@@ -119,6 +137,11 @@ namespace Game.Tests
             Assert.True(PlayerLoop.RunUntil(() => CODWindowManager.Instance.CheckOpenWindow(window), 5));
             PlayerLoop.RunFrames(3);
             return CODWindowManager.Instance.GetWindowByName(window.ToString());
+        }
+
+        private static string PathOf(Transform transform)
+        {
+            return transform.parent == null ? transform.name : PathOf(transform.parent) + "/" + transform.name;
         }
 
         private void OnStateChanged(NetWorkState state)
