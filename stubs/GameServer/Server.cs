@@ -169,6 +169,14 @@ namespace GameServer
                 case CmdType.ReqPvpReplay:
                     // The one battle kept beside the player file, whatever id is asked for: the player's heroes against a defender.
                     return JsonParser.Default.Parse<ReqBattleInfo>(File.ReadAllText(_battleFile)).ToByteString();
+                case CmdType.ReqItemLottery:
+                    return LotteryReply(ReqItemLottery.Parser.ParseFrom(request.CmdData));
+                case CmdType.ReqHeroRankUp:
+                    return RankUpReply(ReqHeroRankUp.Parser.ParseFrom(request.CmdData));
+                case CmdType.ReqRefreshCommission:
+                    return RefreshCommissionReply(ReqRefreshCommission.Parser.ParseFrom(request.CmdData));
+                case CmdType.ReqWeaponUp:
+                    return WeaponUpReply(ReqWeaponUp.Parser.ParseFrom(request.CmdData));
                 default:
                     return ByteString.Empty;
             }
@@ -252,5 +260,63 @@ namespace GameServer
         /// client's thread).
         /// </summary>
         public event Action<CmdWrapper> Received;
+
+        // One draw gives the first item of the player file, a ten draw (times 2) ten of them.
+        private ByteString LotteryReply(ReqItemLottery request)
+        {
+            var reply = new ResItemLottery();
+            for (var i = 0; i < (request.Times == 2 ? 10 : 1); i++)
+            {
+                reply.LotteryInfo.Add(new RewardInfo { RewardType = RewardType.Item, Id = _player.Items[0].ItemId, Value = 1 });
+            }
+            return reply.ToByteString();
+        }
+
+        private ByteString RankUpReply(ReqHeroRankUp request)
+        {
+            var reply = new ResHeroRankUp();
+            foreach (var hero in _player.Heros)
+            {
+                if (hero.KeyId == request.HeroKeyId)
+                {
+                    hero.Rank++;
+                    reply.Hero = hero;
+                }
+            }
+            return reply.ToByteString();
+        }
+
+        private ByteString WeaponUpReply(ReqWeaponUp request)
+        {
+            var reply = new ResWeaponUp { UpWeaponId = request.WeaponId };
+            foreach (var hero in _player.Heros)
+            {
+                if (hero.KeyId == request.HeroId)
+                {
+                    reply.DownWeaponId = hero.WeaponId;
+                    hero.WeaponId = request.WeaponId;
+                    reply.HeroInfo = hero;
+                }
+            }
+            return reply.ToByteString();
+        }
+    
+
+        // The refreshed commission is a new one, of the same configuration rows.
+        private static ByteString RefreshCommissionReply(ReqRefreshCommission request)
+        {
+            return new ResRefreshCommission
+            {
+                CommissionInfo = new CommissionInfo
+                {
+                    EntityId = request.EntityId + 1,
+                    CommissionConfigId = 1,
+                    CommissionHeroConfigId = 1,
+                    CommissionTimeConfigId = 1,
+                    CommissionRewardConfigId = 1,
+                    CommissionExtraRewardConfigId = 1
+                }
+            }.ToByteString();
+        }
     }
 }
