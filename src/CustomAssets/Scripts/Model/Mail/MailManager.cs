@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Assets.CustomAssets.Scripts.Foundation.Common;
+using Assets.CustomAssets.Scripts.Model.ClientSync;
 using Com.Albetro.Cod.Protocol;
 using Google.Protobuf;
 using UnityEngine;
@@ -34,6 +35,7 @@ namespace CustomAssets.Scripts.Model.Mail
                 foreach (var mail in PushMailInfo.Parser.ParseFrom(data).MailInfo)
                 {
                     SaveMail(mail);
+                    Utility.SafePostEvent(EventHelper.OpenMailTipAction, mail);
                 }
             });
         }

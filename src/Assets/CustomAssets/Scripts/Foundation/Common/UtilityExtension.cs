@@ -87,5 +87,18 @@ namespace Assets.CustomAssets.Scripts.Foundation.Common
             child.transform.SetAsFirstSibling();
             return child;
         }
+
+        /// <summary>
+        /// Where the rect stands on the canvas at the root of its tree.
+        /// </summary>
+        public static Vector2 GetCanvasPosition(this RectTransform rect)
+        {
+            return rect.position - rect.root.position;
+        }
+
+        public static Vector2 GetCanvasPositionFromWorldPosition(this Vector3 worldPosition, UnityEngine.Camera camera)
+        {
+            return Utility.GetCanvasPositionFromWorldPosition(worldPosition, camera);
+        }
     }
 }

@@ -35,6 +35,11 @@ namespace Assets.CustomAssets.Scripts.Foundation.Utils
             return num.ToString(CultureInfo.InvariantCulture);
         }
 
+        public static string Num_K(double num)
+        {
+            return Num_K((long)num);
+        }
+
         public static string SecondToString(int seconds)
         {
             return string.Format("{0:00}:{1:00}:{2:00}", seconds / 3600, seconds / 60 % 60, seconds % 60);

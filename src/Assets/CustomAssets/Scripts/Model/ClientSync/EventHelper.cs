@@ -103,5 +103,7 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync
         public static Action<MarchInfo> OnOtherMarchUpdate;
         public static Action<TilePointData> OnWorldPointClick;
         public static Action<TilePointData> OnWorldSearchData;
+        public static Action<int> OnOpenActivity;
+        public static Action<ProtoMailInfo> OpenMailTipAction;
     }
 }

@@ -28,6 +28,32 @@ namespace Assets.CustomAssets.Scripts.View.CameraView
         /// </summary>
         public float CurZoomRate { get; private set; }
 
+        private static CameraHeightChangeController _current;
+
+        /// <summary>
+        /// Moves the city's camera over the point, at the height it has.
+        /// </summary>
+        public static void SetFocusObj(Vector3 point)
+        {
+            var position = _current.transform.position;
+            _current.transform.position = new Vector3(point.x, position.y, point.z);
+        }
+
+        /// <summary>
+        /// Zooms the city's camera all the way in.
+        /// </summary>
+        public static void SetCameraNearest()
+        {
+            _current.CurZoomRate = 0;
+            IsHigherThanCamera = false;
+            CameraHeightChangeAction?.Invoke();
+        }
+
+        protected void Awake()
+        {
+            _current = this;
+        }
+
         protected void LateUpdate()
         {
             if (transform.localEulerAngles != CurCameraEulerAngles)

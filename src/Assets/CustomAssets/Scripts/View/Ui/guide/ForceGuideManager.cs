@@ -678,7 +678,7 @@ namespace Assets.CustomAssets.Scripts.View.Ui.guide
                                 pvpArmyConfig.ArmyId = j;
                                 pvpArmyConfig.ArmyConfigId = armytypeid;
                                 pvpArmyConfig.Name = LangUtil.GetString(herolist.Name);
-                                pvpArmyConfig.Position = Formation.VectorToPosition(
+                                pvpArmyConfig.Position = BattleLogic.Model.Formation.VectorToPosition(
                                     enemyPlayer.PositionX[j],
                                     enemyPlayer.PositionY[j]
                                 );
@@ -725,7 +725,7 @@ namespace Assets.CustomAssets.Scripts.View.Ui.guide
                                 pvpArmyConfig.ArmyId = 10000 + j;
                                 pvpArmyConfig.ArmyConfigId = armytypeid;
                                 pvpArmyConfig.Name = LangUtil.GetString(herolist.Name);
-                                pvpArmyConfig.Position = Formation.VectorToPosition(
+                                pvpArmyConfig.Position = BattleLogic.Model.Formation.VectorToPosition(
                                     enemyEnemy.PositionX[j],
                                     enemyEnemy.PositionY[j]
                                 );
