@@ -169,6 +169,8 @@ namespace GameServer
                     return RefreshCommissionReply(ReqRefreshCommission.Parser.ParseFrom(request.CmdData));
                 case CmdType.ReqWeaponUp:
                     return WeaponUpReply(ReqWeaponUp.Parser.ParseFrom(request.CmdData));
+                case CmdType.ReqWeaponDown:
+                    return WeaponDownReply(ReqWeaponDown.Parser.ParseFrom(request.CmdData));
                 default:
                     return ByteString.Empty;
             }
@@ -236,6 +238,22 @@ namespace GameServer
                     CommissionExtraRewardConfigId = 1
                 }
             }.ToByteString();
+        }
+    
+
+        private ByteString WeaponDownReply(ReqWeaponDown request)
+        {
+            var reply = new ResWeaponDown();
+            foreach (var hero in _player.Heros)
+            {
+                if (hero.KeyId == request.HeroId)
+                {
+                    reply.DownWeaponId = hero.WeaponId;
+                    hero.WeaponId = 0;
+                    reply.HeroInfo = hero;
+                }
+            }
+            return reply.ToByteString();
         }
     }
 }

@@ -8,6 +8,7 @@ using Assets.CustomAssets.Scripts.Foundation.UI;
 using Assets.CustomAssets.Scripts.Foundation.Utils;
 using Assets.CustomAssets.Scripts.Model.ClientSync.Gds;
 using Assets.CustomAssets.Scripts.Model.Player;
+using Assets.CustomAssets.Scripts.Model.Tip;
 using Assets.CustomAssets.Scripts.View.UiManager;
 using Com.Albetro.Cod.Protocol;
 using CustomAssets.Scripts.Foundation.VersionBranch;
@@ -46,9 +47,10 @@ namespace Game.Tests
             PlayerModel.PlayerData.SetBuildingData(info.BuildingList, true);
             PlayerModel.PlayerData.RefreshPlayerInfo(info);
             // Only the first player info of the process is taken whole; later ones keep its resources.
+            var loaded = info.Data.Resources.Clone();
             var resources = PlayerModel.PlayerData.GetPlayerInfo().Data.Resources;
             resources.Clear();
-            resources.Add(info.Data.Resources);
+            resources.Add(loaded);
         }
 
         public override void Dispose()
@@ -92,6 +94,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheEquippedWeaponSelectedUnloadsIt()
+        {
+            Open(UiViewEnum.WeaponChangeView, PlayerModel.PlayerData.GetHeroDataByKeyId(1));
+            Terminal.Execute("click UiRoot/Window/WeaponChangeView/UnloadBtn", TextWriter.Null);
+            Assert.True(PlayerLoop.RunUntil(() => PlayerModel.PlayerData.GetHeroDataByKeyId(1).WeaponId == 11, 5));
+
+            Terminal.Execute("click UiRoot/Window/WeaponChangeView/UnloadBtn", TextWriter.Null);
+
+            Assert.True(PlayerLoop.RunUntil(() => PlayerModel.PlayerData.GetHeroDataByKeyId(1).WeaponId == 0, 5));
+            Assert.Equal(0, PlayerModel.PlayerData.GetWeaponInfoByLongId(11).HeroId);
+        }
+
+        [Fact]
         public void RefreshedCommissionFromTheServerTakesThePlaceOfTheOldOne()
         {
             var task = new CommissionInfo { EntityId = 1, CommissionConfigId = 1, CommissionHeroConfigId = 1, CommissionTimeConfigId = 1, CommissionRewardConfigId = 1, CommissionExtraRewardConfigId = 1 };
@@ -119,6 +134,22 @@ namespace Game.Tests
             var result = CODWindowManager.Instance.GetWindowByName("GaChaShowResultView");
             var names = result.GetComponentsInChildren<GaChaItemCard>().Select(card => card.transform.Find("NameTxt").GetComponent<Text>().text);
             Assert.Single(names, LangUtil.GetString("Item_Name_1001"));
+        }
+
+        [Fact]
+        public void DrawThePlayerCannotPayForNeverReachesTheServer()
+        {
+            _uiRoot.AddComponent<MessageBoxManager>();
+            PlayerModel.PlayerData.GetPlayerInfo().Data.Resources.Remove(PlayerModel.PlayerData.GetPlayerInfo().Data.Resources.First(r => r.Type == ResourceType.Diamond));
+            var draws = 0;
+            _server.Received += request => draws += request.CmdType == CmdWrapper.Types.CmdType.ReqItemLottery ? 1 : 0;
+            Open(UiViewEnum.GaChaView, null);
+
+            Terminal.Execute("click UiRoot/Window/GaChaView/Content/SingleBtn", TextWriter.Null);
+
+            PlayerLoop.RunFrames(10);
+            Assert.Equal(0, draws);
+            Assert.False(CODWindowManager.Instance.CheckOpenWindow(UiViewEnum.GaChaShowResultView));
         }
 
         [Fact]
