@@ -7,7 +7,7 @@ using Assets.CustomAssets.Scripts.Foundation.Network.Socket;
 using Assets.CustomAssets.Scripts.Model.ClientSync;
 using Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas;
 using Assets.CustomAssets.Scripts.Model.NetManager;
-using static Assets.CustomAssets.Scripts.Model.Player.PlayerModel;
+using Assets.CustomAssets.Scripts.Model.Player.PlayerModel;
 using Assets.CustomAssets.Scripts.Model.Tip;
 using Com.Albetro.Cod.Protocol;
 using Google.Protobuf;

@@ -3,7 +3,7 @@ using Assets.CustomAssets.Scripts.Foundation.Common;
 using Assets.CustomAssets.Scripts.Foundation.Utils;
 using Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas;
 using Assets.CustomAssets.Scripts.Model.NetManager;
-using static Assets.CustomAssets.Scripts.Model.Player.PlayerModel;
+using Assets.CustomAssets.Scripts.Model.Player.PlayerModel;
 using Google.Protobuf;
 using UnityEngine;
 using UnityEngine.UI;
