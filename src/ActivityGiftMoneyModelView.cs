@@ -7,7 +7,7 @@ using Assets.CustomAssets.Scripts.Foundation.Network.Socket;
 using Assets.CustomAssets.Scripts.Model.ClientSync;
 using Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas;
 using Assets.CustomAssets.Scripts.Model.NetManager;
-using Assets.CustomAssets.Scripts.Model.Player.PlayerModel;
+using Assets.CustomAssets.Scripts.Model.Player;
 using Assets.CustomAssets.Scripts.Model.Tip;
 using Com.Albetro.Cod.Protocol;
 using Google.Protobuf;
@@ -94,7 +94,7 @@ public class ActivityGiftMoneyModelView : WindowModelViewBase
 
     private void OnChangeCache(int cmd)
     {
-        EmActivityType nType = PlayerData.GetActivityType(cmd);
+        EmActivityType nType = PlayerModel.PlayerData.GetActivityType(cmd);
         if (nType == EmActivityType.GiftMoney)
         {
           
@@ -108,7 +108,7 @@ public class ActivityGiftMoneyModelView : WindowModelViewBase
 
     private void EventChangeState(int cmd, IMessage activity)
     {
-        EmActivityType nType = PlayerData.GetActivityType(cmd);
+        EmActivityType nType = PlayerModel.PlayerData.GetActivityType(cmd);
         if (nType == EmActivityType.GiftMoney)
         {
             SafePostDataChangeEvent();
@@ -132,7 +132,7 @@ public class ActivityGiftMoneyModelView : WindowModelViewBase
 
     public GiftMoneyActivity GetActivityData()
     {
-        return PlayerData.GetActivityDataById<GiftMoneyActivity>(EmActivityType.GiftMoney);
+        return PlayerModel.PlayerData.GetActivityDataById<GiftMoneyActivity>(EmActivityType.GiftMoney);
     }
 
     public void ReqActivityData()
@@ -151,7 +151,7 @@ public class ActivityGiftMoneyModelView : WindowModelViewBase
                 GiftMoneyActivity activity = temp.Activities;
                 if (activity != null)
                 {
-                    PlayerData.SetGiftMoneyActivity(activity);
+                    PlayerModel.PlayerData.SetGiftMoneyActivity(activity);
                     SafePostDataChangeEvent();
                 }
             });
@@ -177,7 +177,7 @@ public class ActivityGiftMoneyModelView : WindowModelViewBase
     {
         get
         {
-            return (EmGiftMoneyState) PlayerData.GetActivityDataById<GiftMoneyActivity>(EmActivityType.GiftMoney).State;
+            return (EmGiftMoneyState) PlayerModel.PlayerData.GetActivityDataById<GiftMoneyActivity>(EmActivityType.GiftMoney).State;
         }
         set
         {
@@ -194,7 +194,7 @@ public class ActivityGiftMoneyModelView : WindowModelViewBase
             return;
         }
 
-        uint nCurrState = PlayerData.GetActivityDataById<GiftMoneyActivity>(EmActivityType.GiftMoney).State;
+        uint nCurrState = PlayerModel.PlayerData.GetActivityDataById<GiftMoneyActivity>(EmActivityType.GiftMoney).State;
         // 1 = Regist and 2 = Chosing in EmGiftMoneyState. In any other state the button does
         // nothing.
         if (nCurrState == 1)
@@ -206,7 +206,7 @@ public class ActivityGiftMoneyModelView : WindowModelViewBase
            
             NoObjSingleton<PomeloClient>.Instance.Request(CmdWrapper.Types.CmdType.ReqGmactivitySign, new ReqGMActivitySign()
             {
-                Aid = PlayerData.GetActivityDataById<GiftMoneyActivity>(EmActivityType.GiftMoney).Static.Aid,
+                Aid = PlayerModel.PlayerData.GetActivityDataById<GiftMoneyActivity>(EmActivityType.GiftMoney).Static.Aid,
                 Phone = _strCodeName
             }, OnResponseRegist, null);
             
@@ -220,7 +220,7 @@ public class ActivityGiftMoneyModelView : WindowModelViewBase
                     CheckIsCanCommit(_strCodeName);
                     NoObjSingleton<PomeloClient>.Instance.Request(CmdWrapper.Types.CmdType.ReqGmactivityVote, new ReqGMActivityVote()
                     {
-                        Aid = PlayerData.GetActivityDataById<GiftMoneyActivity>(EmActivityType.GiftMoney).Static.Aid,
+                        Aid = PlayerModel.PlayerData.GetActivityDataById<GiftMoneyActivity>(EmActivityType.GiftMoney).Static.Aid,
                         Vote = _strCodeName
                     }, OnResponseVote, null);
                 }
@@ -252,17 +252,17 @@ public class ActivityGiftMoneyModelView : WindowModelViewBase
     {
         // Keys are made from StartTime, so they change when the event is rescheduled. The same
         // holds for the vote and result keys.
-        return "activity_gm_sign_" + PlayerData.GetActivityDataById<GiftMoneyActivity>(EmActivityType.GiftMoney).StartTime;
+        return "activity_gm_sign_" + PlayerModel.PlayerData.GetActivityDataById<GiftMoneyActivity>(EmActivityType.GiftMoney).StartTime;
     }
 
     public string GetSaveVoteKey()
     {
-        return "activity_gm_vote_"+ PlayerData.GetActivityDataById<GiftMoneyActivity>(EmActivityType.GiftMoney).StartTime;
+        return "activity_gm_vote_"+ PlayerModel.PlayerData.GetActivityDataById<GiftMoneyActivity>(EmActivityType.GiftMoney).StartTime;
     }
 
     public string GetSaveResultKey()
     {
-        return "activity_gm_result_"+ PlayerData.GetActivityDataById<GiftMoneyActivity>(EmActivityType.GiftMoney).StartTime;
+        return "activity_gm_result_"+ PlayerModel.PlayerData.GetActivityDataById<GiftMoneyActivity>(EmActivityType.GiftMoney).StartTime;
     }
 
 
@@ -321,7 +321,7 @@ public class ActivityGiftMoneyModelView : WindowModelViewBase
 
     public void UpdateBindByMemberId(uint memberId)
     {
-        GiftMoneyActivity curActivity = PlayerData.GetActivityDataById<GiftMoneyActivity>(EmActivityType.GiftMoney);
+        GiftMoneyActivity curActivity = PlayerModel.PlayerData.GetActivityDataById<GiftMoneyActivity>(EmActivityType.GiftMoney);
         if (curActivity == null)
         {
             return;
@@ -341,7 +341,7 @@ public class ActivityGiftMoneyModelView : WindowModelViewBase
 
     public string GetReginNameById(uint memberId)
     {
-        GiftMoneyActivity curActivity = PlayerData.GetActivityDataById<GiftMoneyActivity>(EmActivityType.GiftMoney);
+        GiftMoneyActivity curActivity = PlayerModel.PlayerData.GetActivityDataById<GiftMoneyActivity>(EmActivityType.GiftMoney);
         if (curActivity == null)
         {
             // "none" is returned both when there is no activity and when the id is not found.
@@ -359,7 +359,7 @@ public class ActivityGiftMoneyModelView : WindowModelViewBase
 
     public bool IsHasBindByMemberId(uint memberId)
     {
-        GiftMoneyActivity curActivity = PlayerData.GetActivityDataById<GiftMoneyActivity>(EmActivityType.GiftMoney);
+        GiftMoneyActivity curActivity = PlayerModel.PlayerData.GetActivityDataById<GiftMoneyActivity>(EmActivityType.GiftMoney);
         if (curActivity == null)
         {
             return false;
@@ -378,7 +378,7 @@ public class ActivityGiftMoneyModelView : WindowModelViewBase
     public void UpdateBindByName(string abbName)
     {
 
-        GiftMoneyActivity curActivity = PlayerData.GetActivityDataById<GiftMoneyActivity>(EmActivityType.GiftMoney);
+        GiftMoneyActivity curActivity = PlayerModel.PlayerData.GetActivityDataById<GiftMoneyActivity>(EmActivityType.GiftMoney);
         if (curActivity == null)
         {
             return;
@@ -394,7 +394,7 @@ public class ActivityGiftMoneyModelView : WindowModelViewBase
 
     public bool IsHasBindByName(string abbName)
     {
-        GiftMoneyActivity curActivity = PlayerData.GetActivityDataById<GiftMoneyActivity>(EmActivityType.GiftMoney);
+        GiftMoneyActivity curActivity = PlayerModel.PlayerData.GetActivityDataById<GiftMoneyActivity>(EmActivityType.GiftMoney);
         if (curActivity == null)
         {
             return false;
@@ -430,7 +430,7 @@ public class ActivityGiftMoneyModelView : WindowModelViewBase
 
     private bool IsLegalMember(string abbName)
     {
-        RepeatedField<GiftMoneyActivityMember> lstMembers = PlayerData.GetActivityDataById<GiftMoneyActivity>(EmActivityType.GiftMoney).Menbers;
+        RepeatedField<GiftMoneyActivityMember> lstMembers = PlayerModel.PlayerData.GetActivityDataById<GiftMoneyActivity>(EmActivityType.GiftMoney).Menbers;
         foreach (var member in lstMembers)
         {
             if (member.Static.Abbreviation.Equals(abbName.Trim()))
@@ -461,7 +461,7 @@ public class ActivityGiftMoneyModelView : WindowModelViewBase
     {
        StringBuilder sbName=new StringBuilder();
 
-        var lsgMembers = PlayerData.GetActivityDataById<GiftMoneyActivity>(EmActivityType.GiftMoney).Menbers;
+        var lsgMembers = PlayerModel.PlayerData.GetActivityDataById<GiftMoneyActivity>(EmActivityType.GiftMoney).Menbers;
         foreach (var member in lsgMembers)
         {
 
@@ -483,7 +483,7 @@ public class ActivityGiftMoneyModelView : WindowModelViewBase
 
     protected string GetGiftMoneySendMember()
     {
-        var lstMembers = PlayerData.GetActivityDataById<GiftMoneyActivity>(EmActivityType.GiftMoney).Menbers;
+        var lstMembers = PlayerModel.PlayerData.GetActivityDataById<GiftMoneyActivity>(EmActivityType.GiftMoney).Menbers;
         List<GiftMoneyActivityMember> sendInfos = new List<GiftMoneyActivityMember>();
         NumCanGet = 0;
         NumShouldSend = 0;

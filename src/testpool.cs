@@ -38,7 +38,7 @@ public class testpool : MonoBehaviour
                 Z = 8,
             },
             MarchAction = MarchAction.Monster,
-        });
+        }, null);
 
         yield return null;
     }

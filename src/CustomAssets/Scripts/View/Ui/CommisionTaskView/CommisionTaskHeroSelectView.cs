@@ -159,7 +159,7 @@ namespace CustomAssets.Scripts.View.Ui.CommisionTaskView
                         if(_heroids.Contains(h.KeyId)){
                             continue;
                         }
-                         if(h.HeroState!=ProtoHero.Types.HeroState.Normal){
+                         if(h.HeroState!=HeroState.Idle){
                             continue;
                         }
                         HeroList otherconfig = GdsManager.Instance.GetGds<GdsHeroList>().GetItemById(h.TypeId);
@@ -179,7 +179,7 @@ namespace CustomAssets.Scripts.View.Ui.CommisionTaskView
                             if(_heroids.Contains(h.KeyId)){
                                 continue;
                             }
-                            if(h.HeroState!=ProtoHero.Types.HeroState.Normal){
+                            if(h.HeroState!=HeroState.Idle){
                                 continue;
                             }
                             list.Add(h);
@@ -269,7 +269,7 @@ namespace CustomAssets.Scripts.View.Ui.CommisionTaskView
             _herolist.Clear();
             foreach (var hero in PlayerModel.PlayerData.HeroData)
             {
-                if(hero.HeroState!=ProtoHero.Types.HeroState.Normal){
+                if(hero.HeroState!=HeroState.Idle){
                     continue;
                 }
                 if(_currentSortType!=0){

@@ -3,7 +3,7 @@ using Assets.CustomAssets.Scripts.Foundation.Common;
 using Assets.CustomAssets.Scripts.Foundation.Utils;
 using Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas;
 using Assets.CustomAssets.Scripts.Model.NetManager;
-using Assets.CustomAssets.Scripts.Model.Player.PlayerModel;
+using Assets.CustomAssets.Scripts.Model.Player;
 using Google.Protobuf;
 using UnityEngine;
 using UnityEngine.UI;
@@ -50,7 +50,7 @@ namespace Assets.CustomAssets.Scripts.ModelView.Ui.Activity
                     GiftMoneyActivity activity = temp.Activities;
                     if (activity !=null)
                     {
-                        PlayerData.SetGiftMoneyActivity(activity);
+                        PlayerModel.PlayerData.SetGiftMoneyActivity(activity);
                         EventChangeState((int)cmd, activity);
                     }
                 });
@@ -58,7 +58,7 @@ namespace Assets.CustomAssets.Scripts.ModelView.Ui.Activity
 
         protected override void EventChangeState(int cmd, IMessage activity)
         {
-            EmActivityType nType = PlayerData.GetActivityType(cmd);
+            EmActivityType nType = PlayerModel.PlayerData.GetActivityType(cmd);
             if (nType==EmActivityType.GiftMoney )
             {
                 GiftMoneyActivity = (GiftMoneyActivity) activity;
