@@ -1,5 +1,6 @@
 using Assets.CustomAssets.Scripts.Foundation.UI;
 using Assets.CustomAssets.Scripts.View.CameraView;
+using Assets.CustomAssets.Scripts.View.UiManager;
 using UnityEngine;
 
 namespace Start
@@ -7,7 +8,7 @@ namespace Start
     /// <summary>
     /// The root objects of the scene "CityScene": the camera, the holder of the UI over buildings,
     /// and the city (CityView with CityModelView, from the view file Scenes/CityScene), which lays
-    /// out the player's buildings and locked areas itself.
+    /// out the player's buildings and locked areas itself; the home screen opens over it.
     /// </summary>
     public static class CityScene
     {
@@ -20,6 +21,8 @@ namespace Start
             camera.AddComponent<CameraHeightChangeController>();
             new GameObject("SceneUI").AddComponent<SceneUIManager>();
             Object.Instantiate(Resources.Load<GameObject>("Scenes/" + Name)).name = "City";
+            // The scene's state opens the home screen over it, as entering the world map does.
+            CODWindowManager.Instance.Open(UiViewEnum.PveHomeNewView, null, WindowLayer.GameGui, WindowAni.DefaultOpen);
         }
     }
 }

@@ -19,6 +19,7 @@ namespace Start
             PointAtServer(args[0], int.Parse(args[1]));
             SceneManager.SceneBuilder = SceneRoots.Build;
             FirstScene.Build(TableAssets.Load(resources));
+            PlayerLoop.RunFrames(2);
             Terminal.Run(Console.In, Console.Out);
         }
 
