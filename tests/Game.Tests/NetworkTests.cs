@@ -80,6 +80,10 @@ namespace Game.Tests
             var client = Connect(_server.Port);
             PushGuideInfo push = null;
             client.On(CmdType.PushGuideInfo, data => push = PushGuideInfo.Parser.ParseFrom(data));
+            // A reply shows that the server holds the connection that it pushes to.
+            var answered = false;
+            client.Request(CmdType.ReqHeartBeat, new ReqHeartBeat(), data => answered = true);
+            Assert.True(RunUntil(() => answered));
 
             _server.Push(CmdType.PushGuideInfo, new PushGuideInfo { GuideId = 12 });
 
