@@ -75,6 +75,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ServerTimeGoesOnFromTheServersWithRealTime()
+        {
+            Utility.SetSeverTime(1000000);
+            var start = Utility.GetServerTime();
+
+            PlayerLoop.RunFor(0.5f);
+
+            Assert.True(Utility.ServerTimeReady);
+            Assert.InRange(start, 1000000, 1000100);
+            Assert.InRange(Utility.GetServerTime() - start, 450, 1500);
+        }
+
+        [Fact]
         public void PushReachesItsOnHandler()
         {
             var client = Connect(_server.Port);
