@@ -3,8 +3,11 @@ using Assets.CustomAssets.Scripts.Foundation.UI;
 using Assets.CustomAssets.Scripts.Model.ClientSync;
 using Assets.CustomAssets.Scripts.Model.World;
 using Assets.CustomAssets.Scripts.ModelView.Ui.MarchSpeedupModelView;
+using Assets.CustomAssets.Scripts.View.Ui.Components;
 using Assets.CustomAssets.Scripts.View.UiManager;
 using Com.Albetro.Cod.Protocol;
+using UnityEngine;
+using UnityEngine.UI;
 
 namespace Assets.CustomAssets.Scripts.Foundation.Utils
 {
@@ -45,6 +48,18 @@ namespace Assets.CustomAssets.Scripts.Foundation.Utils
         {
             var param = new MarchSpeedParam { ViewType = viewType, Speedtype = SpeedType.Normal, March = march };
             CODWindowManager.Instance.Open(UiViewEnum.MarchSpeedupView, param, WindowLayer.Popup);
+        }
+
+        /// <summary>
+        /// Creates a model renderer from its prefab under the parent (the scene root when null) and
+        /// points its camera at the image; a model name also loads that model as a hero.
+        /// </summary>
+        public static ThreeModelToUI CreateModelToUI(RawImage displayImg, Transform parent = null, string modelName = "")
+        {
+            var prefab = Res.Assets.Load<GameObject>(FileUtil.GetFileFullPath("ThreeModelToUI"));
+            var modelUnit = Utility.AddChildGameObjectAsLastSibling(prefab, parent).GetComponent<ThreeModelToUI>();
+            modelUnit.InitDisplayCamera(displayImg, modelName);
+            return modelUnit;
         }
     }
 }
