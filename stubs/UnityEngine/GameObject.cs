@@ -304,6 +304,8 @@ namespace UnityEngine
             {
                 return;
             }
+            // As in Unity, the whole tree gets OnDisable while its objects still exist, then is destroyed.
+            SetActive(false);
             foreach (var child in transform.Children.ToArray())
             {
                 child.gameObject.DestroyNow();
