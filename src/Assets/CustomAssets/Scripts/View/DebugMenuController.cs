@@ -1,42 +1,17 @@
 using System.Collections.Generic;
-using CustomAssets.Scripts.Model.ClientSync;
 using CustomAssets.Scripts.Model.Mail;
-using CustomAssets.Scripts.Net.Base.Helper;
-using CustomAssets.Scripts.Net.Base.MessageHandleService;
-using CustomAssets.Scripts.Net.Message.Protocols;
-using CustomAssets.Scripts.Util;
-using CustomAssets.Scripts.View.Fight.Camera;
 using CustomAssets.Scripts.View.Formation;
-using CustomAssets.Scripts.View.Ui.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Assets.CustomAssets.Scripts.Foundation.Common;
 using Assets.CustomAssets.Scripts.Foundation.DebugMenu;
 using Assets.CustomAssets.Scripts.Foundation.UI;
-using Assets.CustomAssets.Scripts.Model.Conf.DataAgent;
-using Assets.CustomAssets.Scripts.Model.GameData;
 using Assets.CustomAssets.Scripts.Model.Player;
 using Assets.CustomAssets.Scripts.View.UiManager;
-using Assets.CustomAssets.Scripts.Foundation.Common.Log;
-using Assets.CustomAssets.Scripts.Model.Conf;
 using Assets.CustomAssets.Scripts.Model;
 
-using Assets.CustomAssets.Scripts.Foundation.HdgEx;
 using Assets.CustomAssets.Scripts.Model.ClientSync;
-using Assets.CustomAssets.Scripts.Model.ClientSync.Guild;
-using Assets.CustomAssets.Scripts.Model.ClientSync.Mail;
-using Assets.CustomAssets.Scripts.Model.ClientSync.Player;
-using Assets.CustomAssets.Scripts.Model.Enums;
-using Assets.CustomAssets.Scripts.Net.Message.Protocols.ClientSync;
-using Assets.CustomAssets.Scripts.View.Activity;
-using Assets.CustomAssets.Scripts.View.Fight;
-using Assets.CustomAssets.Scripts.View.Fight.Abstraction;
 using Assets.CustomAssets.Scripts.View.Ui.guide;
-using Assets.CustomAssets.Scripts.View.WorldScene;
-using Assets.Scripts.HdgDebug;
-using CustomAssets.Scripts.Model.Evolution;
-using CustomAssets.Scripts.Model.OperationActivity;
-using CustomAssets.Scripts.View.Ui.Activity.WarGull;
 using Debug = UnityEngine.Debug;
 
 namespace Assets.CustomAssets.Scripts.View
