@@ -24,6 +24,7 @@ namespace GameServer
         private readonly TcpListener _listener;
         private readonly ResPlayerInfo _player;
         private readonly string _battleFile;
+        private readonly string _reportFile;
         private readonly List<NetworkStream> _clients = new List<NetworkStream>();
         private readonly Dictionary<long, MarchInfo> _marches = new Dictionary<long, MarchInfo>();
 
@@ -32,6 +33,7 @@ namespace GameServer
             _listener = new TcpListener(IPAddress.Loopback, port);
             _player = JsonParser.Default.Parse<ResPlayerInfo>(File.ReadAllText(playerFile));
             _battleFile = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(playerFile)), "battle.json");
+            _reportFile = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(playerFile)), "report.json");
         }
 
         public int Port
@@ -185,8 +187,9 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The world's answers come as pushes: the points in a requested viewport, and the march
-        /// that a start or a recall made.
+        /// The world's answers come as pushes: the points in a requested viewport, the march
+        /// that a start or a recall made, and the report mail of the kept battle to a client that
+        /// has no mail yet.
         /// </summary>
         private void WorldPush(NetworkStream stream, CmdWrapper request)
         {
@@ -215,6 +218,19 @@ namespace GameServer
                     };
                     _marches[march.MarchId] = march;
                     Send(stream, new CmdWrapper { CmdType = CmdType.PushMyMarchInfo, CmdData = new PushMyMarchInfo { MarchInfo = march }.ToByteString() });
+                    break;
+                case CmdType.NotifySynchronousMail:
+                    if (NotifySynchronousMail.Parser.ParseFrom(request.CmdData).MailId == 0)
+                    {
+                        var mail = new ProtoMailInfo
+                        {
+                            Id = 1,
+                            CreateTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(),
+                            MailType = MailType.BattlePlayer,
+                            Content = JsonParser.Default.Parse<FightReport>(File.ReadAllText(_reportFile)).ToByteString()
+                        };
+                        Send(stream, new CmdWrapper { CmdType = CmdType.PushMailInfo, CmdData = new PushMailInfo { MailInfo = { mail } }.ToByteString() });
+                    }
                     break;
                 case CmdType.NotifyRecallWorldMarch:
                     MarchInfo recalled;

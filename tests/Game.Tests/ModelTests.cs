@@ -31,7 +31,8 @@ namespace Game.Tests
             login.PlayerInfo.ArmsInfo.Add(new ArmyInfo { ArmsId = 10101, Count = 100 });
 
             PlayerModel.IsPlayerDataReady = true;
-            PlayerData player = PlayerModel.PlayerData;
+            // A fresh model: the shared one keeps the first player info it was given, whichever test gave it.
+            var player = new PlayerData();
             PlayerState.UpdateState(player, null, login.Time);
             player.SetBuildingData(login.PlayerInfo.BuildingList, true);
             player.SetUnlockAreaList(login.PlayerInfo.UnlockedAreaList);
