@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -9,12 +10,15 @@ using Assets.CustomAssets.Scripts.Model.ClientSync;
 using Assets.CustomAssets.Scripts.Model.ClientSync.Gds;
 using Assets.CustomAssets.Scripts.Model.Player;
 using Assets.CustomAssets.Scripts.Model.World;
+using Assets.CustomAssets.Scripts.View.PvpBattle.Entities;
 using Assets.CustomAssets.Scripts.View.Ui.guide;
 using Assets.CustomAssets.Scripts.View.UiManager;
 using BattleLogic;
 using BattleLogic.Model;
 using Com.Albetro.Cod.Protocol;
+using CustomAssets.Scripts.Model.Mail;
 using CustomAssets.Scripts.View.Formation;
+using GameServer;
 using Google.Protobuf;
 using UnityEngine;
 using UnityEngine.UI;
@@ -124,6 +128,42 @@ namespace Game.Tests
             Assert.Equal(LangUtil.GetString(winner.EntityId == PlayerModel.PlayerData.Id ? "UI_Mail_Detail_Title_Assault_Win" : "UI_Mail_Detail_Title_Assault_Defeated"), result.Find("ResultText").GetComponent<Text>().text);
             Assert.Equal(own.BattleDamage.Sum(army => army.Loss).ToString(), result.Find("BattleMailPlayer1/LossTxt").GetComponent<Text>().text);
             NoObjSingleton<WorldMapData>.Instance.CurrentMailData = null;
+        }
+
+        [Fact]
+        public void ReportMailOfTheServersBattleReplaysItInThePvpScene()
+        {
+            var server = new Server(0, Path.Combine(AppContext.BaseDirectory, "player.json"));
+            server.Start();
+            try
+            {
+                var connected = false;
+                PomeloClient.NetWorkStateChangedEvent += state => connected |= state == NetWorkState.Connected;
+                NoObjSingleton<PomeloClient>.Instance.InitClient(IPAddress.Loopback.ToString(), server.Port);
+                Assert.True(PlayerLoop.RunUntil(() => connected, 5));
+                new GameObject("ForceGuideManager").AddComponent<ForceGuideManager>();
+                MailManager.RegisterPushMailInfo();
+
+                MailManager.Instance.SendBigestMailId();
+                Assert.True(PlayerLoop.RunUntil(() => MailManager.Instance.GetAllMailList().Count == 1, 5));
+                CODWindowManager.Instance.Open(UiViewEnum.MailListView);
+                PlayerLoop.RunFrames(3);
+                Terminal.Execute("click \"UiRoot/Window/MailListView/TableView/Content/MailListCell 0/TouchButton\"", TextWriter.Null);
+                PlayerLoop.RunFrames(3);
+                Terminal.Execute("click UiRoot/Window/BattleReportView/BackPlayButton", TextWriter.Null);
+
+                Assert.True(PlayerLoop.RunUntil(() => CODWindowManager.Instance.CheckOpenWindow(UiViewEnum.PvpStartTipsView), 10));
+                var battle = NoObjSingleton<WorldMapData>.Instance.CurrentPvpData;
+                Assert.Equal(MailManager.Instance.GetAllMailList()[0].BattleContent.BattleId, battle.BattleId);
+                Assert.Equal(battle.ActiveConfig.Concat(battle.PassiveConfig).Sum(side => side.PvpArmyConfig.Count), UnityEngine.Object.FindObjectsOfType<ArmyNode>().Length);
+            }
+            finally
+            {
+                NoObjSingleton<PomeloClient>.Instance.Disconnect();
+                server.Stop();
+                MailManager.ClearAllLocalMails();
+                NoObjSingleton<WorldMapData>.Instance.CurrentMailData = null;
+            }
         }
 
         private static FightReport.Types.FightPlayer Fighter(PvpUploadInfo side, bool isWin)
