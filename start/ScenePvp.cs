@@ -9,7 +9,8 @@ namespace Start
     /// <summary>
     /// The root objects of the formation scene (the main camera and the formation board) and of
     /// the PvP battle scene (the main camera with its touch input, the holder of the units' follow
-    /// UI, and the battle field with its effect pool and army prefab).
+    /// UI, and the battle field with its effect pool and army prefab); the camera carries the start
+    /// tips' animation.
     /// </summary>
     public static class ScenePvp
     {
@@ -29,6 +30,7 @@ namespace Start
             camera.AddComponent<TouchInputController>();
             camera.AddComponent<BattleCameraBehavior>();
             new GameObject("SceneUi").AddComponent<SceneUIManager>();
+            camera.AddComponent<StartTipsAnimationHost>();
             var field = new GameObject("BattleField");
             field.AddComponent<SpawnPool>();
             field.AddComponent<BattleFieldView>().ArmyNodePrefab = Resources.Load<GameObject>("Prefabs/PvpBattle/ArmyNode");
