@@ -49,6 +49,10 @@ namespace Game.Tests
             NoObjSingleton<PomeloClient>.Instance.InitClient(IPAddress.Loopback.ToString(), _server.Port);
             RunUntil(() => connected);
             PomeloClient.NetWorkStateChangedEvent -= onState;
+            // A reply shows that the server holds the connection that it pushes to.
+            var answered = false;
+            NoObjSingleton<PomeloClient>.Instance.Request(CmdType.ReqHeartBeat, new ReqHeartBeat(), data => answered = true);
+            RunUntil(() => answered);
         }
 
         public override void Dispose()
