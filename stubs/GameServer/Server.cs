@@ -26,6 +26,8 @@ namespace GameServer
         private readonly string _battleFile;
         private readonly List<NetworkStream> _clients = new List<NetworkStream>();
         private readonly Dictionary<long, MarchInfo> _marches = new Dictionary<long, MarchInfo>();
+        private readonly Dictionary<long, ArmyQueue> _armyQueues = new Dictionary<long, ArmyQueue>();
+        private long _nextQueueId = 1;
 
         public Server(int port, string playerFile)
         {
@@ -179,6 +181,11 @@ namespace GameServer
                     return WeaponUpReply(ReqWeaponUp.Parser.ParseFrom(request.CmdData));
                 case CmdType.ReqWeaponDown:
                     return WeaponDownReply(ReqWeaponDown.Parser.ParseFrom(request.CmdData));
+                case CmdType.ReqTrainArms:
+                    return TrainArmsReply(ReqTrainArms.Parser.ParseFrom(request.CmdData));
+                case CmdType.NotifyArmsQueueCancel:
+                    _armyQueues.Remove(NotifyArmsQueueCancel.Parser.ParseFrom(request.CmdData).QueueId);
+                    return ByteString.Empty;
                 default:
                     return ByteString.Empty;
             }
@@ -334,6 +341,43 @@ namespace GameServer
                     reply.HeroInfo = hero;
                 }
             }
+            return reply.ToByteString();
+        }
+
+        /// <summary>
+        /// A batch trains at once when its building has none training, else it waits behind the
+        /// last one; its time is the arms' unit time in the table for each soldier. An instant
+        /// batch keeps no queue.
+        /// </summary>
+        private ByteString TrainArmsReply(ReqTrainArms request)
+        {
+            var reply = new ResTrainArms { SimulateId = request.SimulateId };
+            if (request.IsInstant)
+            {
+                return reply.ToByteString();
+            }
+            var now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+            var arms = JsonParser.Default.Parse<UFramework.ArmsData_ARRAY>(UnityEngine.Resources.Load<UnityEngine.TextAsset>("Gds/ArmsData").text)
+                .Items.First(a => a.Id == request.ArmsInfo.ArmsId);
+            var last = _armyQueues.Values.Where(q => q.HostBuildingUid == request.HostBuildingUid && q.EndTime > now)
+                .OrderBy(q => q.EndTime).LastOrDefault();
+            var queue = new ArmyQueue
+            {
+                Id = _nextQueueId++,
+                ArmyId = arms.Id,
+                ArmsType = arms.Type,
+                SingleTime = arms.Time * 1000,
+                TotalTime = arms.Time * 1000L * request.ArmsInfo.Count,
+                TotalCount = request.ArmsInfo.Count,
+                LeftCount = request.ArmsInfo.Count,
+                HostBuildingUid = request.HostBuildingUid,
+                Status = last == null ? ArmyQueue.Types.ArmyQueueStatus.Training : ArmyQueue.Types.ArmyQueueStatus.NormalWaiting
+            };
+            queue.StartTime = last == null ? now : last.EndTime;
+            queue.EndTime = queue.StartTime + queue.TotalTime;
+            queue.MarkTime = queue.StartTime;
+            _armyQueues[queue.Id] = queue;
+            reply.ArmsQueue = queue;
             return reply.ToByteString();
         }
     }
