@@ -15,8 +15,11 @@ using Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas;
 using Assets.CustomAssets.Scripts.Model.NetManager;
 using Assets.CustomAssets.Scripts.Model.Player;
 using Assets.CustomAssets.Scripts.Model.Tip;
+using Assets.CustomAssets.Scripts.ModelView.Building;
+using Assets.CustomAssets.Scripts.ModelView.Ui;
 using Assets.CustomAssets.Scripts.View.UiManager;
 using Com.Albetro.Cod.Protocol;
+using CustomAssets.Scripts.Foundation.VersionBranch;
 using GameServer;
 using Google.Protobuf;
 using UnityEngine;
@@ -39,6 +42,7 @@ namespace Game.Tests
         {
             FileUtil.LoadPathFile("LocalFilePath");
             _manager = _uiRoot.AddComponent<CODWindowManager>();
+            _uiRoot.AddComponent<VersionBranch>();
             // Every message box is confirmed at once.
             _boxes.AddComponent<MessageBoxManager>().SetHandleFun(null, info =>
             {
@@ -177,6 +181,41 @@ namespace Game.Tests
             Assert.Empty(player.MapHospitalTreatQue);
             Assert.Equal(20, player.MapHospitalSoldier[10101].Count);
             Assert.Equal(5000, player.GetAllResourceByResourceType(ResourceType.Can));
+        }
+
+        [Fact]
+        public void TrainingFromTheProductionWindowQueuesTheChosenCountAtItsCostAndTime()
+        {
+            var server = new Server(0, PlayerFile);
+            server.Start();
+            var barracks = new GameObject("building_5").AddComponent<BuildingBaseModelView>();
+            try
+            {
+                PlayerData player = Login(server);
+                barracks.SetData(player.GetBuildingInfoByTypeId(201));
+                _manager.Open(UiViewEnum.SoldierProductionView, new SoldierOpenData { BBmv = barracks, CurrentArmsType = ArmsType.Soldier });
+                PlayerLoop.RunFrames(5);
+                var window = _manager.GetWindowByName("SoldierProductionView");
+                Assert.Equal("50", TextOf(window, "DetailBox/BarCount"));
+
+                Click(window, "DetailBox/JianBtn");
+                Assert.Equal("4.9K", TextOf(window, "DetailBox/Scroll/content/ResRect(Clone)/Txt"));
+                Assert.Equal("00:16:20", TextOf(window, "DetailBox/TrainTimeTxt"));
+                Click(window, "DetailBox/TrainBtn");
+
+                // The queue panel shows the batch once the server's queue replaces the client's.
+                var card = window.transform.Find("TrainListBox/TrainingCard");
+                Assert.True(RunUntil(() => card.gameObject.activeInHierarchy));
+                Assert.Equal("49", TextOf(window, "TrainListBox/TrainingCard/TrainNum"));
+                Assert.Equal(100, player.GetAllResourceByResourceType(ResourceType.Can));
+                ArmyQueue queue = player.GetArmyQueueListFromBuildingUid(Barracks).Single();
+                Assert.Equal(980000, queue.TotalTime);
+            }
+            finally
+            {
+                UnityEngine.Object.DestroyImmediate(barracks.gameObject);
+                server.Stop();
+            }
         }
 
         [Fact]
