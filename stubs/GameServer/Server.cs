@@ -158,6 +158,8 @@ namespace GameServer
                 case CmdType.ReqGetLoginServerInfo:
                     return new ResGetLoginServerInfo { ServerId = 1, ServerHost = IPAddress.Loopback.ToString(), ServerPort = Port }.ToByteString();
                 case CmdType.ReqLogin:
+                    // The player file holds no training queues.
+                    _armyQueues.Clear();
                     return new ResLogin
                     {
                         PlayerId = _player.Data.PlayerId,
