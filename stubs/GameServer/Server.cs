@@ -107,6 +107,7 @@ namespace GameServer
                         Send(stream, Reply(request));
                     }
                     WorldPush(stream, request);
+                    ArmsQueueNotify(request);
                 }
             }
             catch (Exception e) when (e is IOException || e is ObjectDisposedException || e is InvalidProtocolBufferException)
@@ -185,9 +186,6 @@ namespace GameServer
                     return WeaponDownReply(ReqWeaponDown.Parser.ParseFrom(request.CmdData));
                 case CmdType.ReqTrainArms:
                     return TrainArmsReply(ReqTrainArms.Parser.ParseFrom(request.CmdData));
-                case CmdType.NotifyArmsQueueCancel:
-                    _armyQueues.Remove(NotifyArmsQueueCancel.Parser.ParseFrom(request.CmdData).QueueId);
-                    return ByteString.Empty;
                 default:
                     return ByteString.Empty;
             }
@@ -381,6 +379,37 @@ namespace GameServer
             _armyQueues[queue.Id] = queue;
             reply.ArmsQueue = queue;
             return reply.ToByteString();
+        }
+
+        /// <summary>
+        /// A canceled batch is forgotten. A batch sped up for gold or for free ends now; with items
+        /// it ends earlier by the items' seconds in the item table.
+        /// </summary>
+        private void ArmsQueueNotify(CmdWrapper request)
+        {
+            if (request.CmdType == CmdType.NotifyArmsQueueCancel)
+            {
+                _armyQueues.Remove(NotifyArmsQueueCancel.Parser.ParseFrom(request.CmdData).QueueId);
+            }
+            if (request.CmdType != CmdType.NotifySpeedQueue)
+            {
+                return;
+            }
+            var notify = NotifySpeedQueue.Parser.ParseFrom(request.CmdData);
+            ArmyQueue queue;
+            if (notify.QueueType != (int)QueueType.ArmsBuild || !_armyQueues.TryGetValue(notify.QueueId, out queue))
+            {
+                return;
+            }
+            if (notify.IsFree == 1 || notify.IsUseCurrency == 1)
+            {
+                _armyQueues.Remove(queue.Id);
+                return;
+            }
+            var itemId = _player.Items.First(i => i.Id == notify.ItemId).ItemId;
+            var item = JsonParser.Default.Parse<UFramework.Item_ARRAY>(UnityEngine.Resources.Load<UnityEngine.TextAsset>("Gds/Item").text)
+                .Items.First(i => i.Id == itemId);
+            queue.EndTime -= item.Param3 * 1000L * notify.Num;
         }
     }
 }
