@@ -27,6 +27,8 @@ namespace GameServer
         private readonly string _reportFile;
         private readonly List<NetworkStream> _clients = new List<NetworkStream>();
         private readonly Dictionary<long, MarchInfo> _marches = new Dictionary<long, MarchInfo>();
+        private readonly Dictionary<long, ArmyQueue> _armyQueues = new Dictionary<long, ArmyQueue>();
+        private long _nextQueueId = 1;
 
         public Server(int port, string playerFile)
         {
@@ -107,6 +109,7 @@ namespace GameServer
                         Send(stream, Reply(request));
                     }
                     WorldPush(stream, request);
+                    ArmsQueueNotify(request);
                 }
             }
             catch (Exception e) when (e is IOException || e is ObjectDisposedException || e is InvalidProtocolBufferException)
@@ -158,6 +161,8 @@ namespace GameServer
                 case CmdType.ReqGetLoginServerInfo:
                     return new ResGetLoginServerInfo { ServerId = 1, ServerHost = IPAddress.Loopback.ToString(), ServerPort = Port }.ToByteString();
                 case CmdType.ReqLogin:
+                    // The player file holds no training queues.
+                    _armyQueues.Clear();
                     return new ResLogin
                     {
                         PlayerId = _player.Data.PlayerId,
@@ -181,6 +186,8 @@ namespace GameServer
                     return WeaponUpReply(ReqWeaponUp.Parser.ParseFrom(request.CmdData));
                 case CmdType.ReqWeaponDown:
                     return WeaponDownReply(ReqWeaponDown.Parser.ParseFrom(request.CmdData));
+                case CmdType.ReqTrainArms:
+                    return TrainArmsReply(ReqTrainArms.Parser.ParseFrom(request.CmdData));
                 default:
                     return ByteString.Empty;
             }
@@ -351,6 +358,74 @@ namespace GameServer
                 }
             }
             return reply.ToByteString();
+        }
+
+        /// <summary>
+        /// A batch trains at once when its building has none training, else it waits behind the
+        /// last one; its time is the arms' unit time in the table for each soldier. An instant
+        /// batch keeps no queue.
+        /// </summary>
+        private ByteString TrainArmsReply(ReqTrainArms request)
+        {
+            var reply = new ResTrainArms { SimulateId = request.SimulateId };
+            if (request.IsInstant)
+            {
+                return reply.ToByteString();
+            }
+            var now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+            var arms = JsonParser.Default.Parse<UFramework.ArmsData_ARRAY>(UnityEngine.Resources.Load<UnityEngine.TextAsset>("Gds/ArmsData").text)
+                .Items.First(a => a.Id == request.ArmsInfo.ArmsId);
+            var last = _armyQueues.Values.Where(q => q.HostBuildingUid == request.HostBuildingUid && q.EndTime > now)
+                .OrderBy(q => q.EndTime).LastOrDefault();
+            var queue = new ArmyQueue
+            {
+                Id = _nextQueueId++,
+                ArmyId = arms.Id,
+                ArmsType = arms.Type,
+                SingleTime = arms.Time * 1000,
+                TotalTime = arms.Time * 1000L * request.ArmsInfo.Count,
+                TotalCount = request.ArmsInfo.Count,
+                LeftCount = request.ArmsInfo.Count,
+                HostBuildingUid = request.HostBuildingUid,
+                Status = last == null ? ArmyQueue.Types.ArmyQueueStatus.Training : ArmyQueue.Types.ArmyQueueStatus.NormalWaiting
+            };
+            queue.StartTime = last == null ? now : last.EndTime;
+            queue.EndTime = queue.StartTime + queue.TotalTime;
+            queue.MarkTime = queue.StartTime;
+            _armyQueues[queue.Id] = queue;
+            reply.ArmsQueue = queue;
+            return reply.ToByteString();
+        }
+
+        /// <summary>
+        /// A canceled batch is forgotten. A batch sped up for gold or for free ends now; with items
+        /// it ends earlier by the items' seconds in the item table.
+        /// </summary>
+        private void ArmsQueueNotify(CmdWrapper request)
+        {
+            if (request.CmdType == CmdType.NotifyArmsQueueCancel)
+            {
+                _armyQueues.Remove(NotifyArmsQueueCancel.Parser.ParseFrom(request.CmdData).QueueId);
+            }
+            if (request.CmdType != CmdType.NotifySpeedQueue)
+            {
+                return;
+            }
+            var notify = NotifySpeedQueue.Parser.ParseFrom(request.CmdData);
+            ArmyQueue queue;
+            if (notify.QueueType != (int)QueueType.ArmsBuild || !_armyQueues.TryGetValue(notify.QueueId, out queue))
+            {
+                return;
+            }
+            if (notify.IsFree == 1 || notify.IsUseCurrency == 1)
+            {
+                _armyQueues.Remove(queue.Id);
+                return;
+            }
+            var itemId = _player.Items.First(i => i.Id == notify.ItemId).ItemId;
+            var item = JsonParser.Default.Parse<UFramework.Item_ARRAY>(UnityEngine.Resources.Load<UnityEngine.TextAsset>("Gds/Item").text)
+                .Items.First(i => i.Id == itemId);
+            queue.EndTime -= item.Param3 * 1000L * notify.Num;
         }
     }
 }
