@@ -20,6 +20,7 @@ using Assets.CustomAssets.Scripts.Model.Tip;
 using Assets.CustomAssets.Scripts.ModelView.Building;
 using Assets.CustomAssets.Scripts.View.Building;
 using Assets.CustomAssets.Scripts.View.Ui.InnerCity;
+using Assets.CustomAssets.Scripts.View.Ui.guide;
 using Assets.CustomAssets.Scripts.View.UiManager;
 using Com.Albetro.Cod.Protocol;
 using CustomAssets.Scripts.Foundation.VersionBranch;
@@ -54,6 +55,8 @@ namespace Game.Tests
             _uiRoot.AddComponent<CODWindowManager>();
             _game.AddComponent<PlatformLoginController>();
             _game.AddComponent<VersionBranch>();
+            // The building menu's buttons register with the guide.
+            _game.AddComponent<ForceGuideManager>();
             _game.AddComponent<MessageBoxManager>().SetHandleFun(tip => true, box => { _box = box; return true; }, () => true);
             _server.Received += _received.Enqueue;
             _server.Start();
