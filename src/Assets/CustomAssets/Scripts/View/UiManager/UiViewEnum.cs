@@ -66,6 +66,7 @@ namespace Assets.CustomAssets.Scripts.View.UiManager
         WeaponChangeView,
         WeaponSelectView,
         WorldSearchView,
-        MarchSpeedupView
+        MarchSpeedupView,
+        SubBuildingListView
     }
 }

@@ -1,6 +1,9 @@
 using System.Collections.Generic;
 using Assets.CustomAssets.Scripts.Foundation.Common;
+using Assets.CustomAssets.Scripts.Foundation.UI;
 using Assets.CustomAssets.Scripts.ModelView.Building;
+using Assets.CustomAssets.Scripts.View.UiManager;
+using CustomAssets.Scripts.ModelView.Ui.BuildingListView;
 using UnityEngine;
 
 namespace CustomAssets.Scripts.View.Ui.BuildingListView
@@ -18,6 +21,31 @@ namespace CustomAssets.Scripts.View.Ui.BuildingListView
 
         private readonly List<BuildIngSubBuildRect> _list = new List<BuildIngSubBuildRect>();
 
+        private BuildingBaseModelView _building;
+
+        private void OnEnable()
+        {
+            BuildIngSubBuildRect.BuildClickAct += OnBuildClick;
+            BuildIngSubBuildRect.ChangeClickAct += OnChangeClick;
+        }
+
+        private void OnDisable()
+        {
+            BuildIngSubBuildRect.BuildClickAct -= OnBuildClick;
+            BuildIngSubBuildRect.ChangeClickAct -= OnChangeClick;
+        }
+
+        // An empty slot opens the outbuilding list to set one in; a filled one, to change it.
+        private void OnBuildClick(int index)
+        {
+            OnChangeClick(index, 0);
+        }
+
+        private void OnChangeClick(int index, int id)
+        {
+            CODWindowManager.Instance.Open(UiViewEnum.SubBuildingListView, new SubBuildingData { BaseModelView = _building, Index = index, Id = id }, WindowLayer.Window, WindowAni.DefaultOpen);
+        }
+
         // The building's table row lists, a slot each, the level that opens the slot; slots count
         // from 1 and hold the config id of their outbuilding, 0 when empty.
         public void SetData(BuildingBaseModelView buildingBaseModelView)
@@ -27,6 +55,7 @@ namespace CustomAssets.Scripts.View.Ui.BuildingListView
                 Destroy(rect.gameObject);
             }
             _list.Clear();
+            _building = buildingBaseModelView;
             var levels = buildingBaseModelView.GdsBuildingBasic.UnlockLevel;
             for (int i = 0; i < levels.Count; i++)
             {
