@@ -114,6 +114,36 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ClickOnABuildingOpensItsMenuWhoseUpgradeOpensTheDetailWindow()
+        {
+            Click("City/building_1");
+            var menu = GameObject.Find("SceneUI/InnerCircle_3(Clone)");
+            Assert.Equal("Upgrade", Text(menu, "Btn1/Text_Outline(Clone)"));
+
+            Click("SceneUI/InnerCircle_3(Clone)/Btn1/Btn");
+
+            Assert.True(PlayerLoop.RunUntil(() => CODWindowManager.Instance.CheckOpenWindow(UiViewEnum.BuildingDetailView), 10));
+            PlayerLoop.RunFrame();
+            Assert.NotNull(GameObject.Find("UiRoot/Window/BuildingDetailView/UpgradeBox/BuildBtn"));
+            Assert.Null(GameObject.Find("SceneUI/InnerCircle_3(Clone)"));
+        }
+
+        [Fact]
+        public void BuildingListOffersTheOilWellForItsCostAndItsBuildButtonSetsOneOnTheMap()
+        {
+            OpenWindow(UiViewEnum.BuildingListView, 0);
+            Click("UiRoot/Window/BuildingListView/Tog2/Toggle");
+            var row = GameObject.Find("UiRoot/Window/BuildingListView/Scroll/content").transform.GetChild(0).gameObject;
+            Assert.Equal("Oil Well", Text(row, "NameTxt"));
+            Assert.Equal("00:01:00", Text(row, "Time/TimeTxt"));
+
+            Click("UiRoot/Window/BuildingListView/Scroll/content/BuildingRect(Clone)/BuildBtn");
+
+            Assert.Equal(OilWell, CityModelView.TempBuildingBaseModelViewDic.Values.Single().BuildingTypeId);
+            Assert.False(CODWindowManager.Instance.CheckOpenWindow(UiViewEnum.BuildingListView));
+        }
+
+        [Fact]
         public void NewBuildingIsPlacedBuiltForItsCostAndFinishesAtItsTime()
         {
             CityView.CreateBuildingByTypeId(OilWell);
