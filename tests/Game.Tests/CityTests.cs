@@ -20,6 +20,7 @@ using Assets.CustomAssets.Scripts.Model.Tip;
 using Assets.CustomAssets.Scripts.ModelView.Building;
 using Assets.CustomAssets.Scripts.View.Building;
 using Assets.CustomAssets.Scripts.View.Ui.InnerCity;
+using Assets.CustomAssets.Scripts.View.Ui.guide;
 using Assets.CustomAssets.Scripts.View.UiManager;
 using Com.Albetro.Cod.Protocol;
 using CustomAssets.Scripts.Foundation.VersionBranch;
@@ -54,6 +55,8 @@ namespace Game.Tests
             _uiRoot.AddComponent<CODWindowManager>();
             _game.AddComponent<PlatformLoginController>();
             _game.AddComponent<VersionBranch>();
+            // The building menu's buttons register with the guide.
+            _game.AddComponent<ForceGuideManager>();
             _game.AddComponent<MessageBoxManager>().SetHandleFun(tip => true, box => { _box = box; return true; }, () => true);
             _server.Received += _received.Enqueue;
             _server.Start();
@@ -108,6 +111,36 @@ namespace Game.Tests
             Assert.True(commandCenter.IsUpgrading);
             Assert.Equal(3000, PlayerModel.PlayerData.GetAllResourceByResourceType(ResourceType.Can));
             Assert.Equal(900000, commandCenter.EndTime - commandCenter.StartTime);
+        }
+
+        [Fact]
+        public void ClickOnABuildingOpensItsMenuWhoseUpgradeOpensTheDetailWindow()
+        {
+            Click("City/building_1");
+            var menu = GameObject.Find("SceneUI/InnerCircle_3(Clone)");
+            Assert.Equal("Upgrade", Text(menu, "Btn1/Text_Outline(Clone)"));
+
+            Click("SceneUI/InnerCircle_3(Clone)/Btn1/Btn");
+
+            Assert.True(PlayerLoop.RunUntil(() => CODWindowManager.Instance.CheckOpenWindow(UiViewEnum.BuildingDetailView), 10));
+            PlayerLoop.RunFrame();
+            Assert.NotNull(GameObject.Find("UiRoot/Window/BuildingDetailView/UpgradeBox/BuildBtn"));
+            Assert.Null(GameObject.Find("SceneUI/InnerCircle_3(Clone)"));
+        }
+
+        [Fact]
+        public void BuildingListOffersTheOilWellForItsCostAndItsBuildButtonSetsOneOnTheMap()
+        {
+            OpenWindow(UiViewEnum.BuildingListView, 0);
+            Click("UiRoot/Window/BuildingListView/Tog2/Toggle");
+            var row = GameObject.Find("UiRoot/Window/BuildingListView/Scroll/content").transform.GetChild(0).gameObject;
+            Assert.Equal("Oil Well", Text(row, "NameTxt"));
+            Assert.Equal("00:01:00", Text(row, "Time/TimeTxt"));
+
+            Click("UiRoot/Window/BuildingListView/Scroll/content/BuildingRect(Clone)/BuildBtn");
+
+            Assert.Equal(OilWell, CityModelView.TempBuildingBaseModelViewDic.Values.Single().BuildingTypeId);
+            Assert.False(CODWindowManager.Instance.CheckOpenWindow(UiViewEnum.BuildingListView));
         }
 
         [Fact]
