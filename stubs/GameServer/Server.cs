@@ -110,6 +110,7 @@ namespace GameServer
                     }
                     WorldPush(stream, request);
                     ArmsQueueNotify(request);
+                    BuildingPush(stream, request);
                 }
             }
             catch (Exception e) when (e is IOException || e is ObjectDisposedException || e is InvalidProtocolBufferException)
@@ -395,6 +396,29 @@ namespace GameServer
             _armyQueues[queue.Id] = queue;
             reply.ArmsQueue = queue;
             return reply.ToByteString();
+        }
+
+        /// <summary>
+        /// An upgrade that is not finished at once comes back as the building's new state: upgrading
+        /// from now for the next level's build time in the building level table.
+        /// </summary>
+        private void BuildingPush(NetworkStream stream, CmdWrapper request)
+        {
+            if (request.CmdType != CmdType.NotifyBuildingUpgrade)
+            {
+                return;
+            }
+            var upgrade = NotifyBuildingUpgrade.Parser.ParseFrom(request.CmdData);
+            var building = _player.BuildingList.FirstOrDefault(b => b.BuildingId == upgrade.BuildingId);
+            if (upgrade.IsInstantFinish || building == null)
+            {
+                return;
+            }
+            var level = JsonParser.Default.Parse<UFramework.BuildingLevel_ARRAY>(UnityEngine.Resources.Load<UnityEngine.TextAsset>("Gds/BuildingLevel").text)
+                .Items.First(l => l.TypeId == building.TypeId && l.Level == building.Level + 1);
+            var now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+            var upgrading = new BuildingInfo(building) { IsUpgrade = true, StartTime = now, TotalTime = level.BuildTime * 1000L, EndTime = now + level.BuildTime * 1000L };
+            Send(stream, new CmdWrapper { CmdType = CmdType.PushBuildingInfo, CmdData = new PushBuildingInfo { BuildingInfo = upgrading }.ToByteString() });
         }
 
         /// <summary>
