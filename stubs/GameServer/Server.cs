@@ -400,10 +400,23 @@ namespace GameServer
 
         /// <summary>
         /// An upgrade that is not finished at once comes back as the building's new state: upgrading
-        /// from now for the next level's build time in the building level table.
+        /// from now for the next level's build time in the building level table. A speed-up for
+        /// gold or for free comes back as the building at its next level.
         /// </summary>
         private void BuildingPush(NetworkStream stream, CmdWrapper request)
         {
+            if (request.CmdType == CmdType.NotifyBuildingSpeedup)
+            {
+                var speedup = NotifyBuildingSpeedup.Parser.ParseFrom(request.CmdData);
+                var sped = _player.BuildingList.FirstOrDefault(b => b.BuildingId == speedup.BuildingId);
+                if (sped != null && speedup.CostType != NotifyBuildingSpeedup.Types.SpeedupCostType.TypeItem)
+                {
+                    // Finished at once for gold or for free: the building stands at its next level.
+                    sped.Level++;
+                    Send(stream, new CmdWrapper { CmdType = CmdType.PushBuildingInfo, CmdData = new PushBuildingInfo { BuildingInfo = sped }.ToByteString() });
+                }
+                return;
+            }
             if (request.CmdType != CmdType.NotifyBuildingUpgrade)
             {
                 return;

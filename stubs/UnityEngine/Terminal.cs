@@ -102,7 +102,15 @@ namespace UnityEngine
                 {
                     foreach (var handler in handlers)
                     {
-                        call(handler);
+                        // As in the player, an exception in a handler is logged and the game goes on.
+                        try
+                        {
+                            call(handler);
+                        }
+                        catch (Exception e)
+                        {
+                            Debug.LogException(e);
+                        }
                     }
                     return true;
                 }
