@@ -229,6 +229,9 @@ namespace Game.Tests
         public void SpeedUpWithItemsFromTheSpeedUpWindowShortensTheUpgrade()
         {
             PlayerNetManager.NotifyBuildingUpgrade(1, false);
+            // The server answers the upgrade with the building's state; it is in before the speed-up.
+            Receive<NotifyBuildingUpgrade>(CmdType.NotifyBuildingUpgrade);
+            PlayerLoop.RunFrames(5);
             var commandCenter = CityModelView.GetBuildingBaseModelViewByUId(1);
             var endTime = commandCenter.EndTime;
             OpenWindow(UiViewEnum.BuildingDetailView, new BuildingDetailData { Bbmv = commandCenter, Type = BuildingDetailType.Upgrade });
