@@ -79,7 +79,9 @@ namespace Game.Tests
             PlayerLoop.RunFrames(3);
 
             Assert.Null(GameObject.Find("Loading/LoadingAnimator"));
-            Assert.Equal("5K", GameObject.Find("UiRoot/GameGui/PveHomeNewView/ResourceUiView/CanTxt").GetComponent<Text>().text);
+            var can = GameObject.Find("UiRoot/GameGui/PveHomeNewView/ResourceUiView/CanTxt").GetComponent<Text>();
+            // The bar counts up to the player's resources over a moment.
+            Assert.True(PlayerLoop.RunUntil(() => can.text == "5K", 10), can.text);
             Assert.Equal("1", GameObject.Find("UiRoot/GameGui/PveHomeNewView/LordUiView/LevelText").GetComponent<Text>().text);
             Assert.NotNull(GameObject.Find("City/building_1"));
             Assert.Equal("Commander", PlayerModel.PlayerData.Name);
