@@ -155,7 +155,7 @@ namespace Game.Tests
         /// An army as the game builds one from its tables: the arms row's stats, the hero's AI and
         /// its three skills at level 1.
         /// </summary>
-        private static PvpArmyConfig Army(long armyId, int heroId, int armsId, int size, int row, int line)
+        internal static PvpArmyConfig Army(long armyId, int heroId, int armsId, int size, int row, int line)
         {
             var hero = GdsManager.Instance.GetGds<GdsHeroList>().GetItemById(heroId);
             var arms = GdsManager.Instance.GetGds<GdsArmsData>().GetItemById(armsId);

@@ -150,33 +150,8 @@ namespace Game.Tests
 
         private static PvpArmyConfig Army(long armyId, int heroId, int armsId, int size)
         {
-            var hero = GdsManager.Instance.GetGds<GdsHeroList>().GetItemById(heroId);
-            var arms = GdsManager.Instance.GetGds<GdsArmsData>().GetItemById(armsId);
-            var army = new PvpArmyConfig
-            {
-                ArmyId = armyId,
-                ArmyConfigId = arms.Id,
-                HeroConfigId = hero.Id,
-                Name = hero.Name,
-                Size = size,
-                Position = Formation.VectorToPosition(arms.Type == (int)ArmsType.Tank ? 4 : 3, 2),
-                Arm = arms.Type,
-                AT = arms.DamageType,
-                Atk = arms.Attack,
-                HpPerUnit = arms.HP,
-                Speed = arms.MoveSpeed,
-                Cd = arms.AttackSpeed,
-                Range = arms.AttackDistance,
-                FormationId = arms.Formation,
-                PSpeed = arms.TrajectorySpeed,
-                TargetSelect = hero.HeroAIId,
-                DamageType = arms.DamageType,
-                ArmorType = arms.ArmorType
-            };
-            army.HeroSkill.Add(hero.PVPSkillId1, 1);
-            army.HeroSkill.Add(hero.PVPSkillId2, 1);
-            army.HeroSkill.Add(hero.PVPSkillId3, 1);
-            return army;
+            var tank = GdsManager.Instance.GetGds<GdsArmsData>().GetItemById(armsId).Type == (int)ArmsType.Tank;
+            return BattleTests.Army(armyId, heroId, armsId, size, tank ? 4 : 3, 2);
         }
     }
 }
