@@ -42,7 +42,6 @@ namespace Game.Tests
             // The player's state starts now, as a login sets it.
             PlayerState.UpdateState(PlayerModel.PlayerData, null, Utility.GetServerTime());
             var info = ResPlayerInfo.Parser.ParseJson(File.ReadAllText(_playerFile));
-            ForgetPlayerInfo();
             PlayerModel.PlayerData.SetBuildingData(info.BuildingList, true);
             PlayerModel.PlayerData.RefreshPlayerInfo(info);
         }
@@ -53,7 +52,6 @@ namespace Game.Tests
             PomeloClient.NetWorkStateChangedEvent -= OnStateChanged;
             NoObjSingleton<PomeloClient>.Instance.Disconnect();
             _server.Stop();
-            ForgetPlayerInfo();
             PlayerModel.IsPlayerDataReady = false;
             PlayerLoop.Reset();
             PlayerPrefs.Folder = null;
@@ -85,12 +83,6 @@ namespace Game.Tests
             Assert.Equal(1, request.Count);
             Assert.Equal(can + 1000, PlayerModel.PlayerData.Can);
             Assert.Equal(1, PlayerModel.PlayerData.GetItemNumByCgfId(2001));
-        }
-
-        // The player's data lives for the whole session; a player info is taken whole only when it holds none.
-        private static void ForgetPlayerInfo()
-        {
-            typeof(PlayerData).GetField("_playerinfo", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(PlayerModel.PlayerData, null);
         }
 
         private void OnStateChanged(NetWorkState state)

@@ -82,10 +82,6 @@ namespace Game.Tests
             }
             UnityEngine.Object.DestroyImmediate(_uiRoot);
             UnityEngine.Object.DestroyImmediate(_game);
-            // The player's data, and the hospital it keeps for all players, live for the whole
-            // session; the next login starts them afresh.
-            typeof(PlayerData).GetField("_playerinfo", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(PlayerModel.PlayerData, null);
-            typeof(PlayerData).GetField("_buildHospitalMax", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             PlayerModel.IsPlayerDataReady = false;
             LangUtil.GetValueFunc = null;
             PlayerLoop.Reset();

@@ -2,6 +2,7 @@ using System;
 using System.Reflection;
 using Assets.CustomAssets.Scripts.Model.ClientSync.Gds;
 using Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas;
+using Assets.CustomAssets.Scripts.Model.Player;
 using Start;
 
 namespace Game.Tests
@@ -16,7 +17,7 @@ namespace Game.Tests
             var tables = TableAssets.Load(TableAssets.FindResources(null));
             GdsManager.Instance.ReadFileDataFunc = name => tables[name];
             GdsManager.Instance.InitGds();
-            ForgetHospital();
+            ForgetPlayer();
         }
 
         public virtual void Dispose()
@@ -24,12 +25,14 @@ namespace Game.Tests
             GdsManager.Instance.OnRestartGame();
             GdsManager.Instance.ReadFileDataFunc = null;
             GdsManager.Instance.LoadGdsFinish = false;
-            ForgetHospital();
+            ForgetPlayer();
         }
 
-        // PlayerData keeps the hospital it finds in a static, which would outlive a test's player.
-        private static void ForgetHospital()
+        // The shared PlayerData keeps the first player info it is given, and the hospital it finds in a static;
+        // both would outlive a test's player.
+        private static void ForgetPlayer()
         {
+            typeof(PlayerData).GetField("_playerinfo", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(typeof(PlayerModel).GetField("PlayerDataField", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null), null);
             typeof(PlayerData).GetField("_buildHospitalMax", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
     }
