@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Camera: nothing is rendered; points map straight between screen and world.
+// Stand-in for UnityEngine.Camera: nothing is rendered; every camera looks straight down, and a screen point is the
+// world point under it.
 using System.Linq;
 
 namespace UnityEngine
@@ -15,7 +16,7 @@ namespace UnityEngine
 
         public Ray ScreenPointToRay(Vector3 pos)
         {
-            return new Ray(new Vector3(pos.x, pos.y, transform.position.z), transform.forward);
+            return new Ray(pos + Vector3.up * 1000f, Vector3.down);
         }
 
         public Vector3 WorldToScreenPoint(Vector3 position)

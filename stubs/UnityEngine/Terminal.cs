@@ -1,5 +1,6 @@
 // Part of the engine stand-in: the screen and input for a person at a terminal, one command a line.
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine.EventSystems;
@@ -9,7 +10,7 @@ namespace UnityEngine
 {
     public static class Terminal
     {
-        private const string Usage = "commands: click <path> | type <path> <text> | frames <n> | screen | quit   (a path is root/child/..., quoted if it has spaces)";
+        private const string Usage = "commands: click <path> | type <path> <text> | drag <path> <to-path or x y z> | frames <n> | screen | quit   (a path is root/child/..., quoted if it has spaces)";
 
         // Runs commands until "quit" or the end of the input.
         public static void Run(TextReader input, TextWriter output)
@@ -37,6 +38,9 @@ namespace UnityEngine
                     break;
                 case "type":
                     Type(rest, output);
+                    break;
+                case "drag":
+                    Drag(rest, output);
                     break;
                 case "frames":
                     PlayerLoop.RunFrames(int.TryParse(rest, out var count) ? count : 1);
@@ -71,6 +75,33 @@ namespace UnityEngine
             {
                 output.WriteLine("nothing to click at " + path);
             }
+            PlayerLoop.RunFrame();
+        }
+
+        // A drag presses on the object at the path, moves the pointer to the other object or to the world point, rests
+        // there a moment, and lets go; the drag handlers get it as in Unity, and the pointer is the mouse.
+        private static void Drag(string arguments, TextWriter output)
+        {
+            var target = Find(Unquote(arguments, out var rest), output);
+            var numbers = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(n => float.TryParse(n, NumberStyles.Float, CultureInfo.InvariantCulture, out var v) ? v : (float?)null).ToList();
+            var end = numbers.Count == 3 && numbers.All(n => n != null) ? null : Find(Unquote(rest, out _), output);
+            if (target == null || (end == null && numbers.Count != 3))
+            {
+                return;
+            }
+            var to = end != null ? end.transform.position : new Vector3(numbers[0].Value, numbers[1].Value, numbers[2].Value);
+            var data = new PointerEventData();
+            Input.Press(target.transform.position);
+            Send<IPointerDownHandler>(target, h => h.OnPointerDown(data));
+            Send<IBeginDragHandler>(target, h => h.OnBeginDrag(data));
+            PlayerLoop.RunFrame();
+            Input.Move(to);
+            PlayerLoop.RunFor(0.3f);
+            Send<IDragHandler>(target, h => h.OnDrag(data));
+            PlayerLoop.RunFrame();
+            Input.Release();
+            Send<IEndDragHandler>(target, h => h.OnEndDrag(data));
+            Send<IPointerUpHandler>(target, h => h.OnPointerUp(data));
             PlayerLoop.RunFrame();
         }
 

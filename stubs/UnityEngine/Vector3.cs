@@ -21,6 +21,11 @@ namespace UnityEngine
         {
         }
 
+        public float this[int index]
+        {
+            get { return index == 0 ? x : index == 1 ? y : z; }
+        }
+
         public static Vector3 zero
         {
             get { return new Vector3(0f, 0f, 0f); }

@@ -11,7 +11,7 @@ namespace UnityEngine
     // A view file is JSON: {"components": ["Full.Type.Name", ...], "children": {"name": {...} or "other/view/path"}}.
     // A component may also be {"type": "Full.Type.Name", "values": {"Field": value}}: the data a scene or prefab holds
     // for that field; a reference, or a list of them, is given as the path of an object from the file's root.
-    // "active": false makes an object that starts inactive.
+    // "active": false makes an object that starts inactive; "layer": "name" puts it on that layer.
     // A child whose name is a serialized field's name (less a leading "_" or "m_") is what that field points at;
     // a string names another view file, loaded as a prefab. Every other empty reference gets a blank child with the
     // field's component on it (none for an abstract type); lists and arrays are left empty. Of the engine's own
@@ -47,6 +47,10 @@ namespace UnityEngine
             if (view.TryGetProperty("active", out var active))
             {
                 go.SetActiveQuietly(active.GetBoolean());
+            }
+            if (view.TryGetProperty("layer", out var layer))
+            {
+                go.layer = LayerMask.NameToLayer(layer.GetString());
             }
             if (view.TryGetProperty("components", out var components))
             {

@@ -301,6 +301,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SelectedBuildingDraggedToAFreePlaceMovesThereAndTheMoveReachesTheServer()
+        {
+            Click("City/building_5");
+            // The drag ends over the ground where the barracks' 3x3 footprint starts at tile (20, 20).
+            Terminal.Execute("drag City/building_5 21.5 0 28.5", TextWriter.Null);
+
+            var move = Receive<NotifyBuildingMove>(CmdType.NotifyBuildingMove);
+            Assert.Equal(5, move.BuildingId);
+            Assert.Equal(20, move.TargetPosition.X);
+            Assert.Equal(20, move.TargetPosition.Z);
+            Assert.Equal(20, PlayerModel.PlayerData.BuildingDic[5].Position.X);
+
+            // Still selected, it is dragged onto the command centre's tiles from (11, 11), which are taken: nothing is sent.
+            Terminal.Execute("drag City/building_5 12.5 0 37.5", TextWriter.Null);
+            PlayerLoop.RunFrames(5);
+            Assert.Single(_received, c => c.CmdType == CmdType.NotifyBuildingMove);
+            Assert.NotNull(GameObject.Find("City/building_5/ArrawNewObj/CannotPlace"));
+        }
+
+        [Fact]
         public void StoredDecorationIsPlacedOnTheMapAndPickedUpAgain()
         {
             var decoration = CityModelView.PackageDecorationBuildingBaseModelViewDic[4];

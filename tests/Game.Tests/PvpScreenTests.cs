@@ -35,6 +35,19 @@ namespace Game.Tests
         private const string FormationWindow = "UiRoot/Window/PvpFormationView/";
 
         [Fact]
+        public void HeroDraggedFromTheListOntoASlotStandsThere()
+        {
+            var board = OpenFormation(FormationType.Defend);
+
+            // The slot in column 3 of line 2 lies at (27.9 * 3, 0, 24.1 * 2) on the board.
+            Terminal.Execute("drag " + FormationWindow + "Scroll/content/FormationRect(Clone) 83.7 0 48.2", TextWriter.Null);
+
+            var rect = Assert.Single(board.GetListData());
+            Assert.Equal(Formation.VectorToPosition(3, 2), rect.Position);
+            Assert.StartsWith("1<", GameObject.Find(FormationWindow + "HeroCountTxt").GetComponent<Text>().text);
+        }
+
+        [Fact]
         public void FormationPlacesTheHeroesWithTheirSoldiersAndSavesThem()
         {
             var server = new TcpListener(IPAddress.Loopback, 0);
