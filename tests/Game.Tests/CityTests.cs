@@ -301,6 +301,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void OutbuildingIsRemovedFromItsSlotForItsMaterial()
+        {
+            var commandCenter = CityModelView.GetBuildingBaseModelViewByUId(1);
+            // What the outbuilding list does when one is chosen for the empty first slot.
+            PlayerNetManager.NotifyOutBuildingInset(1, 1, 1);
+            OpenWindow(UiViewEnum.BuildingDetailView, new BuildingDetailData { Bbmv = commandCenter, Type = BuildingDetailType.SubBuild });
+
+            Click("UiRoot/Window/BuildingDetailView/AncillaryBox/Content/Rect(Clone)/SubBuildObj/DistoryBtn");
+            Click("UiRoot/Window/BuildingDetailView/AncillaryBox/RemoveView/ConfirmBtn");
+
+            var notify = Receive<NotifyOutBuildingRemove>(CmdType.NotifyOutBuildingRemove);
+            Assert.Equal(1, notify.BuildingId);
+            Assert.Equal(1, notify.IndexId);
+            Assert.Equal(0, notify.ItemUid);
+            Assert.False(commandCenter.OutBuildingDic.TryGetValue(1, out var left) && left != 0);
+            Assert.Null(GameObject.Find("UiRoot/Window/BuildingDetailView/AncillaryBox/Content/Rect(Clone)/SubBuildObj"));
+        }
+
+        [Fact]
         public void SelectedBuildingDraggedToAFreePlaceMovesThereAndTheMoveReachesTheServer()
         {
             Click("City/building_5");
