@@ -113,15 +113,15 @@ namespace Game.Tests
         public void ClickOnABuildingOpensItsMenuWhoseUpgradeOpensTheDetailWindow()
         {
             Click("City/building_1");
-            var menu = GameObject.Find("SceneUI/InnerCircle_3(Clone)");
+            var menu = GameObject.Find("SceneUI/InnerCircle_4(Clone)");
             Assert.Equal("Upgrade", Text(menu, "Btn1/Text_Outline(Clone)"));
 
-            Click("SceneUI/InnerCircle_3(Clone)/Btn1/Btn");
+            Click("SceneUI/InnerCircle_4(Clone)/Btn1/Btn");
 
             Assert.True(PlayerLoop.RunUntil(() => CODWindowManager.Instance.CheckOpenWindow(UiViewEnum.BuildingDetailView), 10));
             PlayerLoop.RunFrame();
             Assert.NotNull(GameObject.Find("UiRoot/Window/BuildingDetailView/UpgradeBox/BuildBtn"));
-            Assert.Null(GameObject.Find("SceneUI/InnerCircle_3(Clone)"));
+            Assert.Null(GameObject.Find("SceneUI/InnerCircle_4(Clone)"));
         }
 
         [Fact]
@@ -317,6 +317,30 @@ namespace Game.Tests
             Assert.Equal(0, notify.ItemUid);
             Assert.False(commandCenter.OutBuildingDic.TryGetValue(1, out var left) && left != 0);
             Assert.Null(GameObject.Find("UiRoot/Window/BuildingDetailView/AncillaryBox/Content/Rect(Clone)/SubBuildObj"));
+        }
+
+        [Fact]
+        public void HandbookOpensAnOutbuildingWhoseMakeSpendsMaterialAndBreakdownGivesSomeBack()
+        {
+            Click("City/building_1");
+            Click("SceneUI/InnerCircle_4(Clone)/Btn3/Btn");
+            Assert.True(PlayerLoop.RunUntil(() => CODWindowManager.Instance.CheckOpenWindow(UiViewEnum.AncillaryHandbookView), 10));
+            PlayerLoop.RunFrame();
+            Click("UiRoot/Window/AncillaryHandbookView/Scroll/content/Rect(Clone)");
+            PlayerLoop.RunFrames(3);
+            const string make = "UiRoot/Window/AncillaryMakeView/";
+
+            Click(make + "MakeBtn");
+            var mixture = Receive<NotifyOutBuildingMixture>(CmdType.NotifyOutBuildingMixture);
+            Assert.Equal(501, mixture.OutBuildingCfgId);
+            Assert.Equal(1, mixture.Num);
+            // 100 material less the 10 that one costs.
+            Assert.Equal("90", GameObject.Find(make + "MaterialTxt").GetComponent<Text>().text);
+            Assert.Equal("2", GameObject.Find(make + "CountTxt").GetComponent<Text>().text);
+
+            Click(make + "BreakdownBtn");
+            Assert.Equal(1, Receive<NotifyOutBuildingBreakdown>(CmdType.NotifyOutBuildingBreakdown).Num);
+            Assert.Equal("95", GameObject.Find(make + "MaterialTxt").GetComponent<Text>().text);
         }
 
         [Fact]
