@@ -33,6 +33,8 @@ using UnityEngine.UI;
 using Xunit;
 using static Com.Albetro.Cod.Protocol.CmdWrapper.Types;
 
+using static Game.Tests.Frames;
+
 namespace Game.Tests
 {
     public class CityTests : WithTables
@@ -418,18 +420,6 @@ namespace Game.Tests
             Assert.True(RunUntil(() => _received.Any(c => c.CmdType == cmdType)));
             var cmd = _received.First(c => c.CmdType == cmdType);
             return new MessageParser<T>(() => new T()).ParseFrom(cmd.CmdData);
-        }
-
-        // Frames until the condition holds, with a pause for the socket threads between them.
-        private static bool RunUntil(Func<bool> condition)
-        {
-            var deadline = DateTime.UtcNow.AddSeconds(5);
-            while (!condition() && DateTime.UtcNow < deadline)
-            {
-                PlayerLoop.RunFrame();
-                Thread.Sleep(1);
-            }
-            return condition();
         }
     }
 }

@@ -6,6 +6,7 @@ using Assets.CustomAssets.Scripts.Foundation.Common;
 using Assets.CustomAssets.Scripts.Foundation.Network.Socket;
 using Assets.CustomAssets.Scripts.Foundation.UI;
 using Assets.CustomAssets.Scripts.Foundation.Utils;
+using Assets.CustomAssets.Scripts.Model.ClientSync.EventDatas;
 using Assets.CustomAssets.Scripts.Model.ClientSync.Gds;
 using Assets.CustomAssets.Scripts.Model.Player;
 using Assets.CustomAssets.Scripts.Model.Tip;
@@ -43,14 +44,11 @@ namespace Game.Tests
             NoObjSingleton<PomeloClient>.Instance.InitClient(IPAddress.Loopback.ToString(), _server.Port);
             Assert.True(PlayerLoop.RunUntil(() => _state == NetWorkState.Connected, 5));
             PlayerModel.IsPlayerDataReady = true;
+            // The player's state starts now, as a login sets it.
+            PlayerState.UpdateState(PlayerModel.PlayerData, null, Utility.GetServerTime());
             var info = ResPlayerInfo.Parser.ParseJson(File.ReadAllText(_playerFile));
             PlayerModel.PlayerData.SetBuildingData(info.BuildingList, true);
             PlayerModel.PlayerData.RefreshPlayerInfo(info);
-            // Only the first player info of the process is taken whole; later ones keep its resources.
-            var loaded = info.Data.Resources.Clone();
-            var resources = PlayerModel.PlayerData.GetPlayerInfo().Data.Resources;
-            resources.Clear();
-            resources.Add(loaded);
         }
 
         public override void Dispose()
@@ -68,6 +66,28 @@ namespace Game.Tests
                 Directory.Delete(_prefs, true);
             }
             base.Dispose();
+        }
+
+        [Fact]
+        public void UsingAResourceItemFromItsDetailReachesTheServerAndAddsTheResource()
+        {
+            ReqUseItem request = null;
+            _server.Received += command => request = command.CmdType == CmdWrapper.Types.CmdType.ReqUseItem ? ReqUseItem.Parser.ParseFrom(command.CmdData) : request;
+            var can = PlayerModel.PlayerData.Can;
+            CODWindowManager.Instance.Open(UiViewEnum.BackPackView, null);
+            Assert.True(PlayerLoop.RunUntil(() => CODWindowManager.Instance.CheckOpenWindow(UiViewEnum.BackPackView), 5));
+            PlayerLoop.RunFrames(3);
+
+            // The cell takes its item's id as its name; the slider starts at the whole stack of 2.
+            Terminal.Execute("click UiRoot/Window/BackPackView/BagScroll/Content/ItemBar(Clone)/5/Btn", TextWriter.Null);
+            Terminal.Execute("click UiRoot/Window/BackPackView/Detail/ItemRect/JianBtn", TextWriter.Null);
+            Terminal.Execute("click UiRoot/Window/BackPackView/Detail/ItemRect/UsdBtn", TextWriter.Null);
+
+            Assert.True(PlayerLoop.RunUntil(() => request != null, 5));
+            Assert.Equal(5, request.Id);
+            Assert.Equal(1, request.Count);
+            Assert.Equal(can + 1000, PlayerModel.PlayerData.Can);
+            Assert.Equal(1, PlayerModel.PlayerData.GetItemNumByCgfId(2001));
         }
 
         [Fact]

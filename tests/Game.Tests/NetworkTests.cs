@@ -11,6 +11,8 @@ using UnityEngine;
 using Xunit;
 using static Com.Albetro.Cod.Protocol.CmdWrapper.Types;
 
+using static Game.Tests.Frames;
+
 namespace Game.Tests
 {
     public class NetworkTests : IDisposable
@@ -132,17 +134,6 @@ namespace Game.Tests
             return client;
         }
 
-        // Frames until the condition holds, with a pause for the socket threads between them.
-        private static bool RunUntil(Func<bool> condition)
-        {
-            var deadline = DateTime.UtcNow.AddSeconds(5);
-            while (!condition() && DateTime.UtcNow < deadline)
-            {
-                PlayerLoop.RunFrame();
-                Thread.Sleep(1);
-            }
-            return condition();
-        }
 
         private void OnStateChanged(NetWorkState state)
         {

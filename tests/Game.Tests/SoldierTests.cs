@@ -27,6 +27,8 @@ using UnityEngine.UI;
 using Xunit;
 using static Com.Albetro.Cod.Protocol.CmdWrapper.Types;
 
+using static Game.Tests.Frames;
+
 namespace Game.Tests
 {
     public class SoldierTests : WithTables
@@ -342,17 +344,6 @@ namespace Game.Tests
         private static string TextOf(GameObject window, string path)
         {
             return window.transform.Find(path).GetComponent<Text>().text;
-        }
-
-        private static bool RunUntil(Func<bool> condition)
-        {
-            var deadline = DateTime.UtcNow.AddSeconds(5);
-            while (!condition() && DateTime.UtcNow < deadline)
-            {
-                PlayerLoop.RunFrame();
-                System.Threading.Thread.Sleep(1);
-            }
-            return condition();
         }
     }
 }

@@ -24,6 +24,8 @@ using UnityEngine.UI;
 using Xunit;
 using static Com.Albetro.Cod.Protocol.CmdWrapper.Types;
 
+using static Game.Tests.Frames;
+
 namespace Game.Tests
 {
     public class WorldMailTests : WithTables
@@ -245,17 +247,6 @@ namespace Game.Tests
         private static GameObject Find(string path)
         {
             return GameObject.Find(path);
-        }
-
-        // Frames until the condition holds, with a pause for the socket threads between them.
-        private static bool RunUntil(Func<bool> condition)
-        {
-            for (var i = 0; i < 200 && !condition(); i++)
-            {
-                PlayerLoop.RunFrame();
-                Thread.Sleep(10);
-            }
-            return condition();
         }
     }
 }
