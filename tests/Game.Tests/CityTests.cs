@@ -271,6 +271,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void UnlockingAreaClickedAgainIsSpedUpWithItems()
+        {
+            Click("City/area_2/LockPointResponser");
+            PlayerLoop.RunFrame();
+            Click("SceneUI/" + UnityEngine.Object.FindObjectOfType<InnerCityLockBoard>().name + "/UnlockBtn");
+            Receive<NotifyUnlockArea>(CmdType.NotifyUnlockArea);
+
+            Click("City/area_2/LockPointResponser");
+            Assert.True(PlayerLoop.RunUntil(() => CODWindowManager.Instance.CheckOpenWindow(UiViewEnum.ItemSpeedUpView), 10));
+            PlayerLoop.RunFrame();
+            Click("UiRoot/Popup/ItemSpeedUpView/BuildTog/Toggle");
+            Click("UiRoot/Popup/ItemSpeedUpView/UseBtn");
+
+            var notify = Receive<NotifyUnlockAreaSpeedup>(CmdType.NotifyUnlockAreaSpeedup);
+            Assert.Equal(2, notify.UnlockAreaId);
+            Assert.Equal(2, notify.Num);
+            Assert.Equal(3, PlayerModel.PlayerData.GetItemNumByCgfId(1004));
+            // The two 300-second items cover the 600 seconds: the area is open.
+            Assert.True(PlayerLoop.RunUntil(() => CityModelView.GetLockAreaModelViewById(2).IsUnlocked, 5));
+        }
+
+        [Fact]
         public void ResourcesAreCollectedFromAResourceBuilding()
         {
             var farm = CityModelView.GetBuildingBaseModelViewByUId(3);
