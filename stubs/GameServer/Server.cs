@@ -111,6 +111,7 @@ namespace GameServer
                     WorldPush(stream, request);
                     ArmsQueueNotify(request);
                     BuildingPush(stream, request);
+                    OutBuildingPush(stream, request);
                 }
             }
             catch (Exception e) when (e is IOException || e is ObjectDisposedException || e is InvalidProtocolBufferException)
@@ -432,6 +433,41 @@ namespace GameServer
             var now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
             var upgrading = new BuildingInfo(building) { IsUpgrade = true, StartTime = now, TotalTime = level.BuildTime * 1000L, EndTime = now + level.BuildTime * 1000L };
             Send(stream, new CmdWrapper { CmdType = CmdType.PushBuildingInfo, CmdData = new PushBuildingInfo { BuildingInfo = upgrading }.ToByteString() });
+        }
+
+        /// <summary>
+        /// Making or breaking down outbuildings comes back as the player's stack of that outbuilding with its new count;
+        /// the first one made starts a stack.
+        /// </summary>
+        private void OutBuildingPush(NetworkStream stream, CmdWrapper request)
+        {
+            OutBuildingInfo stack;
+            if (request.CmdType == CmdType.NotifyOutBuildingMixture)
+            {
+                var mixture = NotifyOutBuildingMixture.Parser.ParseFrom(request.CmdData);
+                stack = _player.OutBuildingInfos.FirstOrDefault(o => o.ConfigId == mixture.OutBuildingCfgId);
+                if (stack == null)
+                {
+                    stack = new OutBuildingInfo { UId = _player.OutBuildingInfos.Select(o => o.UId).DefaultIfEmpty().Max() + 1, ConfigId = mixture.OutBuildingCfgId };
+                    _player.OutBuildingInfos.Add(stack);
+                }
+                stack.Count += mixture.Num;
+            }
+            else if (request.CmdType == CmdType.NotifyOutBuildingBreakdown)
+            {
+                var breakdown = NotifyOutBuildingBreakdown.Parser.ParseFrom(request.CmdData);
+                stack = _player.OutBuildingInfos.FirstOrDefault(o => o.UId == breakdown.OutBuildingUid);
+                if (stack == null)
+                {
+                    return;
+                }
+                stack.Count -= breakdown.Num;
+            }
+            else
+            {
+                return;
+            }
+            Send(stream, new CmdWrapper { CmdType = CmdType.PushOutBuildingInfo, CmdData = new PushOutBuildingInfo { OutBuildingInfo = stack }.ToByteString() });
         }
 
         /// <summary>

@@ -84,12 +84,13 @@ namespace UnityEngine
         {
             var target = Find(Unquote(arguments, out var rest), output);
             var numbers = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(n => float.TryParse(n, NumberStyles.Float, CultureInfo.InvariantCulture, out var v) ? v : (float?)null).ToList();
-            var end = numbers.Count == 3 && numbers.All(n => n != null) ? null : Find(Unquote(rest, out _), output);
-            if (target == null || (end == null && numbers.Count != 3))
+            var isPoint = numbers.Count == 3 && numbers.All(n => n != null);
+            var end = isPoint ? null : Find(Unquote(rest, out _), output);
+            if (target == null || (!isPoint && end == null))
             {
                 return;
             }
-            var to = end != null ? end.transform.position : new Vector3(numbers[0].Value, numbers[1].Value, numbers[2].Value);
+            var to = isPoint ? new Vector3(numbers[0].Value, numbers[1].Value, numbers[2].Value) : end.transform.position;
             var data = new PointerEventData();
             Input.Press(target.transform.position);
             Send<IPointerDownHandler>(target, h => h.OnPointerDown(data));

@@ -361,10 +361,13 @@ namespace Game.Tests
             // 100 material less the 10 that one costs.
             Assert.Equal("90", GameObject.Find(make + "MaterialTxt").GetComponent<Text>().text);
             Assert.Equal("2", GameObject.Find(make + "CountTxt").GetComponent<Text>().text);
+            // The server's answer is the player's stack of them, now two.
+            Assert.True(RunUntil(() => PlayerModel.PlayerData.GetOutBuildingInfoByUid(1)?.Count == 2));
 
             Click(make + "BreakdownBtn");
-            Assert.Equal(1, Receive<NotifyOutBuildingBreakdown>(CmdType.NotifyOutBuildingBreakdown).Num);
+            Assert.Equal(1, Receive<NotifyOutBuildingBreakdown>(CmdType.NotifyOutBuildingBreakdown).OutBuildingUid);
             Assert.Equal("95", GameObject.Find(make + "MaterialTxt").GetComponent<Text>().text);
+            Assert.Equal("1", GameObject.Find(make + "CountTxt").GetComponent<Text>().text);
         }
 
         [Fact]
