@@ -32,7 +32,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using static Com.Albetro.Cod.Protocol.CmdWrapper.Types;
-
 using static Game.Tests.Frames;
 
 namespace Game.Tests

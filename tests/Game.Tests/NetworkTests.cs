@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Threading;
 using Assets.CustomAssets.Scripts.Foundation.Common;
 using Assets.CustomAssets.Scripts.Foundation.Network.Socket;
 using Com.Albetro.Cod.Protocol;
@@ -10,7 +9,6 @@ using GameServer;
 using UnityEngine;
 using Xunit;
 using static Com.Albetro.Cod.Protocol.CmdWrapper.Types;
-
 using static Game.Tests.Frames;
 
 namespace Game.Tests
