@@ -29,6 +29,8 @@ namespace GameServer
         private readonly Dictionary<long, MarchInfo> _marches = new Dictionary<long, MarchInfo>();
         private readonly Dictionary<long, ArmyQueue> _armyQueues = new Dictionary<long, ArmyQueue>();
         private long _nextQueueId = 1;
+        private readonly Dictionary<CmdType, Func<CmdWrapper, IMessage>> _answers = new Dictionary<CmdType, Func<CmdWrapper, IMessage>>();
+        private readonly List<Action<NetworkStream, CmdWrapper>> _followers = new List<Action<NetworkStream, CmdWrapper>>();
 
         public Server(int port, string playerFile)
         {
@@ -36,6 +38,47 @@ namespace GameServer
             _player = JsonParser.Default.Parse<ResPlayerInfo>(File.ReadAllText(playerFile));
             _battleFile = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(playerFile)), "battle.json");
             _reportFile = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(playerFile)), "report.json");
+            new HeroRequests(this);
+            new WorldRequests(this);
+            new MailRequests(this);
+            new CommanderRequests(this);
+        }
+
+        /// <summary>
+        /// The server's copy of the player, which the answers change.
+        /// </summary>
+        public ResPlayerInfo Player
+        {
+            get { return _player; }
+        }
+
+        /// <summary>
+        /// The reply's message for a request of that type.
+        /// </summary>
+        public void Answer(CmdType request, Func<CmdWrapper, IMessage> reply)
+        {
+            _answers[request] = reply;
+        }
+
+        /// <summary>
+        /// Runs after each message from a client has been answered, to send the pushes that it causes.
+        /// </summary>
+        public void Follow(Action<NetworkStream, CmdWrapper> pushes)
+        {
+            _followers.Add(pushes);
+        }
+
+        public static void Send(NetworkStream stream, CmdType cmdType, IMessage msg)
+        {
+            Send(stream, new CmdWrapper { CmdType = cmdType, CmdData = msg.ToByteString() });
+        }
+
+        /// <summary>
+        /// A table's rows as the game ships them.
+        /// </summary>
+        public static T Table<T>(string name) where T : IMessage<T>, new()
+        {
+            return JsonParser.Default.Parse<T>(UnityEngine.Resources.Load<UnityEngine.TextAsset>("Gds/" + name).text);
         }
 
         public int Port
@@ -112,6 +155,7 @@ namespace GameServer
                     ArmsQueueNotify(request);
                     BuildingPush(stream, request);
                     OutBuildingPush(stream, request);
+                    _followers.ForEach(follow => follow(stream, request));
                 }
             }
             catch (Exception e) when (e is IOException || e is ObjectDisposedException || e is InvalidProtocolBufferException)
@@ -156,6 +200,11 @@ namespace GameServer
 
         private ByteString ReplyData(CmdWrapper request)
         {
+            Func<CmdWrapper, IMessage> answer;
+            if (_answers.TryGetValue(request.CmdType, out answer))
+            {
+                return answer(request).ToByteString();
+            }
             switch (request.CmdType)
             {
                 case CmdType.ReqHeartBeat:

@@ -10,6 +10,9 @@ namespace UnityEngine
 {
     public static class Terminal
     {
+        // The frames that pass after a click, typing or a drag before the next command is read, as time passes between a
+        // person's inputs: a window that a click opens has started by then.
+        private const int InputPause = 10;
         private const string Usage = "commands: click <path> | type <path> <text> | drag <path> <to-path or x y z> | frames <n> | screen | quit   (a path is root/child/..., quoted if it has spaces)";
 
         // Runs commands until "quit" or the end of the input.
@@ -75,7 +78,7 @@ namespace UnityEngine
             {
                 output.WriteLine("nothing to click at " + path);
             }
-            PlayerLoop.RunFrame();
+            PlayerLoop.RunFrames(InputPause);
         }
 
         // A drag presses on the object at the path, moves the pointer to the other object or to the world point, rests
@@ -103,7 +106,7 @@ namespace UnityEngine
             Input.Release();
             Send<IEndDragHandler>(target, h => h.OnEndDrag(data));
             Send<IPointerUpHandler>(target, h => h.OnPointerUp(data));
-            PlayerLoop.RunFrame();
+            PlayerLoop.RunFrames(InputPause);
         }
 
         private static void Type(string arguments, TextWriter output)
@@ -122,7 +125,7 @@ namespace UnityEngine
             }
             field.text = text;
             field.onEndEdit.Invoke(field.text);
-            PlayerLoop.RunFrame();
+            PlayerLoop.RunFrames(InputPause);
         }
 
         private static bool Send<T>(GameObject target, Action<T> call)

@@ -14,7 +14,8 @@ namespace UnityEngine
     // "active": false makes an object that starts inactive; "layer": "name" puts it on that layer.
     // A child whose name is a serialized field's name (less a leading "_" or "m_") is what that field points at;
     // a string names another view file, loaded as a prefab. Every other empty reference gets a blank child with the
-    // field's component on it (none for an abstract type); lists and arrays are left empty. Of the engine's own
+    // field's component on it (none for an abstract type); lists and arrays are left empty, and strings are "", as the engine
+    // serializes them. Of the engine's own
     // components only the fields marked [Placeholder] are filled.
     internal static class ViewFiles
     {
@@ -155,6 +156,10 @@ namespace UnityEngine
                         {
                             field.SetValue(component, Reference(go, field, named, chain));
                         }
+                    }
+                    else if (type == typeof(string) && field.GetValue(component) == null)
+                    {
+                        field.SetValue(component, "");
                     }
                     else if (field.GetValue(component) == null && ElementType(type) != null)
                     {
