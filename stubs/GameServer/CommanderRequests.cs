@@ -1,4 +1,4 @@
-// Part of the game server stand-in: its answers for the commander, ranking, settings, the shop, the guide and gift money.
+// Part of the game server stand-in: its answers for the commander, renaming, energy, ranking and settings.
 using Com.Albetro.Cod.Protocol;
 
 namespace GameServer

@@ -1,4 +1,4 @@
-// Part of the game server stand-in: its answers for heroes, weapons and the draw.
+// Part of the game server stand-in: its answers for the heroes' list, details and troops.
 using Com.Albetro.Cod.Protocol;
 
 namespace GameServer

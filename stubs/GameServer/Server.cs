@@ -42,6 +42,10 @@ namespace GameServer
             new WorldRequests(this);
             new MailRequests(this);
             new CommanderRequests(this);
+            new HeroGrowthRequests(this);
+            new WeaponRequests(this);
+            new MarchRequests(this);
+            new ShopGuideRequests(this);
         }
 
         /// <summary>

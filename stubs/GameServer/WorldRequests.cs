@@ -1,4 +1,4 @@
-// Part of the game server stand-in: its answers for the world map and marches.
+// Part of the game server stand-in: its answers for the world map's points and views.
 using Com.Albetro.Cod.Protocol;
 
 namespace GameServer
