@@ -121,14 +121,14 @@ namespace Game.Tests
             var list = Open(UiViewEnum.SoldierListView);
             const string Card = "Scroll/content/SoldierTypeBox(Clone)/SolBox/SoldierCard(Clone)";
             Assert.Equal("100", TextOf(list, Card + "/CountNum"));
-            Assert.Equal("Arms_Name_10101", TextOf(list, Card + "/SoldierName"));
+            Assert.Equal("Rifleman", TextOf(list, Card + "/SoldierName"));
 
             Click(list, Card + "/InfoBtn");
             PlayerLoop.RunFrames(5);
 
             var info = _manager.GetPopupScreen();
             Assert.Equal("SoldierInfoView", info.name);
-            Assert.Equal("Arms_Name_10101", TextOf(info, "NameTxt"));
+            Assert.Equal("Rifleman", TextOf(info, "NameTxt"));
             Assert.Equal("UI_Army_Text_Load5", TextOf(info, "LoadTxt"));
         }
 
