@@ -81,7 +81,6 @@ namespace Game.Tests
         [Fact]
         public void ChosenTroopsReachTheServerWhichKeepsThem()
         {
-            var server = (Server)typeof(StartTests).GetField("_server", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_start);
             Click(List + "MultiTableView/Content/HeroCard 1/DetailBtn");
             Click(Detail + "InfoBoard/SoldierBtn");
             Click(Troops + "TankTog/Toggle");
@@ -90,10 +89,22 @@ namespace Game.Tests
 
             Assert.True(PlayerLoop.RunUntil(() => Text(Detail + "InfoBoard/SoldierCurrentTxt") == "30", 5));
             Assert.Null(GameObject.Find(Detail + "InfoBoard/SoldierSelect"));
-            var hero = server.Player.Heros.First(h => h.KeyId == 2);
+            var hero = Server().Player.Heros.First(h => h.KeyId == 2);
             Assert.Equal((10201, 30), (hero.ArmsId, hero.ArmsNum));
             // The hero's grenadiers went back to the idle army on the server, and the client took its count.
             Assert.Equal(90, PlayerModel.PlayerData.GetArmyInfoByArmsId(10102).Count);
+        }
+
+        [Fact]
+        public void TheTroopCountReachesTheServerWhenTheDetailCloses()
+        {
+            Click(List + "MultiTableView/Content/HeroCard 0/DetailBtn");
+            Click(Detail + "InfoBoard/SoldierUpBtn");
+            Assert.Equal("81", Text(Detail + "InfoBoard/SoldierCurrentTxt"));
+
+            Click(Detail + "BackBtn");
+
+            Assert.True(PlayerLoop.RunUntil(() => Server().Player.Heros.First(h => h.KeyId == 1).ArmsNum == 81, 5));
         }
 
         [Fact]
@@ -159,6 +170,11 @@ namespace Game.Tests
             var row = Troops + "Scrol/content/HeroDetailSoldierSelectRect(Clone)/";
             Assert.Equal("Lv.101 Rifleman", Text(row + "NameTxt"));
             Assert.False(GameObject.Find(row + "Btn").GetComponent<Button>().interactable);
+        }
+
+        private Server Server()
+        {
+            return (Server)typeof(StartTests).GetField("_server", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_start);
         }
 
         private static string[] Names()
