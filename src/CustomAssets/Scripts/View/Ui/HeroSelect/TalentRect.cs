@@ -18,6 +18,7 @@ namespace CustomAssets.Scripts.View.Ui.HeroSelect
 
         [SerializeField] protected Button Btn;
         [SerializeField] protected GameObject SelectImg;
+        [SerializeField] protected GameObject CompleteImg;
 
         private HeroTalent _data;
         private TalentType _type;
@@ -37,9 +38,13 @@ namespace CustomAssets.Scripts.View.Ui.HeroSelect
             return _data;
         }
 
+        /// <summary>
+        /// A learned talent shows its complete mark.
+        /// </summary>
         public void SetType(TalentType type)
         {
             _type = type;
+            CompleteImg.SetActive(type == TalentType.Complete);
         }
 
         public TalentType GetTalentType()
