@@ -72,9 +72,9 @@ namespace UnityEngine
                 return;
             }
             var data = new PointerEventData();
-            Send<IPointerDownHandler>(target, h => h.OnPointerDown(data));
-            Send<IPointerUpHandler>(target, h => h.OnPointerUp(data));
-            if (!Send<IPointerClickHandler>(target, h => h.OnPointerClick(data)))
+            var pressed = Send<IPointerDownHandler>(target, h => h.OnPointerDown(data));
+            pressed |= Send<IPointerUpHandler>(target, h => h.OnPointerUp(data));
+            if (!Send<IPointerClickHandler>(target, h => h.OnPointerClick(data)) && !pressed)
             {
                 output.WriteLine("nothing to click at " + path);
             }
