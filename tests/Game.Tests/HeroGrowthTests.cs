@@ -122,12 +122,12 @@ namespace Game.Tests
         public void RecruitingFromShardsComposesTheHeroAndSpendsThem()
         {
             var card = new GameObject("HeroCard").AddComponent<HeroCard>();
-            typeof(HeroCard).GetField("_pi", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(card, PlayerModel.PlayerData.ItemData.First(i => i.ItemId == 5103));
+            typeof(HeroCard).GetField("_pi", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(card, PlayerModel.PlayerData.ItemData.First(i => i.ItemId == 5104));
 
             typeof(HeroCard).GetMethod("OnRecruitClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(card, null);
 
-            Assert.True(PlayerLoop.RunUntil(() => PlayerModel.PlayerData.HeroData.Any(h => h.TypeId == 103), 5));
-            Assert.True(PlayerLoop.RunUntil(() => PlayerModel.PlayerData.GetItemNumByCgfId(5103) == 0, 5));
+            Assert.True(PlayerLoop.RunUntil(() => PlayerModel.PlayerData.HeroData.Any(h => h.TypeId == 104), 5));
+            Assert.True(PlayerLoop.RunUntil(() => PlayerModel.PlayerData.GetItemNumByCgfId(5104) == 0, 5));
             UnityEngine.Object.DestroyImmediate(card.gameObject);
         }
 
