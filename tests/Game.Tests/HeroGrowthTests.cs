@@ -121,7 +121,9 @@ namespace Game.Tests
         [Fact]
         public void RecruitingFromShardsComposesTheHeroAndSpendsThem()
         {
+            // The list's shard card, as far as its recruit reads it: the shard item.
             var card = new GameObject("HeroCard").AddComponent<HeroCard>();
+            card.gameObject.SetActive(false);
             typeof(HeroCard).GetField("_pi", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(card, PlayerModel.PlayerData.ItemData.First(i => i.ItemId == 5104));
 
             typeof(HeroCard).GetMethod("OnRecruitClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(card, null);
