@@ -1819,12 +1819,12 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas
             Dictionary<int, PVESkillList> skillData =
                 GdsManager.Instance.GetGds<GdsPVESkillList>().GetAllItem();
 
+            CommanderSkillList.Clear();
             foreach (KeyValuePair<int, PlayerLevelData> pair in levelData)
             {
                 PVESkillList skillItem = null;
                 // Only player levels that unlock a skill, whose skill exists and has IsHeroSkill
-                // equal to 2, are listed as commander skills, keyed by level id. Running this
-                // twice would throw on duplicate keys.
+                // equal to 2, are listed as commander skills, keyed by level id.
                 if (pair.Value.SkillUnlock > 0 && skillData.TryGetValue(pair.Value.SkillUnlock, out skillItem) &&
                     skillItem.IsHeroSkill == 2)
                 {
