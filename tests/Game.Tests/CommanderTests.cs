@@ -199,6 +199,9 @@ namespace Game.Tests
             Assert.False(music.isPlaying);
             Click(Setting + "OptionView/MusicToggle/Toggle");
             Assert.True(music.isPlaying);
+            Click(Setting + "BindButton/Toggle");
+            Assert.Null(GameObject.Find(Setting + "OptionView"));
+            Assert.NotNull(GameObject.Find(Setting + "AccountBind"));
             UnityEngine.Object.DestroyImmediate(music.gameObject);
         }
 
