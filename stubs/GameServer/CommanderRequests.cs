@@ -1,5 +1,6 @@
 // Part of the game server stand-in: its answers for the commander, renaming, energy, ranking and settings.
 using System.Linq;
+using System.Net.Sockets;
 using Com.Albetro.Cod.Protocol;
 using Google.Protobuf;
 using static Com.Albetro.Cod.Protocol.CmdWrapper.Types;
@@ -26,7 +27,7 @@ namespace GameServer
             _server.Follow(Pushes);
         }
 
-        private void Pushes(System.Net.Sockets.NetworkStream stream, CmdWrapper request)
+        private void Pushes(NetworkStream stream, CmdWrapper request)
         {
             if (request.CmdType == CmdType.NotifyNameValidate)
             {
