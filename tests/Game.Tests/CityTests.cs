@@ -36,7 +36,7 @@ using static Game.Tests.Frames;
 
 namespace Game.Tests
 {
-    public class CityTests : WithTables
+    public partial class CityTests : WithTables
     {
         private const int OilWell = 302;
         private const int Statue = 401;

@@ -23,7 +23,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class HeroMiscTests : WithTables
+    public partial class HeroMiscTests : WithTables
     {
         private readonly string _prefs = Path.Combine(Path.GetTempPath(), "hero-tests-" + Guid.NewGuid());
         private readonly string _playerFile = Path.Combine(AppContext.BaseDirectory, "player.json");
