@@ -29,7 +29,27 @@ namespace GameServer
                 {
                     Lottery(stream, ReqItemLottery.Parser.ParseFrom(request.CmdData));
                 }
+                if (request.CmdType == CmdType.ReqWeaponUp)
+                {
+                    var up = ReqWeaponUp.Parser.ParseFrom(request.CmdData);
+                    Carry(up.HeroId, up.WeaponId);
+                }
+                if (request.CmdType == CmdType.ReqWeaponDown)
+                {
+                    Carry(ReqWeaponDown.Parser.ParseFrom(request.CmdData).HeroId, 0);
+                }
             });
+        }
+
+        /// <summary>
+        /// The weapons keep the hero that Server's answer to an equip or unload gave them.
+        /// </summary>
+        private void Carry(long heroId, long weaponId)
+        {
+            foreach (var weapon in _server.Player.WeaponInfos)
+            {
+                weapon.HeroId = weapon.WeaponId == weaponId ? heroId : weapon.HeroId == heroId ? 0 : weapon.HeroId;
+            }
         }
 
         /// <summary>

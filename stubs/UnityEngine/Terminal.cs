@@ -222,6 +222,9 @@ namespace UnityEngine
                     case Button _:
                         line += " [button]";
                         break;
+                    case Slider slider:
+                        line += " [slider " + slider.value.ToString(CultureInfo.InvariantCulture) + "]";
+                        break;
                 }
             }
             output.WriteLine(line);

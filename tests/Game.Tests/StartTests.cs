@@ -56,6 +56,8 @@ namespace Game.Tests
             typeof(PlayerData).GetField("_playerinfo", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(PlayerModel.PlayerData, null);
             typeof(PlayerData).GetField("_buildHospitalMax", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             PlayerModel.IsPlayerDataReady = false;
+            // GameMain's player handler, which would refresh a later test's player twice.
+            Assets.CustomAssets.Scripts.Model.NetHelper.NetHelper.InitPlayerDataAction -= Assets.CustomAssets.Scripts.Model.NetManager.PlayerNetManager.InitByPlayerInfo;
             typeof(NoObjSingleton<BattleData>).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             SystemGlobalSettings.IsRelease = null;
             GdsManager.Instance.OnRestartGame();

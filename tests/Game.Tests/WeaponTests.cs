@@ -1,9 +1,12 @@
+using System.IO;
 using System.Linq;
 using Assets.CustomAssets.Scripts.Foundation.UI;
 using Assets.CustomAssets.Scripts.Model.Player;
+using Assets.CustomAssets.Scripts.View.Ui.WeaponSelectView;
 using Assets.CustomAssets.Scripts.View.UiManager;
-using Com.Albetro.Cod.Protocol;
+using CustomAssets.Scripts.View.Components;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using static Game.Tests.Frames;
 
@@ -24,6 +27,72 @@ namespace Game.Tests
             Assert.True(RunUntil(() => CODWindowManager.Instance.CheckOpenWindow(UiViewEnum.GaChaShowResultView) && PlayerModel.PlayerData.RechargeCurrency == 1100));
             PlayerLoop.RunFrames(3);
             Assert.Equal(10, CODWindowManager.Instance.GetWindowByName("GaChaShowResultView").transform.Find("Scroll/content").childCount);
+        }
+
+        [Fact]
+        public void TheBackpacksWeaponDetailOpensTheWeaponsLuckPartsAndAttributes()
+        {
+            OpenWindow(UiViewEnum.BackPackView, null);
+            // The first cell selects itself once it starts.
+            Assert.True(RunUntil(() => GameObject.Find("UiRoot/Window/BackPackView/Detail") != null));
+
+            // The weapons' cells follow the items' bar; the strongest, weapon 11, comes first.
+            Click("UiRoot/Window/BackPackView/BagScroll/Content/ItemBar(Clone)/0/Btn");
+            Click("UiRoot/Window/BackPackView/Detail/WeaponRect/InfoBtn");
+
+            Assert.True(RunUntil(() => CODWindowManager.Instance.CheckOpenWindow(UiViewEnum.WeaponSelectView)));
+            PlayerLoop.RunFrames(2);
+            var view = CODWindowManager.Instance.GetWindowByName("WeaponSelectView").transform;
+            // Luck 100 of the next level's 1000 - 500.
+            Assert.Equal(0.2f, view.Find("LuckyBar").GetComponent<Slider>().value, 3);
+            // The player holds the first two of the four parts at the quality that level asks for.
+            Assert.True(view.Find("PartCell2/PartImage").gameObject.activeSelf);
+            Assert.True(view.Find("PartCell3/BtnAdd").gameObject.activeSelf);
+            Assert.False(view.Find("UpGradeBtn").gameObject.activeSelf);
+            Assert.Equal(new[] { "Defence+3%", "Attack+5%" }, view.Find("DetailBox/AdditiveAtbList").GetComponentsInChildren<WeaponAdditiveAtbCell>().Select(cell => Text(cell.gameObject, "AtbDesc") + Text(cell.gameObject, "AtbValue")));
+        }
+    }
+
+    public partial class HeroMiscTests
+    {
+        [Fact]
+        public void AnotherTypesTabReplacesTheEquippedWeapon()
+        {
+            var window = Open(UiViewEnum.WeaponChangeView, PlayerModel.PlayerData.GetHeroDataByKeyId(1));
+            Terminal.Execute("click UiRoot/Window/WeaponChangeView/UnloadBtn", TextWriter.Null);
+            Assert.True(PlayerLoop.RunUntil(() => PlayerModel.PlayerData.GetHeroDataByKeyId(1).WeaponId == 11, 5));
+
+            Terminal.Execute("click UiRoot/Window/WeaponChangeView/GunTypes/SniperTog/Toggle", TextWriter.Null);
+            Assert.Equal(LangUtil.GetString("UI_Button_Replace"), window.transform.Find("UnloadTxt").GetComponent<Text>().text);
+            Terminal.Execute("click UiRoot/Window/WeaponChangeView/UnloadBtn", TextWriter.Null);
+
+            Assert.True(PlayerLoop.RunUntil(() => PlayerModel.PlayerData.GetHeroDataByKeyId(1).WeaponId == 12, 5));
+            Assert.Equal(0, PlayerModel.PlayerData.GetWeaponInfoByLongId(11).HeroId);
+            Assert.Equal(1, PlayerModel.PlayerData.GetWeaponInfoByLongId(12).HeroId);
+        }
+
+        [Fact]
+        public void TheTabsAreTheWeaponTypesTheHeroTakesWithTheFirstOn()
+        {
+            var window = Open(UiViewEnum.WeaponChangeView, PlayerModel.PlayerData.GetHeroDataByKeyId(2));
+
+            var tabs = window.GetComponentsInChildren<CodToggle>().Where(tab => tab.gameObject.activeSelf);
+            // Hero 102 takes machine guns only, of which the player has none.
+            Assert.Equal("MachineGunTog", Assert.Single(tabs).name);
+            Assert.True(Assert.Single(tabs).IsOn);
+            Assert.Equal(0, window.GetComponent<Assets.CustomAssets.Scripts.View.Ui.Weapon.WeaponChangeView>().Scroll.content.childCount);
+        }
+
+        [Fact]
+        public void TheEquippedWeaponsInfoOpensItsDetails()
+        {
+            Open(UiViewEnum.WeaponChangeView, PlayerModel.PlayerData.GetHeroDataByKeyId(1));
+            Terminal.Execute("click UiRoot/Window/WeaponChangeView/UnloadBtn", TextWriter.Null);
+            Assert.True(PlayerLoop.RunUntil(() => PlayerModel.PlayerData.GetHeroDataByKeyId(1).WeaponId == 11, 5));
+
+            Terminal.Execute("click UiRoot/Window/WeaponChangeView/ui_weaponPropViewBig/InfoBtn", TextWriter.Null);
+
+            Assert.True(PlayerLoop.RunUntil(() => CODWindowManager.Instance.CheckOpenWindow(UiViewEnum.WeaponSelectView), 5));
         }
     }
 }
