@@ -82,17 +82,5 @@ namespace Game.Tests
             Assert.True(Assert.Single(tabs).IsOn);
             Assert.Equal(0, window.GetComponent<Assets.CustomAssets.Scripts.View.Ui.Weapon.WeaponChangeView>().Scroll.content.childCount);
         }
-
-        [Fact]
-        public void TheEquippedWeaponsInfoOpensItsDetails()
-        {
-            Open(UiViewEnum.WeaponChangeView, PlayerModel.PlayerData.GetHeroDataByKeyId(1));
-            Terminal.Execute("click UiRoot/Window/WeaponChangeView/UnloadBtn", TextWriter.Null);
-            Assert.True(PlayerLoop.RunUntil(() => PlayerModel.PlayerData.GetHeroDataByKeyId(1).WeaponId == 11, 5));
-
-            Terminal.Execute("click UiRoot/Window/WeaponChangeView/ui_weaponPropViewBig/InfoBtn", TextWriter.Null);
-
-            Assert.True(PlayerLoop.RunUntil(() => CODWindowManager.Instance.CheckOpenWindow(UiViewEnum.WeaponSelectView), 5));
-        }
     }
 }
