@@ -109,7 +109,7 @@ namespace Game.Tests
             Terminal.Execute("type " + Rename + "InputBar Rex", TextWriter.Null);
             Click(Rename + "SureBtn");
 
-            Assert.True(RunUntil(() => PlayerModel.PlayerData.Name == "Rex" && PlayerModel.PlayerData.RechargeCurrency == 300));
+            Assert.True(RunUntil(() => PlayerModel.PlayerData.Name == "Rex" && PlayerModel.PlayerData.RechargeCurrency == 1800));
             Assert.Equal("Rex", Text(Commander + "NameText"));
             Assert.Equal("Rex", _server.Player.Data.NickName);
             Assert.Null(GameObject.Find(Rename + "InputBar"));
@@ -132,7 +132,7 @@ namespace Game.Tests
 
             Assert.True(RunUntil(() => tips.text.Contains(LangUtil.GetString(why))), tips.text);
             Assert.Equal("Commander", _server.Player.Data.NickName);
-            Assert.Equal(500, PlayerModel.PlayerData.RechargeCurrency);
+            Assert.Equal(2000, PlayerModel.PlayerData.RechargeCurrency);
         }
 
         [Fact]
@@ -148,7 +148,7 @@ namespace Game.Tests
             _box.ConfirnAction();
 
             Assert.True(RunUntil(() => PlayerModel.PlayerData.Point == 50));
-            Assert.Equal(450, PlayerModel.PlayerData.RechargeCurrency);
+            Assert.Equal(1950, PlayerModel.PlayerData.RechargeCurrency);
             Assert.Equal("50/100", Text(Commander + "EnergyValueText"));
         }
 
