@@ -26,7 +26,6 @@ namespace GameServer
         private readonly string _battleFile;
         private readonly string _reportFile;
         private readonly List<NetworkStream> _clients = new List<NetworkStream>();
-        private readonly Dictionary<long, MarchInfo> _marches = new Dictionary<long, MarchInfo>();
         private readonly Dictionary<long, ArmyQueue> _armyQueues = new Dictionary<long, ArmyQueue>();
         private long _nextQueueId = 1;
         private readonly Dictionary<CmdType, Func<CmdWrapper, IMessage>> _answers = new Dictionary<CmdType, Func<CmdWrapper, IMessage>>();
@@ -249,9 +248,8 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The world's answers come as pushes: the points in a requested viewport, the march
-        /// that a start or a recall made, and the report mail of the kept battle to a client that
-        /// has no mail yet.
+        /// The world's answers come as pushes: the points in a requested viewport and the report
+        /// mail of the kept battle to a client that has no mail yet (the marches' are MarchRequests').
         /// </summary>
         private void WorldPush(NetworkStream stream, CmdWrapper request)
         {
@@ -264,22 +262,6 @@ namespace GameServer
                         Math.Abs(point.Coord.X - viewport.Coord.X) <= viewport.Width / 2 &&
                         Math.Abs(point.Coord.Z - viewport.Coord.Z) <= viewport.High / 2));
                     Send(stream, new CmdWrapper { CmdType = CmdType.PushViewportAdd, CmdData = add.ToByteString() });
-                    break;
-                case CmdType.ReqMarchStart:
-                    var start = ReqMarchStart.Parser.ParseFrom(request.CmdData);
-                    var march = new MarchInfo
-                    {
-                        MarchId = start.SimulateMarchId,
-                        SimulateMarchId = start.SimulateMarchId,
-                        From = start.From,
-                        To = start.To,
-                        ActiveId = _player.Data.PlayerId,
-                        ActiveName = _player.Data.NickName,
-                        MarchAction = start.MarchAction,
-                        MarchState = MarchState.GoOut
-                    };
-                    _marches[march.MarchId] = march;
-                    Send(stream, new CmdWrapper { CmdType = CmdType.PushMyMarchInfo, CmdData = new PushMyMarchInfo { MarchInfo = march }.ToByteString() });
                     break;
                 case CmdType.NotifySynchronousMail:
                     if (NotifySynchronousMail.Parser.ParseFrom(request.CmdData).MailId == 0)
@@ -294,21 +276,13 @@ namespace GameServer
                         Send(stream, new CmdWrapper { CmdType = CmdType.PushMailInfo, CmdData = new PushMailInfo { MailInfo = { mail } }.ToByteString() });
                     }
                     break;
-                case CmdType.NotifyRecallWorldMarch:
-                    MarchInfo recalled;
-                    if (_marches.TryGetValue(NotifyRecallWorldMarch.Parser.ParseFrom(request.CmdData).MarchQueueId, out recalled))
-                    {
-                        recalled.MarchState = MarchState.GoBack;
-                        Send(stream, new CmdWrapper { CmdType = CmdType.PushMyMarchInfo, CmdData = new PushMyMarchInfo { MarchInfo = recalled }.ToByteString() });
-                    }
-                    break;
             }
         }
 
         /// <summary>
         /// The player's city at its coordinate, with a monster camp and a resource field beside it.
         /// </summary>
-        private IEnumerable<WorldPoint> WorldPoints()
+        public IEnumerable<WorldPoint> WorldPoints()
         {
             var home = _player.Data.Coord;
             yield return new WorldPoint

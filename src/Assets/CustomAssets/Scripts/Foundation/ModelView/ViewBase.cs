@@ -8,13 +8,36 @@ namespace Assets.CustomAssets.Scripts.Foundation.ModelView
     /// </summary>
     public abstract class ViewBase<T> : MonoBehaviour where T : ModelViewBase
     {
-        public T ModelView { get; private set; }
+        private T _modelView;
+
+        /// <summary>
+        /// Found on first use, so that a view whose own Awake hides this one's has it too.
+        /// </summary>
+        public T ModelView
+        {
+            get
+            {
+                if (_modelView == null)
+                {
+                    Listen();
+                }
+                return _modelView;
+            }
+        }
 
         protected virtual void Awake()
         {
-            ModelView = GetComponent<T>() ?? gameObject.AddComponent<T>();
-            ModelView.DatasChangeEvent += OnDatasChange;
+            if (_modelView == null)
+            {
+                Listen();
+            }
             Init();
+        }
+
+        private void Listen()
+        {
+            _modelView = GetComponent<T>() ?? gameObject.AddComponent<T>();
+            _modelView.DatasChangeEvent += OnDatasChange;
         }
 
         protected virtual void Init()

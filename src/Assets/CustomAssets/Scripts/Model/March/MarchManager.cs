@@ -10,8 +10,9 @@ using static Com.Albetro.Cod.Protocol.CmdWrapper.Types;
 namespace Assets.CustomAssets.Scripts.Model.March
 {
     /// <summary>
-    /// The marches on the world map: the player's own, kept in PlayerData, and those that the server
-    /// pushes. Each moves on every frame; the player's own is gone once it is back home.
+    /// The marches on the world map: the player's own, kept in PlayerData with the server's pushes of
+    /// them, and the others' that the server pushes. Each moves on every frame; the player's own is
+    /// gone once it is back home.
     /// </summary>
     public class MarchManager : NoObjSingleton<MarchManager>
     {
@@ -23,7 +24,10 @@ namespace Assets.CustomAssets.Scripts.Model.March
             client.On(CmdType.PushMyMarchInfo, data =>
             {
                 var march = PushMyMarchInfo.Parser.ParseFrom(data).MarchInfo;
-                Instance.SetPushedMarch(march);
+                // The times on the client's clock: the wire carries only the total and the time passed.
+                march.EndTime = Utility.GetServerTime() + march.TotalTime - march.PassTime;
+                march.StartTime = march.EndTime - march.TotalTime;
+                PlayerModel.PlayerData.MarchInfoData[march.MarchId] = march;
                 Utility.SafePostEvent(EventHelper.OnMyMarchInfoUpdate, march);
             });
             client.On(CmdType.PushMyMarchList, data => PlayerModel.PlayerData.SetMarchInfoData(PushMyMarchList.Parser.ParseFrom(data).MyMarchList));
