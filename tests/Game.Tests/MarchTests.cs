@@ -202,6 +202,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void OnlyAGatheringMarchIsCalledBackEarly()
+        {
+            var sent = false;
+            _server.Received += request => sent |= request.CmdType == CmdWrapper.Types.CmdType.ReqMarchCollectBack;
+            var march = StartMarch(Near(-4, 2), MarchAction.Collect);
+
+            PlayerNetManager.ReturnMarch(march.MarchId);
+
+            PlayerLoop.RunFrames(10);
+            Assert.False(sent);
+            Assert.Equal(MarchState.GoOut, Mine(march).MarchState);
+        }
+
+        [Fact]
         public void MarkIsKeptChangedAndDeletedOnTheServer()
         {
             var mark = new CollectionMarkInfo { Coord = Near(-4, 2), Tiletype = (int)WorldPointType.PointtypeResourceSteel, Level = 1 };
