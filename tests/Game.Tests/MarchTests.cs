@@ -70,7 +70,9 @@ namespace Game.Tests
             _server.Start();
             PlayerPrefs.SetString("LastGameServerHostName", "127.0.0.1");
             PlayerPrefs.SetInt("LastGameServerPort", _server.Port);
-            // The game's start registers these, the player's info handler with them.
+            // The game's start registers these, the player's info handler with them; a handler that
+            // another test's start left would fill the player twice.
+            NetHelper.InitPlayerDataAction = (Action<ResPlayerInfo>)Delegate.RemoveAll(NetHelper.InitPlayerDataAction, new Action<ResPlayerInfo>(PlayerNetManager.InitByPlayerInfo));
             PlayerNetManager.RegisterEvents();
             MailManager.RegisterPushMailInfo();
             MarchManager.RegisterEvents();
