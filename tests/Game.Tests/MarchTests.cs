@@ -26,7 +26,9 @@ using CustomAssets.Scripts.Foundation.VersionBranch;
 using CustomAssets.Scripts.Model.Mail;
 using CustomAssets.Scripts.ModelView.Ui.MoveCityModelView;
 using GameServer;
+using Start;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -90,6 +92,7 @@ namespace Game.Tests
             PlayerModel.IsPlayerDataReady = false;
             LangUtil.GetValueFunc = null;
             PlayerLoop.Reset();
+            SceneManager.SceneBuilder = null;
             PlayerPrefs.Folder = null;
             Directory.Delete(_prefs, true);
             base.Dispose();
@@ -100,8 +103,22 @@ namespace Game.Tests
         {
             var monster = Near(4, 2);
             var items = Count(1001);
+            LoadViewport();
+            // The monster's fight: the formation in attack mode for the selected point.
+            SceneManager.SceneBuilder = ScenePvp.Build;
+            NoObjSingleton<WorldMapData>.Instance.SelectedCoord = new TilePoint(monster);
+            PlayerModel.PlayerData.BattleFormationType = FormationType.Attack;
+            SceneLoadManager.Instance.LoadScene(SceneStateEnum.PvpFormationEnter);
+            Assert.True(Wait(() => CODWindowManager.Instance.CheckOpenWindow(UiViewEnum.PvpFormationView)));
+            PlayerLoop.RunFrames(2);
+            Click("UiRoot/Window/PvpFormationView/AutoFormationBtn");
 
-            var march = StartMarch(monster, MarchAction.Monster);
+            Click("UiRoot/Window/PvpFormationView/FormationButton");
+
+            var simulated = Mine(RequestNetManager.SimulateMarchId);
+            Assert.Equal(MarchAction.Monster, simulated.MarchAction);
+            Assert.True(Wait(() => Mine(simulated) != simulated));
+            var march = Mine(simulated);
 
             Assert.Equal(CODUtil.GetMarchTimeByPoint(new TilePoint(monster), PlayerModel.PlayerData.Coord), march.TotalTime);
             Assert.True(Wait(() => Mine(march).MarchState == MarchState.Battle));
@@ -243,11 +260,7 @@ namespace Game.Tests
         [Fact]
         public void MovedCityStandsAtTheMapCentreForItsGold()
         {
-            var map = Find("WorldMap").GetComponent<WorldMapModelView>();
-            var ready = false;
-            map.AreaDataReady += () => ready = true;
-            map.UpdateAreaDataWithCenter(PlayerModel.PlayerData.Coord);
-            Assert.True(Wait(() => ready));
+            LoadViewport();
             var to = new TilePoint(Near(10, 10));
             NoObjSingleton<WorldMapData>.Instance.MapCenterPoint = to;
             var gold = PlayerModel.PlayerData.GetAllResourceByResourceType(ResourceType.Gold);
@@ -261,6 +274,16 @@ namespace Game.Tests
             Assert.Equal(to.ToProto(), _server.Player.Data.Coord);
             Assert.True(Wait(() => PlayerModel.PlayerData.GetAllResourceByResourceType(ResourceType.Gold) == gold - 500));
             Assert.Null(Find("UiRoot/Window/MoveCityView"));
+        }
+
+        // The points around the city, as the world map asks for them.
+        private static void LoadViewport()
+        {
+            var map = Find("WorldMap").GetComponent<WorldMapModelView>();
+            var ready = false;
+            map.AreaDataReady += () => ready = true;
+            map.UpdateAreaDataWithCenter(PlayerModel.PlayerData.Coord);
+            Assert.True(Wait(() => ready));
         }
 
         private static TileCoordinate Near(int x, int z)
