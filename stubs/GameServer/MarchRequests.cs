@@ -30,10 +30,13 @@ namespace GameServer
         private class Moving
         {
             public MarchInfo March;
+            // The point that the march heads for, as the world showed it at the start.
+            public WorldPoint Target;
             public NetworkStream Stream;
             // When the state ends, in server milliseconds.
             public long StateEnd;
             public long Gathered;
+            public bool Arrived;
         }
 
         public MarchRequests(Server server)
@@ -114,11 +117,11 @@ namespace GameServer
                         MarchState = MarchState.GoOut,
                         TotalTime = CODUtil.GetMarchTimeByPoint(new TilePoint(start.To), new TilePoint(start.From))
                     };
-                    var point = _server.WorldPoints().FirstOrDefault(p => p.Coord.Equals(start.To));
-                    march.PassiveId = point == null ? 0 : point.HostUUID;
+                    var point = _server.WorldPoints().FirstOrDefault(p => p.Coord.Equals(start.To)) ?? new WorldPoint { Coord = start.To };
+                    march.PassiveId = point.HostUUID;
                     lock (_marches)
                     {
-                        _marches[march.MarchId] = new Moving { March = march, Stream = stream, StateEnd = Now() + march.TotalTime };
+                        _marches[march.MarchId] = new Moving { March = march, Target = point, Stream = stream, StateEnd = Now() + march.TotalTime };
                     }
                     Server.Send(stream, CmdType.PushMyMarchInfo, new PushMyMarchInfo { MarchInfo = march });
                     break;
@@ -268,8 +271,9 @@ namespace GameServer
         {
             var march = moving.March;
             march.PassTime = march.TotalTime;
-            var point = _server.WorldPoints().FirstOrDefault(p => p.Coord.Equals(march.To));
-            if (march.MarchAction == MarchAction.Collect && point != null && point.ResourceField != null)
+            moving.Arrived = true;
+            var point = moving.Target;
+            if (march.MarchAction == MarchAction.Collect && point.ResourceField != null)
             {
                 // The field's whole harvest is gathered in a minute, up to what it holds.
                 var field = Server.Table<UFramework.ResourceField_ARRAY>("ResourceField").Items.First(f => f.Id == point.ResourceField.CfgId);
@@ -297,17 +301,22 @@ namespace GameServer
 
         /// <summary>
         /// Home: a gathering march adds its load to the player's resources; a fight with a monster
-        /// gives the monster's drops. The report comes as a mail.
+        /// gives the monster's drops. The report comes as a mail; a march recalled on its way out
+        /// has none.
         /// </summary>
         private void Home(Moving moving)
         {
+            if (!moving.Arrived)
+            {
+                return;
+            }
             var march = moving.March;
             var target = march.From;
-            var point = _server.WorldPoints().FirstOrDefault(p => p.Coord.Equals(target));
+            var point = moving.Target;
             var mail = new ProtoMailInfo { Id = Interlocked.Increment(ref _nextMailId), CreateTime = Now() };
             switch (march.MarchAction)
             {
-                case MarchAction.Collect:
+                case MarchAction.Collect when march.MarchCollect != null:
                     var resource = _server.Player.Data.Resources.First(r => r.Type == march.MarchCollect.ResType);
                     resource.Count += moving.Gathered;
                     Send(moving, CmdType.PushResource, new PushResource { Resource = { resource } });
@@ -315,13 +324,13 @@ namespace GameServer
                     mail.Content = new CollectReport
                     {
                         TileCoordinate = target,
-                        ConfigId = point == null ? 0 : point.ResourceField.CfgId,
+                        ConfigId = point.ResourceField.CfgId,
                         Rewards = { new RewardInfo { RewardType = RewardType.Resource, Id = (int)resource.Type, Value = (int)moving.Gathered } }
                     }.ToByteString();
                     break;
                 case MarchAction.Monster:
                     mail.MailType = MailType.BattleMonster;
-                    mail.Content = MonsterReport(target, point == null ? 0 : point.MonsterMsg.CfgId, moving).ToByteString();
+                    mail.Content = MonsterReport(target, point.MonsterMsg == null ? 0 : point.MonsterMsg.CfgId, moving).ToByteString();
                     break;
                 case MarchAction.Scout:
                     mail.MailType = MailType.Scout;
@@ -329,7 +338,7 @@ namespace GameServer
                     {
                         TileCoordinate = target,
                         IsSuccess = true,
-                        PlayerName = point == null || point.PlayerMsg == null ? string.Empty : point.PlayerMsg.NickName,
+                        PlayerName = point.PlayerMsg == null ? string.Empty : point.PlayerMsg.NickName,
                         ScoutInfo = new ScoutReport.Types.ScoutInfo()
                     }.ToByteString();
                     break;
