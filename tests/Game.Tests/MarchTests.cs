@@ -141,12 +141,17 @@ namespace Game.Tests
         {
             var field = Near(-4, 2);
             var steel = PlayerModel.PlayerData.GetAllResourceByResourceType(ResourceType.Steel);
+            CODWindowManager.Instance.Open(UiViewEnum.PveHomeNewView, null, WindowLayer.GameGui);
+            PlayerLoop.RunFrames(3);
             var march = StartMarch(field, MarchAction.Collect);
             Assert.True(Wait(() => Mine(march).MarchState == MarchState.Collect));
             Assert.Equal(1000, Mine(march).MarchCollect.MaxValue);
+            Click(Home + "QueueBtnBar/QueueBtn");
             PlayerLoop.RunFor(1.5f);
+            Assert.Equal("Gathering", Text(Cell + "PosText"));
 
-            PlayerNetManager.ReturnMarch(march.MarchId);
+            Click(Cell + "ReturnButton");
+            _box.ConfirnAction();
 
             Assert.Equal(MarchState.GoBack, Mine(march).MarchState);
             Assert.True(Wait(() => Mail(MailType.CollectResource)));
