@@ -7,7 +7,8 @@ namespace Start
 {
     /// <summary>
     /// The root objects that the first scene holds, with the scene's data for them: the game's
-    /// tables, the UI root with the window manager, the game's managers and the loading screen.
+    /// tables, the UI root with the window manager, the game's managers, the debug menu (shown in a
+    /// debug build) and the loading screen.
     /// </summary>
     public static class FirstScene
     {
@@ -20,6 +21,7 @@ namespace Start
             gameMain.SetActive(true);
             Instantiate("Ui/UiRoot", "UiRoot");
             Instantiate("Ui/Managers", "Managers");
+            Instantiate("Ui/DebugMenu", "DebugMenu").transform.Find("DebugMenuController").gameObject.SetActive(Debug.isDebugBuild);
             Instantiate("Ui/Loading", "Loading").transform.Find("LoadingAnimator").gameObject.AddComponent<LoadingAnimatorHost>();
         }
 

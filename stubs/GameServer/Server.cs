@@ -45,7 +45,7 @@ namespace GameServer
             new HeroGrowthRequests(this);
             new WeaponRequests(this);
             new MarchRequests(this);
-            new ShopGuideRequests(this);
+            ShopGuide = new ShopGuideRequests(this);
         }
 
         /// <summary>
@@ -55,6 +55,11 @@ namespace GameServer
         {
             get { return _player; }
         }
+
+        /// <summary>
+        /// The answers for the shop, the guide and gift money, with the player's guide state.
+        /// </summary>
+        public ShopGuideRequests ShopGuide { get; private set; }
 
         /// <summary>
         /// The reply's message for a request of that type.

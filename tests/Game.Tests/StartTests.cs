@@ -40,6 +40,11 @@ namespace Game.Tests
             SceneManager.SceneBuilder = SceneRoots.Build;
         }
 
+        internal Server Server
+        {
+            get { return _server; }
+        }
+
         public void Dispose()
         {
             NoObjSingleton<PomeloClient>.Instance.Disconnect();
@@ -106,7 +111,7 @@ namespace Game.Tests
             Assert.DoesNotContain(CmdType.ReqGetLoginServerInfo, _received);
         }
 
-        private static void LoadToStartButton()
+        internal static void LoadToStartButton()
         {
             FirstScene.Build(TableAssets.Load(TableAssets.FindResources(null)));
             PlayerLoop.RunFrames(2);

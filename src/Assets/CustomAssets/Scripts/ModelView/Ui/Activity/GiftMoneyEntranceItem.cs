@@ -94,23 +94,21 @@ namespace Assets.CustomAssets.Scripts.ModelView.Ui.Activity
                     case ActivityGiftMoneyModelView.EmGiftMoneyState.Regist:
                         {
                             // ContinueTimes[0..2] are each phase's end, in minutes after
-                            // StartTime. They are multiplied by 60 and then, in ChangeTimer,
-                            // divided by 1000. Example: 5 minutes gives 300, shown as 0 after
-                            // /1000 with the units as written. The array must hold at least 3
+                            // StartTime, here in milliseconds. The array must hold at least 3
                             // entries.
-                            _numTimeLeft = GiftMoneyActivity.Static.ContinueTimes[0] * 60 + (long)GiftMoneyActivity.StartTime - Utility.GetServerTime();
+                            _numTimeLeft = GiftMoneyActivity.Static.ContinueTimes[0] * 60000 + (long)GiftMoneyActivity.StartTime - Utility.GetServerTime();
                             ChangeTimer("签到", _numTimeLeft);
                             break;
                         }
                     case ActivityGiftMoneyModelView.EmGiftMoneyState.Chosing:
                         {
-                            _numTimeLeft = GiftMoneyActivity.Static.ContinueTimes[1] * 60 + (long)GiftMoneyActivity.StartTime - Utility.GetServerTime();
+                            _numTimeLeft = GiftMoneyActivity.Static.ContinueTimes[1] * 60000 + (long)GiftMoneyActivity.StartTime - Utility.GetServerTime();
                             ChangeTimer("投票", _numTimeLeft);
                             break;
                         }
                     case ActivityGiftMoneyModelView.EmGiftMoneyState.ShowResult:
                         {
-                            _numTimeLeft = GiftMoneyActivity.Static.ContinueTimes[ 2] * 60 + (long)GiftMoneyActivity.StartTime - Utility.GetServerTime();
+                            _numTimeLeft = GiftMoneyActivity.Static.ContinueTimes[ 2] * 60000 + (long)GiftMoneyActivity.StartTime - Utility.GetServerTime();
                             ChangeTimer("结算", _numTimeLeft);
                             break;
                         }
