@@ -93,8 +93,8 @@ namespace GameServer
             return items;
         }
 
-        // The team's gift money activity, open for signing in since now: the player and a teammate,
-        // each signed in by the short name.
+        // The team's gift money activity, open for signing in since now: the player, who manages it,
+        // and a teammate, each signed in by the short name.
         private GiftMoneyActivity GiftMoney()
         {
             if (_giftMoney == null)
@@ -107,7 +107,7 @@ namespace GameServer
                 };
                 _giftMoney.Menbers.Add(new GiftMoneyActivityMember
                 {
-                    Static = new GiftMoneyActivityMemberStatic { MemberId = 1, Abbreviation = "CMD", Name = _server.Player.Data.NickName },
+                    Static = new GiftMoneyActivityMemberStatic { MemberId = 1, Abbreviation = "CMD", Name = _server.Player.Data.NickName, IsManager = true },
                     PlayerId = (ulong)_server.Player.Data.PlayerId
                 });
                 _giftMoney.Menbers.Add(new GiftMoneyActivityMember
