@@ -67,8 +67,8 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The last guide group that the player has finished (0: a new player), which the login
-        /// pushes and the client's notify sets.
+        /// The last guide group that the player has finished (0: a new player), which the server
+        /// pushes after a login and the client's notify sets.
         /// </summary>
         public int GuideId { get; set; } = GuideDone;
 
