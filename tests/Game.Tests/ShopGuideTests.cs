@@ -126,7 +126,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SkipEndsTheGuideForGood()
+        public void SkipEndsTheGuideUntilTheDebugMenuResetsTheFirstLogin()
         {
             EnterCity(0);
             Assert.True(PlayerLoop.RunUntil(() => GameObject.Find(Guide) != null, 5));
@@ -136,6 +136,10 @@ namespace Game.Tests
             Assert.True(PlayerLoop.RunUntil(() => _start.Server.ShopGuide.GuideId == 98, 5));
             PlayerLoop.RunFrames(2);
             Assert.Null(GameObject.Find(Guide));
+
+            // The guide starts again from the state of the login.
+            Click(Menu + "/MainMenu/ResetFirstLoginButton");
+            Assert.True(PlayerLoop.RunUntil(() => GuideText() == "Welcome, Commander! This city is yours to build.", 5));
         }
 
         [Fact]
