@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
 using Assets.CustomAssets.Scripts.Model.ClientSync;
+using Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas;
 using Assets.CustomAssets.Scripts.Model.Player;
 using Assets.CustomAssets.Scripts.Model.Tip;
 using Com.Albetro.Cod.Protocol;
@@ -172,6 +173,31 @@ namespace Game.Tests
             Click(GiftMoney + "/BackBtn");
             Click(Home + "/ActivityRoot/GiftMoneyEntrance(Clone)/TsEntranceRoot/EntranceBtn");
             Assert.True(PlayerLoop.RunUntil(() => GameObject.Find(GiftMoney) != null, 5));
+        }
+
+        [Fact]
+        public void InTheVotingPhaseASignedMemberVotesAfterConfirming()
+        {
+            EnterCity(ShopGuideRequests.GuideDone);
+            Click(Menu + "/MainMenu/BtnOpenGiftMoney");
+            Assert.True(PlayerLoop.RunUntil(() => GameObject.Find(GiftMoney + "/IptCodeName") != null, 5));
+            Terminal.Execute("type " + GiftMoney + "/IptCodeName cmd", TextWriter.Null);
+            Click(GiftMoney + "/BtnSure");
+            Assert.True(PlayerLoop.RunUntil(() => GameObject.Find(GiftMoney + "/BtnSure") == null, 5));
+            MessageBoxInfo box = null;
+            MessageBoxManager.Instance.SetHandleFun(tip => true, info => { box = info; return true; }, () => true);
+
+            // The server's activity moves on to voting.
+            var voting = PlayerModel.PlayerData.GetActivityDataById<GiftMoneyActivity>(EmActivityType.GiftMoney).Clone();
+            voting.State = 2;
+            _start.Server.Push(CmdType.ResGiftMoneyActivity, new ResGiftMoneyActivity { Activities = voting });
+            Assert.True(PlayerLoop.RunUntil(() => GameObject.Find(GiftMoney + "/BtnSure") != null, 5));
+            Terminal.Execute("type " + GiftMoney + "/IptCodeName ally", TextWriter.Null);
+            Click(GiftMoney + "/BtnSure");
+            box.ConfirnAction();
+
+            Assert.True(PlayerLoop.RunUntil(() => Text(GiftMoney + "/TxtTips") == "已投票:ALLY", 5));
+            Assert.Contains(_received, cmd => cmd.CmdType == CmdType.ReqGmactivityVote);
         }
 
         [Fact]

@@ -46,12 +46,12 @@ namespace Assets.CustomAssets.Scripts.Model.NetManager
                     // fires for every push.
                     if (result.Type == 1 && EventHelper.OnChangeActivityCache != null)
                     {
-                        EventHelper.OnChangeActivityCache((int)EmActivityType.GiftMoney);
+                        EventHelper.OnChangeActivityCache((int)CmdWrapper.Types.CmdType.ResGiftMoneyActivity);
                     }
 
                     if (EventHelper.OnHandleChangeActivity != null)
                     {
-                        EventHelper.OnHandleChangeActivity((int)EmActivityType.GiftMoney, activityInfo);
+                        EventHelper.OnHandleChangeActivity((int)CmdWrapper.Types.CmdType.ResGiftMoneyActivity, activityInfo);
                     }
                 });
         }
