@@ -6,10 +6,10 @@ using Assets.CustomAssets.Scripts.Foundation.Common;
 using Assets.CustomAssets.Scripts.Model.ClientSync.Gds;
 using Assets.CustomAssets.Scripts.Model.Gds;
 using Assets.CustomAssets.Scripts.Model.Player;
+using Assets.CustomAssets.Scripts.View.Ui.guide;
 using Assets.CustomAssets.Scripts.View.UiManager;
 using Com.Albetro.Cod.Protocol;
 using CustomAssets.Scripts.ModelView.Ui.Hero;
-using CustomAssets.Scripts.View.Ui.HeroSelect;
 using GameServer;
 using UnityEngine;
 using UnityEngine.UI;
@@ -113,24 +113,28 @@ namespace Game.Tests
         [Fact]
         public void ATalentWhosePrerequisiteIsNotLearnedCannotBeStudied()
         {
-            var window = Open(UiViewEnum.HeroStudyPopupView, Study(10102, TalentType.Normal));
+            Open(UiViewEnum.HeroDetailView, Hero());
+            Terminal.Execute("click UiRoot/Window/HeroDetailView/PvpDataTog/Toggle", TextWriter.Null);
 
+            Terminal.Execute("click UiRoot/Window/HeroDetailView/PvpBoard/Steps/Talent2/Btn", TextWriter.Null);
+
+            Assert.True(PlayerLoop.RunUntil(() => CODWindowManager.Instance.CheckOpenWindow(UiViewEnum.HeroStudyPopupView), 5));
+            PlayerLoop.RunFrames(3);
+            var window = CODWindowManager.Instance.GetWindowByName(UiViewEnum.HeroStudyPopupView.ToString());
             Assert.False(window.transform.Find("StudyBtn").GetComponent<Button>().interactable);
         }
 
         [Fact]
         public void RecruitingFromShardsComposesTheHeroAndSpendsThem()
         {
-            // The list's shard card, as far as its recruit reads it: the shard item.
-            var card = new GameObject("HeroCard").AddComponent<HeroCard>();
-            card.gameObject.SetActive(false);
-            typeof(HeroCard).GetField("_pi", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(card, PlayerModel.PlayerData.ItemData.First(i => i.ItemId == 5104));
+            // The first scene's guide manager, to which the list's cards give their guide buttons.
+            new GameObject("ForceGuideManager").AddComponent<ForceGuideManager>();
+            Open(UiViewEnum.HeroSelectView, null);
 
-            typeof(HeroCard).GetMethod("OnRecruitClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(card, null);
+            Terminal.Execute("click \"UiRoot/Window/HeroSelectView/MultiTableView/Content/HeroCard 2/RecruitBtn\"", TextWriter.Null);
 
             Assert.True(PlayerLoop.RunUntil(() => PlayerModel.PlayerData.HeroData.Any(h => h.TypeId == 104), 5));
             Assert.True(PlayerLoop.RunUntil(() => PlayerModel.PlayerData.GetItemNumByCgfId(5104) == 0, 5));
-            UnityEngine.Object.DestroyImmediate(card.gameObject);
         }
 
         private static ProtoHero Hero()

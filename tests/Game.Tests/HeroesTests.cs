@@ -45,8 +45,8 @@ namespace Game.Tests
         [Fact]
         public void TheHeroButtonListsHeroesThenShardsAndTheFilterNarrowsThem()
         {
-            Assert.Equal(new[] { "Harper", "Novak", "Kowalski" }, Names());
-            Assert.Equal("<color=#ff0000>10</color>/20", Text(List + "MultiTableView/Content/HeroCard 2/SuiPianCountTxt"));
+            Assert.Equal(new[] { "Harper", "Novak", "Okafor", "Kowalski" }, Names());
+            Assert.Equal("<color=#ff0000>10</color>/20", Text(List + "MultiTableView/Content/HeroCard 3/SuiPianCountTxt"));
 
             Click(List + "FilterEditBtn");
             Click(Filter + "starTog2/Toggle");
@@ -65,7 +65,8 @@ namespace Game.Tests
             PlayerLoop.RunFrames(3);
 
             Assert.Equal("Harper", Text(Detail + "HeroNameTxt"));
-            Assert.Equal("100", Text(Detail + "InfoBoard/StrenthTxt"));
+            // Her base 100 and the 10 of her star's talent row, which the detail counts learned or not.
+            Assert.Equal("110", Text(Detail + "InfoBoard/StrenthTxt"));
             Assert.Equal("Assault", Text(Detail + "InfoBoard/Ai/AiTxt"));
             Assert.Equal("80", Text(Detail + "InfoBoard/SoldierCurrentTxt"));
             Assert.NotNull(GameObject.Find("ThreeModelToUI(Clone)/ModelSlot/Hero_101(Clone)"));
@@ -113,7 +114,7 @@ namespace Game.Tests
             Click(Filter + "starTog1/Toggle");
             Click(Filter + "UseBtn");
 
-            Assert.Equal(new[] { "Kowalski" }, Names());
+            Assert.Equal(new[] { "Okafor", "Kowalski" }, Names());
         }
 
         [Fact]
@@ -125,7 +126,7 @@ namespace Game.Tests
             Click(Filter + "WeaponTog2/Toggle");
             Click(Filter + "UseBtn");
 
-            Assert.Equal(new[] { "Harper", "Kowalski" }, Names());
+            Assert.Equal(new[] { "Harper", "Okafor", "Kowalski" }, Names());
         }
 
         [Fact]
@@ -135,7 +136,7 @@ namespace Game.Tests
             Click(Filter + "FragmentTog2/Toggle");
             Click(Filter + "UseBtn");
 
-            Assert.Equal(new[] { "Kowalski" }, Names());
+            Assert.Equal(new[] { "Okafor", "Kowalski" }, Names());
         }
 
         [Fact]
@@ -145,7 +146,7 @@ namespace Game.Tests
             Click(Filter + "AscendingTog/Toggle");
             Click(Filter + "UseBtn");
 
-            Assert.Equal(new[] { "Novak", "Harper", "Kowalski" }, Names());
+            Assert.Equal(new[] { "Novak", "Harper", "Okafor", "Kowalski" }, Names());
         }
 
         [Fact]
