@@ -29,6 +29,7 @@ namespace GameServer
         private readonly Dictionary<long, MarchInfo> _marches = new Dictionary<long, MarchInfo>();
         private readonly Dictionary<long, ArmyQueue> _armyQueues = new Dictionary<long, ArmyQueue>();
         private long _nextQueueId = 1;
+        private bool _reportMailMade;
         private readonly Dictionary<CmdType, Func<CmdWrapper, IMessage>> _answers = new Dictionary<CmdType, Func<CmdWrapper, IMessage>>();
         private readonly List<Action<NetworkStream, CmdWrapper>> _followers = new List<Action<NetworkStream, CmdWrapper>>();
 
@@ -250,8 +251,8 @@ namespace GameServer
 
         /// <summary>
         /// The world's answers come as pushes: the points in a requested viewport, the march
-        /// that a start or a recall made, and the report mail of the kept battle to a client that
-        /// has no mail yet.
+        /// that a start or a recall made, and the player's mails newer than the client's newest
+        /// (the first sync adds the report mail of the kept battle to them).
         /// </summary>
         private void WorldPush(NetworkStream stream, CmdWrapper request)
         {
@@ -282,16 +283,22 @@ namespace GameServer
                     Send(stream, new CmdWrapper { CmdType = CmdType.PushMyMarchInfo, CmdData = new PushMyMarchInfo { MarchInfo = march }.ToByteString() });
                     break;
                 case CmdType.NotifySynchronousMail:
-                    if (NotifySynchronousMail.Parser.ParseFrom(request.CmdData).MailId == 0)
+                    if (!_reportMailMade)
                     {
-                        var mail = new ProtoMailInfo
+                        _reportMailMade = true;
+                        _player.MailInfo.Add(new ProtoMailInfo
                         {
                             Id = 1,
                             CreateTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(),
                             MailType = MailType.BattlePlayer,
                             Content = JsonParser.Default.Parse<FightReport>(File.ReadAllText(_reportFile)).ToByteString()
-                        };
-                        Send(stream, new CmdWrapper { CmdType = CmdType.PushMailInfo, CmdData = new PushMailInfo { MailInfo = { mail } }.ToByteString() });
+                        });
+                    }
+                    var newer = new PushMailInfo();
+                    newer.MailInfo.AddRange(_player.MailInfo.Where(m => m.Id > NotifySynchronousMail.Parser.ParseFrom(request.CmdData).MailId));
+                    if (newer.MailInfo.Count > 0)
+                    {
+                        Send(stream, new CmdWrapper { CmdType = CmdType.PushMailInfo, CmdData = newer.ToByteString() });
                     }
                     break;
                 case CmdType.NotifyRecallWorldMarch:

@@ -79,7 +79,7 @@ namespace Game.Tests
 
             CODWindowManager.Instance.Open(UiViewEnum.MailListView);
             PlayerLoop.RunFrames(3);
-            Assert.Equal("UI_Mail_List_Title_Assault_Win", Find(Cell + "/NameText").GetComponent<Text>().text);
+            Assert.Equal("Attack Won", Find(Cell + "/NameText").GetComponent<Text>().text);
 
             Click(Cell + "/MarkTog");
             Assert.True(MailManager.Instance.GetAllMailList()[0].IsMark);
@@ -169,7 +169,7 @@ namespace Game.Tests
             Assert.Equal(new long[] { 2 }, MailManager.Instance.GetAllMailList().Select(mail => mail.Id));
             var content = Find("UiRoot/Window/MailListView/TableView/Content").transform;
             var shown = Enumerable.Range(0, content.childCount).Select(content.GetChild).Where(cell => cell.gameObject.activeSelf);
-            Assert.Equal("UI_Mail_List_Title_Assault_Defeated", Assert.Single(shown).Find("NameText").GetComponent<Text>().text);
+            Assert.Equal("Attack Lost", Assert.Single(shown).Find("NameText").GetComponent<Text>().text);
         }
 
         [Fact]

@@ -109,9 +109,12 @@ namespace Assets.CustomAssets.Scripts.Foundation.UI
             }
         }
 
+        /// <summary>
+        /// Closes the window on top: the top of the Popup layer, else the top of the Window layer.
+        /// </summary>
         public void ClosePopup()
         {
-            var popup = GetPopupScreen();
+            var popup = GetPopupScreen() ?? GetCurrentScreen();
             if (popup != null)
             {
                 Close(popup, WindowAni.CloseAniNone);

@@ -1,0 +1,188 @@
+using System;
+using System.IO;
+using System.Linq;
+using Assets.CustomAssets.Scripts.Foundation.Common;
+using Assets.CustomAssets.Scripts.Foundation.PlatformLogin;
+using Assets.CustomAssets.Scripts.Foundation.Utils;
+using Assets.CustomAssets.Scripts.Model.ClientSync.City;
+using Assets.CustomAssets.Scripts.Model.ClientSync.Gds;
+using Assets.CustomAssets.Scripts.Model.NetHelper;
+using Assets.CustomAssets.Scripts.Model.NetManager;
+using Assets.CustomAssets.Scripts.Model.Player;
+using Assets.CustomAssets.Scripts.Model.Tip;
+using Assets.CustomAssets.Scripts.View.UiManager;
+using Com.Albetro.Cod.Protocol;
+using CustomAssets.Scripts.Foundation.VersionBranch;
+using CustomAssets.Scripts.Model.Mail;
+using CustomAssets.Scripts.View.Components;
+using GameServer;
+using Google.Protobuf;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static Com.Albetro.Cod.Protocol.CmdWrapper.Types;
+using static Game.Tests.Frames;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Mail, tasks and commissions from the home screen, after the game's own login against the server stand-in.
+    /// </summary>
+    public class MailTaskTests : WithTables
+    {
+        private const string Home = "UiRoot/GameGui/PveHomeNewView";
+        private const string List = "UiRoot/Window/MailListView";
+        private const string Report = "UiRoot/Window/BattleReportView";
+        private readonly string _prefs = Path.Combine(Path.GetTempPath(), "mail-tests-" + Guid.NewGuid());
+        private readonly Server _server = new Server(0, Path.Combine(AppContext.BaseDirectory, "player.json"));
+        private readonly GameObject _uiRoot = new GameObject("UiRoot");
+        private readonly GameObject _game = new GameObject("Game");
+        private MessageBoxInfo _box;
+
+        public MailTaskTests()
+        {
+            PlayerPrefs.Folder = _prefs;
+            FileUtil.LoadPathFile("LocalFilePath");
+            LangUtil.GetValueFunc = GdsManager.Instance.GetValueFunc;
+            CityMap.InitTileMap(Assets.CustomAssets.Scripts.Foundation.Res.Assets.Load<TextAsset>("data/InnerCity").bytes);
+            _uiRoot.AddComponent<CODWindowManager>();
+            _game.AddComponent<PlatformLoginController>();
+            _game.AddComponent<VersionBranch>();
+            _game.AddComponent<JumpManager>();
+            _game.AddComponent<SceneLoadManager>();
+            _game.AddComponent<MessageBoxManager>().SetHandleFun(tip => true, box => { _box = box; return true; }, () => true);
+            _server.Start();
+            PlayerPrefs.SetString("LastGameServerHostName", "127.0.0.1");
+            PlayerPrefs.SetInt("LastGameServerPort", _server.Port);
+            MailManager.RegisterPushMailInfo();
+            NetHelper.InitPlayerDataAction += PlayerNetManager.InitByPlayerInfo;
+            NoObjSingleton<NetHelper>.Instance.Connect();
+            Assert.True(RunUntil(() => PlayerModel.IsPlayerDataReady));
+            Start.CityScene.Create();
+            // The login's mail sync brings the server's battle report.
+            Assert.True(RunUntil(() => MailManager.Instance.GetAllMailList().Count == 1));
+            PlayerLoop.RunFrames(2);
+        }
+
+        public override void Dispose()
+        {
+            NetHelper.InitPlayerDataAction -= PlayerNetManager.InitByPlayerInfo;
+            NoObjSingleton<PomeloClient>.Instance.Disconnect();
+            _server.Stop();
+            foreach (var root in new[] { "City", "Main Camera", "SceneUI" })
+            {
+                UnityEngine.Object.DestroyImmediate(GameObject.Find(root));
+            }
+            UnityEngine.Object.DestroyImmediate(_uiRoot);
+            UnityEngine.Object.DestroyImmediate(_game);
+            MailManager.ClearAllLocalMails();
+            PlayerModel.IsPlayerDataReady = false;
+            LangUtil.GetValueFunc = null;
+            PlayerLoop.Reset();
+            PlayerPrefs.Folder = null;
+            Directory.Delete(_prefs, true);
+            base.Dispose();
+        }
+
+        [Fact]
+        public void EachTabShowsOnlyItsOwnMails()
+        {
+            MailManager.SaveMail(new ProtoMailInfo { Id = 2, MailType = MailType.System, CreateTime = 1 });
+            OpenList();
+            Assert.Equal("Attack Won", Text(Assert.Single(Cells()), "NameText"));
+
+            Click(List + "/SystemTog/Toggle");
+
+            Assert.False(Find(List + "/BattleTog/Toggle").GetComponent<Toggle>().isOn);
+            Assert.Single(Cells());
+            Click(List + "/MonsterTog/Toggle");
+            Assert.Empty(Cells());
+            Assert.True(Find(List + "/NoMailTip").activeSelf);
+        }
+
+        [Fact]
+        public void ReadMarkAndDeleteAreKeptByTheServer()
+        {
+            OpenList();
+            Click(List + "/TableView/Content/MailListCell 0/TouchButton");
+            Assert.True(RunUntil(() => _server.Player.MailInfo[0].IsRead));
+            Assert.Equal("0", Text(Find(Home), "MailUnReadNumText"));
+
+            Click(List + "/TableView/Content/MailListCell 0/MarkTog");
+            Assert.True(RunUntil(() => _server.Player.MailInfo[0].IsMark));
+            Click(List + "/TableView/Content/MailListCell 0/MarkTog");
+            Click(Report + "/Operatebar/DeleteButton");
+
+            Assert.True(RunUntil(() => _server.Player.MailInfo.Count == 0));
+            Assert.False(CODWindowManager.Instance.CheckOpenWindow(UiViewEnum.BattleReportView));
+            MailManager.Instance.SendBigestMailId();
+            PlayerLoop.RunFrames(10);
+            Assert.Empty(MailManager.Instance.GetAllMailList());
+        }
+
+        [Fact]
+        public void AFavouriteMailIsNotDeletedFromItsReport()
+        {
+            OpenList();
+            Click(List + "/TableView/Content/MailListCell 0/TouchButton");
+            Click(Report + "/Operatebar/MarkButton");
+
+            Click(Report + "/Operatebar/DeleteButton");
+
+            Assert.Equal("A favourite mail cannot be deleted", _box.Contents);
+            Assert.True(CODWindowManager.Instance.CheckOpenWindow(UiViewEnum.BattleReportView));
+            Assert.Single(MailManager.Instance.GetAllMailList());
+            Assert.True(RunUntil(() => _server.Player.MailInfo[0].IsMark));
+        }
+
+        [Fact]
+        public void AMailArrivingOnTheHomeScreenRaisesItsTipAndTheUnreadCount()
+        {
+            var mail = _server.Player.MailInfo[0].Clone();
+            mail.Id = 2;
+
+            _server.Push(CmdType.PushMailInfo, new PushMailInfo { MailInfo = { mail } });
+
+            Assert.True(RunUntil(() => Find(Home + "/MailTip") != null));
+            Assert.Equal("Attack Won", Text(Find(Home), "MailTip/TitleText"));
+            Assert.Equal("2", Text(Find(Home), "MailUnReadNumText"));
+            OpenList();
+            Click(List + "/ReadAllBtn");
+            Assert.Equal("0", Text(Find(Home), "MailUnReadNumText"));
+            Assert.True(RunUntil(() => _server.Player.MailInfo.All(m => m.IsRead)));
+        }
+
+        private void OpenList()
+        {
+            Click(Home + "/MailBtn");
+            Assert.True(RunUntil(() => Find(List + "/TableView/Content") != null));
+            PlayerLoop.RunFrames(3);
+        }
+
+        private static Transform[] Cells()
+        {
+            var content = Find(List + "/TableView/Content");
+            return content == null ? new Transform[0] : Enumerable.Range(0, content.transform.childCount).Select(content.transform.GetChild).Where(cell => cell.gameObject.activeSelf).ToArray();
+        }
+
+        private static string Text(Component parent, string path)
+        {
+            return parent.transform.Find(path).GetComponent<Text>().text;
+        }
+
+        private static string Text(GameObject parent, string path)
+        {
+            return parent.transform.Find(path).GetComponent<Text>().text;
+        }
+
+        private static void Click(string path)
+        {
+            Terminal.Execute("click \"" + path + "\"", TextWriter.Null);
+        }
+
+        private static GameObject Find(string path)
+        {
+            return GameObject.Find(path);
+        }
+    }
+}
