@@ -1,18 +1,56 @@
 // Part of the game server stand-in: its answers for mail, tasks and commissions.
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using Com.Albetro.Cod.Protocol;
 using static Com.Albetro.Cod.Protocol.CmdWrapper.Types;
 
 namespace GameServer
 {
+    /// <summary>
+    /// The player's mails live in the server's player; the commissions live here, from one of
+    /// the commission table rows, and hold until the server stops. The login pushes the
+    /// commissions.
+    /// </summary>
     public class MailRequests
     {
         private readonly Server _server;
+        private readonly List<CommissionInfo> _commissions = new List<CommissionInfo>();
+        private readonly PushCommissionRelatedInfo _commissionRelated = new PushCommissionRelatedInfo { CommissionQueueMaxCount = 1 };
+        private long _nextCommissionId = 1;
+        private readonly List<int> _rewardedItems = new List<int>();
 
         public MailRequests(Server server)
         {
             _server = server;
+            _commissions.Add(NewCommission());
             _server.Follow((stream, request) => KeepMails(request));
+            _server.Follow((stream, request) =>
+            {
+                if (request.CmdType == CmdType.ReqLogin)
+                {
+                    _commissionRelated.NextRefreshTime = new DateTimeOffset(DateTime.UtcNow.Date.AddDays(1)).ToUnixTimeMilliseconds();
+                    Server.Send(stream, CmdType.PushCommissionRelatedInfo, _commissionRelated);
+                    Server.Send(stream, CmdType.PushCommissionInfo, new PushCommissionInfo { CommissionInfos = { _commissions } });
+                }
+            });
+            _server.Answer(CmdType.ReqRefreshCommission, request => new ResRefreshCommission { CommissionInfo = Refresh(ReqRefreshCommission.Parser.ParseFrom(request.CmdData).EntityId) });
+            _server.Answer(CmdType.ReqStartCommission, request => new ResStartCommission { CommissionInfo = Start(ReqStartCommission.Parser.ParseFrom(request.CmdData)) });
+            _server.Answer(CmdType.ReqSpeedCommission, request => new ResSpeedCommission { CommissionInfo = SpeedUp(ReqSpeedCommission.Parser.ParseFrom(request.CmdData)) });
+            _server.Answer(CmdType.ReqReceiveCommissionReward, request => Reward(ReqReceiveCommissionReward.Parser.ParseFrom(request.CmdData).EntityId));
+            _server.Follow((stream, request) =>
+            {
+                if (request.CmdType == CmdType.ReqStartCommission || request.CmdType == CmdType.ReqRefreshCommission)
+                {
+                    Server.Send(stream, CmdType.PushCommissionRelatedInfo, _commissionRelated);
+                }
+                else if (request.CmdType == CmdType.ReqReceiveCommissionReward)
+                {
+                    var items = new PushUserItems();
+                    items.Items.AddRange(_server.Player.Items.Where(item => _rewardedItems.Contains(item.ItemId)));
+                    Server.Send(stream, CmdType.PushUserItems, items);
+                }
+            });
         }
 
         // The player's mails keep what the client reads, marks (each mark notify flips the mark) and deletes.
@@ -43,6 +81,83 @@ namespace GameServer
                     }
                     break;
             }
+        }
+
+        private CommissionInfo NewCommission()
+        {
+            return new CommissionInfo
+            {
+                EntityId = _nextCommissionId++,
+                CommissionConfigId = Server.Table<UFramework.Commission_ARRAY>("Commission").Items[0].Id,
+                CommissionHeroConfigId = Server.Table<UFramework.CommissionHero_ARRAY>("CommissionHero").Items[0].Id,
+                CommissionTimeConfigId = Server.Table<UFramework.CommissionTime_ARRAY>("CommissionTime").Items[0].Id,
+                CommissionRewardConfigId = Server.Table<UFramework.CommissionReward_ARRAY>("CommissionReward").Items[0].Id,
+                CommissionExtraRewardConfigId = Server.Table<UFramework.CommissionExtraReward_ARRAY>("CommissionExtraReward").Items[0].Id
+            };
+        }
+
+        // A refreshed commission is a new one in the old one's place.
+        private CommissionInfo Refresh(long entityId)
+        {
+            var fresh = NewCommission();
+            var index = _commissions.FindIndex(c => c.EntityId == entityId);
+            if (index >= 0)
+            {
+                _commissions[index] = fresh;
+            }
+            _commissionRelated.RefreshCount++;
+            return fresh;
+        }
+
+        // The heroes go out for the time in the commission's time row.
+        private CommissionInfo Start(ReqStartCommission request)
+        {
+            var commission = _commissions.First(c => c.EntityId == request.EntityId);
+            var time = Server.Table<UFramework.CommissionTime_ARRAY>("CommissionTime").Items.First(t => t.Id == commission.CommissionTimeConfigId).Time;
+            commission.HeroEntityId.Clear();
+            commission.HeroEntityId.AddRange(request.HeroEntityId);
+            commission.FinishTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + time * 1000L;
+            _commissionRelated.CommissionCount++;
+            return commission;
+        }
+
+        // For currency it ends now; with items it ends earlier by the items' seconds in the item table.
+        private CommissionInfo SpeedUp(ReqSpeedCommission request)
+        {
+            var commission = _commissions.First(c => c.EntityId == request.EntityId);
+            if (request.IsUseCurrency == 1)
+            {
+                commission.FinishTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+            }
+            else
+            {
+                var itemId = _server.Player.Items.First(i => i.Id == request.ItemEntityId).ItemId;
+                commission.FinishTime -= Server.Table<UFramework.Item_ARRAY>("Item").Items.First(i => i.Id == itemId).Param3 * 1000L * request.Num;
+            }
+            return commission;
+        }
+
+        // The reward is the commission's reward and extra reward drops, added to the player's stacks of those items.
+        private ResReceiveCommissionReward Reward(long entityId)
+        {
+            var commission = _commissions.First(c => c.EntityId == entityId);
+            _commissions.Remove(commission);
+            var reply = new ResReceiveCommissionReward();
+            reply.Rewards.AddRange(Drops(Server.Table<UFramework.CommissionReward_ARRAY>("CommissionReward").Items.First(r => r.Id == commission.CommissionRewardConfigId).DropShowId)
+                .Concat(Drops(Server.Table<UFramework.CommissionExtraReward_ARRAY>("CommissionExtraReward").Items.First(r => r.Id == commission.CommissionExtraRewardConfigId).DropShowId)));
+            _rewardedItems.Clear();
+            foreach (var reward in reply.Rewards)
+            {
+                _server.Player.Items.First(item => item.ItemId == reward.Id).Count += reward.Value;
+                _rewardedItems.Add(reward.Id);
+            }
+            return reply;
+        }
+
+        private static IEnumerable<RewardInfo> Drops(int dropShowId)
+        {
+            var drop = Server.Table<UFramework.DropShow_ARRAY>("DropShow").Items.First(d => d.Id == dropShowId);
+            return drop.ItemId.Select((id, i) => new RewardInfo { RewardType = RewardType.Item, Id = id, Value = drop.Count[i] });
         }
     }
 }

@@ -10,6 +10,7 @@ using Assets.CustomAssets.Scripts.Model.NetHelper;
 using Assets.CustomAssets.Scripts.Model.NetManager;
 using Assets.CustomAssets.Scripts.Model.Player;
 using Assets.CustomAssets.Scripts.Model.Tip;
+using Assets.CustomAssets.Scripts.View.Ui.guide;
 using Assets.CustomAssets.Scripts.View.UiManager;
 using Com.Albetro.Cod.Protocol;
 using CustomAssets.Scripts.Foundation.VersionBranch;
@@ -33,6 +34,8 @@ namespace Game.Tests
         private const string Home = "UiRoot/GameGui/PveHomeNewView";
         private const string List = "UiRoot/Window/MailListView";
         private const string Report = "UiRoot/Window/BattleReportView";
+        private const string Card = "UiRoot/Window/CommisionTaskView/Scroll/content/CommisionTaskRect(Clone)";
+        private const string Select = "UiRoot/Window/CommisionTaskHeroSelectView";
         private readonly string _prefs = Path.Combine(Path.GetTempPath(), "mail-tests-" + Guid.NewGuid());
         private readonly Server _server = new Server(0, Path.Combine(AppContext.BaseDirectory, "player.json"));
         private readonly GameObject _uiRoot = new GameObject("UiRoot");
@@ -50,12 +53,14 @@ namespace Game.Tests
             _game.AddComponent<VersionBranch>();
             _game.AddComponent<JumpManager>();
             _game.AddComponent<SceneLoadManager>();
+            _game.AddComponent<ForceGuideManager>();
             _game.AddComponent<MessageBoxManager>().SetHandleFun(tip => true, box => { _box = box; return true; }, () => true);
             _server.Start();
             PlayerPrefs.SetString("LastGameServerHostName", "127.0.0.1");
             PlayerPrefs.SetInt("LastGameServerPort", _server.Port);
+            // As the game's main object joins them.
             MailManager.RegisterPushMailInfo();
-            NetHelper.InitPlayerDataAction += PlayerNetManager.InitByPlayerInfo;
+            PlayerNetManager.RegisterEvents();
             NoObjSingleton<NetHelper>.Instance.Connect();
             Assert.True(RunUntil(() => PlayerModel.IsPlayerDataReady));
             Start.CityScene.Create();
@@ -150,6 +155,31 @@ namespace Game.Tests
             Click(List + "/ReadAllBtn");
             Assert.Equal("0", Text(Find(Home), "MailUnReadNumText"));
             Assert.True(RunUntil(() => _server.Player.MailInfo.All(m => m.IsRead)));
+        }
+
+        [Fact]
+        public void ACommissionStartsWithHeroesIsSpedUpAndGivesItsReward()
+        {
+            Click(Home + "/MissionBtn");
+            Assert.True(RunUntil(() => Find(Card + "/UndoObj/UndoUnSelectObj/UnSelectBtn") != null));
+            Click(Card + "/UndoObj/UndoUnSelectObj/UnSelectBtn");
+            Click(Card + "/UndoObj/UndoSelectObj/StartBtn");
+            Assert.True(RunUntil(() => Find(Select + "/AutoBtn") != null));
+            Click(Select + "/AutoBtn");
+            Click(Select + "/StartBtn");
+            Assert.True(RunUntil(() => Find(Card + "/DoingObj/SpeedBox/SpeedBtn") != null));
+            Assert.Equal(new long[] { 1, 2 }, PlayerModel.PlayerData.CommisionInfoData.CommissionInfos[0].HeroEntityId);
+
+            Click(Card + "/DoingObj/SpeedBox/SpeedBtn");
+            Assert.True(RunUntil(() => Find("UiRoot/Window/ItemSpeedUpView/GoldSpeedBtn") != null));
+            Click("UiRoot/Window/ItemSpeedUpView/GoldSpeedBtn");
+            Assert.True(RunUntil(() => Find(Card + "/DoingObj/GetBtn") != null));
+            var items = PlayerModel.PlayerData.GetProtoItemByCfgId(1001).Count;
+            Click(Card + "/DoingObj/GetBtn");
+
+            Assert.True(RunUntil(() => Find("UiRoot/Window/PveSweepRewardView/ItemBox/ItemRect(Clone)") != null));
+            Assert.True(RunUntil(() => PlayerModel.PlayerData.GetProtoItemByCfgId(1001).Count == items + 2));
+            Assert.Null(Find(Card));
         }
 
         private void OpenList()

@@ -23,6 +23,7 @@ namespace Assets.CustomAssets.Scripts.View.UiManager
         CollectionReportView,
         CommanderView,
         CommisionTaskHeroSelectView,
+        CommisionTaskView,
         CoordFindView,
         DetectView,
         EnergyChargeView,
