@@ -8,9 +8,9 @@ using static Com.Albetro.Cod.Protocol.CmdWrapper.Types;
 namespace GameServer
 {
     /// <summary>
-    /// The player's mails live in the server's player; the commissions live here, from one of
-    /// the commission table rows, and hold until the server stops. The login pushes the
-    /// commissions.
+    /// The player's mails live in the server's player; the commissions (from the commission
+    /// table's rows) and the tasks live here, and hold until the server stops. The login pushes
+    /// the commissions, the tasks and the task activity.
     /// </summary>
     public class MailRequests
     {
@@ -19,6 +19,23 @@ namespace GameServer
         private readonly PushCommissionRelatedInfo _commissionRelated = new PushCommissionRelatedInfo { CommissionQueueMaxCount = 1 };
         private long _nextCommissionId = 1;
         private readonly List<int> _rewardedItems = new List<int>();
+
+        // The player's tasks, in no particular order, and the activity that they have earned.
+        private readonly PushTaskInfo _tasks = new PushTaskInfo
+        {
+            TaskInfos =
+            {
+                new TaskInfo { EntityId = 4, TaskConfigId = 4, CurrentProgress = 20 },
+                new TaskInfo { EntityId = 5, TaskConfigId = 5, CurrentProgress = 3, IsFinished = true },
+                new TaskInfo { EntityId = 2, TaskConfigId = 2 },
+                new TaskInfo { EntityId = 3, TaskConfigId = 3, CurrentProgress = 1, IsFinished = true },
+                new TaskInfo { EntityId = 1, TaskConfigId = 1, CurrentProgress = 1 }
+            }
+        };
+        private readonly PushPlayerTaskActivityInfo _activity = new PushPlayerTaskActivityInfo
+        {
+            PlayerTaskActivityInfo = new PlayerTaskActivityInfo { DailyActivity = 30, WeeklyActivity = 120, ReceivedDailyActivityRecordIds = { 1 } }
+        };
 
         public MailRequests(Server server)
         {
@@ -32,6 +49,9 @@ namespace GameServer
                     _commissionRelated.NextRefreshTime = new DateTimeOffset(DateTime.UtcNow.Date.AddDays(1)).ToUnixTimeMilliseconds();
                     Server.Send(stream, CmdType.PushCommissionRelatedInfo, _commissionRelated);
                     Server.Send(stream, CmdType.PushCommissionInfo, new PushCommissionInfo { CommissionInfos = { _commissions } });
+                    // The activity first: the task count that a task push raises reads it.
+                    Server.Send(stream, CmdType.PushPlayerTaskActivityInfo, _activity);
+                    Server.Send(stream, CmdType.PushTaskInfo, _tasks);
                 }
             });
             _server.Answer(CmdType.ReqRefreshCommission, request => new ResRefreshCommission { CommissionInfo = Refresh(ReqRefreshCommission.Parser.ParseFrom(request.CmdData).EntityId) });

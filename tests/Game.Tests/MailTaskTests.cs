@@ -19,6 +19,7 @@ using CustomAssets.Scripts.View.Components;
 using GameServer;
 using Google.Protobuf;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using static Com.Albetro.Cod.Protocol.CmdWrapper.Types;
@@ -36,11 +37,12 @@ namespace Game.Tests
         private const string Report = "UiRoot/Window/BattleReportView";
         private const string Card = "UiRoot/Window/CommisionTaskView/Scroll/content/CommisionTaskRect(Clone)";
         private const string Select = "UiRoot/Window/CommisionTaskHeroSelectView";
+        private const string Window = "UiRoot/Window/TaskView";
+        private const string Tasks = Window + "/TaskScroll/content";
         private readonly string _prefs = Path.Combine(Path.GetTempPath(), "mail-tests-" + Guid.NewGuid());
         private readonly Server _server = new Server(0, Path.Combine(AppContext.BaseDirectory, "player.json"));
         private readonly GameObject _uiRoot = new GameObject("UiRoot");
-        private readonly GameObject _game = new GameObject("Game");
-        private MessageBoxInfo _box;
+        private readonly GameObject _managers;
 
         public MailTaskTests()
         {
@@ -49,12 +51,8 @@ namespace Game.Tests
             LangUtil.GetValueFunc = GdsManager.Instance.GetValueFunc;
             CityMap.InitTileMap(Assets.CustomAssets.Scripts.Foundation.Res.Assets.Load<TextAsset>("data/InnerCity").bytes);
             _uiRoot.AddComponent<CODWindowManager>();
-            _game.AddComponent<PlatformLoginController>();
-            _game.AddComponent<VersionBranch>();
-            _game.AddComponent<JumpManager>();
-            _game.AddComponent<SceneLoadManager>();
-            _game.AddComponent<ForceGuideManager>();
-            _game.AddComponent<MessageBoxManager>().SetHandleFun(tip => true, box => { _box = box; return true; }, () => true);
+            // The first scene's managers: the scene loader, the jump manager, the message box, ...
+            _managers = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Ui/Managers"));
             _server.Start();
             PlayerPrefs.SetString("LastGameServerHostName", "127.0.0.1");
             PlayerPrefs.SetInt("LastGameServerPort", _server.Port);
@@ -63,15 +61,17 @@ namespace Game.Tests
             PlayerNetManager.RegisterEvents();
             NoObjSingleton<NetHelper>.Instance.Connect();
             Assert.True(RunUntil(() => PlayerModel.IsPlayerDataReady));
-            Start.CityScene.Create();
+            SceneManager.SceneBuilder = Start.SceneRoots.Build;
+            SceneLoadManager.Instance.LoadScene(SceneStateEnum.CitySceneEnter);
             // The login's mail sync brings the server's battle report.
-            Assert.True(RunUntil(() => MailManager.Instance.GetAllMailList().Count == 1));
+            Assert.True(RunUntil(() => MailManager.Instance.GetAllMailList().Count == 1 && Find(Home) != null));
             PlayerLoop.RunFrames(2);
         }
 
         public override void Dispose()
         {
             NetHelper.InitPlayerDataAction -= PlayerNetManager.InitByPlayerInfo;
+            UnityEngine.Object.DestroyImmediate(_managers);
             NoObjSingleton<PomeloClient>.Instance.Disconnect();
             _server.Stop();
             foreach (var root in new[] { "City", "Main Camera", "SceneUI" })
@@ -79,7 +79,7 @@ namespace Game.Tests
                 UnityEngine.Object.DestroyImmediate(GameObject.Find(root));
             }
             UnityEngine.Object.DestroyImmediate(_uiRoot);
-            UnityEngine.Object.DestroyImmediate(_game);
+            SceneManager.SceneBuilder = null;
             MailManager.ClearAllLocalMails();
             PlayerModel.IsPlayerDataReady = false;
             LangUtil.GetValueFunc = null;
@@ -134,7 +134,7 @@ namespace Game.Tests
 
             Click(Report + "/Operatebar/DeleteButton");
 
-            Assert.Equal("A favourite mail cannot be deleted", _box.Contents);
+            Assert.Equal("A favourite mail cannot be deleted", Text(_managers, "MessageBox/BoxView/Contents/MessageContentText"));
             Assert.True(CODWindowManager.Instance.CheckOpenWindow(UiViewEnum.BattleReportView));
             Assert.Single(MailManager.Instance.GetAllMailList());
             Assert.True(RunUntil(() => _server.Player.MailInfo[0].IsMark));
@@ -180,6 +180,87 @@ namespace Game.Tests
             Assert.True(RunUntil(() => Find("UiRoot/Window/PveSweepRewardView/ItemBox/ItemRect(Clone)") != null));
             Assert.True(RunUntil(() => PlayerModel.PlayerData.GetProtoItemByCfgId(1001).Count == items + 2));
             Assert.Null(Find(Card));
+        }
+
+        [Fact]
+        public void TheTaskListShowsEachTypeInItsTablesOrderAndGoesWhereItsRowSays()
+        {
+            Assert.Equal("3", Text(Find(Home), "TaskUnreceiveText"));
+            Click(Home + "/AllianceBtn");
+            Assert.True(RunUntil(() => Find(Tasks + "/Task 1") != null));
+
+            var content = Find(Tasks).transform;
+            Assert.Equal(new[] { "Task 1", "Task 3", "Task 2", "Task 5", "Task 4" }, Enumerable.Range(0, content.childCount).Select(i => content.GetChild(i).name));
+            Assert.Equal("Train 50 soldiers 20/50", Text(content, "Task 4/TaskText"));
+            Assert.True(content.Find("Task 5/IsTaskFinishToggle").GetComponent<Toggle>().isOn);
+            Click(Tasks + "/Task 2/GoBtn");
+            Assert.True(RunUntil(() => CODWindowManager.Instance.CheckOpenWindow(UiViewEnum.BuildingListView)));
+            Assert.Equal(302, Find("UiRoot/Window/BuildingListView").GetComponent<Assets.CustomAssets.Scripts.ModelView.Ui.BuildingListView.BuildingListModelView>().SelectBuildingCfgId);
+            Click(Tasks + "/Task 1/GoBtn");
+            Assert.False(CODWindowManager.Instance.CheckOpenWindow(UiViewEnum.TaskView));
+        }
+
+        [Fact]
+        public void TheActivityBoxesShowTheirStateAndDetail()
+        {
+            Click(Home + "/AllianceBtn");
+            Assert.True(RunUntil(() => Find(Window + "/DailyBox/ItemRectForDailyItem(Clone)") != null));
+            PlayerLoop.RunFrames(2);
+            Assert.Equal("30", Text(Find(Window), "DailyActivityTxt"));
+            var weekly = Find(Window + "/WeeklyBox").transform;
+            Assert.True(weekly.GetChild(0).Find("AbleObj").gameObject.activeSelf);
+            Assert.True(weekly.GetChild(1).Find("UnAbleObj").gameObject.activeSelf);
+
+            Click(Window + "/WeeklyBox/WeeklyActivityItem(Clone)/GetBtn");
+            Assert.Equal("Reached 100 activity: ready to claim", Text(Find(Window), "DetailTxt"));
+            Click(Window + "/DailyBox/ItemRectForDailyItem(Clone)/DailyItemBtn");
+            Assert.Equal("Already claimed", Text(Find(Window), "DetailTxt"));
+            Click(Window + "/DailyBox/ItemRectForDailyItem(Clone)/TaskItemInfoBtn");
+            Assert.True(RunUntil(() => Find("UiRoot/Popup/TaskItemInfoView/NameTxt") != null));
+            Assert.Equal("5-Minute Speed-up", Text(Find("UiRoot/Popup/TaskItemInfoView"), "NameTxt"));
+        }
+
+        [Fact]
+        public void TheTaskCountTakesOneFinishedMainTaskEachOtherFinishedTaskAndEachReachedBox()
+        {
+            _server.Push(CmdType.PushTaskInfo, new PushTaskInfo { TaskInfos = { new TaskInfo { TaskConfigId = 1, IsFinished = true }, new TaskInfo { TaskConfigId = 6, IsFinished = true } } });
+            Assert.True(RunUntil(() => Text(Find(Home), "TaskUnreceiveText") == "4"));
+
+            var activity = new PlayerTaskActivityInfo { DailyActivity = 45, WeeklyActivity = 120, ReceivedDailyActivityRecordIds = { 1 }, ReceivedWeeklyActivityRecordIds = { 1 } };
+            _server.Push(CmdType.PushPlayerTaskActivityInfo, new PushPlayerTaskActivityInfo { PlayerTaskActivityInfo = activity });
+            _server.Push(CmdType.PushTaskInfo, new PushTaskInfo());
+
+            Assert.True(RunUntil(() => PlayerModel.PlayerData.TaskActivityInfo.PlayerTaskActivityInfo.DailyActivity == 45));
+            Assert.Equal(4, Assets.CustomAssets.Scripts.Model.ClientSync.Manager.TaskManager.GetUnreceivedTaskNum(PlayerModel.PlayerData));
+            Assert.Equal(2, Assets.CustomAssets.Scripts.Model.ClientSync.Manager.TaskManager.GetUnreceivedDailyTaskNum(PlayerModel.PlayerData));
+        }
+
+        [Fact]
+        public void ACommissionStartsOnlyWithEverySlotFilledByIdleHeroesAndLastsItsTime()
+        {
+            var started = 0;
+            _server.Received += request => started += request.CmdType == CmdType.ReqStartCommission ? 1 : 0;
+            PlayerModel.PlayerData.HeroData[1].HeroState = HeroState.Commission;
+            Click(Home + "/MissionBtn");
+            Assert.True(RunUntil(() => Find(Card + "/UndoObj/UndoUnSelectObj/UnSelectBtn") != null));
+            Click(Card + "/UndoObj/UndoUnSelectObj/UnSelectBtn");
+            Assert.Equal("00:10:00", Text(Find(Card), "UndoObj/UndoSelectObj/TimeTxt"));
+            Click(Card + "/UndoObj/UndoSelectObj/StartBtn");
+            Assert.True(RunUntil(() => Find(Select + "/AutoBtn") != null));
+
+            Assert.Single(Find(Select + "/HeroBox/content").transform.Cast<Transform>());
+            Click(Select + "/AutoBtn");
+            Click(Select + "/StartBtn");
+            Assert.Null(Find(Select + "/Slots/Slot2/Box"));
+            Assert.Equal(0, started);
+
+            PlayerModel.PlayerData.HeroData[1].HeroState = HeroState.Idle;
+            Click(Select + "/AutoBtn");
+            Click(Select + "/StartBtn");
+            Assert.True(RunUntil(() => Find(Card + "/DoingObj") != null));
+            Assert.Equal(1, started);
+            var finish = PlayerModel.PlayerData.CommisionInfoData.CommissionInfos[0].FinishTime;
+            Assert.InRange(finish - DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(), 590000, 600000);
         }
 
         private void OpenList()
