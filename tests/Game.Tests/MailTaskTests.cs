@@ -2,22 +2,17 @@ using System;
 using System.IO;
 using System.Linq;
 using Assets.CustomAssets.Scripts.Foundation.Common;
-using Assets.CustomAssets.Scripts.Foundation.PlatformLogin;
 using Assets.CustomAssets.Scripts.Foundation.Utils;
 using Assets.CustomAssets.Scripts.Model.ClientSync.City;
 using Assets.CustomAssets.Scripts.Model.ClientSync.Gds;
+using Assets.CustomAssets.Scripts.Model.ClientSync.Manager;
 using Assets.CustomAssets.Scripts.Model.NetHelper;
 using Assets.CustomAssets.Scripts.Model.NetManager;
 using Assets.CustomAssets.Scripts.Model.Player;
-using Assets.CustomAssets.Scripts.Model.Tip;
-using Assets.CustomAssets.Scripts.View.Ui.guide;
 using Assets.CustomAssets.Scripts.View.UiManager;
 using Com.Albetro.Cod.Protocol;
-using CustomAssets.Scripts.Foundation.VersionBranch;
 using CustomAssets.Scripts.Model.Mail;
-using CustomAssets.Scripts.View.Components;
 using GameServer;
-using Google.Protobuf;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -231,8 +226,8 @@ namespace Game.Tests
             _server.Push(CmdType.PushTaskInfo, new PushTaskInfo());
 
             Assert.True(RunUntil(() => PlayerModel.PlayerData.TaskActivityInfo.PlayerTaskActivityInfo.DailyActivity == 45));
-            Assert.Equal(4, Assets.CustomAssets.Scripts.Model.ClientSync.Manager.TaskManager.GetUnreceivedTaskNum(PlayerModel.PlayerData));
-            Assert.Equal(2, Assets.CustomAssets.Scripts.Model.ClientSync.Manager.TaskManager.GetUnreceivedDailyTaskNum(PlayerModel.PlayerData));
+            Assert.Equal(4, TaskManager.GetUnreceivedTaskNum(PlayerModel.PlayerData));
+            Assert.Equal(2, TaskManager.GetUnreceivedDailyTaskNum(PlayerModel.PlayerData));
         }
 
         [Fact]
