@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net.Sockets;
 using Com.Albetro.Cod.Protocol;
 using static Com.Albetro.Cod.Protocol.CmdWrapper.Types;
 
@@ -42,35 +43,37 @@ namespace GameServer
             _server = server;
             _commissions.Add(NewCommission());
             _server.Follow((stream, request) => KeepMails(request));
-            _server.Follow((stream, request) =>
+            _server.Follow(Push);
+            _server.Answer(CmdType.ReqRefreshCommission, request => new ResRefreshCommission { CommissionInfo = Refresh(ReqRefreshCommission.Parser.ParseFrom(request.CmdData).EntityId) });
+            _server.Answer(CmdType.ReqStartCommission, request => new ResStartCommission { CommissionInfo = Start(ReqStartCommission.Parser.ParseFrom(request.CmdData)) });
+            _server.Answer(CmdType.ReqSpeedCommission, request => new ResSpeedCommission { CommissionInfo = SpeedUp(ReqSpeedCommission.Parser.ParseFrom(request.CmdData)) });
+            _server.Answer(CmdType.ReqReceiveCommissionReward, request => Reward(ReqReceiveCommissionReward.Parser.ParseFrom(request.CmdData).EntityId));
+        }
+
+        // The login gets the commissions, the tasks and their activity; a start or refresh the commission count, a
+        // reward the player's stacks of the rewarded items.
+        private void Push(NetworkStream stream, CmdWrapper request)
+        {
+            switch (request.CmdType)
             {
-                if (request.CmdType == CmdType.ReqLogin)
-                {
+                case CmdType.ReqLogin:
                     _commissionRelated.NextRefreshTime = new DateTimeOffset(DateTime.UtcNow.Date.AddDays(1)).ToUnixTimeMilliseconds();
                     Server.Send(stream, CmdType.PushCommissionRelatedInfo, _commissionRelated);
                     Server.Send(stream, CmdType.PushCommissionInfo, new PushCommissionInfo { CommissionInfos = { _commissions } });
                     // The activity first: the task count that a task push raises reads it.
                     Server.Send(stream, CmdType.PushPlayerTaskActivityInfo, _activity);
                     Server.Send(stream, CmdType.PushTaskInfo, _tasks);
-                }
-            });
-            _server.Answer(CmdType.ReqRefreshCommission, request => new ResRefreshCommission { CommissionInfo = Refresh(ReqRefreshCommission.Parser.ParseFrom(request.CmdData).EntityId) });
-            _server.Answer(CmdType.ReqStartCommission, request => new ResStartCommission { CommissionInfo = Start(ReqStartCommission.Parser.ParseFrom(request.CmdData)) });
-            _server.Answer(CmdType.ReqSpeedCommission, request => new ResSpeedCommission { CommissionInfo = SpeedUp(ReqSpeedCommission.Parser.ParseFrom(request.CmdData)) });
-            _server.Answer(CmdType.ReqReceiveCommissionReward, request => Reward(ReqReceiveCommissionReward.Parser.ParseFrom(request.CmdData).EntityId));
-            _server.Follow((stream, request) =>
-            {
-                if (request.CmdType == CmdType.ReqStartCommission || request.CmdType == CmdType.ReqRefreshCommission)
-                {
+                    break;
+                case CmdType.ReqStartCommission:
+                case CmdType.ReqRefreshCommission:
                     Server.Send(stream, CmdType.PushCommissionRelatedInfo, _commissionRelated);
-                }
-                else if (request.CmdType == CmdType.ReqReceiveCommissionReward)
-                {
+                    break;
+                case CmdType.ReqReceiveCommissionReward:
                     var items = new PushUserItems();
                     items.Items.AddRange(_server.Player.Items.Where(item => _rewardedItems.Contains(item.ItemId)));
                     Server.Send(stream, CmdType.PushUserItems, items);
-                }
-            });
+                    break;
+            }
         }
 
         // The player's mails keep what the client reads, marks (each mark notify flips the mark) and deletes.
