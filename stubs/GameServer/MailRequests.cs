@@ -20,6 +20,7 @@ namespace GameServer
         private readonly PushCommissionRelatedInfo _commissionRelated = new PushCommissionRelatedInfo { CommissionQueueMaxCount = 1 };
         private long _nextCommissionId = 1;
         private readonly List<int> _rewardedItems = new List<int>();
+        private readonly List<long> _returnedHeroes = new List<long>();
 
         // The player's tasks, in no particular order, and the activity that they have earned.
         private readonly PushTaskInfo _tasks = new PushTaskInfo
@@ -50,8 +51,8 @@ namespace GameServer
             _server.Answer(CmdType.ReqReceiveCommissionReward, request => Reward(ReqReceiveCommissionReward.Parser.ParseFrom(request.CmdData).EntityId));
         }
 
-        // The login gets the commissions, the tasks and their activity; a start or refresh the commission count, a
-        // reward the player's stacks of the rewarded items.
+        // The login gets the commissions, the tasks and their activity; a start or refresh the commission count, a start
+        // the heroes sent out, a reward the player's stacks of the rewarded items and the heroes back.
         private void Push(NetworkStream stream, CmdWrapper request)
         {
             switch (request.CmdType)
@@ -65,6 +66,9 @@ namespace GameServer
                     Server.Send(stream, CmdType.PushTaskInfo, _tasks);
                     break;
                 case CmdType.ReqStartCommission:
+                    Server.Send(stream, CmdType.PushCommissionRelatedInfo, _commissionRelated);
+                    Server.Send(stream, CmdType.PushHerosMsg, new PushHerosMsg { Heros = { _server.Player.Heros.Where(hero => ReqStartCommission.Parser.ParseFrom(request.CmdData).HeroEntityId.Contains(hero.KeyId)) } });
+                    break;
                 case CmdType.ReqRefreshCommission:
                     Server.Send(stream, CmdType.PushCommissionRelatedInfo, _commissionRelated);
                     break;
@@ -72,6 +76,7 @@ namespace GameServer
                     var items = new PushUserItems();
                     items.Items.AddRange(_server.Player.Items.Where(item => _rewardedItems.Contains(item.ItemId)));
                     Server.Send(stream, CmdType.PushUserItems, items);
+                    Server.Send(stream, CmdType.PushHerosMsg, new PushHerosMsg { Heros = { _server.Player.Heros.Where(hero => _returnedHeroes.Contains(hero.KeyId)) } });
                     break;
             }
         }
@@ -132,7 +137,7 @@ namespace GameServer
             return fresh;
         }
 
-        // The heroes go out for the time in the commission's time row.
+        // The heroes go out, on the commission, for the time in the commission's time row.
         private CommissionInfo Start(ReqStartCommission request)
         {
             var commission = _commissions.First(c => c.EntityId == request.EntityId);
@@ -140,6 +145,10 @@ namespace GameServer
             commission.HeroEntityId.Clear();
             commission.HeroEntityId.AddRange(request.HeroEntityId);
             commission.FinishTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + time * 1000L;
+            foreach (var hero in _server.Player.Heros.Where(h => request.HeroEntityId.Contains(h.KeyId)))
+            {
+                hero.HeroState = HeroState.Commission;
+            }
             _commissionRelated.CommissionCount++;
             return commission;
         }
@@ -160,7 +169,8 @@ namespace GameServer
             return commission;
         }
 
-        // The reward is the commission's reward and extra reward drops, added to the player's stacks of those items.
+        // The reward is the commission's reward and extra reward drops, added to the player's stacks of those items; the
+        // heroes come back.
         private ResReceiveCommissionReward Reward(long entityId)
         {
             var commission = _commissions.First(c => c.EntityId == entityId);
@@ -168,6 +178,12 @@ namespace GameServer
             var reply = new ResReceiveCommissionReward();
             reply.Rewards.AddRange(Drops(Server.Table<UFramework.CommissionReward_ARRAY>("CommissionReward").Items.First(r => r.Id == commission.CommissionRewardConfigId).DropShowId)
                 .Concat(Drops(Server.Table<UFramework.CommissionExtraReward_ARRAY>("CommissionExtraReward").Items.First(r => r.Id == commission.CommissionExtraRewardConfigId).DropShowId)));
+            _returnedHeroes.Clear();
+            foreach (var hero in _server.Player.Heros.Where(h => commission.HeroEntityId.Contains(h.KeyId)))
+            {
+                hero.HeroState = HeroState.Idle;
+                _returnedHeroes.Add(hero.KeyId);
+            }
             _rewardedItems.Clear();
             foreach (var reward in reply.Rewards)
             {

@@ -164,6 +164,7 @@ namespace Game.Tests
             Click(Select + "/StartBtn");
             Assert.True(RunUntil(() => Find(Card + "/DoingObj/SpeedBox/SpeedBtn") != null));
             Assert.Equal(new long[] { 1, 2 }, PlayerModel.PlayerData.CommisionInfoData.CommissionInfos[0].HeroEntityId);
+            Assert.True(RunUntil(() => PlayerModel.PlayerData.HeroData.All(hero => hero.HeroState == HeroState.Commission)));
 
             Click(Card + "/DoingObj/SpeedBox/SpeedBtn");
             Assert.True(RunUntil(() => Find("UiRoot/Window/ItemSpeedUpView/GoldSpeedBtn") != null));
@@ -174,6 +175,7 @@ namespace Game.Tests
 
             Assert.True(RunUntil(() => Find("UiRoot/Window/PveSweepRewardView/ItemBox/ItemRect(Clone)") != null));
             Assert.True(RunUntil(() => PlayerModel.PlayerData.GetProtoItemByCfgId(1001).Count == items + 2));
+            Assert.True(RunUntil(() => PlayerModel.PlayerData.HeroData.All(hero => hero.HeroState == HeroState.Idle)));
             Assert.Null(Find(Card));
         }
 
