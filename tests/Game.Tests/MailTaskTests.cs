@@ -76,6 +76,8 @@ namespace Game.Tests
             UnityEngine.Object.DestroyImmediate(_uiRoot);
             SceneManager.SceneBuilder = null;
             MailManager.ClearAllLocalMails();
+            // The shared player data merges each task push into the tasks it holds.
+            typeof(Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas.PlayerData).GetProperty("TaskInfoData").SetValue(PlayerModel.PlayerData, null);
             PlayerModel.IsPlayerDataReady = false;
             LangUtil.GetValueFunc = null;
             PlayerLoop.Reset();
