@@ -345,6 +345,7 @@ namespace GameServer
                 default:
                     return;
             }
+            _server.Player.MailInfo.Add(mail);
             Send(moving, CmdType.PushMailInfo, new PushMailInfo { MailInfo = { mail } });
         }
 

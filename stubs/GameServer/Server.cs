@@ -28,6 +28,7 @@ namespace GameServer
         private readonly List<NetworkStream> _clients = new List<NetworkStream>();
         private readonly Dictionary<long, ArmyQueue> _armyQueues = new Dictionary<long, ArmyQueue>();
         private long _nextQueueId = 1;
+        private bool _reportMailMade;
         private readonly Dictionary<CmdType, Func<CmdWrapper, IMessage>> _answers = new Dictionary<CmdType, Func<CmdWrapper, IMessage>>();
         private readonly List<Action<NetworkStream, CmdWrapper>> _followers = new List<Action<NetworkStream, CmdWrapper>>();
 
@@ -253,8 +254,9 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The world's answers come as pushes: the points in a requested viewport and the report
-        /// mail of the kept battle to a client that has no mail yet (the marches' are MarchRequests').
+        /// The world's answers come as pushes: the points in a requested viewport, and the player's mails newer than
+        /// the client's newest (the first sync adds the report mail of the kept battle to them); the marches' are
+        /// MarchRequests'.
         /// </summary>
         private void WorldPush(NetworkStream stream, CmdWrapper request)
         {
@@ -269,16 +271,22 @@ namespace GameServer
                     Send(stream, new CmdWrapper { CmdType = CmdType.PushViewportAdd, CmdData = add.ToByteString() });
                     break;
                 case CmdType.NotifySynchronousMail:
-                    if (NotifySynchronousMail.Parser.ParseFrom(request.CmdData).MailId == 0)
+                    if (!_reportMailMade)
                     {
-                        var mail = new ProtoMailInfo
+                        _reportMailMade = true;
+                        _player.MailInfo.Add(new ProtoMailInfo
                         {
                             Id = 1,
                             CreateTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(),
                             MailType = MailType.BattlePlayer,
                             Content = JsonParser.Default.Parse<FightReport>(File.ReadAllText(_reportFile)).ToByteString()
-                        };
-                        Send(stream, new CmdWrapper { CmdType = CmdType.PushMailInfo, CmdData = new PushMailInfo { MailInfo = { mail } }.ToByteString() });
+                        });
+                    }
+                    var newer = new PushMailInfo();
+                    newer.MailInfo.AddRange(_player.MailInfo.Where(m => m.Id > NotifySynchronousMail.Parser.ParseFrom(request.CmdData).MailId));
+                    if (newer.MailInfo.Count > 0)
+                    {
+                        Send(stream, new CmdWrapper { CmdType = CmdType.PushMailInfo, CmdData = newer.ToByteString() });
                     }
                     break;
             }

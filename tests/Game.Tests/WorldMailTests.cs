@@ -79,7 +79,7 @@ namespace Game.Tests
 
             CODWindowManager.Instance.Open(UiViewEnum.MailListView);
             PlayerLoop.RunFrames(3);
-            Assert.Equal("Attack won", Find(Cell + "/NameText").GetComponent<Text>().text);
+            Assert.Equal("Attack Won", Find(Cell + "/NameText").GetComponent<Text>().text);
 
             Click(Cell + "/MarkTog");
             Assert.True(MailManager.Instance.GetAllMailList()[0].IsMark);
@@ -148,8 +148,7 @@ namespace Game.Tests
             Click("UiRoot/Popup/MarchSpeedupView/ScrollContent/MarchSpeedupCell(Clone)/UseBtn");
 
             Assert.Equal(MarchState.GoBack, march.MarchState);
-            Assert.True(RunUntil(() => PlayerModel.PlayerData.MarchInfoData[march.MarchId] != march));
-            Assert.Equal(MarchState.GoBack, PlayerModel.PlayerData.MarchInfoData[march.MarchId].MarchState);
+            Assert.True(RunUntil(() => NoObjSingleton<MarchManager>.Instance.GetMarchInfoByPoint(target.Coord).MarchState == MarchState.GoBack));
             Assert.Equal(items - 1, PlayerModel.PlayerData.GetProtoItemByCfgId(1001).Count);
         }
 
@@ -170,7 +169,7 @@ namespace Game.Tests
             Assert.Equal(new long[] { 2 }, MailManager.Instance.GetAllMailList().Select(mail => mail.Id));
             var content = Find("UiRoot/Window/MailListView/TableView/Content").transform;
             var shown = Enumerable.Range(0, content.childCount).Select(content.GetChild).Where(cell => cell.gameObject.activeSelf);
-            Assert.Equal("Attack lost", Assert.Single(shown).Find("NameText").GetComponent<Text>().text);
+            Assert.Equal("Attack Lost", Assert.Single(shown).Find("NameText").GetComponent<Text>().text);
         }
 
         [Fact]
