@@ -148,7 +148,8 @@ namespace Game.Tests
             Click("UiRoot/Popup/MarchSpeedupView/ScrollContent/MarchSpeedupCell(Clone)/UseBtn");
 
             Assert.Equal(MarchState.GoBack, march.MarchState);
-            Assert.True(RunUntil(() => NoObjSingleton<MarchManager>.Instance.GetMarchInfoByPoint(target.Coord).MarchState == MarchState.GoBack));
+            Assert.True(RunUntil(() => PlayerModel.PlayerData.MarchInfoData[march.MarchId] != march));
+            Assert.Equal(MarchState.GoBack, PlayerModel.PlayerData.MarchInfoData[march.MarchId].MarchState);
             Assert.Equal(items - 1, PlayerModel.PlayerData.GetProtoItemByCfgId(1001).Count);
         }
 
