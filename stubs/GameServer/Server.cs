@@ -238,10 +238,6 @@ namespace GameServer
                     return JsonParser.Default.Parse<ReqBattleInfo>(File.ReadAllText(_battleFile)).ToByteString();
                 case CmdType.ReqItemLottery:
                     return LotteryReply(ReqItemLottery.Parser.ParseFrom(request.CmdData));
-                case CmdType.ReqHeroRankUp:
-                    return RankUpReply(ReqHeroRankUp.Parser.ParseFrom(request.CmdData));
-                case CmdType.ReqRefreshCommission:
-                    return RefreshCommissionReply(ReqRefreshCommission.Parser.ParseFrom(request.CmdData));
                 case CmdType.ReqWeaponUp:
                     return WeaponUpReply(ReqWeaponUp.Parser.ParseFrom(request.CmdData));
                 case CmdType.ReqWeaponDown:
@@ -339,20 +335,6 @@ namespace GameServer
             return reply.ToByteString();
         }
 
-        private ByteString RankUpReply(ReqHeroRankUp request)
-        {
-            var reply = new ResHeroRankUp();
-            foreach (var hero in _player.Heros)
-            {
-                if (hero.KeyId == request.HeroKeyId)
-                {
-                    hero.Rank++;
-                    reply.Hero = hero;
-                }
-            }
-            return reply.ToByteString();
-        }
-
         private ByteString WeaponUpReply(ReqWeaponUp request)
         {
             var reply = new ResWeaponUp { UpWeaponId = request.WeaponId };
@@ -367,25 +349,6 @@ namespace GameServer
             }
             return reply.ToByteString();
         }
-    
-
-        // The refreshed commission is a new one, of the same configuration rows.
-        private static ByteString RefreshCommissionReply(ReqRefreshCommission request)
-        {
-            return new ResRefreshCommission
-            {
-                CommissionInfo = new CommissionInfo
-                {
-                    EntityId = request.EntityId + 1,
-                    CommissionConfigId = 1,
-                    CommissionHeroConfigId = 1,
-                    CommissionTimeConfigId = 1,
-                    CommissionRewardConfigId = 1,
-                    CommissionExtraRewardConfigId = 1
-                }
-            }.ToByteString();
-        }
-    
 
         private ByteString WeaponDownReply(ReqWeaponDown request)
         {
