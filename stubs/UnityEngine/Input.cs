@@ -7,8 +7,9 @@ namespace UnityEngine
         private static int _downFrame = -1;
         private static int _upFrame = -1;
 
-        // A screen point; in this stand-in it is the world point under the pointer (see Camera).
-        public static Vector3 mousePosition { get; private set; }
+        // A screen point; through a camera that is not orthographic it is the world point under the pointer (see Camera).
+        // Before the first press it is off the screen.
+        public static Vector3 mousePosition { get; private set; } = new Vector3(-1000f, -1000f, 0f);
 
         public static bool GetMouseButton(int button)
         {

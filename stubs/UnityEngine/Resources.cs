@@ -54,7 +54,7 @@ namespace UnityEngine
                 .OrderBy(f => f, StringComparer.Ordinal).FirstOrDefault();
         }
 
-        private static Object Load(string path, Type type)
+        internal static Object Load(string path, Type type)
         {
             if (typeof(Component).IsAssignableFrom(type))
             {

@@ -64,6 +64,8 @@ namespace UnityEngine
         }
 
         // A click reaches the pointer handlers of the nearest object, from the one at the path up, that has any, as in Unity.
+        // Where none has any, the pointer taps the object through the main camera: it goes down and up over it, for
+        // the game's own input to read.
         private static void Click(string path, TextWriter output)
         {
             var target = Find(Unquote(path, out _), output);
@@ -76,7 +78,16 @@ namespace UnityEngine
             Send<IPointerUpHandler>(target, h => h.OnPointerUp(data));
             if (!Send<IPointerClickHandler>(target, h => h.OnPointerClick(data)))
             {
-                output.WriteLine("nothing to click at " + path);
+                if (Camera.main == null)
+                {
+                    output.WriteLine("nothing to click at " + path);
+                }
+                else
+                {
+                    Input.Press(ScreenPoint(target.transform.position));
+                    PlayerLoop.RunFrame();
+                    Input.Release();
+                }
             }
             PlayerLoop.RunFrames(InputPause);
         }
@@ -95,11 +106,11 @@ namespace UnityEngine
             }
             var to = isPoint ? new Vector3(numbers[0].Value, numbers[1].Value, numbers[2].Value) : end.transform.position;
             var data = new PointerEventData();
-            Input.Press(target.transform.position);
+            Input.Press(ScreenPoint(target.transform.position));
             Send<IPointerDownHandler>(target, h => h.OnPointerDown(data));
             Send<IBeginDragHandler>(target, h => h.OnBeginDrag(data));
             PlayerLoop.RunFrame();
-            Input.Move(to);
+            Input.Move(ScreenPoint(to));
             PlayerLoop.RunFor(0.3f);
             Send<IDragHandler>(target, h => h.OnDrag(data));
             PlayerLoop.RunFrame();
@@ -107,6 +118,13 @@ namespace UnityEngine
             Send<IEndDragHandler>(target, h => h.OnEndDrag(data));
             Send<IPointerUpHandler>(target, h => h.OnPointerUp(data));
             PlayerLoop.RunFrames(InputPause);
+        }
+
+        // The point of the screen that shows a world point through the main camera.
+        private static Vector3 ScreenPoint(Vector3 world)
+        {
+            var camera = Camera.main;
+            return camera == null ? world : camera.WorldToScreenPoint(world);
         }
 
         private static void Type(string arguments, TextWriter output)

@@ -11,6 +11,7 @@ namespace UnityEngine
     // A view file is JSON: {"components": ["Full.Type.Name", ...], "children": {"name": {...} or "other/view/path"}}.
     // A component may also be {"type": "Full.Type.Name", "values": {"Field": value}}: the data a scene or prefab holds
     // for that field; a reference, or a list of them, is given as the path of an object from the file's root.
+    // An asset field's value is its resource path; a list of serializable objects is a list of JSON objects.
     // "active": false makes an object that starts inactive; "layer": "name" puts it on that layer.
     // A child whose name is a serialized field's name (less a leading "_" or "m_") is what that field points at;
     // a string names another view file, loaded as a prefab. Every other empty reference gets a blank child with the
@@ -118,10 +119,41 @@ namespace UnityEngine
                 }
                 else
                 {
-                    result = JsonSerializer.Deserialize(value.Value.GetRawText(), type, new JsonSerializerOptions { IncludeFields = true });
+                    result = Value(root, type, value.Value);
                 }
                 field.SetValue(component, result);
             }
+        }
+
+        // An asset (a TextAsset, a sprite, ...) is given by its resource path; a list of serializable objects as JSON
+        // objects whose references are paths, as above.
+        private static object Value(GameObject root, Type type, JsonElement value)
+        {
+            if (IsReference(type))
+            {
+                return Find(root, value.GetString(), type);
+            }
+            if (typeof(Object).IsAssignableFrom(type))
+            {
+                return Resources.Load(value.GetString(), type);
+            }
+            var element = ElementType(type);
+            if (element != null && value.ValueKind == JsonValueKind.Array && element.IsClass && element != typeof(string) && element.IsDefined(typeof(SerializableAttribute), false))
+            {
+                var list = (System.Collections.IList)Activator.CreateInstance(type);
+                foreach (var item in value.EnumerateArray())
+                {
+                    var instance = Activator.CreateInstance(element);
+                    foreach (var property in item.EnumerateObject())
+                    {
+                        var member = element.GetField(property.Name);
+                        member.SetValue(instance, Value(root, member.FieldType, property.Value));
+                    }
+                    list.Add(instance);
+                }
+                return list;
+            }
+            return JsonSerializer.Deserialize(value.GetRawText(), type, new JsonSerializerOptions { IncludeFields = true });
         }
 
         private static object Find(GameObject root, string path, Type type)

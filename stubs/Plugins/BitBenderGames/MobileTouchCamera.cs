@@ -1,13 +1,25 @@
-// Stand-in for the Mobile Touch Camera asset's camera (BitBenderGames.MobileTouchCamera): a camera over the ground plane at height 0; nothing scrolls it but the game.
+// Stand-in for the Mobile Touch Camera asset's camera (BitBenderGames.MobileTouchCamera): a camera over the ground plane at height 0; a drag of its input moves it so that the ground point grabbed stays under the pointer, without the asset's momentum.
 using UnityEngine;
 
 namespace BitBenderGames
 {
     public class MobileTouchCamera : MonoBehaviour
     {
+        private Vector3 _grabbed;
+
         public bool IsAutoScrolling
         {
             get { return false; }
+        }
+
+        protected void Awake()
+        {
+            var input = GetComponent<TouchInputController>();
+            if (input != null)
+            {
+                input.OnDragStart += (position, isLongTap) => _grabbed = Ground(position);
+                input.OnDragUpdate += (start, current, correction) => transform.position += _grabbed - Ground(current);
+            }
         }
 
         public Vector3 GetIntersectionPoint(Ray ray)
@@ -27,6 +39,11 @@ namespace BitBenderGames
             var distance = -ray.origin.y / ray.direction.y;
             hitPoint = ray.origin + ray.direction * distance;
             return distance >= 0f;
+        }
+
+        private Vector3 Ground(Vector3 screenPoint)
+        {
+            return GetIntersectionPoint(GetComponent<Camera>().ScreenPointToRay(screenPoint));
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Mobile Touch Camera asset's input (BitBenderGames.TouchInputController): the terminal has no drags or pinches, so its events never fire.
+// Stand-in for the Mobile Touch Camera asset's input (BitBenderGames.TouchInputController): a drag of the pointer (the terminal's drag moves the mouse) starts, updates and stops a drag; there are no pinches.
 using System;
 using UnityEngine;
 
@@ -6,6 +6,10 @@ namespace BitBenderGames
 {
     public class TouchInputController : MonoBehaviour
     {
+        private bool _pressed;
+        private bool _dragging;
+        private Vector3 _dragStart;
+
         public event Action<Vector3, bool> OnDragStart;
 
         public event Action<Vector3, Vector3> OnDragStop;
@@ -19,5 +23,35 @@ namespace BitBenderGames
         public event Action<PinchUpdateData> OnPinchUpdateExtended;
 
         public event Action<Vector3, bool, bool> OnInputClick;
+
+        protected void Update()
+        {
+            if (Input.GetMouseButtonDown(0))
+            {
+                _pressed = true;
+                _dragStart = Input.mousePosition;
+            }
+            if (_pressed && Input.GetMouseButton(0))
+            {
+                if (!_dragging && Input.mousePosition != _dragStart)
+                {
+                    _dragging = true;
+                    OnDragStart?.Invoke(_dragStart, false);
+                }
+                if (_dragging)
+                {
+                    OnDragUpdate?.Invoke(_dragStart, Input.mousePosition, Vector3.zero);
+                }
+            }
+            else if (_pressed)
+            {
+                _pressed = false;
+                if (_dragging)
+                {
+                    _dragging = false;
+                    OnDragStop?.Invoke(Input.mousePosition, Vector3.zero);
+                }
+            }
+        }
     }
 }
