@@ -22,8 +22,8 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Another player's city near the player's, with a resource field that he holds, where the
-        /// viewport takes them in.
+        /// Another player's city near the player's, with a resource field that he holds, and a
+        /// stronger monster camp further off, where the viewport takes them in.
         /// </summary>
         private PushViewportAdd Neighbour(NotifyViewport viewport)
         {
@@ -45,7 +45,14 @@ namespace GameServer
                 HostUUID = city.HostUUID,
                 ResourceField = new ResourceFieldMsg { CfgId = 1, RemainNum = 800 }
             };
-            foreach (var point in new[] { city, field })
+            var monster = new WorldPoint
+            {
+                UUID = 6,
+                Coord = new TileCoordinate { X = home.X + 12, Z = home.Z + 10 },
+                Type = WorldPointType.PointtypeMonster,
+                MonsterMsg = new MonsterMsg { CfgId = 2 }
+            };
+            foreach (var point in new[] { city, field, monster })
             {
                 if (Math.Abs(point.Coord.X - viewport.Coord.X) <= viewport.Width / 2 && Math.Abs(point.Coord.Z - viewport.Coord.Z) <= viewport.High / 2)
                 {

@@ -13,7 +13,7 @@ namespace UnityEngine
         // The frames that pass after a click, typing or a drag before the next command is read, as time passes between a
         // person's inputs: a window that a click opens has started by then.
         private const int InputPause = 10;
-        private const string Usage = "commands: click <path> | type <path> <text> | drag <path> <to-path or x y z> | frames <n> | screen | quit   (a path is root/child/..., quoted if it has spaces)";
+        private const string Usage = "commands: click <path or x y z> | type <path> <text> | drag <path> <to-path or x y z> | frames <n> | screen | quit   (a path is root/child/..., quoted if it has spaces)";
 
         // Runs commands until "quit" or the end of the input.
         public static void Run(TextReader input, TextWriter output)
@@ -65,9 +65,16 @@ namespace UnityEngine
 
         // A click reaches the pointer handlers of the nearest object, from the one at the path up, that has any, as in Unity.
         // Where none has any, the pointer taps the object through the main camera: it goes down and up over it, for
-        // the game's own input to read.
+        // the game's own input to read; "click X Y Z" taps the world point so.
         private static void Click(string path, TextWriter output)
         {
+            var point = WorldPoint(path);
+            if (point != null && Camera.main != null)
+            {
+                Tap(point.Value);
+                PlayerLoop.RunFrames(InputPause);
+                return;
+            }
             var target = Find(Unquote(path, out _), output);
             if (target == null)
             {
@@ -84,12 +91,24 @@ namespace UnityEngine
                 }
                 else
                 {
-                    Input.Press(ScreenPoint(target.transform.position));
-                    PlayerLoop.RunFrame();
-                    Input.Release();
+                    Tap(target.transform.position);
                 }
             }
             PlayerLoop.RunFrames(InputPause);
+        }
+
+        private static void Tap(Vector3 world)
+        {
+            Input.Press(ScreenPoint(world));
+            PlayerLoop.RunFrame();
+            Input.Release();
+        }
+
+        // Three numbers, a world point; else null.
+        private static Vector3? WorldPoint(string text)
+        {
+            var numbers = text.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(n => float.TryParse(n, NumberStyles.Float, CultureInfo.InvariantCulture, out var v) ? v : (float?)null).ToList();
+            return numbers.Count == 3 && numbers.All(n => n != null) ? new Vector3(numbers[0].Value, numbers[1].Value, numbers[2].Value) : (Vector3?)null;
         }
 
         // A drag presses on the object at the path, moves the pointer to the other object or to the world point, rests
@@ -97,14 +116,13 @@ namespace UnityEngine
         private static void Drag(string arguments, TextWriter output)
         {
             var target = Find(Unquote(arguments, out var rest), output);
-            var numbers = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(n => float.TryParse(n, NumberStyles.Float, CultureInfo.InvariantCulture, out var v) ? v : (float?)null).ToList();
-            var isPoint = numbers.Count == 3 && numbers.All(n => n != null);
-            var end = isPoint ? null : Find(Unquote(rest, out _), output);
-            if (target == null || (!isPoint && end == null))
+            var point = WorldPoint(rest);
+            var end = point != null ? null : Find(Unquote(rest, out _), output);
+            if (target == null || (point == null && end == null))
             {
                 return;
             }
-            var to = isPoint ? new Vector3(numbers[0].Value, numbers[1].Value, numbers[2].Value) : end.transform.position;
+            var to = point ?? end.transform.position;
             var data = new PointerEventData();
             Input.Press(ScreenPoint(target.transform.position));
             Send<IPointerDownHandler>(target, h => h.OnPointerDown(data));

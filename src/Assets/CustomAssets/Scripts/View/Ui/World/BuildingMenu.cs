@@ -74,7 +74,7 @@ namespace Assets.CustomAssets.Scripts.View.Ui.World
 
         protected override void Awake()
         {
-
+            base.Awake();
         }
 
         protected override void OnDestroy()
