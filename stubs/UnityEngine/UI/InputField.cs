@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.InputField: the terminal's "type" command sets its text and ends the edit.
+// Stand-in for UnityEngine.UI.InputField: the terminal's "type" command sets its text and ends the edit; its text component shows the text.
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
@@ -7,6 +7,9 @@ namespace UnityEngine.UI
     {
         [SerializeField]
         private string _text = "";
+
+        [SerializeField]
+        private Text _textComponent;
 
         private readonly SubmitEvent _onEndEdit = new SubmitEvent();
         private readonly OnChangeEvent _onValueChanged = new OnChangeEvent();
@@ -20,9 +23,19 @@ namespace UnityEngine.UI
                 if (input != _text)
                 {
                     _text = input;
+                    if (_textComponent != null)
+                    {
+                        _textComponent.text = input;
+                    }
                     _onValueChanged.Invoke(input);
                 }
             }
+        }
+
+        public Text textComponent
+        {
+            get { return _textComponent; }
+            set { _textComponent = value; }
         }
 
         public SubmitEvent onEndEdit
