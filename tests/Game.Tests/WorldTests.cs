@@ -187,6 +187,7 @@ namespace Game.Tests
             Assert.Equal("Rebel Camp", Text("UiRoot/Popup/MonsterInfo/Name"));
             Assert.Equal("Attack", Text("UiRoot/Popup/MonsterInfo/OnFightBtn/Text"));
             Assert.Null(GameObject.Find("UiRoot/Popup/MonsterInfo/NoAttackNotice"));
+            Assert.Equal("5m", Text("UiRoot/Popup/MonsterInfo/Scroll/content/DropItem(Clone)/CountText"));
             Click("UiRoot/Popup/MonsterInfo/OnCloseBtn");
 
             Click("WorldMap/BuildingLayer/Headquater(Clone)");
