@@ -304,15 +304,16 @@ namespace UnityEngine
             {
                 return;
             }
-            // As in Unity, the whole tree gets OnDisable while its objects still exist, then is destroyed.
+            // As in Unity, the whole tree gets OnDisable while its objects still exist, then is destroyed, the object's
+            // own components before its children.
             SetActive(false);
-            foreach (var child in transform.Children.ToArray())
-            {
-                child.gameObject.DestroyNow();
-            }
             foreach (var component in _components.ToArray().Reverse())
             {
                 component.DestroyNow();
+            }
+            foreach (var child in transform.Children.ToArray())
+            {
+                child.gameObject.DestroyNow();
             }
             transform.Detach();
             Roots.Remove(this);

@@ -56,7 +56,7 @@ namespace Game.Tests
         {
             NoObjSingleton<PomeloClient>.Instance.Disconnect();
             _server.Stop();
-            foreach (var root in new[] { "GameMain", "UiRoot", "Managers", "Loading", "Main Camera", "SceneUI", "City", "Utility", "WorldMap", "WorldMapData" })
+            foreach (var root in new[] { "GameMain", "UiRoot", "Managers", "Loading", "Main Camera", "SceneUI", "City", "Utility", "WorldMap", "WorldMapData", "ThreeModelToUI(Clone)" })
             {
                 UnityEngine.Object.DestroyImmediate(GameObject.Find(root));
             }
