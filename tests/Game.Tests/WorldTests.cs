@@ -167,6 +167,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APushedMonsterLevelRaisesTheSearchAndALevelWithNoCampFindsNothing()
+        {
+            _server.Push(CmdType.PushAttackMonsterLevel, new PushAttackMonsterLevel { Level = 3 });
+            Assert.True(Frames.RunUntil(() => PlayerModel.PlayerData.CurrentMonsterLevel == 3));
+            Click(H + "/SearchBtnBar/SearchBtn");
+            Assert.Equal("/3", Text("UiRoot/Popup/WorldSearchView/MaxLevelText"));
+            Click("UiRoot/Popup/WorldSearchView/AddButton");
+            Click("UiRoot/Popup/WorldSearchView/AddButton");
+
+            Click("UiRoot/Popup/WorldSearchView/SearchButton");
+
+            Assert.NotNull(GameObject.Find("UiRoot/Popup/WorldSearchView"));
+            Assert.Equal("120", Text(H + "/CoordX"));
+            Assert.Equal("Nothing found nearby", Text("Managers/MessageBox/FloatView/FloatTipText"));
+        }
+
+        [Fact]
         public void TheSmallMapMarksTheCityAndCentresOnIt()
         {
             Terminal.Execute("drag WorldMap/WorldCamera 178.7 0 -121", TextWriter.Null);
