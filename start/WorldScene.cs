@@ -24,17 +24,7 @@ namespace Start
             camera.orthographic = true;
             camera.orthographicSize = 6;
             camera.transform.position = new Vector3(0, 20, 0);
-            data.AddComponent<MapStarter>().Map = map;
-        }
-
-        private class MapStarter : MonoBehaviour
-        {
-            public GameObject Map;
-
-            protected void Start()
-            {
-                Map.SetActive(true);
-            }
+            data.AddComponent<WorldMapStarter>().Map = map;
         }
     }
 }
