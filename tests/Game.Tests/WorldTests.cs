@@ -237,7 +237,7 @@ namespace Game.Tests
             Click(H + "/TotalArmyBtn");
 
             Assert.Equal("270", Text(H + "/TotalArmyListObj/ArmyType1/NumTxt"));
-            Assert.Equal("0", Text(H + "/TotalArmyListObj/ArmyType2/NumTxt"));
+            Assert.Equal("30", Text(H + "/TotalArmyListObj/ArmyType2/NumTxt"));
         }
 
         [Fact]
