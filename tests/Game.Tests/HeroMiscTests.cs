@@ -103,30 +103,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void EquipReachesTheServerAndTheHeroCarriesTheWeapon()
-        {
-            Open(UiViewEnum.WeaponChangeView, PlayerModel.PlayerData.GetHeroDataByKeyId(1));
-
-            Terminal.Execute("click UiRoot/Window/WeaponChangeView/UnloadBtn", TextWriter.Null);
-
-            Assert.True(PlayerLoop.RunUntil(() => PlayerModel.PlayerData.GetHeroDataByKeyId(1).WeaponId == 11, 5));
-            Assert.Equal(1, PlayerModel.PlayerData.GetWeaponInfoByLongId(11).HeroId);
-        }
-
-        [Fact]
-        public void TheEquippedWeaponSelectedUnloadsIt()
-        {
-            Open(UiViewEnum.WeaponChangeView, PlayerModel.PlayerData.GetHeroDataByKeyId(1));
-            Terminal.Execute("click UiRoot/Window/WeaponChangeView/UnloadBtn", TextWriter.Null);
-            Assert.True(PlayerLoop.RunUntil(() => PlayerModel.PlayerData.GetHeroDataByKeyId(1).WeaponId == 11, 5));
-
-            Terminal.Execute("click UiRoot/Window/WeaponChangeView/UnloadBtn", TextWriter.Null);
-
-            Assert.True(PlayerLoop.RunUntil(() => PlayerModel.PlayerData.GetHeroDataByKeyId(1).WeaponId == 0, 5));
-            Assert.Equal(0, PlayerModel.PlayerData.GetWeaponInfoByLongId(11).HeroId);
-        }
-
-        [Fact]
         public void RefreshedCommissionFromTheServerTakesThePlaceOfTheOldOne()
         {
             var task = new CommissionInfo { EntityId = 1, CommissionConfigId = 1, CommissionHeroConfigId = 1, CommissionTimeConfigId = 1, CommissionRewardConfigId = 1, CommissionExtraRewardConfigId = 1 };

@@ -16,7 +16,7 @@ namespace Game.Tests
     /// The heroes' list, filter and detail, and a hero's troops, each from the home screen's hero
     /// button after the start that StartTests takes.
     /// </summary>
-    public class HeroesTests : IDisposable
+    public partial class HeroesTests : IDisposable
     {
         private const string List = "UiRoot/Window/HeroSelectView/";
         private const string Filter = List + "HeroFilterObj/";

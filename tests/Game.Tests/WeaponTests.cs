@@ -1,6 +1,4 @@
-using System.IO;
 using System.Linq;
-using Assets.CustomAssets.Scripts.Foundation.UI;
 using Assets.CustomAssets.Scripts.Model.Player;
 using Assets.CustomAssets.Scripts.View.Ui.WeaponSelectView;
 using Assets.CustomAssets.Scripts.View.UiManager;
@@ -53,24 +51,57 @@ namespace Game.Tests
         }
     }
 
-    public partial class HeroMiscTests
+    public partial class HeroesTests
     {
+        private const string Change = "UiRoot/Window/WeaponChangeView/";
+
+        [Fact]
+        public void TheDetailsWeaponButtonEquipsTheWeaponWhichTheDetailShowsAndTheServerKeeps()
+        {
+            Click(List + "MultiTableView/Content/HeroCard 0/DetailBtn");
+            Click(Detail + "InfoBoard/WeaponBtn");
+
+            Click(Change + "UnloadBtn");
+
+            Assert.True(PlayerLoop.RunUntil(() => Text(Detail + "InfoBoard/WeaponNameTxt") == "Carbine", 5));
+            Assert.Equal(11, Server().Player.Heros.First(h => h.KeyId == 1).WeaponId);
+            Assert.Equal(1, PlayerModel.PlayerData.GetWeaponInfoByLongId(11).HeroId);
+        }
+
+        [Fact]
+        public void TheEquippedWeaponSelectedUnloadsIt()
+        {
+            Click(List + "MultiTableView/Content/HeroCard 0/DetailBtn");
+            Click(Detail + "InfoBoard/WeaponBtn");
+            Click(Change + "UnloadBtn");
+            Assert.True(PlayerLoop.RunUntil(() => Text(Change + "UnloadTxt") == "Unload", 5));
+
+            Click(Change + "UnloadBtn");
+
+            Assert.True(PlayerLoop.RunUntil(() => PlayerModel.PlayerData.GetHeroDataByKeyId(1).WeaponId == 0, 5));
+            Assert.Equal(0, PlayerModel.PlayerData.GetWeaponInfoByLongId(11).HeroId);
+        }
+
         [Fact]
         public void AnotherTypesTabReplacesTheEquippedWeapon()
         {
-            var window = Open(UiViewEnum.WeaponChangeView, PlayerModel.PlayerData.GetHeroDataByKeyId(1));
-            Terminal.Execute("click UiRoot/Window/WeaponChangeView/UnloadBtn", TextWriter.Null);
+            Click(List + "MultiTableView/Content/HeroCard 0/DetailBtn");
+            Click(Detail + "InfoBoard/WeaponBtn");
+            Click(Change + "UnloadBtn");
             Assert.True(PlayerLoop.RunUntil(() => PlayerModel.PlayerData.GetHeroDataByKeyId(1).WeaponId == 11, 5));
 
-            Terminal.Execute("click UiRoot/Window/WeaponChangeView/GunTypes/SniperTog/Toggle", TextWriter.Null);
-            Assert.Equal(LangUtil.GetString("UI_Button_Replace"), window.transform.Find("UnloadTxt").GetComponent<Text>().text);
-            Terminal.Execute("click UiRoot/Window/WeaponChangeView/UnloadBtn", TextWriter.Null);
+            Click(Change + "GunTypes/SniperTog/Toggle");
+            Assert.Equal("Replace", Text(Change + "UnloadTxt"));
+            Click(Change + "UnloadBtn");
 
             Assert.True(PlayerLoop.RunUntil(() => PlayerModel.PlayerData.GetHeroDataByKeyId(1).WeaponId == 12, 5));
             Assert.Equal(0, PlayerModel.PlayerData.GetWeaponInfoByLongId(11).HeroId);
-            Assert.Equal(1, PlayerModel.PlayerData.GetWeaponInfoByLongId(12).HeroId);
+            Assert.Equal("Marksman Rifle", Text(Detail + "InfoBoard/WeaponNameTxt"));
         }
+    }
 
+    public partial class HeroMiscTests
+    {
         [Fact]
         public void TheTabsAreTheWeaponTypesTheHeroTakesWithTheFirstOn()
         {
