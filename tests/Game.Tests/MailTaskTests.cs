@@ -170,6 +170,7 @@ namespace Game.Tests
 
             Click(Card + "/DoingObj/SpeedBox/SpeedBtn");
             Assert.True(RunUntil(() => Find("UiRoot/Window/ItemSpeedUpView/GoldSpeedBtn") != null));
+            Assert.Equal("Speed up", Find("UiRoot/Window/ItemSpeedUpView/GoldSpeedBtn/BtnText").GetComponent<Text>().text);
             Click("UiRoot/Window/ItemSpeedUpView/GoldSpeedBtn");
             Assert.True(RunUntil(() => Find(Card + "/DoingObj/GetBtn") != null));
             var items = PlayerModel.PlayerData.GetProtoItemByCfgId(1001).Count;
