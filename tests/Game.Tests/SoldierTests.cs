@@ -129,7 +129,7 @@ namespace Game.Tests
             var info = _manager.GetPopupScreen();
             Assert.Equal("SoldierInfoView", info.name);
             Assert.Equal("Rifleman", TextOf(info, "NameTxt"));
-            Assert.Equal("UI_Army_Text_Load5", TextOf(info, "LoadTxt"));
+            Assert.Equal("Load: 5", TextOf(info, "LoadTxt"));
         }
 
         [Fact]
