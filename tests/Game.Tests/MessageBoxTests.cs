@@ -44,7 +44,7 @@ namespace Game.Tests
             Assert.Null(GameObject.Find(Box + "/ConfirmButtonBox/ConfirmButton"));
 
             MessageBoxManager.Show(new MessageBoxInfo { Contents = "second", ConfirmText = "Yes", ConfirnAction = () => confirmed = true });
-            Assert.Equal("Yes", GameObject.Find(Box + "/ConfirmButtonBox/Text").GetComponent<Text>().text);
+            Assert.Equal("Yes", GameObject.Find(Box + "/ConfirmButtonBox/ConfirmButton/Text").GetComponent<Text>().text);
             Assert.Null(GameObject.Find(Box + "/CancelButtonBox/CancelButton"));
 
             Terminal.Execute("click " + Box + "/ConfirmButtonBox/ConfirmButton", TextWriter.Null);

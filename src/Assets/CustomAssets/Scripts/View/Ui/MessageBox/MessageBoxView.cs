@@ -145,8 +145,9 @@ namespace Assets.CustomAssets.Scripts.View.Ui.MessageBox
             {
                 confirmText = MessageInfo.ConfirmText;
             }
-            ConfirmButton.GetComponentInChildren<Text>().text = confirmText;
-            CancelButton.GetComponentInChildren<Text>().text = MessageInfo.CancelText;
+            // The labels are found even under a box that the last message hid.
+            ConfirmButton.GetComponentInChildren<Text>(true).text = confirmText;
+            CancelButton.GetComponentInChildren<Text>(true).text = MessageInfo.CancelText;
             _confirmAction = MessageInfo.ConfirnAction;
             // Each button is shown only when its callback is set, so a message with no callbacks
             // can only be closed by the background.
