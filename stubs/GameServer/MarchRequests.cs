@@ -117,7 +117,7 @@ namespace GameServer
                         MarchState = MarchState.GoOut,
                         TotalTime = CODUtil.GetMarchTimeByPoint(new TilePoint(start.To), new TilePoint(start.From))
                     };
-                    var point = _server.WorldPoints().FirstOrDefault(p => p.Coord.Equals(start.To)) ?? new WorldPoint { Coord = start.To };
+                    var point = _server.WorldPoints().Concat(WorldRequests.Points(_server)).FirstOrDefault(p => p.Coord.Equals(start.To)) ?? new WorldPoint { Coord = start.To };
                     march.PassiveId = point.HostUUID;
                     lock (_marches)
                     {

@@ -1,5 +1,6 @@
 // Part of the game server stand-in: its answers for the world map's points and views.
 using System;
+using System.Collections.Generic;
 using Com.Albetro.Cod.Protocol;
 using static Com.Albetro.Cod.Protocol.CmdWrapper.Types;
 
@@ -22,19 +23,34 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Another player's city near the player's, with a resource field that he holds, and a
-        /// stronger monster camp further off, where the viewport takes them in.
+        /// The points of Points(server) that the viewport takes in.
         /// </summary>
         private PushViewportAdd Neighbour(NotifyViewport viewport)
         {
-            var home = _server.Player.Data.Coord;
             var add = new PushViewportAdd();
+            foreach (var point in Points(_server))
+            {
+                if (Math.Abs(point.Coord.X - viewport.Coord.X) <= viewport.Width / 2 && Math.Abs(point.Coord.Z - viewport.Coord.Z) <= viewport.High / 2)
+                {
+                    add.Point.Add(point);
+                }
+            }
+            return add;
+        }
+
+        /// <summary>
+        /// Another player's city near the player's, with a resource field that he holds, and a
+        /// stronger monster camp further off.
+        /// </summary>
+        public static IEnumerable<WorldPoint> Points(Server server)
+        {
+            var home = server.Player.Data.Coord;
             var city = new WorldPoint
             {
                 UUID = 4,
                 Coord = new TileCoordinate { X = home.X + 3, Z = home.Z - 3 },
                 Type = WorldPointType.PointtypeUser,
-                HostUUID = _server.Player.Data.PlayerId + 1,
+                HostUUID = server.Player.Data.PlayerId + 1,
                 PlayerMsg = new PlayerMsg { NickName = "Neighbour", CastleLevel = 6 }
             };
             var field = new WorldPoint
@@ -52,14 +68,7 @@ namespace GameServer
                 Type = WorldPointType.PointtypeMonster,
                 MonsterMsg = new MonsterMsg { CfgId = 2 }
             };
-            foreach (var point in new[] { city, field, monster })
-            {
-                if (Math.Abs(point.Coord.X - viewport.Coord.X) <= viewport.Width / 2 && Math.Abs(point.Coord.Z - viewport.Coord.Z) <= viewport.High / 2)
-                {
-                    add.Point.Add(point);
-                }
-            }
-            return add;
+            return new[] { city, field, monster };
         }
     }
 }

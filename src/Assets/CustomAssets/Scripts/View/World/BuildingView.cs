@@ -3,6 +3,7 @@ using Assets.CustomAssets.Scripts.Model.ClientSync;
 using Assets.CustomAssets.Scripts.Model.World;
 using Assets.CustomAssets.Scripts.ModelView.World;
 using Assets.CustomAssets.Scripts.View.Ui;
+using Com.Albetro.Cod.Protocol;
 using UnityEngine;
 
 namespace Assets.CustomAssets.Scripts.View.World
@@ -32,7 +33,11 @@ namespace Assets.CustomAssets.Scripts.View.World
             {
                 _buildingName.SetTarget(transform);
             }
-            SetName();
+            // A plain tile (the city's copy that the move window shows) has no name.
+            if (wp.Type != WorldPointType.PointtypeNone)
+            {
+                SetName();
+            }
         }
 
         public virtual bool InitByType(int castleFunType)
