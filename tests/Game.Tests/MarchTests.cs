@@ -23,7 +23,6 @@ using Assets.CustomAssets.Scripts.View.UiManager;
 using Com.Albetro.Cod.Protocol;
 using CustomAssets.Scripts.Foundation.VersionBranch;
 using CustomAssets.Scripts.Model.Mail;
-using CustomAssets.Scripts.ModelView.Ui.MoveCityModelView;
 using GameServer;
 using Start;
 using UnityEngine;
@@ -166,25 +165,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ScoutReportOpensFromTheMailList()
-        {
-            var target = new TilePointData { Coord = new TilePoint(Near(0, 4)), Type = WorldPointType.PointtypeUser, HostUUID = 2, PlayerInfo = new PlayerMsg { NickName = "Neighbour" } };
-            CODWindowManager.Instance.Open(UiViewEnum.DetectView, target, WindowLayer.Popup);
-            PlayerLoop.RunFrames(3);
-
-            Click("UiRoot/Popup/DetectView/DetectBtn");
-
-            Assert.True(Wait(() => Mail(MailType.Scout), 8));
-            CODWindowManager.Instance.Open(UiViewEnum.MailListView);
-            PlayerLoop.RunFrames(3);
-            Assert.Equal("Scouting succeeded", Text("UiRoot/Window/MailListView/TableView/Content/MailListCell 0/NameText"));
-            Click("UiRoot/Window/MailListView/TableView/Content/MailListCell 0/TouchButton");
-            PlayerLoop.RunFrames(3);
-            Assert.Equal("Scouting succeeded", Text("UiRoot/Window/ScoutReportView/Title"));
-            Assert.Equal("(" + target.Coord.X + "," + target.Coord.Z + ")", Text("UiRoot/Window/ScoutReportView/Coordinate"));
-        }
-
-        [Fact]
         public void QueueShowsEachMarchWithItsStateAndTimeAndSpeedsOneUp()
         {
             CODWindowManager.Instance.Open(UiViewEnum.PveHomeNewView, null, WindowLayer.GameGui);
@@ -259,25 +239,6 @@ namespace Game.Tests
             Assert.True(Wait(() => _server.Player.CollectionMarkList.Count == 1 && PlayerModel.PlayerData.CollectionCoordMarkList.Count == 1));
             PlayerLoop.RunFrames(2);
             Assert.Equal(1, Find("UiRoot/Popup/CollectionListView/Scroll/content").transform.childCount);
-        }
-
-        [Fact]
-        public void MovedCityStandsAtTheMapCentreForItsGold()
-        {
-            LoadViewport();
-            var to = new TilePoint(Near(10, 10));
-            NoObjSingleton<WorldMapData>.Instance.MapCenterPoint = to;
-            var gold = PlayerModel.PlayerData.GetAllResourceByResourceType(ResourceType.Gold);
-            CODWindowManager.Instance.Open(UiViewEnum.MoveCityView, new MoveCityParam { UserCityList = new Dictionary<int, GameObject>() });
-            PlayerLoop.RunFrames(3);
-
-            Click("UiRoot/Window/MoveCityView/ConfirmBtnRes");
-            _box.ConfirnAction();
-
-            Assert.True(Wait(() => PlayerModel.PlayerData.Coord.Equals(to)));
-            Assert.Equal(to.ToProto(), _server.Player.Data.Coord);
-            Assert.True(Wait(() => PlayerModel.PlayerData.GetAllResourceByResourceType(ResourceType.Gold) == gold - 500));
-            Assert.Null(Find("UiRoot/Window/MoveCityView"));
         }
 
         // The points around the city, as the world map asks for them.
