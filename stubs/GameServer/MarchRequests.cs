@@ -209,10 +209,17 @@ namespace GameServer
             }
         }
 
-        // Turns the march for home, the way back taking the march time less what has passed.
+        // Turns the march for home, the way back taking the march time less what has passed; a
+        // field that it gathered is free again, less what it gathered.
         private static void GoBack(Moving moving, long passTime)
         {
             var march = moving.March;
+            if (march.MarchState == MarchState.Collect)
+            {
+                moving.Target.HostUUID = 0;
+                moving.Target.ResourceField.RemainNum -= (int)moving.Gathered;
+                Send(moving, CmdType.PushViewportUpdate, new PushViewportUpdate { Point = { moving.Target } });
+            }
             march.MarchState = MarchState.GoBack;
             var from = march.From;
             march.From = march.To;
@@ -285,6 +292,9 @@ namespace GameServer
                     OutputSpeed = field.Harvest / 60f
                 };
                 moving.StateEnd = Now() + (long)(march.MarchCollect.MaxValue / march.MarchCollect.OutputSpeed * 1000);
+                // The player holds the field while the march gathers there.
+                point.HostUUID = _server.Player.Data.PlayerId;
+                Send(moving, CmdType.PushViewportUpdate, new PushViewportUpdate { Point = { point } });
             }
             else if (march.MarchAction == MarchAction.Scout)
             {
