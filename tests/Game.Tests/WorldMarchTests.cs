@@ -42,7 +42,7 @@ namespace Game.Tests
             Click("UiRoot/Window/MailListView/MonsterTog/Toggle");
             var report = "UiRoot/Window/MailListView/TableViewMonster/Content/MailMonsterReportCell 0/";
             Assert.Equal("Victory", Text(report + "BattleResultText"));
-            Assert.Equal(1, GameObject.Find(report + "Scroll/content").transform.childCount);
+            Assert.Equal("5m", Text(report + "Scroll/content/RewardItem(Clone)/CountText"));
         }
 
         [Fact]
