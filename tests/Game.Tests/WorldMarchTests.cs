@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using Assets.CustomAssets.Scripts.Foundation.Common;
 using Assets.CustomAssets.Scripts.Model.Player;
+using Assets.CustomAssets.Scripts.Model.World;
 using Com.Albetro.Cod.Protocol;
 using CustomAssets.Scripts.Model.Mail;
 using UnityEngine;
@@ -63,6 +65,10 @@ namespace Game.Tests
             Assert.Equal("Returning", Text(Cell + "PosText"));
             var steel = PlayerModel.PlayerData.GetAllResourceByResourceType(ResourceType.Steel);
             Assert.True(PlayerLoop.RunUntil(() => PlayerModel.PlayerData.GetAllResourceByResourceType(ResourceType.Steel) > steel, 10));
+            // The field is free again, less what the march gathered.
+            var field = NoObjSingleton<ViewportData>.Instance.GetPoint(new TilePoint(116, 82));
+            Assert.Equal(0, field.HostUUID);
+            Assert.Equal(1000 + steel - PlayerModel.PlayerData.GetAllResourceByResourceType(ResourceType.Steel), (long)field.ResData.RemainNum);
         }
 
         [Fact]
