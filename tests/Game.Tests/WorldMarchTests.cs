@@ -1,8 +1,10 @@
 using System;
 using System.IO;
-using System.Linq;
+using Assets.CustomAssets.Scripts.Foundation.Common;
 using Assets.CustomAssets.Scripts.Model.Player;
+using Assets.CustomAssets.Scripts.Model.World;
 using Com.Albetro.Cod.Protocol;
+using CustomAssets.Scripts.Model.Mail;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -10,98 +12,99 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The scout march, the marks, moving the city and the commander, from a tap on the world map
-    /// that the start reaches through the home screen's button.
+    /// Marches as a person starts them on the world map that the start reaches: a camp attacked,
+    /// a field gathered and called back, a march recalled from its menu on the map.
     /// </summary>
     public class WorldMarchTests : IDisposable
     {
-        private const string H = "UiRoot/GameGui/PveHomeNewView";
-        private const string Menu = "UiRoot/SinglePVEUI/BuildingMenu";
-        // The neighbour's city at (123, 77).
-        private const string Neighbour = "click 214.77 0 -116.5";
+        private const string H = "UiRoot/GameGui/PveHomeNewView/";
+        private const string Cell = H + "MarchContent/MarchQueueContent/MarchQueueCell(Clone)/";
+        private const string Menu = "UiRoot/SinglePVEUI/BuildingMenu/MenuTran/";
         private readonly WorldTests _world = new WorldTests();
 
         public void Dispose()
         {
             _world.Dispose();
+            MailManager.ClearAllLocalMails();
         }
 
         [Fact]
-        public void ScoutMarchFromTheNeighboursMenuSendsItsReport()
+        public void ACampsFightRaisesTheMailTipAndItsReportListsTheLoot()
         {
-            Execute(Neighbour);
-            Click(Menu + "/MenuTran/InnerCircle_3(Clone)/Btn0/Btn");
-            Assert.Equal("Neighbour", Text("UiRoot/Popup/DetectView/UserName"));
+            var unread = int.Parse(Text(H + "MailUnReadNumText")) + 1;
+            Click("WorldMap/BuildingLayer/MonsterTile(Clone)");
+            Click("UiRoot/Popup/MonsterInfo/OnFightBtn");
+            Fight();
 
-            Click("UiRoot/Popup/DetectView/DetectBtn");
-
-            Assert.True(PlayerLoop.RunUntil(() => GameObject.Find(H + "/MarchContent/MarchQueueContent/MarchQueueCell(Clone)") != null, 2));
-            Assert.True(PlayerLoop.RunUntil(() => PlayerModel.PlayerData.MarchInfoData.Count == 0, 10));
-            Click(H + "/MailBtn");
-            Assert.True(Frames.RunUntil(() => Text("UiRoot/Window/MailListView/TableView/Content/MailListCell 0/NameText") == "Scouting succeeded"));
-            Click("UiRoot/Window/MailListView/TableView/Content/MailListCell 0/TouchButton");
-            Assert.Equal("Neighbour", Text("UiRoot/Window/ScoutReportView/Name"));
-            Assert.Equal("(123,77)", Text("UiRoot/Window/ScoutReportView/Coordinate"));
+            Assert.True(PlayerLoop.RunUntil(() => Text(H + "MailTip/TitleText") == "Attack Won", 15));
+            Assert.Equal("Your troops defeated the raiders", Text(H + "MailTip/DescText"));
+            Assert.True(PlayerLoop.RunUntil(() => Text(H + "MailUnReadNumText") == unread.ToString(), 1));
+            Click(H + "MailBtn");
+            PlayerLoop.RunFrames(30);
+            Click("UiRoot/Window/MailListView/MonsterTog/Toggle");
+            var report = "UiRoot/Window/MailListView/TableViewMonster/Content/MailMonsterReportCell 0/";
+            Assert.Equal("Victory", Text(report + "BattleResultText"));
+            Assert.Equal("5m", Text(report + "Scroll/content/RewardItem(Clone)/CountText"));
         }
 
         [Fact]
-        public void MarkFromAPointsMenuIsListedAndTheListGoesToAMark()
+        public void AGatheringMarchHoldsTheFieldWhoseMenuCallsItBackWithWhatItGathered()
         {
-            Execute(Neighbour);
-            Click(Menu + "/BtnCoordinateBG");
-            Click("UiRoot/Popup/CollectionMarkView/ComfirmBtn");
-            Assert.True(Frames.RunUntil(() => PlayerModel.PlayerData.CollectionCoordMarkList.Count == 2));
+            // The player's field at (116, 82).
+            Click("201.78 0 -124");
+            Click(Menu + "InnerCircle_2(Clone)/Btn1/Btn");
+            Fight();
+            Assert.True(PlayerLoop.RunUntil(() => Text(Cell + "PosText") == "Gathering", 10));
+            PlayerLoop.RunFrames(30);
 
-            Click(H + "/PerfrenceBtn");
-
-            var cells = GameObject.Find("UiRoot/Popup/CollectionListView/Scroll/content").transform;
-            Assert.Equal("Neighbour", cells.GetChild(1).Find("NameTxt").GetComponent<InputField>().text);
-            Click("UiRoot/Popup/CollectionListView/Scroll/content/CollectionCell(Clone)/GoToBtn");
-            Assert.True(Frames.RunUntil(() => Text(H + "/CoordX") == "124" && Text(H + "/CoordY") == "82"));
-        }
-
-        [Fact]
-        public void MovedCityStandsOnThePlainTileForItsGold()
-        {
-            var gold = PlayerModel.PlayerData.GetAllResourceByResourceType(ResourceType.Gold);
-            Execute("click 205.24 0 -118");
-            Click(Menu + "/MenuTran/InnerCircle_1(Clone)/Btn0/Btn");
-            Click("UiRoot/Window/MoveCityView/ConfirmBtnRes");
-
+            Click("201.78 0 -124");
+            Assert.Equal("Return", Text(Menu + "InnerCircle_4(Clone)/Btn1/Text_Outline(Clone)"));
+            Click(Menu + "InnerCircle_4(Clone)/Btn1/Btn");
             Click("Managers/MessageBox/BoxView/ConfirmButtonBox/ConfirmButton");
 
-            Assert.True(Frames.RunUntil(() => PlayerModel.PlayerData.Coord.X == 118 && PlayerModel.PlayerData.Coord.Z == 78));
-            Assert.True(Frames.RunUntil(() => PlayerModel.PlayerData.GetAllResourceByResourceType(ResourceType.Gold) == gold - 500));
-            Click("WorldMap/BuildingLayer/Headquater(Clone)");
-            Assert.Equal("<color=#bebebe>X:</color>118", Text(Menu + "/Xcoord"));
+            Assert.Equal("Returning", Text(Cell + "PosText"));
+            var steel = PlayerModel.PlayerData.GetAllResourceByResourceType(ResourceType.Steel);
+            Assert.True(PlayerLoop.RunUntil(() => PlayerModel.PlayerData.GetAllResourceByResourceType(ResourceType.Steel) > steel, 10));
+            // The field is free again, less what the march gathered.
+            var field = NoObjSingleton<ViewportData>.Instance.GetPoint(new TilePoint(116, 82));
+            Assert.Equal(0, field.HostUUID);
+            Assert.Equal(1000 + steel - PlayerModel.PlayerData.GetAllResourceByResourceType(ResourceType.Steel), (long)field.ResData.RemainNum);
         }
 
         [Fact]
-        public void DetailsOfTheOwnCityOpenTheCommander()
+        public void TheMarchsMenuOnTheMapRecallsIt()
         {
-            Click("WorldMap/BuildingLayer/Headquater(Clone)");
+            Click("WorldMap/BuildingLayer/MonsterTile(Clone)");
+            Click("UiRoot/Popup/MonsterInfo/OnFightBtn");
+            Fight();
 
-            Click(Menu + "/MenuTran/InnerCircle_3(Clone)/Btn0/Btn");
+            Click("WorldMap/objectPool/MarchArmy(Clone)");
+            Click(Menu + "InnerCircle_3(Clone)/Btn1/Btn");
+            Assert.Equal("Recall", Text("UiRoot/Popup/MarchSpeedupView/TitleText"));
+            Click("UiRoot/Popup/MarchSpeedupView/ScrollContent/MarchSpeedupCell(Clone)/UseBtn");
 
-            Assert.Equal("Commander", Text("UiRoot/Window/CommanderView/NameText"));
-            Assert.Equal("350/1000", Text("UiRoot/Window/CommanderView/LvValueText"));
+            Assert.True(PlayerLoop.RunUntil(() => Text(Cell + "PosText") == "Returning", 5));
         }
 
-        private static void Click(string path)
+        // The formation that the menu opened sends the march out with the heroes it places.
+        private static void Fight()
         {
-            Execute("click \"" + path + "\"");
+            Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("UiRoot/Window/PvpFormationView/AutoFormationBtn") != null, 10));
+            PlayerLoop.RunFrames(2);
+            Click("UiRoot/Window/PvpFormationView/AutoFormationBtn");
+            Click("UiRoot/Window/PvpFormationView/FormationButton");
+            PlayerLoop.RunFrames(10);
         }
 
-        private static void Execute(string command)
+        private static void Click(string target)
         {
-            Terminal.Execute(command, TextWriter.Null);
+            Terminal.Execute(target.Contains("/") ? "click \"" + target + "\"" : "click " + target, TextWriter.Null);
             PlayerLoop.RunFrames(10);
         }
 
         private static string Text(string path)
         {
-            var found = GameObject.Find(path);
-            return found == null ? null : found.GetComponent<Text>().text;
+            return GameObject.Find(path)?.GetComponent<Text>().text;
         }
     }
 }
