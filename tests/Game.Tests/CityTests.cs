@@ -49,48 +49,20 @@ namespace Game.Tests
 
         public CityTests()
         {
-            PlayerPrefs.Folder = _prefs;
-            FileUtil.LoadPathFile("LocalFilePath");
-            LangUtil.GetValueFunc = GdsManager.Instance.GetValueFunc;
-            CityMap.InitTileMap(Assets.CustomAssets.Scripts.Foundation.Res.Assets.Load<TextAsset>("data/InnerCity").bytes);
-            _uiRoot.AddComponent<CODWindowManager>();
-            _game.AddComponent<PlatformLoginController>();
-            _game.AddComponent<VersionBranch>();
-            // The building menu's buttons register with the guide.
-            _game.AddComponent<ForceGuideManager>();
-            _game.AddComponent<MessageBoxManager>().SetHandleFun(tip => true, box => { _box = box; return true; }, () => true);
+            Session.Begin(_prefs, _uiRoot);
+            Session.LoadCityMap();
+            Session.CityManagers(_game, box => { _box = box; return true; });
             _server.Received += _received.Enqueue;
             _server.Start();
-
-            // The game's own login, against the server stand-in.
-            PlayerPrefs.SetString("LastGameServerHostName", "127.0.0.1");
-            PlayerPrefs.SetInt("LastGameServerPort", _server.Port);
             NetHelper.InitPlayerDataAction += PlayerNetManager.InitByPlayerInfo;
-            NoObjSingleton<NetHelper>.Instance.Connect();
-            Assert.True(RunUntil(() => PlayerModel.IsPlayerDataReady));
+            Session.Login(_server);
             Start.CityScene.Create();
             PlayerLoop.RunFrames(2);
         }
 
         public override void Dispose()
         {
-            NetHelper.InitPlayerDataAction -= PlayerNetManager.InitByPlayerInfo;
-            NoObjSingleton<PomeloClient>.Instance.Disconnect();
-            _server.Stop();
-            foreach (var root in new[] { "City", "Main Camera", "SceneUI" })
-            {
-                UnityEngine.Object.DestroyImmediate(GameObject.Find(root));
-            }
-            UnityEngine.Object.DestroyImmediate(_uiRoot);
-            UnityEngine.Object.DestroyImmediate(_game);
-            PlayerModel.IsPlayerDataReady = false;
-            LangUtil.GetValueFunc = null;
-            PlayerLoop.Reset();
-            PlayerPrefs.Folder = null;
-            if (Directory.Exists(_prefs))
-            {
-                Directory.Delete(_prefs, true);
-            }
+            Session.EndCity(_server, _prefs, _uiRoot, _game);
             base.Dispose();
         }
 

@@ -40,11 +40,8 @@ namespace Game.Tests
 
         public CommanderTests()
         {
-            PlayerPrefs.Folder = _prefs;
-            LangUtil.GetValueFunc = GdsManager.Instance.GetValueFunc;
-            FileUtil.LoadPathFile("LocalFilePath");
-            CityMap.InitTileMap(Assets.CustomAssets.Scripts.Foundation.Res.Assets.Load<TextAsset>("data/InnerCity").bytes);
-            _uiRoot.AddComponent<CODWindowManager>();
+            Session.Begin(_prefs, _uiRoot);
+            Session.LoadCityMap();
             _game.AddComponent<VersionBranch>();
             _game.AddComponent<JumpManager>();
             _game.AddComponent<PlatformLoginController>();
@@ -56,29 +53,16 @@ namespace Game.Tests
             new GameObject("PVESceneCanvas").AddComponent<PVESceneCanvas>().transform.SetParent(canvas.transform, false);
             _server = new Server(0, Path.Combine(AppContext.BaseDirectory, "player.json"));
             _server.Start();
-            // The game's own login, against the server stand-in, which registers the pushes' handlers.
-            PlayerPrefs.SetString("LastGameServerHostName", IPAddress.Loopback.ToString());
-            PlayerPrefs.SetInt("LastGameServerPort", _server.Port);
+            // The game's own login, which registers the pushes' handlers.
             NetHelper.InitPlayerDataAction += PlayerNetManager.InitByPlayerInfo;
-            NoObjSingleton<NetHelper>.Instance.Connect();
-            Assert.True(RunUntil(() => PlayerModel.IsPlayerDataReady));
+            Session.Login(_server);
         }
 
         public override void Dispose()
         {
             UnityEngine.Object.DestroyImmediate(_uiRoot);
             UnityEngine.Object.DestroyImmediate(_game);
-            NetHelper.InitPlayerDataAction -= PlayerNetManager.InitByPlayerInfo;
-            NoObjSingleton<PomeloClient>.Instance.Disconnect();
-            _server.Stop();
-            PlayerModel.IsPlayerDataReady = false;
-            PlayerLoop.Reset();
-            PlayerPrefs.Folder = null;
-            LangUtil.GetValueFunc = null;
-            if (Directory.Exists(_prefs))
-            {
-                Directory.Delete(_prefs, true);
-            }
+            Session.End(_server, _prefs);
             base.Dispose();
         }
 

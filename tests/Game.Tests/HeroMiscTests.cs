@@ -33,10 +33,7 @@ namespace Game.Tests
 
         public HeroMiscTests()
         {
-            PlayerPrefs.Folder = _prefs;
-            LangUtil.GetValueFunc = GdsManager.Instance.GetValueFunc;
-            FileUtil.LoadPathFile("LocalFilePath");
-            _uiRoot.AddComponent<CODWindowManager>();
+            Session.Begin(_prefs, _uiRoot);
             _uiRoot.AddComponent<VersionBranch>();
             _server = new Server(0, _playerFile);
             _server.Start();
@@ -55,16 +52,7 @@ namespace Game.Tests
         {
             UnityEngine.Object.DestroyImmediate(_uiRoot);
             PomeloClient.NetWorkStateChangedEvent -= OnStateChanged;
-            NoObjSingleton<PomeloClient>.Instance.Disconnect();
-            _server.Stop();
-            PlayerModel.IsPlayerDataReady = false;
-            PlayerLoop.Reset();
-            PlayerPrefs.Folder = null;
-            LangUtil.GetValueFunc = null;
-            if (Directory.Exists(_prefs))
-            {
-                Directory.Delete(_prefs, true);
-            }
+            Session.End(_server, _prefs);
             base.Dispose();
         }
 

@@ -41,21 +41,15 @@ namespace Game.Tests
 
         public MailTaskTests()
         {
-            PlayerPrefs.Folder = _prefs;
-            FileUtil.LoadPathFile("LocalFilePath");
-            LangUtil.GetValueFunc = GdsManager.Instance.GetValueFunc;
-            CityMap.InitTileMap(Assets.CustomAssets.Scripts.Foundation.Res.Assets.Load<TextAsset>("data/InnerCity").bytes);
-            _uiRoot.AddComponent<CODWindowManager>();
+            Session.Begin(_prefs, _uiRoot);
+            Session.LoadCityMap();
             // The first scene's managers: the scene loader, the jump manager, the message box, ...
             _managers = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Ui/Managers"));
             _server.Start();
-            PlayerPrefs.SetString("LastGameServerHostName", "127.0.0.1");
-            PlayerPrefs.SetInt("LastGameServerPort", _server.Port);
             // As the game's main object joins them.
             MailManager.RegisterPushMailInfo();
             PlayerNetManager.RegisterEvents();
-            NoObjSingleton<NetHelper>.Instance.Connect();
-            Assert.True(RunUntil(() => PlayerModel.IsPlayerDataReady));
+            Session.Login(_server);
             SceneManager.SceneBuilder = Start.SceneRoots.Build;
             SceneLoadManager.Instance.LoadScene(SceneStateEnum.CitySceneEnter);
             // The login's mail sync brings the server's battle report.
@@ -65,24 +59,12 @@ namespace Game.Tests
 
         public override void Dispose()
         {
-            NetHelper.InitPlayerDataAction -= PlayerNetManager.InitByPlayerInfo;
             UnityEngine.Object.DestroyImmediate(_managers);
-            NoObjSingleton<PomeloClient>.Instance.Disconnect();
-            _server.Stop();
-            foreach (var root in new[] { "City", "Main Camera", "SceneUI" })
-            {
-                UnityEngine.Object.DestroyImmediate(GameObject.Find(root));
-            }
-            UnityEngine.Object.DestroyImmediate(_uiRoot);
-            SceneManager.SceneBuilder = null;
-            MailManager.ClearAllLocalMails();
             // The shared player data merges each task push into the tasks it holds.
             typeof(Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas.PlayerData).GetProperty("TaskInfoData").SetValue(PlayerModel.PlayerData, null);
-            PlayerModel.IsPlayerDataReady = false;
-            LangUtil.GetValueFunc = null;
-            PlayerLoop.Reset();
-            PlayerPrefs.Folder = null;
-            Directory.Delete(_prefs, true);
+            Session.EndCity(_server, _prefs, _uiRoot);
+            SceneManager.SceneBuilder = null;
+            MailManager.ClearAllLocalMails();
             base.Dispose();
         }
 

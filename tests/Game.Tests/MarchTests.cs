@@ -49,15 +49,9 @@ namespace Game.Tests
 
         public MarchTests()
         {
-            PlayerPrefs.Folder = _prefs;
-            FileUtil.LoadPathFile("LocalFilePath");
-            LangUtil.GetValueFunc = GdsManager.Instance.GetValueFunc;
-            CityMap.InitTileMap(Assets.CustomAssets.Scripts.Foundation.Res.Assets.Load<TextAsset>("data/InnerCity").bytes);
-            _uiRoot.AddComponent<CODWindowManager>();
-            _game.AddComponent<PlatformLoginController>();
-            _game.AddComponent<VersionBranch>();
-            _game.AddComponent<ForceGuideManager>();
-            _game.AddComponent<MessageBoxManager>().SetHandleFun(tip => true, box => { _box = box; return true; }, () => true);
+            Session.Begin(_prefs, _uiRoot);
+            Session.LoadCityMap();
+            Session.CityManagers(_game, box => { _box = box; return true; });
             var loader = new GameObject("SceneLoadManager");
             loader.SetActive(false);
             typeof(SceneLoadManager).GetField("Mask", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(loader.AddComponent<SceneLoadManager>(), new GameObject("Mask"));
@@ -69,31 +63,21 @@ namespace Game.Tests
             map.AddComponent<WorldMapModelView>().OriginTransform = map.transform;
             map.SetActive(true);
             _server.Start();
-            PlayerPrefs.SetString("LastGameServerHostName", "127.0.0.1");
-            PlayerPrefs.SetInt("LastGameServerPort", _server.Port);
             // The game's start registers these, the player's info handler with them; a handler that
             // another test's start left would fill the player twice.
             NetHelper.InitPlayerDataAction = (Action<ResPlayerInfo>)Delegate.RemoveAll(NetHelper.InitPlayerDataAction, new Action<ResPlayerInfo>(PlayerNetManager.InitByPlayerInfo));
             PlayerNetManager.RegisterEvents();
             MailManager.RegisterPushMailInfo();
             MarchManager.RegisterEvents();
-            NoObjSingleton<NetHelper>.Instance.Connect();
-            Assert.True(Wait(() => PlayerModel.IsPlayerDataReady));
+            Session.Login(_server);
         }
 
         public override void Dispose()
         {
-            NetHelper.InitPlayerDataAction -= PlayerNetManager.InitByPlayerInfo;
-            NoObjSingleton<PomeloClient>.Instance.Disconnect();
-            _server.Stop();
+            Session.End(_server, _prefs);
             MailManager.ClearAllLocalMails();
             NoObjSingleton<ViewportData>.Instance.Points.Clear();
-            PlayerModel.IsPlayerDataReady = false;
-            LangUtil.GetValueFunc = null;
-            PlayerLoop.Reset();
             SceneManager.SceneBuilder = null;
-            PlayerPrefs.Folder = null;
-            Directory.Delete(_prefs, true);
             base.Dispose();
         }
 

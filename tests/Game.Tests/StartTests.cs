@@ -33,11 +33,8 @@ namespace Game.Tests
 
         public StartTests()
         {
-            PlayerPrefs.Folder = _prefs;
             _server.Received += cmd => _received.Enqueue(cmd.CmdType);
-            _server.Start();
-            Start.Program.PointAtServer(IPAddress.Loopback.ToString(), _server.Port);
-            SceneManager.SceneBuilder = SceneRoots.Build;
+            Session.BeginStart(_server, _prefs);
         }
 
         internal Server Server
@@ -47,33 +44,7 @@ namespace Game.Tests
 
         public void Dispose()
         {
-            NoObjSingleton<PomeloClient>.Instance.Disconnect();
-            _server.Stop();
-            foreach (var root in new[] { "GameMain", "UiRoot", "Managers", "Loading", "Main Camera", "SceneUI", "City", "Utility" })
-            {
-                UnityEngine.Object.DestroyImmediate(GameObject.Find(root));
-            }
-            // What the game keeps for the whole session: the loading run, the player and the tables.
-            typeof(LoadingItemBase).GetField("AllLoadingItemBases", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, new System.Collections.Generic.List<LoadingItemBase>());
-            LoadingSceneFirstPlayItem.LoadingSceneFirstPlayItemDic.Clear();
-            LoadingSceneFirstPlayItem.LoadingSceneFinishDic.Clear();
-            LoadingItemsManagerBase.AllRate = 0;
-            typeof(PlayerData).GetField("_playerinfo", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(PlayerModel.PlayerData, null);
-            typeof(PlayerData).GetField("_buildHospitalMax", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-            PlayerModel.IsPlayerDataReady = false;
-            // GameMain's player handler, which would refresh a later test's player twice.
-            Assets.CustomAssets.Scripts.Model.NetHelper.NetHelper.InitPlayerDataAction -= Assets.CustomAssets.Scripts.Model.NetManager.PlayerNetManager.InitByPlayerInfo;
-            typeof(NoObjSingleton<BattleData>).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-            SystemGlobalSettings.IsRelease = null;
-            GdsManager.Instance.OnRestartGame();
-            GdsManager.Instance.LoadGdsFinish = false;
-            SceneManager.SceneBuilder = null;
-            PlayerLoop.Reset();
-            PlayerPrefs.Folder = null;
-            if (Directory.Exists(_prefs))
-            {
-                Directory.Delete(_prefs, true);
-            }
+            Session.EndStart(_server, _prefs);
         }
 
         [Fact]

@@ -35,10 +35,7 @@ namespace Game.Tests
 
         public WorldMailTests()
         {
-            PlayerPrefs.Folder = _prefs;
-            LangUtil.GetValueFunc = GdsManager.Instance.GetValueFunc;
-            FileUtil.LoadPathFile("LocalFilePath");
-            _uiRoot.AddComponent<CODWindowManager>();
+            Session.Begin(_prefs, _uiRoot);
             PlayerModel.IsPlayerDataReady = true;
             Utility.SetSeverTime(DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
             PlayerModel.PlayerData.RefreshPlayerInfo(JsonParser.Default.Parse<ResPlayerInfo>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "player.json"))));
@@ -58,15 +55,9 @@ namespace Game.Tests
         public override void Dispose()
         {
             UnityEngine.Object.DestroyImmediate(_uiRoot);
-            NoObjSingleton<PomeloClient>.Instance.Disconnect();
-            _server.Stop();
+            Session.End(_server, _prefs);
             MailManager.ClearAllLocalMails();
             NoObjSingleton<ViewportData>.Instance.Points.Clear();
-            PlayerLoop.Reset();
-            PlayerModel.IsPlayerDataReady = false;
-            LangUtil.GetValueFunc = null;
-            PlayerPrefs.Folder = null;
-            Directory.Delete(_prefs, true);
             base.Dispose();
         }
 

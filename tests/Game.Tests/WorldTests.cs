@@ -36,15 +36,9 @@ namespace Game.Tests
 
         public WorldTests()
         {
-            PlayerPrefs.Folder = _prefs;
             _server.Received += _received.Enqueue;
-            _server.Start();
-            Start.Program.PointAtServer(IPAddress.Loopback.ToString(), _server.Port);
-            SceneManager.SceneBuilder = SceneRoots.Build;
-            FirstScene.Build(TableAssets.Load(TableAssets.FindResources(null)));
-            PlayerLoop.RunFrames(2);
-            Click("Loading/ServerSelect/Confirm");
-            Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("Loading/LoadingAnimator/StartBtn") != null, 30));
+            Session.BeginStart(_server, _prefs);
+            StartTests.LoadToStartButton();
             Click("Loading/LoadingAnimator/StartBtn");
             Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("City/building_1") != null, 10));
             Click(H + "/CityChangeWorldBtnBar/CityChangeWorldBtn");
@@ -54,33 +48,10 @@ namespace Game.Tests
 
         public void Dispose()
         {
-            NoObjSingleton<PomeloClient>.Instance.Disconnect();
-            _server.Stop();
-            foreach (var root in new[] { "GameMain", "UiRoot", "Managers", "Loading", "Main Camera", "SceneUI", "City", "Utility", "WorldMap", "WorldMapData", "ThreeModelToUI(Clone)" })
-            {
-                UnityEngine.Object.DestroyImmediate(GameObject.Find(root));
-            }
-            typeof(LoadingItemBase).GetField("AllLoadingItemBases", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, new System.Collections.Generic.List<LoadingItemBase>());
-            LoadingSceneFirstPlayItem.LoadingSceneFirstPlayItemDic.Clear();
-            LoadingSceneFirstPlayItem.LoadingSceneFinishDic.Clear();
-            LoadingItemsManagerBase.AllRate = 0;
-            typeof(PlayerData).GetField("_playerinfo", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(PlayerModel.PlayerData, null);
-            typeof(PlayerData).GetField("_buildHospitalMax", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-            PlayerModel.IsPlayerDataReady = false;
-            typeof(NoObjSingleton<BattleData>).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            Session.EndStart(_server, _prefs, "WorldMap", "WorldMapData", "ThreeModelToUI(Clone)");
             NoObjSingleton<ViewportData>.Instance.Points.Clear();
             typeof(NoObjSingleton<WorldMapData>).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             WorldSearchView.LastChooseMonsterLevel = 0;
-            SystemGlobalSettings.IsRelease = null;
-            GdsManager.Instance.OnRestartGame();
-            GdsManager.Instance.LoadGdsFinish = false;
-            SceneManager.SceneBuilder = null;
-            PlayerLoop.Reset();
-            PlayerPrefs.Folder = null;
-            if (Directory.Exists(_prefs))
-            {
-                Directory.Delete(_prefs, true);
-            }
         }
 
         [Fact]
