@@ -97,6 +97,11 @@ namespace Game.Tests
             Assert.Equal(500, PlayerModel.PlayerData.Exploit);
             Assert.Equal("500", Text(window, "HaveRankCountTxt"));
             Assert.Equal("Corporal", Text(window, "OldRank/RankNameTxt"));
+
+            // The next rank asks more exploit than is left, so the window sends nothing.
+            Terminal.Execute("click UiRoot/Window/HeroRisingRankView/SureBtn", TextWriter.Null);
+            Assert.False(PlayerLoop.RunUntil(() => Hero().Rank != 2, 1));
+            Assert.Equal(500, PlayerModel.PlayerData.Exploit);
         }
 
         [Fact]
