@@ -26,7 +26,7 @@ namespace GameServer
         // Each card gives its Param2 of exp; a level takes the next level's HeroExp, up to its star's UnLockLevel.
         private ResHeroLevelUp LevelUp(ReqHeroLevelUp request)
         {
-            var hero = Hero(request.HeroKeyId);
+            var hero = _server.Hero(request.HeroKeyId);
             var item = _server.Player.Items.First(i => i.Id == request.ItemUUid);
             hero.Exp += Server.Table<UFramework.Item_ARRAY>("Item").Items.First(i => i.Id == item.ItemId).Param2 * request.Num;
             var cap = Server.Table<UFramework.StarAttribute_ARRAY>("StarAttribute").Items.First(s => s.Id == hero.Star).UnLockLevel;
@@ -43,9 +43,9 @@ namespace GameServer
         // The next rank's Exploits are spent.
         private ResHeroRankUp RankUp(ReqHeroRankUp request)
         {
-            var hero = Hero(request.HeroKeyId);
+            var hero = _server.Hero(request.HeroKeyId);
             hero.Rank++;
-            var exploit = _server.Player.Data.Resources.First(r => r.Type == ResourceType.Exploit);
+            var exploit = _server.Resource(ResourceType.Exploit);
             exploit.Count -= Server.Table<UFramework.Rank_ARRAY>("Rank").Items.First(r => r.Id == hero.Rank).Exploits;
             _server.Push(CmdType.PushResource, new PushResource { Resource = { exploit } });
             return new ResHeroRankUp { Hero = hero };
@@ -54,7 +54,7 @@ namespace GameServer
         // The talent's position is learned for the hero's card item, CostCardNum of them.
         private ResHeroTalentLearn LearnTalent(ReqHeroTalentLearn request)
         {
-            var hero = Hero(request.HeroId);
+            var hero = _server.Hero(request.HeroId);
             var talent = Server.Table<UFramework.HeroTalent_ARRAY>("HeroTalent").Items.First(t => t.Id == request.TalentConfigId);
             var card = Server.Table<UFramework.HeroList_ARRAY>("HeroList").Items.First(h => h.Id == hero.TypeId).HeroCardId;
             hero.TalentPositions.Add(talent.PointPosition);
@@ -83,11 +83,6 @@ namespace GameServer
                 Hero = hero,
                 CostRewardInfos = { new RewardInfo { RewardType = RewardType.Item, Id = shards.ItemId, Value = need } }
             };
-        }
-
-        private ProtoHero Hero(long keyId)
-        {
-            return _server.Player.Heros.First(h => h.KeyId == keyId);
         }
 
         // A stack spent to nothing leaves the bag; the push's count of 0 removes it from the client's.

@@ -17,7 +17,7 @@ namespace GameServer
             {
                 if (request.CmdType == CmdType.ReqArmsDeploy)
                 {
-                    var hero = Hero(ReqArmsDeploy.Parser.ParseFrom(request.CmdData).HeroId);
+                    var hero = _server.Hero(ReqArmsDeploy.Parser.ParseFrom(request.CmdData).HeroId);
                     Server.Send(stream, CmdType.PushHerosMsg, new PushHerosMsg { Heros = { hero } });
                 }
             });
@@ -28,17 +28,12 @@ namespace GameServer
         /// </summary>
         private ResArmsDeploy ArmsDeploy(ReqArmsDeploy request)
         {
-            var hero = Hero(request.HeroId);
+            var hero = _server.Hero(request.HeroId);
             Army(hero.ArmsId).Count += hero.ArmsNum;
             Army(request.ArmyId).Count -= request.Num;
             hero.ArmsId = request.ArmyId;
             hero.ArmsNum = request.Num;
             return new ResArmsDeploy { Heros = hero, ArmsInfo = { _server.Player.ArmsInfo } };
-        }
-
-        private ProtoHero Hero(long keyId)
-        {
-            return _server.Player.Heros.First(hero => hero.KeyId == keyId);
         }
 
         private ArmyInfo Army(int armsId)

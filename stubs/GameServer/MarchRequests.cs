@@ -172,7 +172,7 @@ namespace GameServer
                     }
                     else
                     {
-                        var gold = _server.Player.Data.Resources.First(r => r.Type == ResourceType.Gold);
+                        var gold = _server.Resource(ResourceType.Gold);
                         gold.Count -= move.CostValue;
                         Server.Send(stream, CmdType.PushResource, new PushResource { Resource = { gold } });
                     }
@@ -327,7 +327,7 @@ namespace GameServer
             switch (march.MarchAction)
             {
                 case MarchAction.Collect when march.MarchCollect != null:
-                    var resource = _server.Player.Data.Resources.First(r => r.Type == march.MarchCollect.ResType);
+                    var resource = _server.Resource(march.MarchCollect.ResType);
                     resource.Count += moving.Gathered;
                     Send(moving, CmdType.PushResource, new PushResource { Resource = { resource } });
                     mail.MailType = MailType.CollectResource;

@@ -62,6 +62,22 @@ namespace GameServer
         public ShopGuideRequests ShopGuide { get; private set; }
 
         /// <summary>
+        /// The player's hero with that key.
+        /// </summary>
+        public ProtoHero Hero(long keyId)
+        {
+            return _player.Heros.First(hero => hero.KeyId == keyId);
+        }
+
+        /// <summary>
+        /// The player's stock of a resource, which a change and its push share.
+        /// </summary>
+        public ResourceMsg Resource(ResourceType type)
+        {
+            return _player.Data.Resources.First(resource => resource.Type == type);
+        }
+
+        /// <summary>
         /// The reply's message for a request of that type.
         /// </summary>
         public void Answer(CmdType request, Func<CmdWrapper, IMessage> reply)

@@ -59,7 +59,7 @@ namespace GameServer
         private void Lottery(System.Net.Sockets.NetworkStream stream, ReqItemLottery request)
         {
             var cost = Server.Table<UFramework.LuckyCost_ARRAY>("LuckyCost").Items.First(c => c.Id == request.LotteryPoolId);
-            var diamond = _server.Player.Data.Resources.First(r => r.Type == ResourceType.Diamond);
+            var diamond = _server.Resource(ResourceType.Diamond);
             var stack = _server.Player.Items[0];
             diamond.Count -= request.Times == 2 ? cost.CostValue10 : cost.CostValue;
             stack.Count += request.Times == 2 ? 10 : 1;
