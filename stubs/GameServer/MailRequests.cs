@@ -52,7 +52,7 @@ namespace GameServer
         }
 
         // The login gets the commissions, the tasks and their activity; a start or refresh the commission count, a start
-        // the heroes sent out, a reward the player's stacks of the rewarded items and the heroes back.
+        // the heroes sent out, a refresh the heroes back, a reward the player's stacks of the rewarded items and the heroes back.
         private void Push(NetworkStream stream, CmdWrapper request)
         {
             switch (request.CmdType)
@@ -71,6 +71,7 @@ namespace GameServer
                     break;
                 case CmdType.ReqRefreshCommission:
                     Server.Send(stream, CmdType.PushCommissionRelatedInfo, _commissionRelated);
+                    Server.Send(stream, CmdType.PushHerosMsg, new PushHerosMsg { Heros = { _server.Player.Heros.Where(hero => _returnedHeroes.Contains(hero.KeyId)) } });
                     break;
                 case CmdType.ReqReceiveCommissionReward:
                     var items = new PushUserItems();
@@ -124,13 +125,15 @@ namespace GameServer
             };
         }
 
-        // A refreshed commission is a new one in the old one's place.
+        // A refreshed commission is a new one in the old one's place; the old one's heroes come back.
         private CommissionInfo Refresh(long entityId)
         {
             var fresh = NewCommission();
             var index = _commissions.FindIndex(c => c.EntityId == entityId);
+            _returnedHeroes.Clear();
             if (index >= 0)
             {
+                ReturnHeroes(_commissions[index]);
                 _commissions[index] = fresh;
             }
             _commissionRelated.RefreshCount++;
@@ -179,11 +182,7 @@ namespace GameServer
             reply.Rewards.AddRange(Drops(Server.Table<UFramework.CommissionReward_ARRAY>("CommissionReward").Items.First(r => r.Id == commission.CommissionRewardConfigId).DropShowId)
                 .Concat(Drops(Server.Table<UFramework.CommissionExtraReward_ARRAY>("CommissionExtraReward").Items.First(r => r.Id == commission.CommissionExtraRewardConfigId).DropShowId)));
             _returnedHeroes.Clear();
-            foreach (var hero in _server.Player.Heros.Where(h => commission.HeroEntityId.Contains(h.KeyId)))
-            {
-                hero.HeroState = HeroState.Idle;
-                _returnedHeroes.Add(hero.KeyId);
-            }
+            ReturnHeroes(commission);
             _rewardedItems.Clear();
             foreach (var reward in reply.Rewards)
             {
@@ -191,6 +190,15 @@ namespace GameServer
                 _rewardedItems.Add(reward.Id);
             }
             return reply;
+        }
+
+        private void ReturnHeroes(CommissionInfo commission)
+        {
+            foreach (var hero in _server.Player.Heros.Where(h => commission.HeroEntityId.Contains(h.KeyId)))
+            {
+                hero.HeroState = HeroState.Idle;
+                _returnedHeroes.Add(hero.KeyId);
+            }
         }
 
         private static IEnumerable<RewardInfo> Drops(int dropShowId)

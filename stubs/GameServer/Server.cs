@@ -17,7 +17,8 @@ namespace GameServer
     /// varint. A request (a ReqX or NotifyX with a number other than 0) gets a reply with the same
     /// number: ResX built from the request and the player file where the client reads it, else an
     /// empty ResX. A notify with number 0 gets no reply. Any other command type is answered with
-    /// UnknownCmdTypeException. The world's requests also get pushes (see WorldPush).
+    /// UnknownCmdTypeException, and a request that the server can't meet with ServerRuntimeException.
+    /// The world's requests also get pushes (see WorldPush).
     /// </summary>
     public class Server
     {
@@ -27,6 +28,7 @@ namespace GameServer
         private readonly string _reportFile;
         private readonly List<NetworkStream> _clients = new List<NetworkStream>();
         private readonly Dictionary<long, ArmyQueue> _armyQueues = new Dictionary<long, ArmyQueue>();
+        private readonly Dictionary<long, BuildingInfo> _upgrades = new Dictionary<long, BuildingInfo>();
         private long _nextQueueId = 1;
         private bool _reportMailMade;
         private readonly Dictionary<CmdType, Func<CmdWrapper, IMessage>> _answers = new Dictionary<CmdType, Func<CmdWrapper, IMessage>>();
@@ -219,7 +221,15 @@ namespace GameServer
             {
                 reply.CmdType = resType;
             }
-            reply.CmdData = ReplyData(request);
+            try
+            {
+                reply.CmdData = ReplyData(request);
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine(request.CmdType + " refused: " + e.Message);
+                reply.ResultCode = ResultCode.ServerRuntimeException;
+            }
             return reply;
         }
 
@@ -421,7 +431,8 @@ namespace GameServer
         /// <summary>
         /// An upgrade that is not finished at once comes back as the building's new state: upgrading
         /// from now for the next level's build time in the building level table. A speed-up for
-        /// gold or for free comes back as the building at its next level.
+        /// gold or for free comes back as the building at its next level; with items, as the upgrade
+        /// ending earlier by the items' seconds in the item table, or at its next level once none is left.
         /// </summary>
         private void BuildingPush(NetworkStream stream, CmdWrapper request)
         {
@@ -429,12 +440,31 @@ namespace GameServer
             {
                 var speedup = NotifyBuildingSpeedup.Parser.ParseFrom(request.CmdData);
                 var sped = _player.BuildingList.FirstOrDefault(b => b.BuildingId == speedup.BuildingId);
-                if (sped != null && speedup.CostType != NotifyBuildingSpeedup.Types.SpeedupCostType.TypeItem)
+                if (sped == null)
                 {
-                    // Finished at once for gold or for free: the building stands at its next level.
-                    sped.Level++;
-                    Send(stream, new CmdWrapper { CmdType = CmdType.PushBuildingInfo, CmdData = new PushBuildingInfo { BuildingInfo = sped }.ToByteString() });
+                    return;
                 }
+                if (speedup.CostType == NotifyBuildingSpeedup.Types.SpeedupCostType.TypeItem)
+                {
+                    BuildingInfo started;
+                    if (!_upgrades.TryGetValue(sped.BuildingId, out started))
+                    {
+                        return;
+                    }
+                    var itemId = _player.Items.First(i => i.Id == speedup.ItemId).ItemId;
+                    started.EndTime -= Table<UFramework.Item_ARRAY>("Item").Items.First(i => i.Id == itemId).Param3 * 1000L * speedup.Num;
+                    var left = started.EndTime - DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+                    if (left > 0)
+                    {
+                        started.PassTime = started.TotalTime - left;
+                        Send(stream, new CmdWrapper { CmdType = CmdType.PushBuildingInfo, CmdData = new PushBuildingInfo { BuildingInfo = started }.ToByteString() });
+                        return;
+                    }
+                }
+                // Finished at once, for gold, for free or with items that cover the time left: the building stands at its next level.
+                _upgrades.Remove(sped.BuildingId);
+                sped.Level++;
+                Send(stream, new CmdWrapper { CmdType = CmdType.PushBuildingInfo, CmdData = new PushBuildingInfo { BuildingInfo = sped }.ToByteString() });
                 return;
             }
             if (request.CmdType != CmdType.NotifyBuildingUpgrade)
@@ -451,6 +481,7 @@ namespace GameServer
                 .Items.First(l => l.TypeId == building.TypeId && l.Level == building.Level + 1);
             var now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
             var upgrading = new BuildingInfo(building) { IsUpgrade = true, StartTime = now, TotalTime = level.BuildTime * 1000L, EndTime = now + level.BuildTime * 1000L };
+            _upgrades[building.BuildingId] = upgrading;
             Send(stream, new CmdWrapper { CmdType = CmdType.PushBuildingInfo, CmdData = new PushBuildingInfo { BuildingInfo = upgrading }.ToByteString() });
         }
 

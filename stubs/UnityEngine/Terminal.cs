@@ -64,8 +64,9 @@ namespace UnityEngine
         }
 
         // A click reaches the pointer handlers of the nearest object, from the one at the path up, that has any, as in Unity.
-        // Where none has any, the pointer taps the object through the main camera: it goes down and up over it, for
-        // the game's own input to read; "click X Y Z" taps the world point so.
+        // Where none has any, the pointer taps an object of the world through the main camera: it goes down and up over
+        // it, for the game's own input to read; "click X Y Z" taps the world point so. A UI object takes the pointer, so
+        // one whose handlers are off (a disabled button) taps nothing.
         private static void Click(string path, TextWriter output)
         {
             var point = WorldPoint(path);
@@ -85,7 +86,7 @@ namespace UnityEngine
             pressed |= Send<IPointerUpHandler>(target, h => h.OnPointerUp(data));
             if (!Send<IPointerClickHandler>(target, h => h.OnPointerClick(data)) && !pressed)
             {
-                if (Camera.main == null)
+                if (Camera.main == null || !OfTheWorld(target))
                 {
                     output.WriteLine("nothing to click at " + path);
                 }
@@ -95,6 +96,19 @@ namespace UnityEngine
                 }
             }
             PlayerLoop.RunFrames(InputPause);
+        }
+
+        // An object of the world has no graphic or selectable on it or above it.
+        private static bool OfTheWorld(GameObject target)
+        {
+            for (var node = target.transform; node != null; node = node.parent)
+            {
+                if (node.GetComponent<Graphic>() != null || node.GetComponent<Selectable>() != null)
+                {
+                    return false;
+                }
+            }
+            return true;
         }
 
         private static void Tap(Vector3 world)

@@ -202,7 +202,6 @@ namespace Game.Tests
             Receive<NotifyBuildingUpgrade>(CmdType.NotifyBuildingUpgrade);
             PlayerLoop.RunFrames(5);
             var commandCenter = CityModelView.GetBuildingBaseModelViewByUId(1);
-            var endTime = commandCenter.EndTime;
             OpenWindow(UiViewEnum.BuildingDetailView, new BuildingDetailData { Bbmv = commandCenter, Type = BuildingDetailType.Upgrade });
 
             Click("UiRoot/Window/BuildingDetailView/UpgradeBox/BuildingSpeedUpButton");
@@ -218,7 +217,9 @@ namespace Game.Tests
             Assert.Equal(4, notify.ItemId);
             Assert.Equal(3, notify.Num);
             Assert.Equal(2, PlayerModel.PlayerData.GetItemNumByCgfId(1004));
-            Assert.InRange(endTime - commandCenter.EndTime, 895000, 900000);
+            // The window counts the same three items, though spending them left two in the stack.
+            Assert.False(CODWindowManager.Instance.CheckOpenWindow(UiViewEnum.ItemSpeedUpView));
+            Assert.True(RunUntil(() => commandCenter.Level == 2 && !commandCenter.IsUpgrading));
         }
 
         [Fact]

@@ -229,6 +229,7 @@ namespace Game.Tests
             Assert.Equal("00:10:00", Text(Find(Card), "UndoObj/UndoSelectObj/TimeTxt"));
             Click(Card + "/UndoObj/UndoSelectObj/StartBtn");
             Assert.True(RunUntil(() => Find(Select + "/AutoBtn") != null));
+            Click(Select + "/StartBtn");
 
             Assert.Single(Find(Select + "/HeroBox/content").transform.Cast<Transform>());
             Click(Select + "/AutoBtn");

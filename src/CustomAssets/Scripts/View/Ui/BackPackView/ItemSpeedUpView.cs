@@ -253,6 +253,9 @@ namespace CustomAssets.Scripts.View.Ui.BackPackView
 		void OnUseClick()
 		{
 			if (_currentSelectData == null) return;
+			// Read before the send: the items it spends refresh this window, which resets the slider.
+			var config = GdsManager.Instance.GetGds<GdsItem>().GetItemById(_currentSelectData.ItemId);
+			int time = config.Param3 * (int) DragBar.value;
 			switch (ModelView.CurrentData.Sender)
 			{
 				case SpeedUpSender.Commision:
@@ -291,8 +294,6 @@ namespace CustomAssets.Scripts.View.Ui.BackPackView
 			}
 		     // The timer is also shortened locally so the window updates before any server reply
 		     // arrives.
-		     var config = GdsManager.Instance.GetGds<GdsItem>().GetItemById(_currentSelectData.ItemId);
-			int time = config.Param3 * (int) DragBar.value;
             var needTime = ModelView.CurrentData.EndTime - (int)(Utility.GetServerTime() / 1000);
 			// When Param2 is 2, Param3 is a percentage of the time left, e.g. 600 s left, Param3
 			// 10 and 2 uses give (600*20)/100 = 120 s.
