@@ -166,8 +166,7 @@ namespace GameServer
             }
             else
             {
-                var itemId = _server.Player.Items.First(i => i.Id == request.ItemEntityId).ItemId;
-                commission.FinishTime -= Server.Table<UFramework.Item_ARRAY>("Item").Items.First(i => i.Id == itemId).Param3 * 1000L * request.Num;
+                commission.FinishTime -= _server.SpeedUpTime(request.ItemEntityId, request.Num);
             }
             return commission;
         }

@@ -80,6 +80,16 @@ namespace GameServer
         }
 
         /// <summary>
+        /// The milliseconds that num speed-up items from the player's stack with that id take off a timer: each its
+        /// seconds in the item table.
+        /// </summary>
+        public long SpeedUpTime(long itemUid, int num)
+        {
+            var itemId = _player.Items.First(i => i.Id == itemUid).ItemId;
+            return Table<UFramework.Item_ARRAY>("Item").Items.First(i => i.Id == itemId).Param3 * 1000L * num;
+        }
+
+        /// <summary>
         /// The reply's message for a request of that type.
         /// </summary>
         public void Answer(CmdType request, Func<CmdWrapper, IMessage> reply)
@@ -451,8 +461,7 @@ namespace GameServer
                     {
                         return;
                     }
-                    var itemId = _player.Items.First(i => i.Id == speedup.ItemId).ItemId;
-                    started.EndTime -= Table<UFramework.Item_ARRAY>("Item").Items.First(i => i.Id == itemId).Param3 * 1000L * speedup.Num;
+                    started.EndTime -= SpeedUpTime(speedup.ItemId, speedup.Num);
                     var left = started.EndTime - DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
                     if (left > 0)
                     {
@@ -545,10 +554,7 @@ namespace GameServer
                 _armyQueues.Remove(queue.Id);
                 return;
             }
-            var itemId = _player.Items.First(i => i.Id == notify.ItemId).ItemId;
-            var item = JsonParser.Default.Parse<UFramework.Item_ARRAY>(UnityEngine.Resources.Load<UnityEngine.TextAsset>("Gds/Item").text)
-                .Items.First(i => i.Id == itemId);
-            queue.EndTime -= item.Param3 * 1000L * notify.Num;
+            queue.EndTime -= SpeedUpTime(notify.ItemId, notify.Num);
         }
     }
 }
