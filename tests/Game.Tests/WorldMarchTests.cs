@@ -1,13 +1,12 @@
 using System;
-using System.IO;
 using Assets.CustomAssets.Scripts.Foundation.Common;
 using Assets.CustomAssets.Scripts.Model.Player;
 using Assets.CustomAssets.Scripts.Model.World;
 using Com.Albetro.Cod.Protocol;
 using CustomAssets.Scripts.Model.Mail;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.WorldTests;
 
 namespace Game.Tests
 {
@@ -98,13 +97,7 @@ namespace Game.Tests
 
         private static void Click(string target)
         {
-            Terminal.Execute(target.Contains("/") ? "click \"" + target + "\"" : "click " + target, TextWriter.Null);
-            PlayerLoop.RunFrames(10);
-        }
-
-        private static string Text(string path)
-        {
-            return GameObject.Find(path)?.GetComponent<Text>().text;
+            Execute(target.Contains("/") ? "click \"" + target + "\"" : "click " + target);
         }
     }
 }

@@ -1,11 +1,11 @@
 using System;
-using System.IO;
 using System.Linq;
 using Assets.CustomAssets.Scripts.Model.Player;
 using Com.Albetro.Cod.Protocol;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.WorldTests;
 
 namespace Game.Tests
 {
@@ -90,18 +90,6 @@ namespace Game.Tests
         private static void Click(string path)
         {
             Execute("click \"" + path + "\"");
-        }
-
-        private static void Execute(string command)
-        {
-            Terminal.Execute(command, TextWriter.Null);
-            PlayerLoop.RunFrames(10);
-        }
-
-        private static string Text(string path)
-        {
-            var found = GameObject.Find(path);
-            return found == null ? null : found.GetComponent<Text>().text;
         }
     }
 }

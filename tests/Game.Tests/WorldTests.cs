@@ -239,7 +239,14 @@ namespace Game.Tests
             Terminal.Execute("click \"" + path + "\"", TextWriter.Null);
         }
 
-        private static string Text(string path)
+        // A terminal command as a person types it, and the frames that its answer takes to show.
+        internal static void Execute(string command)
+        {
+            Terminal.Execute(command, TextWriter.Null);
+            PlayerLoop.RunFrames(10);
+        }
+
+        internal static string Text(string path)
         {
             return GameObject.Find(path)?.GetComponent<Text>().text;
         }
