@@ -269,11 +269,12 @@ public class ActivityGiftMoneyModelView : WindowModelViewBase
     private void OnResponseVote(byte[] obj)
     {
         ResGMActivityVote res = ResGMActivityVote.Parser.ParseFrom(obj);
-        // On error the message is saved for GetSelfDetail, but the flow still goes on to report
-        // success and store the vote.
+        // On error the message is saved and shown, and the vote is not stored.
         if (res.ErrorCode > 0)
         {
             PlayerPrefs.SetString(GetSaveResultKey(), ErrorCode[res.ErrorCode] + "(" + res.ErrorCode + ")");
+            MessageBoxUtils.ShowMessageBox("投票错误:" + ErrorCode[res.ErrorCode]);
+            return;
         }
         MessageBoxUtils.ShowMessageBox("投票成功:" + _strCodeName);
         PlayerPrefs.SetString(GetSaveVoteKey(), _strCodeName);
@@ -305,6 +306,9 @@ public class ActivityGiftMoneyModelView : WindowModelViewBase
                 break;
             }
             case EmGiftMoneyState.Chosing:
+            {
+                break;
+            }
             case EmGiftMoneyState.ShowResult:
             {
                 MessageBoxUtils.ShowMessageBox("活动已经结束,下次再选吧！", () => { }, null);
