@@ -185,7 +185,8 @@ public abstract class LoadingItemBase : MonoBehaviour
 
   protected virtual void OnDisable()
   {
-    if (_registerLoadingProgressChangeEvent)
+    if (_registerLoadingProgressChangeEvent &&
+        !AllLoadingItemBases.Any(item => item != this && item != null && item.isActiveAndEnabled))
     {
       _registerLoadingProgressChangeEvent = false;
       LoadingProgressChangeEvent -= OnLoadingProgressChangeEvent;
