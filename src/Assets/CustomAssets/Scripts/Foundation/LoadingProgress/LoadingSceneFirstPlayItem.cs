@@ -48,10 +48,10 @@ namespace Assets.CustomAssets.Scripts.Foundation.LoadingProgress
 		protected override void OnEnable()
 		{
 			base.OnEnable();
-			// Dictionary.Add throws if two enabled items share a SceneName, or if the same item is
-			// enabled again.
-			LoadingSceneFirstPlayItemDic.Add(SceneName, this);
-			LoadingSceneFinishDic.Add(SceneName, false);
+			// Registers this item and resets its finish flag; an existing entry for the same
+			// SceneName is replaced.
+			LoadingSceneFirstPlayItemDic[SceneName] = this;
+			LoadingSceneFinishDic[SceneName] = false;
 
 		}
 	}
