@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 namespace Assets.CustomAssets.Scripts.Foundation.StateMachine {
@@ -29,8 +30,8 @@ namespace Assets.CustomAssets.Scripts.Foundation.StateMachine {
         protected Type ValueType;
 
         /// <summary>
-        /// Parsed with the current culture; it must fit ValueType, for example "true", "1.5" or
-        /// "3". A Trigger ignores it.
+        /// A float is parsed with the invariant culture, other types with the current culture; it
+        /// must fit ValueType, for example "true", "1.5" or "3". A Trigger ignores it.
         /// </summary>
         [SerializeField]
         protected string ResetValue;
@@ -73,7 +74,7 @@ namespace Assets.CustomAssets.Scripts.Foundation.StateMachine {
                     animator.SetBool(ParameterName, bool.Parse(ResetValue));
                     break;
                 case Type.Float:
-                    animator.SetFloat(ParameterName, float.Parse(ResetValue));
+                    animator.SetFloat(ParameterName, float.Parse(ResetValue, CultureInfo.InvariantCulture));
                     break;
                 case Type.Int:
                     animator.SetInteger(ParameterName, int.Parse(ResetValue));
