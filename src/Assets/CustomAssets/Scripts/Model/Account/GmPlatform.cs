@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.Security.Policy;
 using Assets.CustomAssets.Scripts.Foundation.Common;
@@ -81,20 +82,29 @@ namespace Assets.CustomAssets.Scripts.Model.Account
         }
         
         /// <summary>
-        /// Errors are ignored, and AssetBundleLoadingItem never resends, so a failed request leaves
-        /// loading waiting.
+        /// Errors are logged and the request is sent again after a pause, since
+        /// AssetBundleLoadingItem never resends it.
         /// </summary>
         private void GetResourceListError(string errormsg)
         {
+            UnityEngine.Debug.LogError("GmPlatForm request error: " + errormsg);
+            Utility.UtilityStartCoroutine(RequestAgain());
+        }
+
+        private IEnumerator RequestAgain()
+        {
+            yield return new WaitForSeconds(2f);
+            RequestResourceListUrlAndMd5();
         }
         
         private void GetResourceListOk(string result)
         {
             GmPlatformResult res = JsonConvert.DeserializeObject<GmPlatformResult>(result);
-            // A non-zero code is logged and dropped with the same effect as an error.
+            // A non-zero code is logged and the request is sent again, as on an error.
             if (res.code != 0)
             {
                 UnityEngine.Debug.Log("GmPlatForm response error, code = " + res.code + " msg: " + res.message);
+                Utility.UtilityStartCoroutine(RequestAgain());
                 return;
             }
             
