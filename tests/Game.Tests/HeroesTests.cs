@@ -65,8 +65,8 @@ namespace Game.Tests
             PlayerLoop.RunFrames(3);
 
             Assert.Equal("Harper", Text(Detail + "HeroNameTxt"));
-            // Her base 100 and the 10 of her star's talent row, which the detail counts learned or not.
-            Assert.Equal("110", Text(Detail + "InfoBoard/StrenthTxt"));
+            // Her base 100; her star's talent rows count only once learned.
+            Assert.Equal("100", Text(Detail + "InfoBoard/StrenthTxt"));
             Assert.Equal("Assault", Text(Detail + "InfoBoard/Ai/AiTxt"));
             Assert.Equal("80", Text(Detail + "InfoBoard/SoldierCurrentTxt"));
             Assert.NotNull(GameObject.Find("ThreeModelToUI(Clone)/ModelSlot/Hero_101(Clone)"));

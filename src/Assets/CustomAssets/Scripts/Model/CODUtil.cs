@@ -89,6 +89,11 @@ namespace Assets.CustomAssets.Scripts.Model
             // underscores sit on the same rect.
             Text line = UnityEngine.Object.Instantiate(text);
             line.name = "Underline";
+            Button lineButton = line.GetComponent<Button>();
+            if (null != lineButton)
+            {
+                GameObject.DestroyImmediate(lineButton);
+            }
             line.transform.SetParent(text.transform);
             line.transform.localScale = text.transform.localScale;
             RectTransform trans = line.rectTransform;
@@ -693,13 +698,17 @@ namespace Assets.CustomAssets.Scripts.Model
             }
 
             // 之前星级开启的天赋
-            nextstar = Math.Min(5, ph.Star);
+            nextstar = Math.Min(5, ph.Star - 1);
             for (int n = nextstar; n > 0; n--)
             {
                 // 查看星级对应的天赋
-                List<HeroTalent> beforetalentlist = GdsManager.Instance.GetGds<GdsHeroTalent>().GetItemList(ph.TypeId, n);
+                List<HeroTalent> beforetalentlist = GdsManager.Instance.GetGds<GdsHeroTalent>().GetItemList(singlehero.HeroTalentType, n);
                 foreach (HeroTalent singletalent in beforetalentlist)
                 {
+                    if (!ph.TalentPositions.Contains(singletalent.PointPosition))
+                    {
+                        continue;
+                    }
                     //增加战力
                     if (singletalent.StrengthImprove != 0)
                     {
