@@ -69,7 +69,7 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.EventDatas
                     }
                     else
                     {
-                        int cost = playerData.TimeExchangeToGold(SpeedType.Building, timeRemained / 1000);
+                        int cost = playerData.TimeExchangeToGold(SpeedType.Building, timeRemained);
                         if (playerData.Gold >= cost)
                         {
                             notifyUnlockAreaSpeedup.Num = cost;
