@@ -71,9 +71,9 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.EventDatas
                         }
                         else
                         {
-                            // overTime is already in seconds, and it is divided by 1000 again
-                            // before conversion to gold.
-                            int gold = playerData.TimeExchangeToGold(SpeedType.TrainSoldier, (int)overTime / 1000);
+                            // overTime is already in seconds, and it is passed as is for
+                            // conversion to gold.
+                            int gold = playerData.TimeExchangeToGold(SpeedType.TrainSoldier, (int)overTime);
                             // If gold is short, this queue gets no command and the loop tries the
                             // next one.
                             if (playerData.Gold >= gold)
@@ -127,7 +127,7 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.EventDatas
                         }
                         else
                         {
-                            int gold = playerData.TimeExchangeToGold(SpeedType.WoundedSoldier, (int)overTime / 1000);
+                            int gold = playerData.TimeExchangeToGold(SpeedType.WoundedSoldier, (int)overTime);
                             if (playerData.Gold >= gold)
                             {
                                 action.IsUseCurrency = 1;
