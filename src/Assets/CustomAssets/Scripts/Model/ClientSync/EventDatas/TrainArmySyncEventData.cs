@@ -131,11 +131,11 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.EventDatas
                     //当前训练队列为空时，需要先查一下资源是否足够，防止发协议浪费.
                     //先检查本身训练队列剩余空间.
                     armyQueueCapacity = System.Math.Min(armyQueueCapacity, (int)(playerData.GetAllResourceByResourceType(ResourceType.PopulationMax) - playerData.GetAllResourceByResourceType(ResourceType.Population)) / aData.PopulationCost);
-                    // The first unlocked type that cannot be afforded ends the whole search with
-                    // null. Later types and other buildings are not tried.
+                    // An unlocked type that cannot be afforded is skipped, and the search moves on
+                    // to the next type and then to other buildings.
                     if (armyQueueCapacity < 1)
                     {
-                        return null;
+                        continue;
                     }
 
                     //检查单个物资并更新至资源剩余数量可训练的道具数目.
@@ -149,7 +149,7 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.EventDatas
                     }
                     if (armyQueueCapacity < 1)
                     {
-                        return null;
+                        continue;
                     }
 
                     //检查单个资源并更新至资源剩余数量可训练的产品数目.
@@ -164,7 +164,7 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.EventDatas
                     }
                     if (armyQueueCapacity < 1)
                     {
-                        return null;
+                        continue;
                     }
 
                     ReqTrainArms reqTrainArms = new ReqTrainArms
