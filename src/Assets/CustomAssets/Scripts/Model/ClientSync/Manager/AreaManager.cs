@@ -364,6 +364,8 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.Manager
             if (areaUnlock == null) return;
             if (string.IsNullOrEmpty(areaUnlock.CostResources))
             {
+                if (isInstant)
+                    player.CostResource(ResourceType.Gold, player.TimeExchangeToGold(SpeedType.Building, areaUnlock.Time));
                 return;
             }
             else
@@ -466,10 +468,10 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.Manager
                     {
                         // Percentage mode compounds per item: each use removes Param3 percent of
                         // what is left. Example: Param3 = 20, num = 2 gives 1 - 0.8^2 = 0.36 of
-                        // the remaining time. The 1000 factor converts the result into the same
-                        // units as PassTime and TotalTime.
+                        // the remaining time. The remaining time is already in the same units as
+                        // PassTime and TotalTime.
                         double curSpeedPercent = 1 - Math.Pow(1 - itemCfg.Param3 / 100f, num);
-                        speedUpValue = (int)(remainting * curSpeedPercent * 1000);
+                        speedUpValue = (int)(remainting * curSpeedPercent);
                     }
 
                     // The item is deducted by its config id, not its uid, so the count may be
