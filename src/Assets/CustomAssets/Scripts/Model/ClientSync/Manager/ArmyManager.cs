@@ -425,9 +425,9 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.Manager {
                             }
                             // Units are granted from this speed-up's time alone, rounded down, and
                             // capped at LeftCount; example, 600000 ms at 30000 ms per unit
-                            // completes 20.
+                            // completes 20. A queue whose time is used up grants all of LeftCount.
                             int completeCount = (itemData.Param3 * 1000 * nqueue.Num) / queue.SingleTime;
-                            if(completeCount > queue.LeftCount) {
+                            if(completeCount > queue.LeftCount || queue.PassTime >= queue.TotalTime) {
                                 completeCount = queue.LeftCount;
                             }
                             playerData.AddArmy(queue.ArmyId, completeCount);
