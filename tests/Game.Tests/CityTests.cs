@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using Assets.CustomAssets.Scripts.Foundation.Common;
 using Assets.CustomAssets.Scripts.Foundation.PlatformLogin;
 using Assets.CustomAssets.Scripts.Foundation.UI;
@@ -385,11 +384,9 @@ namespace Game.Tests
             Assert.False(decoration.gameObject.activeSelf);
         }
 
-        // What the new building's menu does on "build". The client names a new building by the
-        // clock's millisecond until the server's push, so the build waits for one not in use.
+        // What the new building's menu does on "build".
         private static void Build(BuildingBaseModelView building)
         {
-            SpinWait.SpinUntil(() => !PlayerModel.PlayerData.BuildingDic.ContainsKey(DateTime.Now.Millisecond));
             PlayerNetManager.NotifyBuildingBuild(building.BuildingTypeId, building.XCoord, building.YCoord, building.BuildingDirection, false);
         }
 

@@ -238,7 +238,7 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.Manager
             return false;
          }
 
-         var reqs = gdsBuildNum.FrontBuildingIds.Split('|');
+         var reqs = gdsBuildNum.FrontBuildingIds.Split(new[] {'|'}, StringSplitOptions.RemoveEmptyEntries);
          // FrontBuildingIds is "typeId;level" pairs joined by '|'. Any pair whose level is above
          // the player's highest level for that type blocks the build.
          var checkRet = reqs.Select(t => t.Split(';')).Select(req => new {req, reqTypeId = int.Parse(req[0])})
@@ -525,7 +525,7 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.Manager
 
          var buildingInfo = new BuildingInfo
          {
-            BuildingId = DateTime.Now.Millisecond,
+            BuildingId = DateTime.Now.Ticks,
             TypeId = typeId,
             Position = new TileCoordinate {X = x, Z = y},
             Direction = direction
@@ -710,10 +710,9 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.Manager
                   {
                      // Percentage items take Param3 percent of the remaining time per use,
                      // compounded over num uses. With Param3 = 20 and num = 2, 1 - 0.8^2 = 0.36 of
-                     // minusTime is added. minusTime is already in milliseconds, so the extra
-                     // factor of 1000 makes this amount 1000 times larger than the flat-seconds
-                     // case.
-                     addTime = (int)(minusTime * (1 - Math.Pow(1f - (gdsItem.Param3 / 100f), num)) * 1000);
+                     // minusTime is added. minusTime is already in milliseconds, so the result
+                     // is in milliseconds like the flat case.
+                     addTime = (int)(minusTime * (1 - Math.Pow(1f - (gdsItem.Param3 / 100f), num)));
                   }
 
                   // The item is consumed only after its behavior and speed type pass. An unknown
