@@ -211,7 +211,7 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.Manager
 								armyQueue.Status = ArmyQueue.Types.ArmyQueueStatus.TrainIdle;
 							}
 							// 增加兵员数
-							int doneCount = itemInfo.Param3 * 1000 * nqueue.Num / armyQueue.SingleTime;
+							int doneCount = armyQueue.PassTime >= armyQueue.TotalTime ? armyQueue.LeftCount : (int)(armyQueue.PassTime / armyQueue.SingleTime - (armyQueue.TotalCount - armyQueue.LeftCount));
 							if(doneCount > armyQueue.LeftCount)
 							{
 								doneCount = armyQueue.LeftCount;
