@@ -139,7 +139,6 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.Manager
 					// Going back swaps From and To. The return leg starts after the battle time
 					// and lasts the queue's TotalTime.
 					queue.MarchQueue.State = MarchState.GoBack;
-					queue.FinishTime = queue.FinishTime + BattleTime * 1000;
 					TileCoordinate old = queue.MarchQueue.To;
 					queue.MarchQueue.To = queue.MarchQueue.From;
 					queue.MarchQueue.From = old;
