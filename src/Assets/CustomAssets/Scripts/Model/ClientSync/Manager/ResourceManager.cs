@@ -64,10 +64,10 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.Manager
 					int num = c[1] * count;
 					long playerHave = playerData.GetAllResourceByResourceType((ResourceType)id);
 					// 计算缺少的数量
-					int less = (int)(num - playerHave);
+					long less = num - playerHave;
 					if(less > 0)
 					{
-						gold += playerData.ResourceExchangeToGoldByType((ResourceType)id, less);
+						gold += playerData.ResourceExchangeToGoldByType((ResourceType)id, (int)less);
 					}
 
 				}
