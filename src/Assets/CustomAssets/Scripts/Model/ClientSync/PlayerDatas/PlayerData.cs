@@ -497,8 +497,8 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas
 
         /// <summary>
         /// Sorts by EndTime ascending and then sorts again to move Training entries forward.
-        /// List.Sort is not stable and the second comparer is not symmetric, so the order after the
-        /// first sort is not guaranteed to survive.
+        /// The second comparer also orders by EndTime, so that order survives the unstable
+        /// List.Sort.
         /// </summary>
         public List<ArmyQueue> GetArmyQueueListFromBuildingUid(long buildingUid)
         {
@@ -528,12 +528,14 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas
 
             queueList.Sort((x, y) =>
             {
-                if (x.Status == ArmyQueue.Types.ArmyQueueStatus.Training)
+                bool xTraining = x.Status == ArmyQueue.Types.ArmyQueueStatus.Training;
+                bool yTraining = y.Status == ArmyQueue.Types.ArmyQueueStatus.Training;
+                if (xTraining != yTraining)
                 {
-                    return -1;
+                    return xTraining ? -1 : 1;
                 }
 
-                return 0;
+                return x.EndTime.CompareTo(y.EndTime);
             });
 
             return queueList;
@@ -726,7 +728,8 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas
                     pbi.BuildingInfo.StartTime = pbi.BuildingInfo.EndTime - pbi.BuildingInfo.TotalTime;
                 }
 
-                // A building id that has not been seen before takes the place of whatever building
+                // A building id that has not been seen before, unless it is kept in the pack at
+                // -1,-1, takes the place of whatever building
                 // sat on the same X/Z tile, for example a construction placeholder. The last match
                 // found wins, and an id of 0 means no match.
                 if (!_buildingDic.ContainsKey(pbi.BuildingInfo.BuildingId))
@@ -736,7 +739,8 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas
                     foreach (KeyValuePair<long, BuildingInfo> keyValuePair in _buildingDic)
                     {
                         if (keyValuePair.Value.Position.X == pbi.BuildingInfo.Position.X &&
-                            keyValuePair.Value.Position.Z == pbi.BuildingInfo.Position.Z)
+                            keyValuePair.Value.Position.Z == pbi.BuildingInfo.Position.Z &&
+                            !(pbi.BuildingInfo.Position.X == -1 && pbi.BuildingInfo.Position.Z == -1))
                         {
                             removeId = keyValuePair.Key;
                         }
@@ -1093,7 +1097,8 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas
                 foreach (KeyValuePair<long, BuildingInfo> keyValuePair in _buildingDic)
                 {
                     if (keyValuePair.Value.Position.X == buildingInfo.Position.X &&
-                        keyValuePair.Value.Position.Z == buildingInfo.Position.Z)
+                        keyValuePair.Value.Position.Z == buildingInfo.Position.Z &&
+                        !(buildingInfo.Position.X == -1 && buildingInfo.Position.Z == -1))
                     {
                         removeId = keyValuePair.Key;
                     }
@@ -3407,8 +3412,7 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas
 
         /// <summary>
         /// Only queues with units both left and in total are kept. The sort follows the same
-        /// two-pass pattern as GetArmyQueueListFromBuildingUid, so the result depends on the same
-        /// unstable ordering.
+        /// two-pass pattern as GetArmyQueueListFromBuildingUid.
         /// </summary>
         public List<ArmyQueue> GetNextTreatSoldierQueue()
         {
@@ -3444,12 +3448,14 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas
 
             queueDic.Sort((x, y) =>
             {
-                if (x.Status == ArmyQueue.Types.ArmyQueueStatus.Training)
+                bool xTraining = x.Status == ArmyQueue.Types.ArmyQueueStatus.Training;
+                bool yTraining = y.Status == ArmyQueue.Types.ArmyQueueStatus.Training;
+                if (xTraining != yTraining)
                 {
-                    return -1;
+                    return xTraining ? -1 : 1;
                 }
 
-                return 0;
+                return x.EndTime.CompareTo(y.EndTime);
             });
 
             return queueDic;
