@@ -756,10 +756,14 @@ namespace Assets.CustomAssets.Scripts.Model.NetManager
                 }
                 else
                 {
-                    // With a different type, the hero's old soldiers are not added back here, and
-                    // count is taken from the old type's pool entry, not from the pool of
-                    // armytypeid.
-                    haveInfo.Count = haveInfo.Count - count;
+                    // With a different type, the hero's old soldiers go back to the old type's
+                    // pool entry, and count is taken from the pool of armytypeid.
+                    haveInfo.Count = haveInfo.Count + hero.ArmsNum;
+                    if (PlayerModel.PlayerData.ArmyDic.ContainsKey(armytypeid))
+                    {
+                        ArmyInfo newInfo = PlayerModel.PlayerData.ArmyDic[armytypeid];
+                        newInfo.Count = newInfo.Count - count;
+                    }
                 }
             }
             // The hero is updated after the pool math because that math reads the old ArmsId and
