@@ -299,11 +299,21 @@ namespace Assets.CustomAssets.Scripts.Model.NetManager
             {
                 Platform = platform,
             };
-            // The unbind removes the entry right away. Platform is not set here, so an error only
-            // restores state if a bind is still pending.
+            // The unbind removes the entry right away. Platform is not set here; on an error the
+            // removed entry is put back.
+            PlatformBindInfo removedInfo;
+            bool hadInfo = PlayerModel.PlayerData.bindInfos.TryGetValue((int)platform, out removedInfo);
             PlayerModel.PlayerData.bindInfos.Remove((int)platform);
             Utility.SafePostEvent(EventHelper.BindInfoChanged);
-            NoObjSingleton<PomeloClient>.Instance.Request(CmdWrapper.Types.CmdType.ReqPlatformUnbind, req, UnBindCall, PlatformBindErrorCall);
+            NoObjSingleton<PomeloClient>.Instance.Request(CmdWrapper.Types.CmdType.ReqPlatformUnbind, req, UnBindCall, errorCode =>
+            {
+                PlatformBindErrorCall(errorCode);
+                if (hadInfo)
+                {
+                    PlayerModel.PlayerData.bindInfos[(int)platform] = removedInfo;
+                    Utility.SafePostEvent(EventHelper.BindInfoChanged);
+                }
+            });
         }
 
         public static void CheckPlatformBindInfo(ReqLogin.Types.PlatformType platform, string id,string name)
