@@ -15,20 +15,20 @@ namespace Assets.CustomAssets.Scripts.ModelView.Ui
             base.SetData(param);
             CurrentArms = (ArmsData)param;
 
-            // CurrentProtoData is created only once, with a count of 0, so later arms keep the
-            // first ArmsId.
+            // CurrentProtoData is created only once, with a count of 0; its ArmsId follows the
+            // current arms.
             if(CurrentProtoData == null)
             {
                 CurrentProtoData = new ArmyInfo();
-                CurrentProtoData.ArmsId = CurrentArms.Id;
                 CurrentProtoData.Count = 0;
             }
+            CurrentProtoData.ArmsId = CurrentArms.Id;
 
             SafePostDataChangeEvent();
         }
 
         /// <summary>
-        /// The id argument is not used. The data is built from CurrentArms only when none exists
+        /// Sets the arms id of the data. The data is built only when none exists
         /// yet.
         /// </summary>
         public void SetarmsId(int id)
@@ -36,9 +36,9 @@ namespace Assets.CustomAssets.Scripts.ModelView.Ui
             if (CurrentProtoData == null)
             {
                 CurrentProtoData = new ArmyInfo();
-                CurrentProtoData.ArmsId = CurrentArms.Id;
                 CurrentProtoData.Count = 0;
             }
+            CurrentProtoData.ArmsId = id;
 
             SafePostDataChangeEvent();
         }
