@@ -420,10 +420,11 @@ namespace Assets.CustomAssets.Scripts.View.Building
             {
                 index = ModelView.GdsBuildingBasic.Common;
             }
-            // At max level, button ids 401, 601 and 701 are removed. Note that this edits the
-            // repeated field in place inside the config data, not a copy.
+            // At max level, button ids 401, 601 and 701 are removed. This edits a copy of the
+            // repeated field, not the config data.
             if (!IsLessThanMaxLevel(ModelView.BuildingTypeId, ModelView.Level))
             {
+                index = index.Clone();
                 if (index.Contains(401))
                     index.Remove(401);
 
@@ -809,7 +810,7 @@ namespace Assets.CustomAssets.Scripts.View.Building
                         // The timestamp moves forward only when at least one unit was added.
                         // Otherwise the time already counted would be lost, and slow producers
                         // would never reach 1.
-                        ModelView.BuildingResourceOutputMsg.ResourceUpdateTime = Utility.GetServerTime();
+                        ModelView.BuildingResourceOutputMsg.ResourceUpdateTime += (long)value * 3600000 / ModelView.BuildingResourceOutputMsg.ValuePerHour;
                     }
                 }
 
