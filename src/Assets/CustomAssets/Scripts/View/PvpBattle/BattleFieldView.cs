@@ -84,6 +84,7 @@ namespace Assets.CustomAssets.Scripts.View.PvpBattle
 
         void Start()
         {
+            Terrain = Terrain.activeTerrain;
             if (NoObjSingleton<WorldMapData>.Instance.CurrentPvpData == null)
             {
                 Debug.LogError("not battle data.");
