@@ -9,7 +9,7 @@ namespace Assets.CustomAssets.Scripts.View.TimeController
     /// </summary>
     public class TimeController : Singleton<TimeController>
     {
-        private float _currentTimeScale;
+        private float _currentTimeScale = 1f;
         private bool _isScaleing;
         public float TimeScale;
 
