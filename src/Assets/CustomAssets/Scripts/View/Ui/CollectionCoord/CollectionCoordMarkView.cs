@@ -147,14 +147,14 @@ namespace Assets.CustomAssets.Scripts.View.Ui.CollectionCoord
             string markName = InputMark.text;
 
             // An empty box falls back to OldName, which is only set for empty tiles; other types
-            // leave it null.
+            // keep the record's current name.
             if (markName != string.Empty)
             {
                 ModelView.CollectionCoord.Name = markName;
             }
             else
             {
-                ModelView.CollectionCoord.Name = this.OldName;
+                ModelView.CollectionCoord.Name = this.OldName ?? ModelView.CollectionCoord.Name;
             }
             
             
@@ -215,8 +215,8 @@ namespace Assets.CustomAssets.Scripts.View.Ui.CollectionCoord
 
 
         /// <summary>
-        /// A passed record replaces the current bookmark; Coord must be non-null or reading X
-        /// throws.
+        /// A passed record replaces the current bookmark; the coordinate texts are only filled
+        /// when Coord is set.
         /// </summary>
         protected override void Refresh(object dataChangedInfos = null)
         {
@@ -228,8 +228,11 @@ namespace Assets.CustomAssets.Scripts.View.Ui.CollectionCoord
 
             if (ModelView.CollectionCoord != null)
             {
-                PointX.text = this.ModelView.CollectionCoord.Coord.X.ToString();
-                PointY.text = this.ModelView.CollectionCoord.Coord.Z.ToString();
+                if (this.ModelView.CollectionCoord.Coord != null)
+                {
+                    PointX.text = this.ModelView.CollectionCoord.Coord.X.ToString();
+                    PointY.text = this.ModelView.CollectionCoord.Coord.Z.ToString();
+                }
                 this.InputMark.text = this.ModelView.CollectionCoord.Name;
             }
 
