@@ -222,15 +222,23 @@ namespace Assets.CustomAssets.Scripts.View.Ui.CommanderView
 
             InfoLine2Text.text = LangUtil.GetString("UI_Player_Text_No1Name", heroName);
             InfoLine3Text.text = LangUtil.GetString("UI_Player_Text_No1Power", theBestHero.CombatEffectiveness.ToString());    
-            // The bar targets the next level's exp row, so at the top level a missing row for
-            // CurrentLevel + 1 would stop this view from initialising.
+            // The bar targets the next level's exp row; at the top level there is no row for
+            // CurrentLevel + 1, so the bar is shown full with the current exp only.
             var nextLvInfo = GdsManager.Instance.GetGds<GdsPlayerLevelData>()
                 .GetItemById(playerData.CurrentLevel + 1);
             // Example: 350 exp toward a 1000 exp level shows "350/1000" and fills the bar to 0.35.
-            LvValueText.text = playerData.CurrentExp + "/" + nextLvInfo.PlayerExp;
+            if (nextLvInfo != null)
+            {
+                LvValueText.text = playerData.CurrentExp + "/" + nextLvInfo.PlayerExp;
+                LvSlider.maxValue = nextLvInfo.PlayerExp;
+                LvSlider.value = playerData.CurrentExp;
+            }
+            else
+            {
+                LvValueText.text = playerData.CurrentExp.ToString();
+                LvSlider.value = LvSlider.maxValue;
+            }
             EnergyValueText.text = playerData.Point + "/" + playerData.PointMax;
-            LvSlider.maxValue = nextLvInfo.PlayerExp;
-            LvSlider.value = playerData.CurrentExp;
             EnergySlider.maxValue = playerData.PointMax;
             EnergySlider.value = playerData.Point;
 
