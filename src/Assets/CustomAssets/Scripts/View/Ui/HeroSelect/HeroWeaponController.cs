@@ -14,6 +14,7 @@ namespace Assets.CustomAssets.Scripts.View.Ui.HeroSelect
 
         private Animator _animator;
         private long _weaponId;
+        private int _loadRequest;
 
         public void SetHeroWeapon(long weaponId)
         {
@@ -33,6 +34,7 @@ namespace Assets.CustomAssets.Scripts.View.Ui.HeroSelect
             // changes. _weaponId starts at 0, so a first call with id 0 loads nothing.
             if (_weaponId != weaponId)
             {
+                _loadRequest++;
                 foreach (Transform child in WeaponRoot)
                 {
                     Destroy(child.gameObject);
@@ -59,9 +61,10 @@ namespace Assets.CustomAssets.Scripts.View.Ui.HeroSelect
         private void LoadWeaponByName(string weaponName)
         {
             string path = FileUtil.GetFileFullPath(weaponName);
+            int request = _loadRequest;
             Foundation.Res.Assets.LoadAsync<GameObject>(path, delegate (GameObject t)
             {
-                if (t != null)
+                if (t != null && request == _loadRequest)
                 {
                     GameObject weapon = Utility.AddChildGameObjectAsLastSibling(t, WeaponRoot, null);
                     // Recursive so every child mesh joins the UI layer.
