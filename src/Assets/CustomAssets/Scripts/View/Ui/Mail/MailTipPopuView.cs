@@ -31,8 +31,8 @@ namespace Assets.CustomAssets.Scripts.View.Ui.Mail
 
         #region management
         /// <summary>
-        /// Server time of the first frame; Update closes the popup once more than 3000 elapse in
-        /// server-time units, 3 seconds if those are milliseconds.
+        /// Server time when the popup was last shown; Update closes the popup once more than 3000
+        /// elapse in server-time units, 3 seconds if those are milliseconds.
         /// </summary>
         private long _openTime;
         #endregion
@@ -64,6 +64,11 @@ namespace Assets.CustomAssets.Scripts.View.Ui.Mail
             _openTime = Utility.GetServerTime();
         }
 
+        void OnEnable()
+        {
+            _openTime = Utility.GetServerTime();
+        }
+
         private void OnBackClick()
         {
             Close(WindowAni.CloseAniNone, null);
@@ -71,8 +76,8 @@ namespace Assets.CustomAssets.Scripts.View.Ui.Mail
 
         void Update()
         {
-            // The timer counts from Start, so a refresh while the popup is open does not extend
-            // its life.
+            // The timer counts from when the popup is shown, so a refresh while the popup is open
+            // does not extend its life.
             if (Utility.GetServerTime() - _openTime > 3000)
             {
                 Close(WindowAni.CloseAniNone, null);
@@ -200,9 +205,8 @@ namespace Assets.CustomAssets.Scripts.View.Ui.Mail
             }
 
             TitleText.text = LangUtil.GetString(title);
-            // The opponent name is itself passed through LangUtil as a key before it fills the
-            // description.
-            DescText.text = LangUtil.GetString(desc, LangUtil.GetString(titleContent));
+            // The opponent name fills the description as it is.
+            DescText.text = LangUtil.GetString(desc, titleContent);
         }
         #endregion
     }
