@@ -39,13 +39,15 @@ namespace Assets.CustomAssets.Scripts.View.Ui.MarchSpeedupView
 		public void  SetData(Item itemConfig, long marchId,MarchViewType viewType)
 		{
 			m_ItemConfig = itemConfig;
-			// When the player owns none of this item the method returns at once and the row keeps
-			// its prefab defaults, with an unset march id and view type.
+			// When the player owns none of this item the row is hidden and the method returns at once,
+			// with an unset march id and view type.
 			m_Item = PlayerModel.PlayerData.GetProtoItemByCfgId(m_ItemConfig.Id);
 			if (m_Item == null)
 			{
+				gameObject.SetActive(false);
 				return ;
 			}
+			gameObject.SetActive(true);
 			m_MarchId = marchId;
 			m_ViewType = viewType;
 			ItemName.text = LangUtil.GetString(itemConfig.Name);
