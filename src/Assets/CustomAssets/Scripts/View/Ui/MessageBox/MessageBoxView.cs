@@ -54,6 +54,7 @@ namespace Assets.CustomAssets.Scripts.View.Ui.MessageBox
         public bool ShowMessage(MessageBoxInfo messageInfo)
         {
             MessageInfo = messageInfo;
+            HideBox();
             BoxView.SetActive(true);
             Refresh();
             return true;
