@@ -281,14 +281,13 @@ namespace Assets.CustomAssets.Scripts.View.Ui.PvpHudView
         }
 
         /// <summary>
-        /// Sort order: higher Hp first. The IsDead check only looks at army1, so the comparison is
-        /// not symmetric; when army2 is dead and army1 is alive, the result depends only on Hp.
+        /// Sort order: alive before dead, then higher Hp first within each group.
         /// </summary>
         private static int Comparison(ArmyEntity army1, ArmyEntity army2)
         {
-            if(army1.FrameState.IsDead)
+            if(army1.FrameState.IsDead != army2.FrameState.IsDead)
             {
-                return 1;
+                return army1.FrameState.IsDead ? 1 : -1;
             }
             if(army1.RtData.Hp > army2.RtData.Hp)
             {
