@@ -62,8 +62,8 @@ namespace Assets.CustomAssets.Scripts.View.Ui
             Utility.AddChildAsLastSibling<Toggle>);
 
         /// <summary>
-        /// Every refresh re-adds all server names to the dropdown and registers ChangeSelect again,
-        /// so repeated refreshes grow the option list and stack listeners.
+        /// Every refresh rebuilds the dropdown's server names and registers ChangeSelect again,
+        /// so repeated refreshes stack listeners.
         /// </summary>
         protected override void Refresh(object dataChangedInfos = null)
         {
@@ -104,8 +104,8 @@ namespace Assets.CustomAssets.Scripts.View.Ui
 
         /// <summary>
         /// Matches by display name, so when two entries share a name the last one in
-        /// UrlNameInfoList wins. arg0 indexes Options.options, which includes any options already
-        /// present in the Dropdown before InitOptions appended to it.
+        /// UrlNameInfoList wins. arg0 indexes Options.options, which InitOptions rebuilds from
+        /// UrlNameInfoList.
         /// </summary>
         private void ChangeSelect(int arg0)
         {
@@ -123,6 +123,7 @@ namespace Assets.CustomAssets.Scripts.View.Ui
 
         private void InitOptions()
         {
+            Options.options.Clear();
             foreach (var ServerSelectModelView in ModelView.UrlNameInfoList)
             {
                 Dropdown.OptionData data = new Dropdown.OptionData();
