@@ -44,7 +44,7 @@ namespace Assets.CustomAssets.Scripts.View.Ui.SettingView
         private ReqLogin.Types.PlatformType _clickPlatform; //点击处理的具体平台
         /// <summary>
         /// Kept across callbacks because the switch confirmation writes it to PlayerPrefs later; a
-        /// failed login leaves the previous value in place.
+        /// failed bind-mode login leaves the previous value in place.
         /// </summary>
         private string _platformUserId;                 //账号Id
         private string _platformUserName;               //账号名字
@@ -308,6 +308,7 @@ namespace Assets.CustomAssets.Scripts.View.Ui.SettingView
 
         private void GetAccountInfo(PlatformLoginActionType result)
         {
+            this._platformUserId = null;
             if (result == PlatformLoginActionType.Success)
             {
                 PlatformLoginInfo data = Singleton<PlatformLoginController>.Instance.GetInfo((int)_clickPlatform);
@@ -315,8 +316,6 @@ namespace Assets.CustomAssets.Scripts.View.Ui.SettingView
                 {
                     this._platformUserId = data.ID;
                     this._platformUserName = data.Name;
-                    // Sends a bind request in switch mode too, before the bind-info check below.
-                    RequestNetManager.ReqPlatformBind(_clickPlatform, _platformUserId, _platformUserName);
                 }
                 string str = string.Format("account id={0} |userName={1}", _platformUserId, _platformUserName);
                 MessageBoxManager.ShowFloatTip(str);
@@ -326,8 +325,7 @@ namespace Assets.CustomAssets.Scripts.View.Ui.SettingView
                 MessageBoxManager.ShowFloatTip("Login error="+ result.ToString());
             }
 
-            // Checked after either branch, so a failed login with an id kept from an earlier login
-            // still sends the check.
+            // Checked after either branch; the id is cleared first, so only this login's id is checked.
             if (!string.IsNullOrEmpty(_platformUserId))
             {
                 RequestNetManager.CheckPlatformBindInfo(_clickPlatform, _platformUserId, _platformUserName);
