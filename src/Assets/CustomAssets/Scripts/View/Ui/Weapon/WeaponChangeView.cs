@@ -138,7 +138,7 @@ namespace Assets.CustomAssets.Scripts.View.Ui.Weapon
 
             // After an unload the list is left in place; only the selected cell's equipped mark
             // and the stat panels are updated.
-            if (_isUnLoadOperator)
+            if (_isUnLoadOperator && _equipWeaponInfo == null)
             {
                 if (_selectCellUI)
                 {
