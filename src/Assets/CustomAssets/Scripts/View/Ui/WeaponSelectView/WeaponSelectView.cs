@@ -87,15 +87,22 @@ namespace Assets.CustomAssets.Scripts.View.Ui.WeaponSelectView
         protected override void Refresh(object dataChangedInfos = null)
         {
             LuckyTxt.text = @LangUtil.GetString("UI_Weapon_Details_Success");
+            // GetItemById returns null for WeaponLevel + 1 when there is no next level; then only
+            // the details and model are shown.
+            var nextUpgrade = GdsManager.Instance.GetGds<GdsWeaponUpgrade>()
+                .GetItemById(ModelView.CurrentData.WeaponLevel + 1);
+            if (nextUpgrade == null)
+            {
+                UpGradeBtn.gameObject.SetActive(false);
+                DetailBox.SetData(ModelView.CurrentData);
+                ModelsBox.SetData(ModelView.CurrentData);
+                return;
+            }
             // Luck and parts are read for the next level, WeaponLevel + 1, because they describe
             // the coming upgrade.
             LuckyBar.value = EquipManager.GetWeaponLuckyRate(ModelView.CurrentData.WeaponLevel + 1,
                 ModelView.CurrentData.Lucky);
-
-            // GetItemById must return a row for WeaponLevel + 1; at a level with no next row this
-            // line would dereference null.
-            var parts = GdsManager.Instance.GetGds<GdsWeaponUpgrade>()
-                .GetItemById(ModelView.CurrentData.WeaponLevel + 1).PartsQuality;
+            var parts = nextUpgrade.PartsQuality;
 
             var weaponBasic = GdsManager.Instance.GetGds<GdsWeaponBasic>().GetItemById(ModelView.CurrentData.WeaponConfigId);
             // Each of the four part slots looks up the first owned part of that slot's id at the
