@@ -38,7 +38,7 @@ namespace Assets.CustomAssets.Scripts.View.Ui.World
         {
             // Server time is in milliseconds and StartTs is in seconds. For example, 10,500,000 ms
             // with StartTs 10,000 gives 500 s passed.
-            var passTime = Utility.GetServerTime() / 1000.0f - _t.StartTs;
+            var passTime = Utility.GetServerTime() / 1000.0 - _t.StartTs;
             // A value of 0 for Duration gives an infinite or NaN fraction. The slider clamps an
             // infinite value but not NaN.
             Progress.value = (float)passTime / _t.Duration;
