@@ -107,6 +107,10 @@ namespace Assets.CustomAssets.Scripts.View.Ui.World
             // DropShow is a ';'-separated list of item ids, e.g. "101;102" gives two preview
             // cells. Every entry must parse as an int, so an empty entry makes int.Parse throw.
             var _items = set.DropShow.Split(';');
+            foreach (var old in Scroll.content.GetComponentsInChildren<ItemRect>(true))
+            {
+                Destroy(old.gameObject);
+            }
             foreach (var id in _items)
             {
                 var item = Instantiate(ItemPrefab, Scroll.content, false);
@@ -132,6 +136,11 @@ namespace Assets.CustomAssets.Scripts.View.Ui.World
                 NoAttackNotice.gameObject.SetActive(true);
                 NoAttackNotice.text = LangUtil.GetString("IDS_Error_Monster_Level_Too_High",
                     PlayerModel.PlayerData.CurrentMonsterLevel.ToString());
+            }
+            else
+            {
+                NoAttackNoticeBg.gameObject.SetActive(false);
+                NoAttackNotice.gameObject.SetActive(false);
             }
 
             InitMonsterDisplayCamera(info.Model);
