@@ -104,9 +104,12 @@ namespace Assets.CustomAssets.Scripts.View.Ui.guide
         }
         private void OnBuildingClick()
         {
-            // _tmpbuilding can be null if no building of the requested type exists, since the
-            // lookup result is not checked.
-            _tmpbuilding.SetSelect(true);
+            // _tmpbuilding can be null if no building of the requested type exists; the tap then
+            // only clears the overlay.
+            if (_tmpbuilding != null)
+            {
+                _tmpbuilding.SetSelect(true);
+            }
             _tmpbuilding = null;
             SuperBtn.onClick.RemoveListener(OnBuildingClick);
             SuperBtn.gameObject.SetActive(false);
