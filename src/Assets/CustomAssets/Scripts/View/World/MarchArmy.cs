@@ -184,7 +184,7 @@ namespace Assets.CustomAssets.Scripts.View.World
 
         /// <summary>
         /// Stops firing, coroutines and tweens on this transform, then closes this army's menu and
-        /// releases the camera focus.
+        /// releases the camera's focus on this army.
         /// </summary>
         public void Cleanup()
         {            
@@ -197,7 +197,7 @@ namespace Assets.CustomAssets.Scripts.View.World
 
             if (_worldMapView)
             {
-                _worldMapView.CancelFocusOnTarget();
+                _worldMapView.CancelFocusOnTarget(transform);
             }
         }
 
@@ -290,7 +290,8 @@ namespace Assets.CustomAssets.Scripts.View.World
             {
                 return;
             }
-            if (buildingMenu.ModelView.MenuParam.marchInfo != null)
+            if (buildingMenu.ModelView.MenuParam.marchInfo != null
+                && buildingMenu.ModelView.MenuParam.marchInfo.MarchId == ModelView.MarchInfo.MarchId)
             {
                 if (!buildingMenu.ModelView.MenuParam.isMarchLine)
                 {

@@ -858,9 +858,12 @@ namespace Assets.CustomAssets.Scripts.View.World
             _focusOnTarget = trans;
         }
 
-        public void CancelFocusOnTarget()
+        public void CancelFocusOnTarget(Transform trans = null)
         {
-            _focusOnTarget = null;
+            if (trans == null || _focusOnTarget == trans)
+            {
+                _focusOnTarget = null;
+            }
         }
         
         /// <summary>
