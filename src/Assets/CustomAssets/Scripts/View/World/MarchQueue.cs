@@ -139,6 +139,7 @@ namespace Assets.CustomAssets.Scripts.View.World
                     ReturnButton.gameObject.SetActive(true);
                     SpeedUpButton.gameObject.SetActive(false);
                     PosText.text = LangUtil.GetString("UI_World_Info_Collecting");
+                    if (CurrentMarch.MarchCollect != null)
                     switch (CurrentMarch.MarchCollect.ResType)
                     {
                         case ResourceType.Can:
