@@ -107,7 +107,7 @@ namespace Assets.CustomAssets.Scripts.View.World
 
                         var o = ViewTiles[first];
 
-                        o.transform.position = WorldMapHelper.GetPositionByCoord(cur);
+                        o.transform.localPosition = WorldMapHelper.GetPositionByCoord(cur);
 
                         // Re-keyed under the new coordinate. The renderer itself is kept.
                         ViewTiles.Remove(first);
