@@ -70,7 +70,7 @@ namespace Assets.CustomAssets.Scripts.View.World
 
         public override void SetName()
         {
-            if (_buildingName != null)
+            if (_buildingName != null && ModelView.PointDataData.PlayerInfo != null)
             {
                 int self = 0;
                 // 1 marks the local player's own castle.
