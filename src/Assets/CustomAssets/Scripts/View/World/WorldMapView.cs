@@ -643,7 +643,7 @@ namespace Assets.CustomAssets.Scripts.View.World
         /// </summary>
         private void AddCastleEffect(TilePointData wp)
         {
-            if (wp.Type == WorldPointType.PointtypeUser && wp.PlayerInfo != null && wp.HostUUID == PlayerModel.PlayerData.Id)
+            if (wp.Type == WorldPointType.PointtypeUser && wp.PlayerInfo != null && wp.HostUUID == PlayerModel.PlayerData.Id && _generatedBuildingCache.ContainsKey(wp.Coord))
             {
                 MyCityCastleEffect.SetActive(true);
                 MyCityCastleEffect.transform.position = _generatedBuildingCache[wp.Coord].transform.position;
@@ -762,6 +762,11 @@ namespace Assets.CustomAssets.Scripts.View.World
                 for (int z = pair.Key.Z; z <= pair.Value.Z; ++z)
                 {
                     var Coord = new TilePoint(x, z);
+                    var buildWp = viewportData.GetPoint(Coord);
+                    if (buildWp != null && buildWp.IsBuildType())
+                    {
+                        continue;
+                    }
                     foreach (var tileLayer in _viewPortTileLayers)
                     {
 						if (tileLayer.Value.ContainsKey(Coord))
