@@ -58,9 +58,14 @@ namespace BattleLogic.Abilities.Components{
     namespace Targets {
         public class AttackTarget : Target {
             public override List<ArmyEntity> Get(ArmyEntity caller) {
-                // The list holds the current target, which can be null if the caller has none. A
+                // The list holds the current target, and is empty if the caller has none. A
                 // missing TargetInfo throws here.
-                return new List<ArmyEntity>{ caller.TargetInfo.Target };
+                var list = new List<ArmyEntity>();
+                ArmyEntity target = caller.TargetInfo.Target;
+                if (target != null) {
+                    list.Add(target);
+                }
+                return list;
             }
         }
         /// <summary>
