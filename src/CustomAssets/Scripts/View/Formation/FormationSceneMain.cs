@@ -439,10 +439,13 @@ namespace CustomAssets.Scripts.View.Formation
                 _objDic.Remove(heroid);
                 fdr.Clear(true);
             }
-            // _currentRectId is the last hovered drop target, not necessarily the slot of heroid.
-            if (_rectDic.ContainsKey(_currentRectId))
+            // Empties the slot that holds heroid.
+            foreach (var kv in _rectDic)
             {
-                _rectDic[_currentRectId].Herodata = null;
+                if (kv.Value.Herodata != null && kv.Value.Herodata.KeyId == heroid)
+                {
+                    kv.Value.Herodata = null;
+                }
             }
 
             if (_currentDragItem != null)
@@ -694,6 +697,7 @@ namespace CustomAssets.Scripts.View.Formation
 
             // Clearing _ph makes a second drag-end call a no-op.
             _ph = null;
+            _currentDragItem = null;
         }
 
         private void Empty()
