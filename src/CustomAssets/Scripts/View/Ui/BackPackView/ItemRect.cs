@@ -436,7 +436,7 @@ namespace CustomAssets.Scripts.View.Ui.BackPackView {
         /// quality; other types react only when rareType is -1.
         /// </summary>
         private void SetCheckBox(int rareType, bool ison, int type) {
-            if ((int) _currentData.Type != type) {
+            if (_currentData == null || (int) _currentData.Type != type) {
                 return;
             }
             if (rareType == -1) {
