@@ -82,6 +82,10 @@ namespace CustomAssets.Scripts.View.Ui.BackPackView
 	                WorkTog.SetText(LangUtil.GetString("UI_Speed_Tap_Heal"));
                 }
 			}
+			else
+			{
+				TogsObj.SetActive(false);
+			}
 			TogChange();
 		}
 		
@@ -137,8 +141,8 @@ namespace CustomAssets.Scripts.View.Ui.BackPackView
 		void TogChange()
 		{
 			// If both toggles were on, the work entry would win because it is assigned last.
-			if (BuildTog.IsOn) ModelView.CurrentData = ModelView.CurrentList[0];
-			if (WorkTog.IsOn) ModelView.CurrentData = ModelView.CurrentList[1];
+			if (BuildTog.IsOn || ModelView.CurrentList.Count < 2) ModelView.CurrentData = ModelView.CurrentList[0];
+			if (WorkTog.IsOn && ModelView.CurrentList.Count > 1) ModelView.CurrentData = ModelView.CurrentList[1];
 			ShowType();
 		}
 
@@ -203,6 +207,7 @@ namespace CustomAssets.Scripts.View.Ui.BackPackView
 	        };
             // The slider is set to the displayed cost after removing the thousands separators
             // added by the "n0" format, e.g. "1,250" gives 1250.
+            DragBar.maxValue = int.Parse(_GoldNum.Replace(",", string.Empty));
             DragBar.value = int.Parse(_GoldNum.Replace(",", string.Empty));
             OnUseClick();
             OnBackClick();
@@ -486,7 +491,11 @@ namespace CustomAssets.Scripts.View.Ui.BackPackView
 			else
 			{
 				var config = GdsManager.Instance.GetGds<GdsItem>().GetItemById(_currentSelectData.ItemId);
-                if (VersionBranch.IsFuture)
+                if (config.Param2 == 2)
+                {
+	                _dragMaxCount = 1;
+                }
+                else if (VersionBranch.IsFuture)
                 {
 	                //取整算法，向下取整
 	                _dragMaxCount = Mathf.FloorToInt((float) time/(float) config.Param3);
@@ -511,11 +520,15 @@ namespace CustomAssets.Scripts.View.Ui.BackPackView
                 {
                     SpeedGoldTxt.text = _GoldNum;
                 }
-                // The currency button is disabled once the cost is more than the player's gold,
-                // and this method never enables it again.
+                // The currency button is disabled while the cost is more than the player's gold,
+                // and enabled again once it is affordable.
                 if (int.Parse(_GoldNum.Replace(",", string.Empty)) > PlayerModel.PlayerData.Gold)
                 {
                     GoldSpeedBtn.interactable = false;
+                }
+                else
+                {
+                    GoldSpeedBtn.interactable = true;
                 }
             }
 		}
