@@ -95,6 +95,7 @@ namespace CustomAssets.Scripts.View.Ui.BuildingListView
         protected void OnDisable()
         {
             ReleaseHeroDisplayRenderTexture();
+            Rawcamera.transform.localPosition = _cameraInitPosition;
             BackBtn.onClick.RemoveListener(OnBackClick);
             PreBtn.onClick.RemoveListener(OnPreClick);
             NextBtn.onClick.RemoveListener(OnNextClick);
@@ -130,6 +131,10 @@ namespace CustomAssets.Scripts.View.Ui.BuildingListView
             }
 
             NameTxt.text = LangUtil.GetString(ModelView.Data.GdsBuildingBasic.Name);
+            if (ModelView.Data.Level >= _maxlevel && ModelView.CurrentType == BuildingDetailType.Upgrade)
+            {
+                ModelView.CurrentType = BuildingDetailType.Detail;
+            }
             BoxSwitch();
         }
         /// <summary>
@@ -161,7 +166,8 @@ namespace CustomAssets.Scripts.View.Ui.BuildingListView
         }
 
         /// <summary>
-        /// Switches the window to another building in place, keeping the current tab.
+        /// Switches the window to another building in place, keeping the current tab where it is
+        /// still shown.
         /// </summary>
         private void JumpAction(BuildingBaseModelView obj)
         {
