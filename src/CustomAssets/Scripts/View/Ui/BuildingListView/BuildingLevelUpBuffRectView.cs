@@ -47,6 +47,10 @@ namespace CustomAssets.Scripts.View.Ui.BuildingListView
 
         [SerializeField]
         protected GameObject ImgBg;
+
+        // Text x position before any icon shift, captured on the first shift.
+        private float? _buffInfoBaseX;
+
         public void Start()
         {
             if (ModelView != null && ImgBg != null)
@@ -124,9 +128,13 @@ namespace CustomAssets.Scripts.View.Ui.BuildingListView
             {
                 BuffIcon.sprite = icon;
                 BuffIcon.gameObject.SetActive(true);
-                // Moves the text right by the icon width. The shift adds to the current position,
-                // so refreshing one row twice moves the text twice.
-                BuffInfoText.transform.localPosition = new Vector3(BuffInfoText.transform.localPosition.x + BuffIcon.GetComponent<RectTransform>().sizeDelta.x,
+                // Moves the text right by the icon width. The shift is taken from the original
+                // position, so refreshing one row twice moves the text once.
+                if (!_buffInfoBaseX.HasValue)
+                {
+                    _buffInfoBaseX = BuffInfoText.transform.localPosition.x;
+                }
+                BuffInfoText.transform.localPosition = new Vector3(_buffInfoBaseX.Value + BuffIcon.GetComponent<RectTransform>().sizeDelta.x,
                     BuffInfoText.transform.localPosition.y, BuffInfoText.transform.localPosition.z);
             }
 
