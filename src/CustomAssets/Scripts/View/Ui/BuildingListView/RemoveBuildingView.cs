@@ -172,15 +172,23 @@ namespace CustomAssets.Scripts.View.Ui.BuildingListView
             }
             else
             {
+                ResourceTogglePart.gameObject.SetActive(true);
                 ResourceTogglePart.SetData(obd, (int) RemoveType.NoItem);
                 ItemTogglePart.SetData(obd, (int) RemoveType.WithItem);
                 MaterielTog.IsOn = true;
                 ItemTog.IsOn = false;
             }
-            // The mode is stored after the toggles are set, and _method is then forced to the
-            // without-item method for that mode.
+            // The mode is stored after the toggles are set, and _method is then set to the
+            // method of the selected toggle for that mode.
             _changeBuilding = isChange;
-            _method = _changeBuilding ? MethodChangeWithoutItem : MethodRemoveWithoutItem;
+            if (obd.MaterialCost == 0)
+            {
+                _method = _changeBuilding ? MethodChangeWithItem : MethodRemoveWithItem;
+            }
+            else
+            {
+                _method = _changeBuilding ? MethodChangeWithoutItem : MethodRemoveWithoutItem;
+            }
         }
     }
 }
