@@ -125,10 +125,11 @@ namespace CustomAssets.Scripts.View.Ui.HeroSelect
             string qualityPath = "HeroQualityBg" + (heroList.Rare - 2);
             string fullPath = FileUtil.GetFileFullPath(qualityPath);
             GameObject obj = Assets.CustomAssets.Scripts.Foundation.Res.Assets.Load<GameObject>(fullPath);
+            ClearQualityRoot();
             if (obj != null)
             {
-                // A new background is instantiated under QualityRoot on every SetData and none are
-                // removed here, so a reused cell stacks one more child each time it is filled.
+                // Any previous background under QualityRoot is destroyed first, so a reused cell
+                // holds only the current one.
                 GameObject go = GameObject.Instantiate(obj);
                 go.transform.SetParent(QualityRoot);
                 go.transform.localPosition = Vector3.zero;
@@ -154,12 +155,13 @@ namespace CustomAssets.Scripts.View.Ui.HeroSelect
         }
 
         /// <summary>
-        /// Shard-mode fill. It leaves _ph untouched, so a recycled cell that last showed a hero
-        /// still opens that hero's detail on click.
+        /// Shard-mode fill. It clears _ph, so a recycled cell that last showed a hero no longer
+        /// opens that hero's detail on click.
         /// </summary>
         public void SetData(ProtoItem pi)
         {
             _pi = pi;
+            _ph = null;
             Item item = GdsManager.Instance.GetGds<GdsItem>().GetItemById(pi.ItemId);
             HeroList heroList = GdsManager.Instance.GetGds<GdsHeroList>().GetItemById(item.Param1);
             // The shard cost to recruit is read from the star row keyed by the hero's minimum
@@ -170,6 +172,7 @@ namespace CustomAssets.Scripts.View.Ui.HeroSelect
             string qualityPath = "HeroQualityBg" + (heroList.Rare - 2);
             string fullPath = FileUtil.GetFileFullPath(qualityPath);
             GameObject obj = Assets.CustomAssets.Scripts.Foundation.Res.Assets.Load<GameObject>(fullPath);
+            ClearQualityRoot();
             if (obj != null)
             {
                 GameObject go = GameObject.Instantiate(obj);
@@ -225,6 +228,14 @@ namespace CustomAssets.Scripts.View.Ui.HeroSelect
                 // is the active model.
                 CityView.CurUiModelType = UIModelType.Hero;
                 CODWindowManager.Instance.Open(UiViewEnum.HeroDetailView, _ph, WindowLayer.Window, WindowAni.DefaultOpen);
+            }
+        }
+
+        private void ClearQualityRoot()
+        {
+            for (int i = QualityRoot.childCount - 1; i >= 0; i--)
+            {
+                GameObject.Destroy(QualityRoot.GetChild(i).gameObject);
             }
         }
 
