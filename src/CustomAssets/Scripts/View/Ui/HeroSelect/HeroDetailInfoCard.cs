@@ -342,7 +342,7 @@ namespace CustomAssets.Scripts.View.Ui.HeroSelect
                 Rank rank = GdsManager.Instance.GetGds<GdsRank>().GetItemById(_ph.Rank);
                 // Capacity in units is rank troops divided by the per-unit population cost, e.g.
                 // 1000 / 4 = 250, with integer division dropping the remainder.
-                _maxSoldier = rank.Troops / ad.PopulationCost;
+                _maxSoldier = rank == null ? 0 : rank.Troops / ad.PopulationCost;
                 _takeSoldier = _ph.ArmsNum;
                 ArmyInfo ai = PlayerModel.PlayerData.GetArmyInfoByArmsId(_ph.ArmsId);
                 _haveSoldier = ai == null ? 0 : ai.Count;
