@@ -40,6 +40,10 @@ namespace CustomAssets.Scripts.View.Ui.HeroSelect
         {
             CloseBtn.onClick.AddListener(OnCloseClick);
             SureBtn.onClick.AddListener(OnSureClick);
+        }
+
+        private void OnEnable()
+        {
             EventHelper.HeroUpdate += HeroUpdate;
         }
 
