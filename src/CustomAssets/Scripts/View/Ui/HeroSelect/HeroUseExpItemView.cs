@@ -298,6 +298,13 @@ namespace CustomAssets.Scripts.View.Ui.HeroSelect
             }
             foreach (var rect in removelist)
             {
+                if (rect == _currentSelectRect)
+                {
+                    _currentSelectRect = null;
+                    _currentSelectId = 0;
+                    SureBtn.interactable = false;
+                    Touc.SetTouchAble(SureBtn.interactable);
+                }
                 _list.Remove(rect);
                 Destroy(rect.gameObject);
             }
