@@ -38,6 +38,15 @@ namespace CustomAssets.Scripts.View.Ui.HeroSelect
             _touchAble = value;
         }
 
+        private void OnDisable()
+        {
+            if (_cor != null)
+            {
+                Utility.UtilityStopCoroutine(_cor);
+                _cor = null;
+            }
+        }
+
 
 
         public void OnPointerDown(PointerEventData eventData)
