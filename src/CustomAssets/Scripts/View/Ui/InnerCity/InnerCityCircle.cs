@@ -398,8 +398,8 @@ namespace CustomAssets.Scripts.View.Ui.InnerCity
                     case (int) CircleType.SpceStation:
                         break;
 
-                    // Rotation only goes Up to Left and Left to Down. From any other direction the
-                    // click does nothing. A building that is not yet placed (Init or WaitToPlace)
+                    // Rotation cycles Up to Left, Left to Down, Down to Right and Right to Up.
+                    // A building that is not yet placed (Init or WaitToPlace)
                     // turns locally; a placed one sends a move with the same coordinates and the
                     // new direction.
                     case (int) CircleType.RotateRight:
@@ -428,6 +428,32 @@ namespace CustomAssets.Scripts.View.Ui.InnerCity
                             {
                                 PlayerNetManager.NotifyBuildingMove(_bbmv.Id, _bbmv.XCoord, _bbmv.YCoord,
                                     BuildingDirection.Down);
+                            }
+                            _bbmv.SetSelect(true);
+                        }
+                        else if (_bbmv.BuildingDirection == BuildingDirection.Down)
+                        {
+                            if (_bbmv.Init || _bbmv.WaitToPlace)
+                            {
+                                _bbmv.SetDirection(BuildingDirection.Right);
+                            }
+                            else
+                            {
+                                PlayerNetManager.NotifyBuildingMove(_bbmv.Id, _bbmv.XCoord, _bbmv.YCoord,
+                                    BuildingDirection.Right);
+                            }
+                            _bbmv.SetSelect(true);
+                        }
+                        else if (_bbmv.BuildingDirection == BuildingDirection.Right)
+                        {
+                            if (_bbmv.Init || _bbmv.WaitToPlace)
+                            {
+                                _bbmv.SetDirection(BuildingDirection.Up);
+                            }
+                            else
+                            {
+                                PlayerNetManager.NotifyBuildingMove(_bbmv.Id, _bbmv.XCoord, _bbmv.YCoord,
+                                    BuildingDirection.Up);
                             }
                             _bbmv.SetSelect(true);
                         }
