@@ -147,7 +147,7 @@ namespace CustomAssets.Scripts.View.Ui.InnerCity
         /// </summary>
         public void SetTime(int timecount, SpeedType speedtype)
         {
-            ShowGold(false);
+            ShowGold(true);
             _timeCount = timecount;
             _currentTimeType = speedtype;
             if (_timecor != null)
