@@ -12,6 +12,7 @@ using Assets.CustomAssets.Scripts.View.Ui.Mail;
 using Assets.CustomAssets.Scripts.View.UiManager;
 using CustomAssets.Scripts.Model.Mail;
 using Com.Albetro.Cod.Protocol;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -62,6 +63,7 @@ namespace CustomAssets.Scripts.View.Ui.Mail
         protected Text InfoText;
 
         private ProtoMailInfo _currentMail;
+        private readonly List<GameObject> _armyCells = new List<GameObject>();
 
         /// <summary>
         /// The operate bar gets the mail even when it is null; everything else needs ScoutContent.
@@ -129,11 +131,16 @@ namespace CustomAssets.Scripts.View.Ui.Mail
 
                         int total = 0;
 
-                        // Cells are added on each successful refresh and old ones are not cleared
-                        // here, so a repeat refresh adds more rows.
+                        // Cells from an earlier refresh are removed before the new rows are added.
+                        foreach (GameObject oldCell in _armyCells)
+                        {
+                            GameObject.Destroy(oldCell);
+                        }
+                        _armyCells.Clear();
                         foreach (ArmyInfo armyInfo in _currentMail.ScoutContent.ScoutInfo.ArmsInfo)
                         {
                             GameObject cell = GameObject.Instantiate(ItemResourceCell);
+                            _armyCells.Add(cell);
                             cell.transform.SetParent(ArmyGroup.transform);
                             cell.transform.localPosition = Vector3.zero;
                             cell.transform.localScale = Vector3.one;
