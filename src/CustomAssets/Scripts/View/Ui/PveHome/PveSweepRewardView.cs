@@ -84,9 +84,13 @@ namespace CustomAssets.Scripts.View.Ui.PveHome
 						newRect.SetItemId(info.Id);
 						newRect.SetNum(info.Value);
 						break;
-					// Weapon rewards set only the count, with no item or hero id. Reward types not
-					// listed get a cell with neither set.
+					// Weapon rewards show the icon and rarity of their first weapon, and the count.
+					// Reward types not listed get a cell with neither set.
 					case RewardType.Weapon:
+						if (info.Weapon.Count > 0 && info.Weapon[0].getWeaponBasic() != null)
+						{
+							newRect.SetWeaponData(info.Weapon[0].getCurrentQuality(), info.Weapon[0].getWeaponBasic().IconName);
+						}
 						newRect.SetNum(info.Value);
 						break;
 					case RewardType.Hero:
