@@ -130,7 +130,7 @@ namespace CustomAssets.Scripts.View.Ui.SoldierProduction {
             // Training is blocked once the building holds two queues, matching the running and
             // waiting slots the queue panel shows.
             int qCount = PlayerModel.PlayerData.GetCurTrainQueueCountFromBuildingUid (_bbmv.Id);
-            TrainBtn.interactable = qCount < 2;
+            TrainBtn.interactable = _ad != null && TrainNowBtn.interactable && qCount < 2;
         }
 
         private void OnJianClick () {
