@@ -322,8 +322,20 @@ namespace CustomAssets.Scripts.View.Ui.SoldierProduction
             if (_troopDisplayRenderTexture != null)
             {
                 _troopDisplayRenderTexture.Release();
+                Destroy(_troopDisplayRenderTexture);
                 _troopDisplayRenderTexture = null;
             }
+        }
+
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            if (HeroModelCamera != null && HeroModelCamera.targetTexture == _troopDisplayRenderTexture)
+            {
+                HeroModelCamera.targetTexture = null;
+            }
+
+            ReleaseRenderTexture();
         }
 
         public void OnPointerDown(PointerEventData eventData)
