@@ -135,8 +135,15 @@ namespace CustomAssets.Scripts.View.Ui.WeaponSelectView
 
             AdditiveAtbTitle.text = LangUtil.GetString("UI_Weapon_Details_AdditionalAttributes");
             
-            // New cells are added without removing the old ones, and each goes in as the first
+            // Old cells are removed before new ones are added, and each goes in as the first
             // sibling, so the rows appear in reverse order of SecondAttr.
+            foreach (Transform child in AdditiveAtbList)
+            {
+                if (child != AdditiveAtbCellClone.transform && child.GetComponent<WeaponAdditiveAtbCell>() != null)
+                {
+                    Destroy(child.gameObject);
+                }
+            }
             foreach (var atb in _weaponInfo.SecondAttr)
             {
                 var atbCell = AdditiveAtbCellClone.AddChildAsFirstSibling(AdditiveAtbList, null);
