@@ -46,9 +46,14 @@ namespace CustomAssets.Scripts.View.Ui.WeaponSelectView
         private int _currentIndex;
         private readonly List<WeaponModel> _list = new List<WeaponModel>();
 
+        private void OnEnable()
+        {
+            InitCamera();
+        }
+
         /// <summary>
-        /// Releases the render texture when hidden; it is only recreated in InitCamera, which runs
-        /// from Start.
+        /// Releases the render texture when hidden; it is recreated in InitCamera, which runs
+        /// from Start and OnEnable.
         /// </summary>
         private void OnDisable()
         {
