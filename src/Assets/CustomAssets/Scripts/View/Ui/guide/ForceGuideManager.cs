@@ -779,7 +779,7 @@ namespace Assets.CustomAssets.Scripts.View.Ui.guide
                         _findCor = Utility.UtilityStartCoroutine(FindMark());
                         break;
                     case "DelayTime":
-                        var time = float.Parse(paramList[i]);
+                        var time = float.Parse(paramList[i], System.Globalization.CultureInfo.InvariantCulture);
                         _findCor = Utility.UtilityStartCoroutine(DelayTime(time));
                         break;
                     case "CameraNearest":
