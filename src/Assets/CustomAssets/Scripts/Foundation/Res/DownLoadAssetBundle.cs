@@ -45,6 +45,8 @@ namespace Assets.CustomAssets.Scripts.Foundation.Res
             if (request.isNetworkError)
             {
                 Debug.LogWarning("Resource list download failed: " + request.error);
+                yield return new WaitForSeconds(2f);
+                StartCoroutine(DownloadResourceList(hashCode, url));
                 yield break;
             }
             long length = request.downloadHandler.data.Length;
