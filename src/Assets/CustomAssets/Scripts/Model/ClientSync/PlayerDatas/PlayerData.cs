@@ -923,7 +923,7 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas
 
             foreach (KeyValuePair<int, BuildingLimit> limit in limitDic)
             {
-                string[] frontIDStr = limit.Value.FrontBuildingIds.Split(new[] {'|'});
+                string[] frontIDStr = limit.Value.FrontBuildingIds.Split(new[] {'|'}, StringSplitOptions.RemoveEmptyEntries);
                 bool limitStat = true;
                 for (int i = 0; i < frontIDStr.Length; i++)
                 {
@@ -970,7 +970,7 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas
             foreach (KeyValuePair<int, BuildingLimit> limit in limitDic)
             {
                 Dictionary<int, int> frontBuildDic = new Dictionary<int, int>();
-                string[] frontIDStr = limit.Value.FrontBuildingIds.Split(new[] {'|'});
+                string[] frontIDStr = limit.Value.FrontBuildingIds.Split(new[] {'|'}, StringSplitOptions.RemoveEmptyEntries);
                 if (currentCount < limit.Value.Count)
                 {
                     for (int i = 0; i < frontIDStr.Length; i++)
