@@ -686,7 +686,7 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas
         /// Projects stored production forward to updateTime. The elapsed milliseconds are divided
         /// down to seconds, multiplied by the hourly rate and divided by 3600, and the result is
         /// capped at ResourceValueMax. For example, 7,200,000 ms at 360 per hour adds 720. The
-        /// stamp advances only when at least one unit is added, so partial units keep building up.
+        /// stamp advances by the time of the units added, so partial units keep building up.
         /// The long-to-int cast applies only to the elapsed time, so a very old stamp can overflow
         /// it.
         /// </summary>
@@ -710,7 +710,8 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas
                             buildingInfo.BuildingResource.ResourceValue,
                             buildingInfo.BuildingResource.ResourceValueMax);
 
-                        buildingInfo.BuildingResource.ResourceUpdateTime = updateTime;
+                        buildingInfo.BuildingResource.ResourceUpdateTime += (long) valueAdd * 3600000 /
+                                                                           buildingInfo.BuildingResource.ValuePerHour;
                     }
                 }
             }
