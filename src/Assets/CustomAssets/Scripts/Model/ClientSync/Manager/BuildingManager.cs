@@ -476,6 +476,8 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.Manager
 
          if (string.IsNullOrEmpty(buildingLevelGds.ResourceCost))
          {
+            if (isInstant)
+               player.CostResource(ResourceType.Gold, player.TimeExchangeToGold(SpeedType.Building, buildingLevelGds.BuildTime-300));
             return;
          }
 
