@@ -293,10 +293,8 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.Manager
                     ResourceType resType = (ResourceType)int.Parse(itemCost[0]);
                     int resNum = int.Parse(itemCost[1]);
 
-                    // A negative value means the player holds more than needed. It is still passed
-                    // to ResourceExchangeToGoldByType, so the total relies on how that call treats
-                    // negatives.
-                    int tempNum = (int)(resNum - player.GetAllResourceByResourceType(resType));
+                    // A surplus counts as no shortfall.
+                    int tempNum = (int)Math.Max(0, resNum - player.GetAllResourceByResourceType(resType));
                     gold += player.ResourceExchangeToGoldByType(resType, tempNum);
                 }
                 return gold;

@@ -241,7 +241,7 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.Manager {
                 // 120, so 180 is converted.
                 int totalResCost = perResCost * reqTrainArms.ArmsInfo.Count;
                 alreadHaveRes = playerData.GetAllResourceByResourceType((ResourceType)resType);
-                needCostRes = (int)(totalResCost - alreadHaveRes);
+                needCostRes = (int)Math.Max(0, totalResCost - alreadHaveRes);
                 if(needCostRes > 0) {
                     convertGold += playerData.ResourceExchangeToGoldByType((ResourceType)resType, needCostRes);
                 }
@@ -369,7 +369,7 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.Manager {
 				alreadHaveRes = playerData.GetAllResourceByResourceType((ResourceType)resType);
 				// When a resource falls short, all of it held is spent and the gap is counted in
 				// gold.
-				needCostRes = (int)(totalResCost - alreadHaveRes);
+				needCostRes = (int)Math.Max(0, totalResCost - alreadHaveRes);
 				if(needCostRes > 0) {
 					convertGold += playerData.ResourceExchangeToGoldByType((ResourceType)resType,needCostRes);
 					playerData.CostResource((ResourceType)resType,(int)alreadHaveRes);

@@ -380,7 +380,7 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.Manager
          return reqNewArr.Select(t => t.Split(';')).Select(resourceCost => new
                  {resourceCost, reqResourceType = (ResourceType) int.Parse(resourceCost[0])}).Select(a =>
                  new {costEntry = a, reqResourceCount = int.Parse(a.resourceCost[1])})
-            .Select(a => new {countEntry = a, delta = (int) (a.reqResourceCount - player.GetAllResourceByResourceType(a.costEntry.reqResourceType))})
+            .Select(a => new {countEntry = a, delta = (int) Math.Max(0, a.reqResourceCount - player.GetAllResourceByResourceType(a.costEntry.reqResourceType))})
             .Sum(a => player.ResourceExchangeToGoldByType(a.countEntry.costEntry.reqResourceType, a.delta));
       }
 
