@@ -423,11 +423,12 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.Manager {
                             if(queue.PassTime >= queue.TotalTime) {
                                 queue.Status = ArmyQueue.Types.ArmyQueueStatus.TrainIdle;
                             }
-                            // Units are granted from this speed-up's time alone, rounded down, and
-                            // capped at LeftCount; example, 600000 ms at 30000 ms per unit
-                            // completes 20. A queue whose time is used up grants all of LeftCount.
-                            int completeCount = (itemData.Param3 * 1000 * nqueue.Num) / queue.SingleTime;
-                            if(completeCount > queue.LeftCount || queue.PassTime >= queue.TotalTime) {
+                            // Units are granted from all the time passed so far, rounded down, less
+                            // those already granted, and capped at LeftCount; example, 600000 ms at
+                            // 30000 ms per unit completes 20. A queue whose time is used up grants
+                            // all of LeftCount.
+                            int completeCount = queue.PassTime >= queue.TotalTime ? queue.LeftCount : (int)(queue.PassTime / queue.SingleTime - (queue.TotalCount - queue.LeftCount));
+                            if(completeCount > queue.LeftCount) {
                                 completeCount = queue.LeftCount;
                             }
                             playerData.AddArmy(queue.ArmyId, completeCount);
