@@ -273,9 +273,8 @@ namespace Assets.CustomAssets.Scripts.View.Ui.Mail
             }
 
             NameText.text = LangUtil.GetString(titleKey);
-            // The player name is itself passed through LangUtil before it goes into the
-            // description.
-            InfoText.text = LangUtil.GetString(descKey, LangUtil.GetString(playerName));
+            // The player name fills the description as it is.
+            InfoText.text = LangUtil.GetString(descKey, playerName);
         }
 
         public void SetData(ProtoMailInfo mailInfo)
