@@ -701,8 +701,8 @@ namespace Assets.CustomAssets.Scripts.Model.NetManager
 
         public static void SaveSoldier(Int64 heroid, int armytypeid)
         {
-            // This overload does no null checks on the hero, the config row or the rank, unlike
-            // SaveSoldierForFull.
+            // This overload does no null checks on the hero or the config row, unlike
+            // SaveSoldierForFull; a missing rank row allows no troops.
             ProtoHero hero = PlayerModel.PlayerData.GetHeroDataByKeyId(heroid);
             int count = 0;
             if (PlayerModel.PlayerData.ArmyDic.ContainsKey(armytypeid))
@@ -710,7 +710,7 @@ namespace Assets.CustomAssets.Scripts.Model.NetManager
                 ArmyInfo info = PlayerModel.PlayerData.ArmyDic[armytypeid];
                 ArmsData data = GdsManager.Instance.GetGds<GdsArmsData>().GetItemById(armytypeid);
                 Rank rank = GdsManager.Instance.GetGds<GdsRank>().GetItemById(hero.Rank);
-                int maxnum = rank.Troops / data.PopulationCost;
+                int maxnum = rank == null ? 0 : rank.Troops / data.PopulationCost;
                 int total = 0;
                 // The hero's own soldiers only add to the total when the hero already uses this
                 // type; otherwise only the pool is available.
