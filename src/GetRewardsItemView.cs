@@ -79,8 +79,12 @@ public class GetRewardsItemView : Window<GetRewardsItemModelView>
                 item.SetItemId(rewardInfo.Id);
                 item.SetRewardNum(rewardInfo.Value);
                 break;
-            //武器无
+            // A weapon reward shows the icon and rarity of its first weapon.
             case RewardType.Weapon:
+                if (rewardInfo.Weapon.Count > 0 && rewardInfo.Weapon[0].getWeaponBasic() != null)
+                {
+                    item.SetWeaponData(rewardInfo.Weapon[0].getCurrentQuality(), rewardInfo.Weapon[0].getWeaponBasic().IconName);
+                }
                 item.SetRewardNum(rewardInfo.Value);
                 break;
             case RewardType.Hero:   
