@@ -192,6 +192,7 @@ namespace Assets.CustomAssets.Scripts.View.UiManager
             if (_curRt != null)
             {
                 _curRt.Release();
+                UnityEngine.Object.Destroy(_curRt);
                 _curRt = null;
             }
         }

@@ -161,6 +161,7 @@ namespace CustomAssets.Scripts.View.Ui.BuildingListView
             if (_heroDisplayRenderTexture != null)
             {
                 _heroDisplayRenderTexture.Release();
+                Destroy(_heroDisplayRenderTexture);
                 _heroDisplayRenderTexture = null;
             }
         }

@@ -156,6 +156,7 @@ namespace CustomAssets.Scripts.View.Ui.MoveCityView
             if (_cityRenderTexture != null)
             {
                 _cityRenderTexture.Release();
+                Destroy(_cityRenderTexture);
                 _cityRenderTexture = null;
             }
         }

@@ -60,6 +60,7 @@ namespace CustomAssets.Scripts.View.Ui.WeaponSelectView
             if (_tmpTexture != null)
             {
                 _tmpTexture.Release();
+                Destroy(_tmpTexture);
                 _tmpTexture = null;
             }
         }
@@ -305,6 +306,7 @@ namespace CustomAssets.Scripts.View.Ui.WeaponSelectView
             if (_tmpTexture != null)
             {
                 _tmpTexture.Release();
+                Destroy(_tmpTexture);
                 _tmpTexture = null;
             }
 

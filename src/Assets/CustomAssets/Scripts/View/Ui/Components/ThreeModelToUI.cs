@@ -66,6 +66,7 @@ namespace Assets.CustomAssets.Scripts.View.Ui.Components
             if (_displayRenderTexture != null)
             {
                 _displayRenderTexture.Release();
+                Destroy(_displayRenderTexture);
                 _displayRenderTexture=null;
             }
         }

@@ -429,6 +429,7 @@ namespace Assets.CustomAssets.Scripts.View.Ui.Ranking
             if (HeroDisplayRenderTexture != null)
             {
                 HeroDisplayRenderTexture.Release();
+                Destroy(HeroDisplayRenderTexture);
                 HeroDisplayRenderTexture = null;
             }
         }

@@ -73,6 +73,7 @@ namespace Assets.CustomAssets.Scripts.View.Ui.WeaponSelectView
             if (_tmpTexture != null)
             {
                 _tmpTexture.Release();
+                Destroy(_tmpTexture);
                 _tmpTexture = null;
             }
         }
@@ -210,6 +211,7 @@ namespace Assets.CustomAssets.Scripts.View.Ui.WeaponSelectView
             if (_tmpTexture != null)
             {
                 _tmpTexture.Release();
+                Destroy(_tmpTexture);
                 _tmpTexture = null;
             }
         }
