@@ -283,9 +283,9 @@ public abstract class LoadingItemBase : MonoBehaviour
     Utility.SafePostEvent(PretendLoadingProgressChangeEvent, this);
     Utility.SafePostEvent(LoadingCompleteEvent, this);
 
-    // Dictionary.Add throws if two items share a name, or if one item runs twice in the same
-    // timing run.
-    LoadingItemStartEndTimePair.Add(this.name, new KeyValuePair<float, float>(startT, Time.realtimeSinceStartup));
+    // An item that runs twice in the same timing run, or shares a name, replaces the earlier
+    // timing.
+    LoadingItemStartEndTimePair[this.name] = new KeyValuePair<float, float>(startT, Time.realtimeSinceStartup);
   }
 
   private static void OnLoadingProgressChangeEvent(LoadingItemBase loadingItemBase)
