@@ -79,6 +79,10 @@ namespace Game.Tests
             Assert.True(commandCenter.IsUpgrading);
             Assert.Equal(3000, PlayerModel.PlayerData.GetAllResourceByResourceType(ResourceType.Can));
             Assert.Equal(900000, commandCenter.EndTime - commandCenter.StartTime);
+            // The building's ring offers the speed-up at the gold for the 600 seconds past the free 300.
+            PlayerLoop.RunFrames(10);
+            Assert.NotNull(GameObject.Find("SceneUI/InnerCircle_2(Clone)/Btn1/GoldObj"));
+            Assert.Equal("10", Text(GameObject.Find("SceneUI/InnerCircle_2(Clone)"), "Btn1/GoldTxt"));
         }
 
         [Fact]
@@ -196,18 +200,8 @@ namespace Game.Tests
         [Fact]
         public void SpeedUpWithItemsFromTheSpeedUpWindowShortensTheUpgrade()
         {
-            PlayerNetManager.NotifyBuildingUpgrade(1, false);
-            // The server answers the upgrade with the building's state; it is in before the speed-up.
-            Receive<NotifyBuildingUpgrade>(CmdType.NotifyBuildingUpgrade);
-            PlayerLoop.RunFrames(5);
-            var commandCenter = CityModelView.GetBuildingBaseModelViewByUId(1);
-            OpenWindow(UiViewEnum.BuildingDetailView, new BuildingDetailData { Bbmv = commandCenter, Type = BuildingDetailType.Upgrade });
+            var commandCenter = OpenTheUpgradesSpeedUp();
 
-            Click("UiRoot/Window/BuildingDetailView/UpgradeBox/BuildingSpeedUpButton");
-            Assert.True(PlayerLoop.RunUntil(() => CODWindowManager.Instance.CheckOpenWindow(UiViewEnum.ItemSpeedUpView), 10));
-            PlayerLoop.RunFrame();
-            // The window's file cannot hold which tab starts on, so the player picks the building's.
-            Click("UiRoot/Popup/ItemSpeedUpView/BuildTog/Toggle");
             Click("UiRoot/Popup/ItemSpeedUpView/UseBtn");
 
             // Three of the 300-second items cover the 900 seconds.
@@ -219,6 +213,20 @@ namespace Game.Tests
             // The window counts the same three items, though spending them left two in the stack.
             Assert.False(CODWindowManager.Instance.CheckOpenWindow(UiViewEnum.ItemSpeedUpView));
             Assert.True(RunUntil(() => commandCenter.Level == 2 && !commandCenter.IsUpgrading));
+        }
+
+        [Fact]
+        public void GemsFromTheSpeedUpWindowPayTheCostItShows()
+        {
+            OpenTheUpgradesSpeedUp();
+            var shown = Text(GameObject.Find("UiRoot/Popup/ItemSpeedUpView"), "SpeedGoldTxt");
+
+            Click("UiRoot/Popup/ItemSpeedUpView/GoldSpeedBtn");
+
+            var notify = Receive<NotifyBuildingSpeedup>(CmdType.NotifyBuildingSpeedup);
+            Assert.Equal(NotifyBuildingSpeedup.Types.SpeedupCostType.TypeRechargecurrency, notify.CostType);
+            Assert.Equal("10", shown);
+            Assert.Equal(10, notify.Num);
         }
 
         [Fact]
@@ -370,6 +378,10 @@ namespace Game.Tests
             CityView.PlaceDecorationBuildingByTypeId(Statue);
             Assert.True(decoration.WaitToPlace);
             Assert.True(decoration.CanPlace);
+            // Its ring's rotate turns it from the stored Down to Right.
+            PlayerLoop.RunFrames(3);
+            Click("SceneUI/InnerCircle_2(Clone)/Btn1/Btn");
+            Assert.Equal(BuildingDirection.Right, decoration.BuildingDirection);
 
             // What the decoration's menu does on "place", then on "pick up".
             PlayerNetManager.NotifyDecorationBuildingPlace(decoration.Id, decoration.XCoord, decoration.YCoord, decoration.BuildingDirection);
@@ -382,6 +394,24 @@ namespace Game.Tests
             Assert.Equal(4, Receive<NotifyPickUpDecorationBuilding>(CmdType.NotifyPickUpDecorationBuilding).BuildingId);
             Assert.True(decoration.IsDecortionPickUp);
             Assert.False(decoration.gameObject.activeSelf);
+        }
+
+        // Upgrades the command center and opens the speed-up window on the building's tab.
+        private BuildingBaseModelView OpenTheUpgradesSpeedUp()
+        {
+            PlayerNetManager.NotifyBuildingUpgrade(1, false);
+            // The server answers the upgrade with the building's state; it is in before the speed-up.
+            Receive<NotifyBuildingUpgrade>(CmdType.NotifyBuildingUpgrade);
+            PlayerLoop.RunFrames(5);
+            var commandCenter = CityModelView.GetBuildingBaseModelViewByUId(1);
+            OpenWindow(UiViewEnum.BuildingDetailView, new BuildingDetailData { Bbmv = commandCenter, Type = BuildingDetailType.Upgrade });
+
+            Click("UiRoot/Window/BuildingDetailView/UpgradeBox/BuildingSpeedUpButton");
+            Assert.True(PlayerLoop.RunUntil(() => CODWindowManager.Instance.CheckOpenWindow(UiViewEnum.ItemSpeedUpView), 10));
+            PlayerLoop.RunFrame();
+            // The window's file cannot hold which tab starts on, so the player picks the building's.
+            Click("UiRoot/Popup/ItemSpeedUpView/BuildTog/Toggle");
+            return commandCenter;
         }
 
         // What the new building's menu does on "build".

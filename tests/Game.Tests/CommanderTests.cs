@@ -84,6 +84,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AtTheTopLevelTheCommanderShowsTheExpAndSetsUpItsButtons()
+        {
+            PlayerModel.PlayerData.GetPlayerInfo().Data.Level = 2;
+            Home();
+
+            Click("UiRoot/GameGui/PveHomeNewView/HeaderBtn");
+
+            Assert.True(RunUntil(() => GameObject.Find(Commander + "SkillItemSlot") != null));
+            Assert.Equal("350", Text(Commander + "LvValueText"));
+            Assert.Equal("30/110", Text(Commander + "EnergyValueText"));
+            Click(Commander + "NameBtn");
+            Assert.True(RunUntil(() => GameObject.Find(Rename + "InputBar") != null));
+        }
+
+        [Fact]
         public void RenameReachesTheServerWhichKeepsTheNameAndTakesTheCost()
         {
             OpenCommander();

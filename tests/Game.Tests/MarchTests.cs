@@ -203,6 +203,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AMarkWhoseNameIsClearedKeepsTheTablesName()
+        {
+            var mark = new CollectionMarkInfo { Coord = Near(-4, 2), Tiletype = (int)WorldPointType.PointtypeResourceSteel, Level = 1 };
+            CODWindowManager.Instance.Open(UiViewEnum.CollectionMarkView, mark, WindowLayer.Popup);
+            PlayerLoop.RunFrames(3);
+            Find("UiRoot/Popup/CollectionMarkView/InputMark").GetComponent<InputField>().text = string.Empty;
+
+            Click("UiRoot/Popup/CollectionMarkView/ComfirmBtn");
+
+            Assert.True(Wait(() => _server.Player.CollectionMarkList.Any(m => m.Name == "Steel Field")));
+        }
+
+        [Fact]
         public void MarkIsKeptChangedAndDeletedOnTheServer()
         {
             var mark = new CollectionMarkInfo { Coord = Near(-4, 2), Tiletype = (int)WorldPointType.PointtypeResourceSteel, Level = 1 };

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Assets.CustomAssets.Scripts.Model.ClientSync;
@@ -185,7 +186,8 @@ namespace Game.Tests
             Click(GiftMoney + "/BtnSure");
             Assert.True(PlayerLoop.RunUntil(() => GameObject.Find(GiftMoney + "/BtnSure") == null, 5));
             MessageBoxInfo box = null;
-            MessageBoxManager.Instance.SetHandleFun(tip => true, info => { box = info; return true; }, () => true);
+            var shown = new List<string>();
+            MessageBoxManager.Instance.SetHandleFun(tip => true, info => { box = info; shown.Add(info.Contents); return true; }, () => true);
 
             // The server's activity moves on to voting.
             var voting = PlayerModel.PlayerData.GetActivityDataById<GiftMoneyActivity>(EmActivityType.GiftMoney).Clone();
@@ -198,6 +200,8 @@ namespace Game.Tests
 
             Assert.True(PlayerLoop.RunUntil(() => Text(GiftMoney + "/TxtTips") == "已投票:ALLY", 5));
             Assert.Contains(_received, cmd => cmd.CmdType == CmdType.ReqGmactivityVote);
+            // A vote in the voting phase is not told that the activity has ended.
+            Assert.DoesNotContain(shown, text => text.Contains("活动已经结束"));
         }
 
         [Fact]

@@ -20,6 +20,7 @@ using Assets.CustomAssets.Scripts.ModelView.Ui;
 using Assets.CustomAssets.Scripts.View.UiManager;
 using Com.Albetro.Cod.Protocol;
 using CustomAssets.Scripts.Foundation.VersionBranch;
+using CustomAssets.Scripts.View.Ui.SoldierProduction;
 using GameServer;
 using Google.Protobuf;
 using UnityEngine;
@@ -211,6 +212,11 @@ namespace Game.Tests
                 Assert.Equal(100, player.GetAllResourceByResourceType(ResourceType.Can));
                 ArmyQueue queue = player.GetArmyQueueListFromBuildingUid(Barracks).Single();
                 Assert.Equal(980000, queue.TotalTime);
+
+                // A type still locked cannot be trained.
+                SelectTrainSoldierCard.SelectSoldierAct(10102);
+                PlayerLoop.RunFrames(2);
+                Assert.False(window.transform.Find("DetailBox/TrainBtn").GetComponent<Button>().interactable);
             }
             finally
             {
@@ -252,6 +258,7 @@ namespace Game.Tests
 
             var queues = player.GetArmyQueueListFromBuildingUid(Barracks);
             Assert.Equal(2, queues.Count);
+            Assert.Equal(ArmyQueue.Types.ArmyQueueStatus.Training, queues[0].Status);
             ArmyQueue training = queues.Single(q => q.Status == ArmyQueue.Types.ArmyQueueStatus.Training);
             ArmyQueue waiting = queues.Single(q => q.Status == ArmyQueue.Types.ArmyQueueStatus.NormalWaiting);
             Assert.Equal(4000, player.GetAllResourceByResourceType(ResourceType.Can));

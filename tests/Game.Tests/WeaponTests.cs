@@ -30,6 +30,31 @@ namespace Game.Tests
         [Fact]
         public void TheBackpacksWeaponDetailOpensTheWeaponsLuckPartsAndAttributes()
         {
+            var view = OpenTheBackpacksFirstWeapon();
+
+            // Luck 100 of the next level's 1000 - 500.
+            Assert.Equal(0.2f, view.Find("LuckyBar").GetComponent<Slider>().value, 3);
+            // The player holds the first two of the four parts at the quality that level asks for.
+            Assert.True(view.Find("PartCell2/PartImage").gameObject.activeSelf);
+            Assert.True(view.Find("PartCell3/BtnAdd").gameObject.activeSelf);
+            Assert.False(view.Find("UpGradeBtn").gameObject.activeSelf);
+            Assert.Equal(new[] { "Defence+3%", "Attack+5%" }, view.Find("DetailBox/AdditiveAtbList").GetComponentsInChildren<WeaponAdditiveAtbCell>().Select(cell => Text(cell.gameObject, "AtbDesc") + Text(cell.gameObject, "AtbValue")));
+        }
+
+        [Fact]
+        public void AWeaponAtItsTopLevelShowsItsDetailWithoutAnUpgrade()
+        {
+            // The upgrade table's last row is level 1.
+            PlayerModel.PlayerData.GetWeaponInfoByLongId(11).WeaponLevel = 1;
+
+            var view = OpenTheBackpacksFirstWeapon();
+
+            Assert.False(view.Find("UpGradeBtn").gameObject.activeSelf);
+            Assert.NotEmpty(view.Find("DetailBox/AdditiveAtbList").GetComponentsInChildren<WeaponAdditiveAtbCell>());
+        }
+
+        private Transform OpenTheBackpacksFirstWeapon()
+        {
             OpenWindow(UiViewEnum.BackPackView, null);
             // The first cell selects itself once it starts.
             Assert.True(RunUntil(() => GameObject.Find("UiRoot/Window/BackPackView/Detail") != null));
@@ -40,14 +65,7 @@ namespace Game.Tests
 
             Assert.True(RunUntil(() => CODWindowManager.Instance.CheckOpenWindow(UiViewEnum.WeaponSelectView)));
             PlayerLoop.RunFrames(2);
-            var view = CODWindowManager.Instance.GetWindowByName("WeaponSelectView").transform;
-            // Luck 100 of the next level's 1000 - 500.
-            Assert.Equal(0.2f, view.Find("LuckyBar").GetComponent<Slider>().value, 3);
-            // The player holds the first two of the four parts at the quality that level asks for.
-            Assert.True(view.Find("PartCell2/PartImage").gameObject.activeSelf);
-            Assert.True(view.Find("PartCell3/BtnAdd").gameObject.activeSelf);
-            Assert.False(view.Find("UpGradeBtn").gameObject.activeSelf);
-            Assert.Equal(new[] { "Defence+3%", "Attack+5%" }, view.Find("DetailBox/AdditiveAtbList").GetComponentsInChildren<WeaponAdditiveAtbCell>().Select(cell => Text(cell.gameObject, "AtbDesc") + Text(cell.gameObject, "AtbValue")));
+            return CODWindowManager.Instance.GetWindowByName("WeaponSelectView").transform;
         }
     }
 
