@@ -701,8 +701,8 @@ namespace Assets.CustomAssets.Scripts.Model.NetManager
 
         public static void SaveSoldier(Int64 heroid, int armytypeid)
         {
-            // This overload does no null checks on the hero, the config row or the rank, unlike
-            // SaveSoldierForFull.
+            // This overload does no null checks on the hero or the config row, unlike
+            // SaveSoldierForFull; a missing rank row allows no troops.
             ProtoHero hero = PlayerModel.PlayerData.GetHeroDataByKeyId(heroid);
             int count = 0;
             if (PlayerModel.PlayerData.ArmyDic.ContainsKey(armytypeid))
@@ -710,7 +710,7 @@ namespace Assets.CustomAssets.Scripts.Model.NetManager
                 ArmyInfo info = PlayerModel.PlayerData.ArmyDic[armytypeid];
                 ArmsData data = GdsManager.Instance.GetGds<GdsArmsData>().GetItemById(armytypeid);
                 Rank rank = GdsManager.Instance.GetGds<GdsRank>().GetItemById(hero.Rank);
-                int maxnum = rank.Troops / data.PopulationCost;
+                int maxnum = rank == null ? 0 : rank.Troops / data.PopulationCost;
                 int total = 0;
                 // The hero's own soldiers only add to the total when the hero already uses this
                 // type; otherwise only the pool is available.
@@ -756,10 +756,14 @@ namespace Assets.CustomAssets.Scripts.Model.NetManager
                 }
                 else
                 {
-                    // With a different type, the hero's old soldiers are not added back here, and
-                    // count is taken from the old type's pool entry, not from the pool of
-                    // armytypeid.
-                    haveInfo.Count = haveInfo.Count - count;
+                    // With a different type, the hero's old soldiers go back to the old type's
+                    // pool entry, and count is taken from the pool of armytypeid.
+                    haveInfo.Count = haveInfo.Count + hero.ArmsNum;
+                    if (PlayerModel.PlayerData.ArmyDic.ContainsKey(armytypeid))
+                    {
+                        ArmyInfo newInfo = PlayerModel.PlayerData.ArmyDic[armytypeid];
+                        newInfo.Count = newInfo.Count - count;
+                    }
                 }
             }
             // The hero is updated after the pool math because that math reads the old ArmsId and

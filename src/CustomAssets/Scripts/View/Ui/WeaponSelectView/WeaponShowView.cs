@@ -46,15 +46,21 @@ namespace CustomAssets.Scripts.View.Ui.WeaponSelectView
         private int _currentIndex;
         private readonly List<WeaponModel> _list = new List<WeaponModel>();
 
+        private void OnEnable()
+        {
+            InitCamera();
+        }
+
         /// <summary>
-        /// Releases the render texture when hidden; it is only recreated in InitCamera, which runs
-        /// from Start.
+        /// Releases the render texture when hidden; it is recreated in InitCamera, which runs
+        /// from Start and OnEnable.
         /// </summary>
         private void OnDisable()
         {
             if (_tmpTexture != null)
             {
                 _tmpTexture.Release();
+                Destroy(_tmpTexture);
                 _tmpTexture = null;
             }
         }
@@ -300,6 +306,7 @@ namespace CustomAssets.Scripts.View.Ui.WeaponSelectView
             if (_tmpTexture != null)
             {
                 _tmpTexture.Release();
+                Destroy(_tmpTexture);
                 _tmpTexture = null;
             }
 

@@ -241,7 +241,7 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.Manager {
                 // 120, so 180 is converted.
                 int totalResCost = perResCost * reqTrainArms.ArmsInfo.Count;
                 alreadHaveRes = playerData.GetAllResourceByResourceType((ResourceType)resType);
-                needCostRes = (int)(totalResCost - alreadHaveRes);
+                needCostRes = (int)Math.Max(0, totalResCost - alreadHaveRes);
                 if(needCostRes > 0) {
                     convertGold += playerData.ResourceExchangeToGoldByType((ResourceType)resType, needCostRes);
                 }
@@ -369,7 +369,7 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.Manager {
 				alreadHaveRes = playerData.GetAllResourceByResourceType((ResourceType)resType);
 				// When a resource falls short, all of it held is spent and the gap is counted in
 				// gold.
-				needCostRes = (int)(totalResCost - alreadHaveRes);
+				needCostRes = (int)Math.Max(0, totalResCost - alreadHaveRes);
 				if(needCostRes > 0) {
 					convertGold += playerData.ResourceExchangeToGoldByType((ResourceType)resType,needCostRes);
 					playerData.CostResource((ResourceType)resType,(int)alreadHaveRes);
@@ -423,10 +423,11 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.Manager {
                             if(queue.PassTime >= queue.TotalTime) {
                                 queue.Status = ArmyQueue.Types.ArmyQueueStatus.TrainIdle;
                             }
-                            // Units are granted from this speed-up's time alone, rounded down, and
-                            // capped at LeftCount; example, 600000 ms at 30000 ms per unit
-                            // completes 20.
-                            int completeCount = (itemData.Param3 * 1000 * nqueue.Num) / queue.SingleTime;
+                            // Units are granted from all the time passed so far, rounded down, less
+                            // those already granted, and capped at LeftCount; example, 600000 ms at
+                            // 30000 ms per unit completes 20. A queue whose time is used up grants
+                            // all of LeftCount.
+                            int completeCount = queue.PassTime >= queue.TotalTime ? queue.LeftCount : (int)(queue.PassTime / queue.SingleTime - (queue.TotalCount - queue.LeftCount));
                             if(completeCount > queue.LeftCount) {
                                 completeCount = queue.LeftCount;
                             }
