@@ -2,7 +2,7 @@ using pb = global::Google.Protobuf;
 using pbc = global::Google.Protobuf.Collections;
 using pbr = global::Google.Protobuf.Reflection;
 using scg = global::System.Collections.Generic;
-namespace SysaNor {
+namespace UFramework {
 
   /// <summary>Holder for reflection information generated from xlsx_proto/Item.proto</summary>
   public static class ItemReflection {
@@ -27,8 +27,8 @@ namespace SysaNor {
       descriptor = pbr::FileDescriptor.FromGeneratedCode(descriptorData,
           new pbr::FileDescriptor[] { },
           new pbr::GeneratedClrTypeInfo(null, new pbr::GeneratedClrTypeInfo[] {
-            new pbr::GeneratedClrTypeInfo(typeof(global::SysaNor.Item), global::SysaNor.Item.Parser, new[]{ "Id", "Name", "Descript", "Icon", "Rare", "Label", "Sort", "Behavior", "Param1", "Param2", "Param3", "Param4", "Param5", "Param6", "Param7", "Param8", "Param9", "Function" }, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::SysaNor.Item_ARRAY), global::SysaNor.Item_ARRAY.Parser, new[]{ "Items" }, null, null, null)
+            new pbr::GeneratedClrTypeInfo(typeof(global::UFramework.Item), global::UFramework.Item.Parser, new[]{ "Id", "Name", "Descript", "Icon", "Rare", "Label", "Sort", "Behavior", "Param1", "Param2", "Param3", "Param4", "Param5", "Param6", "Param7", "Param8", "Param9", "Function" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::UFramework.Item_ARRAY), global::UFramework.Item_ARRAY.Parser, new[]{ "Items" }, null, null, null)
           }));
     }
     #region Descriptor
