@@ -147,7 +147,7 @@ namespace CustomAssets.Scripts.View.Ui.Mail
         {
             if (this.ModelView.CurrentMailInfo != null)
             {
-                string text = string.Empty;
+                string resultKey = string.Empty;
                 this.Operatebar.SetData(this.ModelView.CurrentMailInfo);
                 // CreateTime is in milliseconds, so it is divided by 1000 to get seconds. For
                 // example, 1500000000000 becomes 1500000000.
@@ -159,26 +159,25 @@ namespace CustomAssets.Scripts.View.Ui.Mail
                         this.ModelView.CurrentMailInfo.BattleContent.TileCoordinate.X.ToString(),
                         this.ModelView.CurrentMailInfo.BattleContent.TileCoordinate.Z.ToString()
                     });
-                    // Totals for the reader's side are num to num7, and totals for the opponent
-                    // are num8 to num14. num, num6, num9 and num14 are never added to, so power
-                    // and fort-lost always show zero.
-                    int num = 0;
-                    int num2 = 0;
-                    int num3 = 0;
-                    int num4 = 0;
-                    int num5 = 0;
-                    int num6 = 0;
-                    int num7 = 0;
-                    int num8 = 0;
-                    int num9 = 0;
-                    int num10 = 0;
-                    int num11 = 0;
-                    int num12 = 0;
-                    int num13 = 0;
-                    int num14 = 0;
+                    // Totals for the reader's side start with own, and the opponent's with other.
+                    // The power and fort-lost totals are never added to, so they always show zero.
+                    int ownPower = 0;
+                    int ownInvolved = 0;
+                    int ownDead = 0;
+                    int ownInjured = 0;
+                    int ownSurvived = 0;
+                    int ownFortLost = 0;
+                    int ownExploit = 0;
+                    int otherExploit = 0;
+                    int otherPower = 0;
+                    int otherInvolved = 0;
+                    int otherDead = 0;
+                    int otherInjured = 0;
+                    int otherSurvived = 0;
+                    int otherFortLost = 0;
                     // Set to true if any player on the reader's side won. It picks which of
                     // BattleSuccess or BattleFail is shown.
-                    bool flag = false;
+                    bool ownSideWon = false;
                     // Old hero cells are removed before new ones are added, so refreshing twice
                     // does not duplicate rows. The loop counts down because GetChild indexes
                     // change as children go.
@@ -195,40 +194,40 @@ namespace CustomAssets.Scripts.View.Ui.Mail
                     // set.
                     if (this.ModelView.CurrentMailInfo.SelfAttackSide())
                     {
-                        text = "UI_Mail_List_Title_Assault_Defeated";
-                        foreach (FightReport.Types.FightPlayer current in this.ModelView.CurrentMailInfo.BattleContent.AttPlayer)
+                        resultKey = "UI_Mail_List_Title_Assault_Defeated";
+                        foreach (FightReport.Types.FightPlayer ownPlayer in this.ModelView.CurrentMailInfo.BattleContent.AttPlayer)
                         {
-                            if (current.IsWin)
+                            if (ownPlayer.IsWin)
                             {
-                                text = "UI_Mail_List_Title_Assault_Win";
-                                flag = true;
+                                resultKey = "UI_Mail_List_Title_Assault_Win";
+                                ownSideWon = true;
                             }
-                            foreach (TroopInfoReport current2 in current.TroopInfo)
+                            foreach (TroopInfoReport ownTroop in ownPlayer.TroopInfo)
                             {
-                                num2 += current2.Invovled;
-                                num3 += current2.Dead;
-                                num4 += current2.Injury;
-                                num5 += current2.Survive;
+                                ownInvolved += ownTroop.Invovled;
+                                ownDead += ownTroop.Dead;
+                                ownInjured += ownTroop.Injury;
+                                ownSurvived += ownTroop.Survive;
                                 // Each troop entry gets its own hero cell, cloned from the
                                 // HeroCell template. Attacker troops always go under HeroGroup and
                                 // defender troops under DefHeroGroup, in both branches.
                                 var battleHeroCell = Utility.AddChildAsLastSibling<BattleHeroCell>(this.HeroCell, this.HeroGroup);
-                                battleHeroCell.SetData(current2);
+                                battleHeroCell.SetData(ownTroop);
                             }
-                            num7 += current.GainExpolit;
+                            ownExploit += ownPlayer.GainExpolit;
                         }
-                        foreach (FightReport.Types.FightPlayer current3 in this.ModelView.CurrentMailInfo.BattleContent.DefPlayer)
+                        foreach (FightReport.Types.FightPlayer otherPlayer in this.ModelView.CurrentMailInfo.BattleContent.DefPlayer)
                         {
-                            foreach (TroopInfoReport current4 in current3.TroopInfo)
+                            foreach (TroopInfoReport otherTroop in otherPlayer.TroopInfo)
                             {
-                                num10 += current4.Invovled;
-                                num11 += current4.Dead;
-                                num12 += current4.Injury;
-                                num13 += current4.Survive;
+                                otherInvolved += otherTroop.Invovled;
+                                otherDead += otherTroop.Dead;
+                                otherInjured += otherTroop.Injury;
+                                otherSurvived += otherTroop.Survive;
                                 var battleHeroCell = Utility.AddChildAsLastSibling<BattleHeroCell>(this.HeroCell, this.DefHeroGroup);
-                                battleHeroCell.SetData(current4);
+                                battleHeroCell.SetData(otherTroop);
                             }
-                            num8 += current3.GainExpolit;
+                            otherExploit += otherPlayer.GainExpolit;
                         }
                         // Only the first player of each side gives the name, the position and the
                         // jump target. AttPlayer and DefPlayer must each hold at least one entry,
@@ -236,12 +235,12 @@ namespace CustomAssets.Scripts.View.Ui.Mail
                         _PlayerPos1 = new TilePoint(this.ModelView.CurrentMailInfo.BattleContent.AttPlayer[0].X, this.ModelView.CurrentMailInfo.BattleContent.AttPlayer[0].Y);
                         _PlayerPos2 = new TilePoint(this.ModelView.CurrentMailInfo.BattleContent.DefPlayer[0].X, this.ModelView.CurrentMailInfo.BattleContent.DefPlayer[0].Y);
 
-                        FightReport.Types.FightPlayer fightPlayer = this.ModelView.CurrentMailInfo.BattleContent.AttPlayer[0];
-                        this.PlayerName1.text = fightPlayer.Name;
-                        this.PlayerPos1.text = string.Format("({0},{1})", fightPlayer.X, fightPlayer.Y);
-                        FightReport.Types.FightPlayer fightPlayer2 = this.ModelView.CurrentMailInfo.BattleContent.DefPlayer[0];
-                        this.PlayerName2.text = fightPlayer2.Name;
-                        this.PlayerPos2.text = string.Format("({0},{1})", fightPlayer2.X, fightPlayer2.Y);
+                        FightReport.Types.FightPlayer ownFirst = this.ModelView.CurrentMailInfo.BattleContent.AttPlayer[0];
+                        this.PlayerName1.text = ownFirst.Name;
+                        this.PlayerPos1.text = string.Format("({0},{1})", ownFirst.X, ownFirst.Y);
+                        FightReport.Types.FightPlayer otherFirst = this.ModelView.CurrentMailInfo.BattleContent.DefPlayer[0];
+                        this.PlayerName2.text = otherFirst.Name;
+                        this.PlayerPos2.text = string.Format("({0},{1})", otherFirst.X, otherFirst.Y);
                         // The coordinate labels become clickable. They jump to the positions
                         // stored just above, so those fields must be set before a click can
                         // happen.
@@ -256,47 +255,47 @@ namespace CustomAssets.Scripts.View.Ui.Mail
                     {
                         // Mirror of the attacker branch with the sides swapped. The defenders are
                         // the reader's own side here.
-                        text = "UI_Mail_List_Title_Defense_Defeated";
-                        foreach (FightReport.Types.FightPlayer current5 in this.ModelView.CurrentMailInfo.BattleContent.DefPlayer)
+                        resultKey = "UI_Mail_List_Title_Defense_Defeated";
+                        foreach (FightReport.Types.FightPlayer ownPlayer in this.ModelView.CurrentMailInfo.BattleContent.DefPlayer)
                         {
-                            if (current5.IsWin)
+                            if (ownPlayer.IsWin)
                             {
-                                text = "UI_Mail_List_Title_Defense_Win";
-                                flag = true;
+                                resultKey = "UI_Mail_List_Title_Defense_Win";
+                                ownSideWon = true;
                             }
-                            foreach (TroopInfoReport current6 in current5.TroopInfo)
+                            foreach (TroopInfoReport ownTroop in ownPlayer.TroopInfo)
                             {
-                                num2 += current6.Invovled;
-                                num3 += current6.Dead;
-                                num4 += current6.Injury;
-                                num5 += current6.Survive;
+                                ownInvolved += ownTroop.Invovled;
+                                ownDead += ownTroop.Dead;
+                                ownInjured += ownTroop.Injury;
+                                ownSurvived += ownTroop.Survive;
                                 var battleHeroCell = Utility.AddChildAsLastSibling<BattleHeroCell>(this.HeroCell, this.DefHeroGroup);
-                                battleHeroCell.SetData(current6);
+                                battleHeroCell.SetData(ownTroop);
                             }
-                            num7 += current5.GainExpolit;
+                            ownExploit += ownPlayer.GainExpolit;
                         }
-                        foreach (FightReport.Types.FightPlayer current7 in this.ModelView.CurrentMailInfo.BattleContent.AttPlayer)
+                        foreach (FightReport.Types.FightPlayer otherPlayer in this.ModelView.CurrentMailInfo.BattleContent.AttPlayer)
                         {
-                            foreach (TroopInfoReport current8 in current7.TroopInfo)
+                            foreach (TroopInfoReport otherTroop in otherPlayer.TroopInfo)
                             {
-                                num10 += current8.Invovled;
-                                num11 += current8.Dead;
-                                num12 += current8.Injury;
-                                num13 += current8.Survive;
+                                otherInvolved += otherTroop.Invovled;
+                                otherDead += otherTroop.Dead;
+                                otherInjured += otherTroop.Injury;
+                                otherSurvived += otherTroop.Survive;
                                 var battleHeroCell = Utility.AddChildAsLastSibling<BattleHeroCell>(this.HeroCell, this.HeroGroup);
-                                battleHeroCell.SetData(current8);
+                                battleHeroCell.SetData(otherTroop);
                             }
-                            num8 += current7.GainExpolit;
+                            otherExploit += otherPlayer.GainExpolit;
                         }
                         _PlayerPos1 = new TilePoint(this.ModelView.CurrentMailInfo.BattleContent.DefPlayer[0].X, this.ModelView.CurrentMailInfo.BattleContent.DefPlayer[0].Y);
                         _PlayerPos2 = new TilePoint(this.ModelView.CurrentMailInfo.BattleContent.AttPlayer[0].X, this.ModelView.CurrentMailInfo.BattleContent.AttPlayer[0].Y);
 
-                        FightReport.Types.FightPlayer fightPlayer3 = this.ModelView.CurrentMailInfo.BattleContent.DefPlayer[0];
-                        this.PlayerName1.text = fightPlayer3.Name;
-                        this.PlayerPos1.text = string.Format("({0},{1})", fightPlayer3.X, fightPlayer3.Y);
-                        FightReport.Types.FightPlayer fightPlayer4 = this.ModelView.CurrentMailInfo.BattleContent.AttPlayer[0];
-                        this.PlayerName2.text = fightPlayer4.Name;
-                        this.PlayerPos2.text = string.Format("({0},{1})", fightPlayer4.X, fightPlayer4.Y);
+                        FightReport.Types.FightPlayer ownFirst = this.ModelView.CurrentMailInfo.BattleContent.DefPlayer[0];
+                        this.PlayerName1.text = ownFirst.Name;
+                        this.PlayerPos1.text = string.Format("({0},{1})", ownFirst.X, ownFirst.Y);
+                        FightReport.Types.FightPlayer otherFirst = this.ModelView.CurrentMailInfo.BattleContent.AttPlayer[0];
+                        this.PlayerName2.text = otherFirst.Name;
+                        this.PlayerPos2.text = string.Format("({0},{1})", otherFirst.X, otherFirst.Y);
 
                         CODUtil.CreateLink(PlayerPos1,
                             OnClickPlayerPosBtn1,
@@ -305,25 +304,25 @@ namespace CustomAssets.Scripts.View.Ui.Mail
                             OnClickPlayerPosBtn2,
                             false);
                     }
-                    this.BattlePower1.text = CommonUtils.Num_CMD(num);
-                    this.BattlePower2.text = CommonUtils.Num_CMD(num9);
-                    this.EnterNum1.text = CommonUtils.Num_CMD(num2);
-                    this.EnterNum2.text = CommonUtils.Num_CMD(num10);
-                    this.LossText1.text = CommonUtils.Num_CMD(num3);
-                    this.LossText2.text = CommonUtils.Num_CMD(num11);
-                    this.InjuredText1.text = CommonUtils.Num_CMD(num4);
-                    this.InjuredText2.text = CommonUtils.Num_CMD(num12);
-                    this.surviveText1.text = CommonUtils.Num_CMD(num5);
-                    this.surviveText2.text = CommonUtils.Num_CMD(num13);
-                    this.FortLostText1.text = CommonUtils.Num_CMD(num6);
-                    this.FortLostText2.text = CommonUtils.Num_CMD(num14);
-                    this.ExpolitText1.text = CommonUtils.Num_CMD(num7);
-                    this.ExpolitText2.text = CommonUtils.Num_CMD(num8);
+                    this.BattlePower1.text = CommonUtils.Num_CMD(ownPower);
+                    this.BattlePower2.text = CommonUtils.Num_CMD(otherPower);
+                    this.EnterNum1.text = CommonUtils.Num_CMD(ownInvolved);
+                    this.EnterNum2.text = CommonUtils.Num_CMD(otherInvolved);
+                    this.LossText1.text = CommonUtils.Num_CMD(ownDead);
+                    this.LossText2.text = CommonUtils.Num_CMD(otherDead);
+                    this.InjuredText1.text = CommonUtils.Num_CMD(ownInjured);
+                    this.InjuredText2.text = CommonUtils.Num_CMD(otherInjured);
+                    this.surviveText1.text = CommonUtils.Num_CMD(ownSurvived);
+                    this.surviveText2.text = CommonUtils.Num_CMD(otherSurvived);
+                    this.FortLostText1.text = CommonUtils.Num_CMD(ownFortLost);
+                    this.FortLostText2.text = CommonUtils.Num_CMD(otherFortLost);
+                    this.ExpolitText1.text = CommonUtils.Num_CMD(ownExploit);
+                    this.ExpolitText2.text = CommonUtils.Num_CMD(otherExploit);
                     // The result key was chosen in the branches above, with the loss text as the
                     // default.
-                    this.BattleResult.text = LangUtil.GetString(text, new string[0]);
-                    this.BattleSuccess.SetActive(flag);
-                    this.BattleFail.SetActive(!flag);
+                    this.BattleResult.text = LangUtil.GetString(resultKey, new string[0]);
+                    this.BattleSuccess.SetActive(ownSideWon);
+                    this.BattleFail.SetActive(!ownSideWon);
                     // Runs after the labels are filled. Resource cells are only set for rewards
                     // that are present, so a cell with no matching reward keeps whatever it showed
                     // before.
