@@ -130,7 +130,7 @@ namespace Assets.CustomAssets.Scripts.View.Ui.World
             // Cleared first so that an early return below leaves no delegate from the previous
             // tap.
             _delegate = null;
-            var num = MENU_TYPE.NONE;
+            var menuType = MENU_TYPE.NONE;
             int btnNum = 0;
 
             // menu正常動作用の条件分岐
@@ -140,7 +140,7 @@ namespace Assets.CustomAssets.Scripts.View.Ui.World
                 // moving marches get march menus.
                 if (ModelView.MenuParam.isMarchLine)
                 {
-                    num = MENU_TYPE.MARCH_LINE;
+                    menuType = MENU_TYPE.MARCH_LINE;
                     btnNum = 3;
                 }
                 else
@@ -159,14 +159,14 @@ namespace Assets.CustomAssets.Scripts.View.Ui.World
 
                     if (isMyself)
                     {
-                        num = isReturn ? MENU_TYPE.MARCH_MYSELF_ATTACK_RETURN: MENU_TYPE.MARCH_MYSELF_ATTACK;
+                        menuType = isReturn ? MENU_TYPE.MARCH_MYSELF_ATTACK_RETURN: MENU_TYPE.MARCH_MYSELF_ATTACK;
                         // A returning march of the player's own gets 2 buttons. An outgoing one
                         // gets 3.
                         btnNum = isReturn ? 2: 3;
                     }
                     else
                     {
-                        num = MENU_TYPE.MARCH_ENEMY_ATTACK;
+                        menuType = MENU_TYPE.MARCH_ENEMY_ATTACK;
                         btnNum = 3;
                     }
                 }
@@ -182,24 +182,24 @@ namespace Assets.CustomAssets.Scripts.View.Ui.World
                         if (Singleton<WorldMapOrgData>.Instance.IsPlain((int)this.ModelView.Wpoint.Coord.X, (int)this.ModelView.Wpoint.Coord.Z))
                         {
                             btnNum = 1;
-                            num = MENU_TYPE.LAND_COMMON;
+                            menuType = MENU_TYPE.LAND_COMMON;
                         }
                         else if (Singleton<WorldMapOrgData>.Instance.IsObstacle((int)this.ModelView.Wpoint.Coord.X, (int)this.ModelView.Wpoint.Coord.Z))
                         {
                             btnNum = 0;
-                            num = MENU_TYPE.LAND_OBSTRUCT;
+                            menuType = MENU_TYPE.LAND_OBSTRUCT;
                         }
                         break;
                     case WorldPointType.PointtypeUser:
                         if (this.ModelView.Wpoint.HostUUID == PlayerModel.PlayerData.Id)
                         {
                             btnNum = 3;
-                            num = MENU_TYPE.MYSELF;
+                            menuType = MENU_TYPE.MYSELF;
                         }
                         else
                         {
                             btnNum = 3;
-                            num = MENU_TYPE.ENEMY;
+                            menuType = MENU_TYPE.ENEMY;
                         }
                         break;
                     case WorldPointType.PointtypeResourceOil:
@@ -210,22 +210,22 @@ namespace Assets.CustomAssets.Scripts.View.Ui.World
                         if (this.ModelView.Wpoint.HostUUID == 0L)
                         {
                             btnNum = 2;
-                            num = MENU_TYPE.RESOURCE_NONE;
+                            menuType = MENU_TYPE.RESOURCE_NONE;
                         }
                         else if (this.ModelView.Wpoint.HostUUID == PlayerModel.PlayerData.Id)
                         {
                             btnNum = 4;
-                            num = MENU_TYPE.RESOURCE_MYSELF;
+                            menuType = MENU_TYPE.RESOURCE_MYSELF;
                         }
                         else
                         {
                             btnNum= 4;
-                            num = MENU_TYPE.RESOURCE_ENEMY;
+                            menuType = MENU_TYPE.RESOURCE_ENEMY;
                         }
                         break;
                     case WorldPointType.PointtypeMonster:
                         btnNum = 2;
-                        num = MENU_TYPE.MONSTER;
+                        menuType = MENU_TYPE.MONSTER;
                         break;
                     default:
 
@@ -234,8 +234,8 @@ namespace Assets.CustomAssets.Scripts.View.Ui.World
                 }
             }
 
-            var iNumber = (int)num;
-            CurMenuType = num;
+            var iNumber = (int)menuType;
+            CurMenuType = menuType;
 
             // A cached delegate is reused, so the switch below runs only once per menu type.
             if (_dicDelegateObj.ContainsKey(iNumber))
@@ -244,7 +244,7 @@ namespace Assets.CustomAssets.Scripts.View.Ui.World
             }
             else
             {
-                switch (num)
+                switch (menuType)
                 {
                     case MENU_TYPE.LAND_COMMON:
                         _delegate = new BuildingMenuDelegateLandCommon(this);
@@ -291,7 +291,7 @@ namespace Assets.CustomAssets.Scripts.View.Ui.World
                     // NONE and any unlisted type end up with the monster delegate.
                     default:
                         _delegate = new BuildingMenuDelegateMonster(this);
-                        Debug.Log("未实现的delegate的type=" + num);
+                        Debug.Log("未实现的delegate的type=" + menuType);
                         break;
                 }
                 if (_delegate != null)
