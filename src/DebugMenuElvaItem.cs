@@ -64,18 +64,18 @@ public class DebugMenuElvaItem : DebugMenuItemBase
     {
         // A nested test payload: a dictionary holding a list, placed inside an outer dictionary
         // next to a plain string.
-        var uuu = new Dictionary<string, object>();
+        var nestedData = new Dictionary<string, object>();
 
-        var uuu_sss = new List<string>();
-        uuu_sss.Add("czx11");
-        uuu_sss.Add("czx22");
-        uuu.Add("sqq11", uuu_sss);
+        var nestedList = new List<string>();
+        nestedList.Add("czx11");
+        nestedList.Add("czx22");
+        nestedData.Add("sqq11", nestedList);
 
-        var aaa = new Dictionary<string, object>();
-        aaa.Add("hello", uuu);
-        aaa.Add("unity", "1");
+        var config = new Dictionary<string, object>();
+        config.Add("hello", nestedData);
+        config.Add("unity", "1");
 
-        ElvaUtil.Instance.ShowElva(Player.Name, Player.Id.ToString(), ElvaUtil.Instance.ServerId, "1", aaa);
+        ElvaUtil.Instance.ShowElva(Player.Name, Player.Id.ToString(), ElvaUtil.Instance.ServerId, "1", config);
     }
 
     private void OnShowElvaOP1Button()
@@ -85,36 +85,36 @@ public class DebugMenuElvaItem : DebugMenuItemBase
 
     private void OnShowElvaOP2Button()
     {
-        var uuu = new Dictionary<string, object>();
+        var nestedData = new Dictionary<string, object>();
 
-        var uuu_sss = new List<string>();
-        uuu_sss.Add("czx11");
-        uuu_sss.Add("czx22");
-        uuu.Add("sqq11", uuu_sss);
+        var nestedList = new List<string>();
+        nestedList.Add("czx11");
+        nestedList.Add("czx22");
+        nestedData.Add("sqq11", nestedList);
 
-        var aaa = new Dictionary<string, object>();
-        aaa.Add("hello", uuu);
-        aaa.Add("unity", "1");
-        aaa.Add("C#", "abc");
+        var config = new Dictionary<string, object>();
+        config.Add("hello", nestedData);
+        config.Add("unity", "1");
+        config.Add("C#", "abc");
 
-        ElvaUtil.Instance.ShowElvaOP(Player.Name, Player.Id.ToString(), ElvaUtil.Instance.ServerId, "1", aaa);
+        ElvaUtil.Instance.ShowElvaOP(Player.Name, Player.Id.ToString(), ElvaUtil.Instance.ServerId, "1", config);
     }
 
     private void OnShowElvaOP3Button()
     {
-        var uuu = new Dictionary<string, object>();
+        var nestedData = new Dictionary<string, object>();
 
-        var uuu_sss = new List<string>();
-        uuu_sss.Add("czx11");
-        uuu_sss.Add("czx22");
-        uuu.Add("sqq11", uuu_sss);
+        var nestedList = new List<string>();
+        nestedList.Add("czx11");
+        nestedList.Add("czx22");
+        nestedData.Add("sqq11", nestedList);
 
-        var aaa = new Dictionary<string, object>();
-        aaa.Add("hello", uuu);
-        aaa.Add("unity", "1");
-        aaa.Add("C#", "abc");
+        var config = new Dictionary<string, object>();
+        config.Add("hello", nestedData);
+        config.Add("unity", "1");
+        config.Add("C#", "abc");
 
         // Same payload as OP2, but with flag "0" and an extra argument of 2.
-        ElvaUtil.Instance.ShowElvaOP(Player.Name, Player.Id.ToString(), ElvaUtil.Instance.ServerId, "0", aaa, 2);
+        ElvaUtil.Instance.ShowElvaOP(Player.Name, Player.Id.ToString(), ElvaUtil.Instance.ServerId, "0", config, 2);
     }
 }
