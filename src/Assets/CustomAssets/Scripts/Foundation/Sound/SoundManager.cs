@@ -48,8 +48,8 @@ namespace Assets.CustomAssets.Scripts.Foundation.Sound {
         /// warning and leaves the current music unchanged.
         /// </summary>
         public static void PlayBgAudio(string audioName, float delayTime = 0.5f) {
-            int dfgol = PlayerPrefs.GetInt("PlayerBGMusicFlag");
-            if (dfgol == 1) { return; }
+            int musicFlag = PlayerPrefs.GetInt("PlayerBGMusicFlag");
+            if (musicFlag == 1) { return; }
 
             if (SoundDictionary.ContainsKey(audioName)) {
                 _audioName = audioName;
@@ -90,8 +90,8 @@ namespace Assets.CustomAssets.Scripts.Foundation.Sound {
                 AudioSource audioSource = GetAudioSource();
                 audioSource.clip = SoundDictionary[audioEffectName];
                 audioSource.volume = _sevolume;
-                int dfgol = PlayerPrefs.GetInt("PlayerSoundEffectFlag");
-                if (dfgol == 0) { audioSource.Play(); }
+                int soundEffectFlag = PlayerPrefs.GetInt("PlayerSoundEffectFlag");
+                if (soundEffectFlag == 0) { audioSource.Play(); }
                 if (_soundDic.ContainsKey(audioEffectName)) {
                     _soundDic[audioEffectName] = audioSource;
                 } else {
