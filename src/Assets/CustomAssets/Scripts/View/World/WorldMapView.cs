@@ -425,14 +425,14 @@ namespace Assets.CustomAssets.Scripts.View.World
 
             float delayTime = 0;
 
-            Vector2 xxx = Utility.GetCanvasPositionFromWorldPosition(goPos, WorldCamera);
+            Vector2 menuPos = Utility.GetCanvasPositionFromWorldPosition(goPos, WorldCamera);
             // The menu is anchored at the tile's canvas position only when the tile lies near
             // screen centre. The band is asymmetric vertically: the lower bound is a third of the
             // height, the upper bound a quarter. Otherwise the camera recentres and the menu opens
             // after a 0.5 s delay at the canvas origin.
-            if (xxx.x < -Screen.width/4f || xxx.x > Screen.width/4f || xxx.y < -Screen.height/3f || xxx.y > Screen.height/4f)
+            if (menuPos.x < -Screen.width/4f || menuPos.x > Screen.width/4f || menuPos.y < -Screen.height/3f || menuPos.y > Screen.height/4f)
             {
-                xxx = Vector3.zero;
+                menuPos = Vector3.zero;
                 OnMoveViewport(wpData.BasePointData.Coord, true);
                 delayTime = 0.5f;
             }
@@ -441,7 +441,7 @@ namespace Assets.CustomAssets.Scripts.View.World
                 OnMoveViewport(wpData.BasePointData.Coord, false);
             }
 
-            param.menuPos = xxx;
+            param.menuPos = menuPos;
             param.mp = wpData.BasePointData;
             param.delayTime = delayTime;
             param.marchInfo = NoObjSingleton<MarchManager>.Instance.GetMarchInfoByPoint(wpData.BasePointData.Coord);
