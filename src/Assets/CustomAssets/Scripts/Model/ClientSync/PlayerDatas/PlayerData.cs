@@ -428,18 +428,18 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas
                     FunUtil.SafePostEvent(EventHelper.ArmyQueueFinishedAction, armyQueueInfo);
 
                     //训练结束，同主建筑下队列里第一个训练状态
-                    List<ArmyQueue> queueDic = GetArmyQueueListFromBuildingUid(armyQueueInfo.HostBuildingUid);
+                    List<ArmyQueue> queues = GetArmyQueueListFromBuildingUid(armyQueueInfo.HostBuildingUid);
                     // Only the first queue in the sorted list is handed on. The break makes this
                     // an "if any" step.
-                    foreach (ArmyQueue armyQueue in queueDic)
+                    foreach (ArmyQueue armyQueue in queues)
                     {
                         ArmyManager.UpdateArmyQueueStatus(this, armyQueue);
                         break;
                     }
 
-                    // queueDic was built after the removal, so an empty list means the host
+                    // queues was built after the removal, so an empty list means the host
                     // building has nothing left to train.
-                    if (queueDic.Count == 0)
+                    if (queues.Count == 0)
                     {
                         ArmyManager.SetHostBuildingWorkStatus(this, armyQueueInfo.HostBuildingUid, false);
                     }
@@ -3417,7 +3417,7 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas
         /// </summary>
         public List<ArmyQueue> GetNextTreatSoldierQueue()
         {
-            List<ArmyQueue> queueDic = new List<ArmyQueue>();
+            List<ArmyQueue> queues = new List<ArmyQueue>();
             foreach (ArmyQueue armyQueueInfo in MapHospitalTreatQue.Values)
             {
                 if (armyQueueInfo.LeftCount <= 0)
@@ -3430,10 +3430,10 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas
                     continue;
                 }
 
-                queueDic.Add(armyQueueInfo);
+                queues.Add(armyQueueInfo);
             }
 
-            queueDic.Sort((x, y) =>
+            queues.Sort((x, y) =>
             {
                 if (x.EndTime > y.EndTime)
                 {
@@ -3447,7 +3447,7 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas
                 return 0;
             });
 
-            queueDic.Sort((x, y) =>
+            queues.Sort((x, y) =>
             {
                 bool xTraining = x.Status == ArmyQueue.Types.ArmyQueueStatus.Training;
                 bool yTraining = y.Status == ArmyQueue.Types.ArmyQueueStatus.Training;
@@ -3459,7 +3459,7 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas
                 return x.EndTime.CompareTo(y.EndTime);
             });
 
-            return queueDic;
+            return queues;
         }
 
         public long GetTotalTreatTime()
