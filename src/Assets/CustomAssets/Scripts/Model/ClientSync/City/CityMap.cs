@@ -128,8 +128,8 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.City
         /// </summary>
         private static bool IsOccupiedOnBuildingInfo(PlayerData playerData, int x, int y, KeyValuePair<long, BuildingInfo> pair)
         {
-            BuildingInfo tovnBuilding = pair.Value;
-            BuildingBasic gdsBuildingBasicItem = GetGdsBuildingBasicItem(tovnBuilding.TypeId);
+            BuildingInfo building = pair.Value;
+            BuildingBasic gdsBuildingBasicItem = GetGdsBuildingBasicItem(building.TypeId);
             if (gdsBuildingBasicItem == null)
             {
                 return false;
@@ -138,7 +138,7 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.City
             int width = gdsBuildingBasicItem.ModelAreaX;
             int height = gdsBuildingBasicItem.ModelAreaY;
             KeyValuePair<int, int> buildingGameCoord;
-            buildingGameCoord = GetCoordFromUid(playerData, tovnBuilding.BuildingId);
+            buildingGameCoord = GetCoordFromUid(playerData, building.BuildingId);
 
             int buildingGameCoordX = buildingGameCoord.Key;
             int buildingGameCoordY = buildingGameCoord.Value;
