@@ -159,11 +159,11 @@ namespace CustomAssets.Scripts.View.Formation
 
             // Arms type 4 may only stand in the front (plane) row, and every other type may never
             // stand there. These are the same two checks the drag code in Update makes.
-            bool flag1 = hc.Type == 4 && !IsPlaneRect(position);
+            bool planeOutsidePlaneRow = hc.Type == 4 && !IsPlaneRect(position);
 
-            bool flag2 = hc.Type != 4 && IsPlaneRect(position);
+            bool otherInPlaneRow = hc.Type != 4 && IsPlaneRect(position);
             
-            if (flag1 || flag2)
+            if (planeOutsidePlaneRow || otherInPlaneRow)
             {
                 return false;
             }
@@ -207,15 +207,14 @@ namespace CustomAssets.Scripts.View.Formation
         public List<RectInfo> GetListData()
         {
             List<RectInfo> rectinfolist = new List<RectInfo>();
-            foreach (var objd in _objDic)
+            foreach (var heroObj in _objDic)
             {
                 RectInfo objRectinfo = new RectInfo();
-                objRectinfo.HeroId = objd.Value.GetData().KeyId;
-                var dic = objd;
-                var rectd = _rectDic.Where(kaa=>kaa.Value.Herodata != null && dic.Value.GetData().KeyId == kaa.Value.Herodata.KeyId);
-                foreach (var rectfh in rectd)
+                objRectinfo.HeroId = heroObj.Value.GetData().KeyId;
+                var heroSlots = _rectDic.Where(slot=>slot.Value.Herodata != null && heroObj.Value.GetData().KeyId == slot.Value.Herodata.KeyId);
+                foreach (var heroSlot in heroSlots)
                 {
-                    objRectinfo.Position = rectfh.Key;
+                    objRectinfo.Position = heroSlot.Key;
                     break;
                 }
 
