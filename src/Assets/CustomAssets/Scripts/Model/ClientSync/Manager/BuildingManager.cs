@@ -780,8 +780,8 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.Manager
          var buildingInfo = playerData.GetBuildingInfoById(buildingId);
          var buildingInfoCopy = new BuildingInfo(buildingInfo);
          // (-1, -1) marks a decoration as picked up and not placed on the map.
-         buildingInfoCopy.Position.X = -1;
-         buildingInfoCopy.Position.Z = -1;
+         buildingInfoCopy.Position.X = ClientSyncConsts.Building.PackageDecorationPosition;
+         buildingInfoCopy.Position.Z = ClientSyncConsts.Building.PackageDecorationPosition;
          playerData.UpdateBuildingInfo(buildingInfoCopy);
       }
 

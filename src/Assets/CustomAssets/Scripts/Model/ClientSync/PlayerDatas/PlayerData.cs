@@ -631,8 +631,8 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas
                 {
                     BuildingBasic basic =
                         GdsManager.Instance.GetGds<GdsBuildingBasic>().GetItemById(buildingInfo.Value.TypeId);
-                    if (basic != null && basic.Decoration != 0 && buildingInfo.Value.Position.X == -1 &&
-                        buildingInfo.Value.Position.Z == -1)
+                    if (basic != null && basic.Decoration != 0 && buildingInfo.Value.Position.X == ClientSyncConsts.Building.PackageDecorationPosition &&
+                        buildingInfo.Value.Position.Z == ClientSyncConsts.Building.PackageDecorationPosition)
                     {
                         decotationBuildingDic[buildingInfo.Key] = buildingInfo.Value;
                     }
@@ -654,8 +654,8 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas
                 {
                     BuildingBasic basic =
                         GdsManager.Instance.GetGds<GdsBuildingBasic>().GetItemById(buildingInfo.Value.TypeId);
-                    if (basic.Decoration != 0 && buildingInfo.Value.Position.X != -1 &&
-                        buildingInfo.Value.Position.Z != -1)
+                    if (basic.Decoration != 0 && buildingInfo.Value.Position.X != ClientSyncConsts.Building.PackageDecorationPosition &&
+                        buildingInfo.Value.Position.Z != ClientSyncConsts.Building.PackageDecorationPosition)
                     {
                         decotationBuildingDic[buildingInfo.Key] = buildingInfo.Value;
                     }
@@ -741,7 +741,7 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas
                     {
                         if (keyValuePair.Value.Position.X == pbi.BuildingInfo.Position.X &&
                             keyValuePair.Value.Position.Z == pbi.BuildingInfo.Position.Z &&
-                            !(pbi.BuildingInfo.Position.X == -1 && pbi.BuildingInfo.Position.Z == -1))
+                            !(pbi.BuildingInfo.Position.X == ClientSyncConsts.Building.PackageDecorationPosition && pbi.BuildingInfo.Position.Z == ClientSyncConsts.Building.PackageDecorationPosition))
                         {
                             removeId = keyValuePair.Key;
                         }
@@ -1032,13 +1032,13 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas
 
                 // A -1,-1 position marks a decoration kept in the pack. Going from -1 to a real
                 // tile means it was placed, and going back means it was picked up.
-                if (oldBuildingInfo.Position.X == -1 && oldBuildingInfo.Position.Z == -1 &&
-                    buildingInfo.Position.X != -1 && buildingInfo.Position.Z != -1)
+                if (oldBuildingInfo.Position.X == ClientSyncConsts.Building.PackageDecorationPosition && oldBuildingInfo.Position.Z == ClientSyncConsts.Building.PackageDecorationPosition &&
+                    buildingInfo.Position.X != ClientSyncConsts.Building.PackageDecorationPosition && buildingInfo.Position.Z != ClientSyncConsts.Building.PackageDecorationPosition)
                 {
                     FunUtil.SafePostEvent(EventHelper.DecorationBuildingPlaceAction, buildingInfo);
                 }
-                else if (oldBuildingInfo.Position.X != -1 && oldBuildingInfo.Position.Z != -1 &&
-                         buildingInfo.Position.X == -1 && buildingInfo.Position.Z == -1)
+                else if (oldBuildingInfo.Position.X != ClientSyncConsts.Building.PackageDecorationPosition && oldBuildingInfo.Position.Z != ClientSyncConsts.Building.PackageDecorationPosition &&
+                         buildingInfo.Position.X == ClientSyncConsts.Building.PackageDecorationPosition && buildingInfo.Position.Z == ClientSyncConsts.Building.PackageDecorationPosition)
                 {
                     FunUtil.SafePostEvent(EventHelper.DecorationBuildingPickupAction, buildingInfo);
                 }
@@ -1099,7 +1099,7 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas
                 {
                     if (keyValuePair.Value.Position.X == buildingInfo.Position.X &&
                         keyValuePair.Value.Position.Z == buildingInfo.Position.Z &&
-                        !(buildingInfo.Position.X == -1 && buildingInfo.Position.Z == -1))
+                        !(buildingInfo.Position.X == ClientSyncConsts.Building.PackageDecorationPosition && buildingInfo.Position.Z == ClientSyncConsts.Building.PackageDecorationPosition))
                     {
                         removeId = keyValuePair.Key;
                     }

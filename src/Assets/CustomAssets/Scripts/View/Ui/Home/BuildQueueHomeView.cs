@@ -591,7 +591,7 @@ namespace Assets.CustomAssets.Scripts.View.Ui.Home
             {
                 // A position of (-1, -1) means the building is not placed on the map, so it takes
                 // no space.
-                if (building.Position.X == -1 && building.Position.Z == -1)
+                if (building.Position.X == ClientSyncConsts.Building.PackageDecorationPosition && building.Position.Z == ClientSyncConsts.Building.PackageDecorationPosition)
                 {
                     continue;
                 }
