@@ -76,7 +76,7 @@ public class BuildingQueueFullItemView : ViewBase<BuildingQueueFullItemModelView
         var endTimeSec = Mathf.CeilToInt((ModelView.BuildingBaseModelView.EndTime - Utility.GetServerTime()) / 1000f);
         // Under 300 seconds left the free speed-up replaces the paid one; at exactly 300 the paid
         // button still shows.
-        const int buildingClearCdFreeCost = 300;
+        const int buildingClearCdFreeCost = ClientSyncConsts.Building.BaseFreeTime;
 
         if (endTimeSec < buildingClearCdFreeCost)
         {

@@ -223,7 +223,7 @@ namespace CustomAssets.Scripts.View.Ui.BackPackView
                 case SpeedUpSender.Building:
                     // Building timers with under 300 seconds left are shown as free, and the
                     // labels change to match.
-                    const int freetiem = 300;
+                    const int freetiem = ClientSyncConsts.Building.BaseFreeTime;
                     var time = ModelView.CurrentData.EndTime - (int) (Utility.GetServerTime()/1000);
                     if (time < freetiem)
                     {
@@ -387,7 +387,7 @@ namespace CustomAssets.Scripts.View.Ui.BackPackView
             if (speedtype != SpeedType.Battle)
             {
 	            GoldSpeedObj.SetActive(true);
-	            _GoldNum = speedtype == SpeedType.Building ? PlayerModel.PlayerData.TimeExchangeToGold(ModelView.CurrentData.Speedtype, ModelView.CurrentData.EndTime - (int)(Utility.GetServerTime() / 1000) - 300).ToString("n0") :
+	            _GoldNum = speedtype == SpeedType.Building ? PlayerModel.PlayerData.TimeExchangeToGold(ModelView.CurrentData.Speedtype, ModelView.CurrentData.EndTime - (int)(Utility.GetServerTime() / 1000) - ClientSyncConsts.Building.BaseFreeTime).ToString("n0") :
 		            PlayerModel.PlayerData.TimeExchangeToGold(ModelView.CurrentData.Speedtype, ModelView.CurrentData.EndTime - (int)(Utility.GetServerTime() / 1000)).ToString("n0");
                 SpeedGoldTxt.text = _GoldNum;
             }
@@ -485,7 +485,7 @@ namespace CustomAssets.Scripts.View.Ui.BackPackView
 			// falling.
 			if (_currentSelectData.ItemId == 13)
 			{
-			    _dragMaxCount = ModelView.CurrentData.Speedtype == SpeedType.Building ? PlayerModel.PlayerData.TimeExchangeToGold(ModelView.CurrentData.Speedtype, time - 300) : 
+			    _dragMaxCount = ModelView.CurrentData.Speedtype == SpeedType.Building ? PlayerModel.PlayerData.TimeExchangeToGold(ModelView.CurrentData.Speedtype, time - ClientSyncConsts.Building.BaseFreeTime) : 
                     PlayerModel.PlayerData.TimeExchangeToGold(ModelView.CurrentData.Speedtype, time);
 			}
 			else
@@ -514,7 +514,7 @@ namespace CustomAssets.Scripts.View.Ui.BackPackView
 			DragBar.maxValue = Mathf.Min(_dragMaxCount, _currentSelectData.Count);
             if (GoldSpeedObj.activeSelf)
             {
-                _GoldNum = ModelView.CurrentData.Speedtype == SpeedType.Building ? PlayerModel.PlayerData.TimeExchangeToGold(ModelView.CurrentData.Speedtype, time - 300).ToString("n0") :
+                _GoldNum = ModelView.CurrentData.Speedtype == SpeedType.Building ? PlayerModel.PlayerData.TimeExchangeToGold(ModelView.CurrentData.Speedtype, time - ClientSyncConsts.Building.BaseFreeTime).ToString("n0") :
 	                PlayerModel.PlayerData.TimeExchangeToGold(ModelView.CurrentData.Speedtype, time).ToString("n0");
                 if(!_FreeState)
                 {
@@ -562,7 +562,7 @@ namespace CustomAssets.Scripts.View.Ui.BackPackView
 					int time = ModelView.CurrentData.EndTime - (int) (Utility.GetServerTime()/1000);
 					if (_currentSelectData.ItemId == 13)
 					{
-                        _dragMaxCount = ModelView.CurrentData.Speedtype == SpeedType.Building ? PlayerModel.PlayerData.TimeExchangeToGold(ModelView.CurrentData.Speedtype, time - 300) :
+                        _dragMaxCount = ModelView.CurrentData.Speedtype == SpeedType.Building ? PlayerModel.PlayerData.TimeExchangeToGold(ModelView.CurrentData.Speedtype, time - ClientSyncConsts.Building.BaseFreeTime) :
                             PlayerModel.PlayerData.TimeExchangeToGold(ModelView.CurrentData.Speedtype, time);
 					}
 					else

@@ -119,11 +119,11 @@ namespace CustomAssets.Scripts.View.Ui.InnerCity
                                 // The gold timer only counts the time outside the last 300
                                 // seconds. With the example above, 500 s remain and the timer
                                 // starts at 200.
-                                btn.SetTime(totalcount - c - 300, SpeedType.Building);
+                                btn.SetTime(totalcount - c - ClientSyncConsts.Building.BaseFreeTime, SpeedType.Building);
                                 // This matches the remaining time just set by
                                 // StartSpeedUpCountDown. If fewer than 300 s already remain, no
                                 // gold cost is shown.
-                                if (_totalcount - _currentcount < 300)
+                                if (_totalcount - _currentcount < ClientSyncConsts.Building.BaseFreeTime)
                                 {
                                     btn.ShowGold(false);
                                 }
@@ -175,7 +175,7 @@ namespace CustomAssets.Scripts.View.Ui.InnerCity
         private void CountCheck()
         {
             _currentcount++;
-            if (_totalcount - _currentcount < 300)
+            if (_totalcount - _currentcount < ClientSyncConsts.Building.BaseFreeTime)
             {
                 _countdownImg.GetImg().sprite = CODUtil.GetInnerCircleSpriteByName("free");
                 _countdownImg.ShowGold(false);
@@ -257,7 +257,7 @@ namespace CustomAssets.Scripts.View.Ui.InnerCity
                                 item.TotalTime = (int) (_bbmv.TotalTime/1000);
                                 // Fewer than 300 s left is the free window shown by CountCheck.
                                 // The speed-up is then sent as free, with no item window.
-                                if ((int) (_bbmv.EndTime/1000) - (int) (Utility.GetServerTime()/1000) < 300)
+                                if ((int) (_bbmv.EndTime/1000) - (int) (Utility.GetServerTime()/1000) < ClientSyncConsts.Building.BaseFreeTime)
                                 {
                                     var costType =
                                         Com.Albetro.Cod.Protocol.NotifyBuildingSpeedup.Types.SpeedupCostType.TypeFree;

@@ -108,7 +108,7 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.EventDatas
                     BuildingLevel buildingLevel = GdsManager.Instance.GetGds<GdsBuildingLevel>().GetItemById(typeId, 1);
                     // Level 1 build times of 300 or less prefer the instant-finish variant; a
                     // missing level row leaves the flag false.
-                    if (buildingLevel != null && buildingLevel.BuildTime <= 300)
+                    if (buildingLevel != null && buildingLevel.BuildTime <= ClientSyncConsts.Building.BaseFreeTime)
                     {
                         isInstantFinish = true;
                     }

@@ -50,7 +50,7 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.EventDatas
                     };
 
                     // At 300 seconds or less the speedup is sent as free.
-                    if (leftTime <= 300)
+                    if (leftTime <= ClientSyncConsts.Building.BaseFreeTime)
                     {
                         notify.CostType = NotifyBuildingSpeedup.Types.SpeedupCostType.TypeFree;
                         var userAction = new CmdWrapper()
@@ -90,7 +90,7 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.EventDatas
                             notify.CostType = NotifyBuildingSpeedup.Types.SpeedupCostType.TypeRechargecurrency;
                             // Only time beyond the free 300 seconds is charged; for example 450
                             // seconds charges gold for 150.
-                            var gold = playerData.TimeExchangeToGold(SpeedType.Building, (int) (leftTime - 300));
+                            var gold = playerData.TimeExchangeToGold(SpeedType.Building, (int) (leftTime - ClientSyncConsts.Building.BaseFreeTime));
                             // Without enough gold this building is passed over and the loop tries
                             // the next one.
                             if (playerData.Gold >= gold)

@@ -71,7 +71,7 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.EventDatas
                     GdsManager.Instance.GetGds<GdsBuildingLevel>().GetItemById(building.TypeId, building.Level + 1);
                 // A next level taking 300 or less build time is asked to finish at once; a missing
                 // next level leaves it timed.
-                if (buildingLevel != null && buildingLevel.BuildTime <= 300) notify.IsInstantFinish = true;
+                if (buildingLevel != null && buildingLevel.BuildTime <= ClientSyncConsts.Building.BaseFreeTime) notify.IsInstantFinish = true;
 
                 // 先免费加速
                 if (BuildingManager.CheckBuildingUpgradeConditions(playerData, notify)

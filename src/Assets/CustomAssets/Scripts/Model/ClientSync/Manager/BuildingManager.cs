@@ -396,7 +396,7 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.Manager
          // Build time is in seconds; the first 300 seconds are not charged. A 1000-second build is
          // priced as 700 seconds of speed-up, and builds of 300 seconds or less pass zero or a
          // negative value to TimeExchangeToGold.
-         return player.TimeExchangeToGold(SpeedType.Building, needTime-300);
+         return player.TimeExchangeToGold(SpeedType.Building, needTime-ClientSyncConsts.Building.BaseFreeTime);
       }
 
       public static bool CheckResourceEnough(PlayerData player, int typeId, int level)
@@ -477,7 +477,7 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.Manager
          if (string.IsNullOrEmpty(buildingLevelGds.ResourceCost))
          {
             if (isInstant)
-               player.CostResource(ResourceType.Gold, player.TimeExchangeToGold(SpeedType.Building, buildingLevelGds.BuildTime-300));
+               player.CostResource(ResourceType.Gold, player.TimeExchangeToGold(SpeedType.Building, buildingLevelGds.BuildTime-ClientSyncConsts.Building.BaseFreeTime));
             return;
          }
 
@@ -513,7 +513,7 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.Manager
          // finish. It uses the same formula as GetResourceNeedGold plus GetTimeNeedGold, keeping
          // the amount charged equal to the amount checked.
          var goldCost =  dicResourceCost.Sum(i => player.ResourceExchangeToGoldByType(i.Key, i.Value));
-         goldCost += player.TimeExchangeToGold(SpeedType.Building, buildingLevelGds.BuildTime-300);
+         goldCost += player.TimeExchangeToGold(SpeedType.Building, buildingLevelGds.BuildTime-ClientSyncConsts.Building.BaseFreeTime);
          player.CostResource(ResourceType.Gold, goldCost);
       }
 
@@ -646,7 +646,7 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.Manager
                   // EndTime and UpdateTime are in milliseconds, so the gap is divided by 1000 to
                   // get seconds and then reduced by the same 300 seconds that is free in
                   // GetTimeNeedGold. A gap of 900000 ms is charged as 600 seconds.
-                  var needGold = player.TimeExchangeToGold(SpeedType.Building, (int)(deltaTime / 1000 - 300));
+                  var needGold = player.TimeExchangeToGold(SpeedType.Building, (int)(deltaTime / 1000 - ClientSyncConsts.Building.BaseFreeTime));
                   if (player.Gold < needGold)
                   {
                      return CmdWrapper.Types.ResultCode.BuildingLimitError;
@@ -724,7 +724,7 @@ namespace Assets.CustomAssets.Scripts.Model.ClientSync.Manager
                   buildingInfocopy.PassTime += addTime;
                   break;
                case NotifyBuildingSpeedup.Types.SpeedupCostType.TypeRechargecurrency:
-                  var needGold = player.TimeExchangeToGold(SpeedType.Building, minusTime / 1000 - 300);
+                  var needGold = player.TimeExchangeToGold(SpeedType.Building, minusTime / 1000 - ClientSyncConsts.Building.BaseFreeTime);
                   player.CostResource(ResourceType.Gold, needGold);
                   buildingInfocopy.PassTime = buildingInfocopy.TotalTime;
                   buildingInfocopy.IsUpgrade = false;

@@ -512,7 +512,7 @@ namespace Assets.CustomAssets.Scripts.View.Ui.BuildingListView
             // EndTime and server time are in milliseconds; the whole difference is cast to int
             // before dividing, so a gap past int range wraps. Example: 420000 ms left gives 420 s.
             var time = (int)(_bbmv.EndTime - Utility.GetServerTime()) / 1000;
-            var maxSpeedUpTime = 300;
+            var maxSpeedUpTime = ClientSyncConsts.Building.BaseFreeTime;
 
             // The last 300 seconds cost nothing, so a remaining time at or under that limit is
             // sent as a free speed-up. Only time past that limit is priced: 420 s left is priced
@@ -558,7 +558,7 @@ namespace Assets.CustomAssets.Scripts.View.Ui.BuildingListView
 
             //判断时间是否小于mintime
             var time = (int)(_bbmv.EndTime / 1000) - (int)(Utility.GetServerTime() / 1000);
-            var maxSpeedUpTime = 300;
+            var maxSpeedUpTime = ClientSyncConsts.Building.BaseFreeTime;
 
             if (time < maxSpeedUpTime)
             {
@@ -580,7 +580,7 @@ namespace Assets.CustomAssets.Scripts.View.Ui.BuildingListView
                 return;
             }
             var time = (int)(_bbmv.EndTime - Utility.GetServerTime()) / 1000;
-            int maxSpeedUpTime = 300;
+            int maxSpeedUpTime = ClientSyncConsts.Building.BaseFreeTime;
 
 
             if (time <= maxSpeedUpTime)

@@ -104,7 +104,7 @@ namespace Assets.CustomAssets.Scripts.View.Ui.Home
 
             // Under 300 seconds (5 minutes) the queue uses animator state 2, the same limit under
             // which a tap speeds up for free.
-            int upTimeThreshold = 300;
+            int upTimeThreshold = ClientSyncConsts.Building.BaseFreeTime;
 
             bool isShow = false;
             if (leftTime <= 0)
@@ -164,7 +164,7 @@ namespace Assets.CustomAssets.Scripts.View.Ui.Home
             // Same rules as queue 1: milliseconds rounded up to whole seconds.
             int leftTime = Mathf.CeilToInt((BuildQueue2.EndTime - Utility.GetServerTime()) / (float) 1000);
 
-            int upTimeThreshold = 300;
+            int upTimeThreshold = ClientSyncConsts.Building.BaseFreeTime;
 
             bool isShow = false;
             if (leftTime <= 0)
@@ -240,7 +240,7 @@ namespace Assets.CustomAssets.Scripts.View.Ui.Home
             // s left the tap counts as done, while the label still shows 1 s.
             long leftTime = (info.EndTime - Utility.GetServerTime()) / 1000;
 
-            var upTimeThreshold = 300;
+            var upTimeThreshold = ClientSyncConsts.Building.BaseFreeTime;
 
             if (leftTime <= 0)
             {
