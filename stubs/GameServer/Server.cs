@@ -414,7 +414,7 @@ namespace GameServer
                 return reply.ToByteString();
             }
             var now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
-            var arms = JsonParser.Default.Parse<UFramework.ArmsData_ARRAY>(UnityEngine.Resources.Load<UnityEngine.TextAsset>("Gds/ArmsData").text)
+            var arms = Table<UFramework.ArmsData_ARRAY>("ArmsData")
                 .Items.First(a => a.Id == request.ArmsInfo.ArmsId);
             var last = _armyQueues.Values.Where(q => q.HostBuildingUid == request.HostBuildingUid && q.EndTime > now)
                 .OrderBy(q => q.EndTime).LastOrDefault();
@@ -486,7 +486,7 @@ namespace GameServer
             {
                 return;
             }
-            var level = JsonParser.Default.Parse<UFramework.BuildingLevel_ARRAY>(UnityEngine.Resources.Load<UnityEngine.TextAsset>("Gds/BuildingLevel").text)
+            var level = Table<UFramework.BuildingLevel_ARRAY>("BuildingLevel")
                 .Items.First(l => l.TypeId == building.TypeId && l.Level == building.Level + 1);
             var now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
             var upgrading = new BuildingInfo(building) { IsUpgrade = true, StartTime = now, TotalTime = level.BuildTime * 1000L, EndTime = now + level.BuildTime * 1000L };
