@@ -156,6 +156,8 @@ namespace Game.Tests
                 Assert.True(PlayerLoop.RunUntil(() => connected, 5));
                 new GameObject("ForceGuideManager").AddComponent<ForceGuideManager>();
                 MailManager.RegisterPushMailInfo();
+                // Mails that another test's login received stay in the manager; the server's report is the only one here.
+                MailManager.ClearAllLocalMails();
 
                 MailManager.Instance.SendBigestMailId();
                 Assert.True(PlayerLoop.RunUntil(() => MailManager.Instance.GetAllMailList().Count == 1, 5));
