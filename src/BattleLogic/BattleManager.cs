@@ -146,10 +146,10 @@ namespace BattleLogic
 
         public int TestKillNumber(ArmyEntity target, Fix32 damage)
         {
-            // Returns 0 when nothing is queued for the target this frame.
+            // A target with nothing queued yet is tested from zero queued damage.
             if (_wildRoundDataMap.ContainsKey(target))
                 return target.TestKill(_wildRoundDataMap[target].Damage, damage);
-            return 0;
+            return target.TestKill(Fix32.Zero, damage);
         }
 
         public void AddProjectile(Projectile p)

@@ -102,8 +102,10 @@ namespace Game.Tests
             BattleHelper.ApplyDamage(850, redTanks, blueSoldiers);
             service.LateUpdate();
 
-            // 150 Hp left of 1000 at 100 a unit: two units, the second one wounded.
+            // 150 Hp left of 1000 at 100 a unit: two units, the second one wounded; the first hit's
+            // eight kills are the attacker's.
             Assert.Equal(2, blueSoldiers.RtData.Size);
+            Assert.Equal(8, redTanks.RtData.Kill);
             Assert.Equal(BattleState.None, service.BattleState);
 
             BattleHelper.ApplyDamage(150, redTanks, blueSoldiers);
