@@ -62,13 +62,18 @@ namespace BattleLogic
         }
 
         /// <summary>
+        /// The most frames a standalone battle runs; one still undecided then ends with no winner.
+        /// </summary>
+        private const int MaxStandaloneFrames = 30000;
+
+        /// <summary>
         ///  独立运行
         /// </summary>
         public void RunStandalone(bool mock = false)
         {
             BattleState = BattleState.Started;
             var count = 0;
-            while (BattleState == BattleState.Started)
+            while (BattleState == BattleState.Started && count < MaxStandaloneFrames)
             {
                 RunOneStep();
                 LateUpdate();

@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using System.Threading.Tasks;
 using Assets.CustomAssets.Scripts.Model.ClientSync.Gds;
 using Assets.CustomAssets.Scripts.Model.Gds;
 using BattleLogic;
@@ -41,6 +43,21 @@ namespace Game.Tests
             Assert.Equal(BattleState.Lose, service.BattleState);
             Assert.Equal(2, service.ResultData.WinerInfo.EntityId);
             Assert.Equal(1, service.ResultData.LoserInfo.EntityId);
+        }
+
+        [Fact]
+        public void ABattleWhoseArmiesNeverMeetEndsWithNoWinner()
+        {
+            var battle = Battle(1, 10, 10, 10, 10);
+            foreach (var army in battle.ActiveConfig[0].PvpArmyConfig.Concat(battle.PassiveConfig[0].PvpArmyConfig))
+            {
+                army.Speed = 0;
+            }
+            var service = Prepare(battle);
+
+            Assert.True(Task.Run(() => service.RunStandalone()).Wait(TimeSpan.FromSeconds(60)));
+            Assert.Equal(BattleState.Started, service.BattleState);
+            Assert.Empty(service.ResultData.WinerInfo.BattleDamage);
         }
 
         [Fact]
