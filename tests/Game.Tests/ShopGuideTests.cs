@@ -3,11 +3,15 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Assets.CustomAssets.Scripts.Model.ClientSync;
+using Assets.CustomAssets.Scripts.Model.ClientSync.Gds;
+using Assets.CustomAssets.Scripts.Model.Gds;
 using Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas;
 using Assets.CustomAssets.Scripts.Model.Player;
 using Assets.CustomAssets.Scripts.Model.Tip;
 using Com.Albetro.Cod.Protocol;
+using UFramework;
 using GameServer;
 using UnityEngine;
 using UnityEngine.UI;
@@ -142,6 +146,21 @@ namespace Game.Tests
             // The guide starts again from the state of the login.
             Click(Menu + "/MainMenu/ResetFirstLoginButton");
             Assert.True(PlayerLoop.RunUntil(() => GuideText() == "Welcome, Commander! This city is yours to build.", 5));
+        }
+
+        [Fact]
+        public void AGroupSkippedAtItsFirstStepGivesWayToTheNextGroup()
+        {
+            _start.Server.ShopGuide.GuideId = 1;
+            StartTests.LoadToStartButton();
+            var groups = (Dictionary<int, List<Guide>>)typeof(GdsGuide).GetField("_groups", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GdsManager.Instance.GetGds<GdsGuide>());
+            // Group 2 is skipped by a player who has Harper.
+            groups[2] = new List<Guide> { new Guide { Id = 4, GroupId = 2, StringId = "Guide_Text_3", SkipFunc = "HaveHero", SkipFuncParam = "101_1" } };
+            groups[3] = new List<Guide> { new Guide { Id = 5, GroupId = 3, StringId = "Guide_Text_1" } };
+
+            Click("Loading/LoadingAnimator/StartBtn");
+
+            Assert.True(PlayerLoop.RunUntil(() => GuideText() == "Welcome, Commander! This city is yours to build.", 10));
         }
 
         [Fact]

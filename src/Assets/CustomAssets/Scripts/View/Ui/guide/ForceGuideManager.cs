@@ -352,13 +352,8 @@ namespace Assets.CustomAssets.Scripts.View.Ui.guide
                 if (CheckAble(_currentGuide.Func, _currentGuide.FuncParam))
                 {
                     //检测是否满足条件跳过。跳过的话进入下一组引导
-                    if (CheckSkip())
-                    {
-                        // CheckSkip already advanced the group or step when it returned true, so
-                        // this extra DoNextGroup moves one further.
-                        DoNextGroup();
-                    }
-                    else//不跳过则进入正常流程
+                    // CheckSkip itself moves on to the next group or step when it skips.
+                    if (!CheckSkip())//不跳过则进入正常流程
                     {
                         DoFunc(_currentGuide.StartFunc, _currentGuide.StartFuncParam);
                         CODWindowManager.Instance.Open(UiViewEnum.ForceGuideView, _currentGuide, WindowLayer.Guide, WindowAni.DefaultOpen);
