@@ -81,6 +81,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheFormationSettingStartsFromItsFirstPresetAndSavesItsChange()
+        {
+            var board = OpenFormation(FormationType.Setting);
+
+            Terminal.Execute("click " + FormationWindow + "AutoFormationBtn", TextWriter.Null);
+            Assert.True(GameObject.Find(FormationWindow + "FormationButton").GetComponent<Button>().interactable);
+            Terminal.Execute("click " + FormationWindow + "FormationButton", TextWriter.Null);
+
+            Assert.Equal(board.GetListData(), PlayerModel.PlayerData.GetFormationByIdAndType(0, 1).RectInfos);
+            Assert.Equal(2, board.GetListData().Count);
+        }
+
+        [Fact]
         public void BoardTakesNoMoreHeroesThanTheLevelAllowsAndPlanesOnlyInTheFrontRow()
         {
             PlayerModel.PlayerData.HeroData.Add(new ProtoHero { TypeId = 101, KeyId = 3, Level = 1, Rank = 1, ArmsId = 10102, ArmsNum = 300 });

@@ -201,8 +201,9 @@ namespace CustomAssets.Scripts.View.Ui
                 FormationButton.gameObject.SetActive(true);
                 DefendIcon.gameObject.SetActive(false);
                 // Setting the dropdown value fires OnFormationSettingsClick only if the value
-                // changes, and AllformationBack is called only from Start.
+                // changes, so preset 0 is loaded here as well.
                 DropdownList.value = 0;
+                OnFormationSettingsClick(0);
                 FormationText.text = "FIGHT!";
                 if (PlayerModel.PlayerData.BattleFormationType == FormationType.Setting)
                 {
