@@ -12,6 +12,7 @@ using Assets.CustomAssets.Scripts.Model.ClientSync.PlayerDatas;
 using Assets.CustomAssets.Scripts.Model.Player;
 using Assets.CustomAssets.Scripts.Model.ClientSync;
 using Assets.CustomAssets.Scripts.Model.World;
+using Assets.CustomAssets.Scripts.ModelView.World;
 using Assets.CustomAssets.Scripts.View.Ui.World;
 using Com.Albetro.Cod.Protocol;
 using GameServer;
@@ -96,11 +97,23 @@ namespace Game.Tests
             Click("UiRoot/HomeFollow/Btn");
             Assert.Equal("120", Text(H + "/CoordX"));
 
+            var world = UnityEngine.Object.FindObjectOfType<WorldMapModelView>();
+            var ready = 0;
+            world.AreaDataReady += () => ready++;
             Click(H + "/WorldChangeCityBtnBar/WorldChangeCityBtn");
             Assert.True(Frames.RunUntil(() => GameObject.Find("City/building_1") != null));
             Assert.Null(GameObject.Find("WorldMap"));
             Assert.NotNull(GameObject.Find(H + "/BuildBtnBar/BuildBtn"));
             Assert.Null(GameObject.Find(H + "/MapbtnBar/Mapbtn"));
+
+            // The map left behind takes no more of the server's pushes.
+            var pushed = false;
+            Action<byte[]> onPush = data => pushed = true;
+            NoObjSingleton<PomeloClient>.Instance.On(CmdType.PushViewportAdd, onPush);
+            _server.Push(CmdType.PushViewportAdd, new PushViewportAdd());
+            Assert.True(Frames.RunUntil(() => pushed));
+            NoObjSingleton<PomeloClient>.Instance.Off(CmdType.PushViewportAdd, onPush);
+            Assert.Equal(0, ready);
         }
 
         [Fact]

@@ -70,6 +70,11 @@ namespace Assets.CustomAssets.Scripts.Foundation.Common
             _eventManager.AddOnEvent(cmdType, handler);
         }
 
+        public void Off(CmdType cmdType, Action<byte[]> handler)
+        {
+            _eventManager.RemoveOnEvent(cmdType, handler);
+        }
+
         public void StartHeartBeatService()
         {
             StopHeartBeatService();

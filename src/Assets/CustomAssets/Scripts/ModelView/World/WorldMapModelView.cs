@@ -90,14 +90,21 @@ namespace Assets.CustomAssets.Scripts.ModelView.World
 
 
         /// <summary>
-        /// The push handlers are registered once in Start and are never removed in OnDisable, so
-        /// pushes keep updating the tile store while disabled.
+        /// The push handlers are registered once in Start and removed only in OnDestroy, so pushes
+        /// keep updating the tile store while disabled.
         /// </summary>
         protected void Start()
         {
             NoObjSingleton<PomeloClient>.Instance.On(CmdWrapper.Types.CmdType.PushViewportAdd, OnViewportAdd);
             NoObjSingleton<PomeloClient>.Instance.On(CmdWrapper.Types.CmdType.PushViewportDel, OnViewportDel);
             NoObjSingleton<PomeloClient>.Instance.On(CmdWrapper.Types.CmdType.PushViewportUpdate, OnViewportUpdate);
+        }
+
+        private void OnDestroy()
+        {
+            NoObjSingleton<PomeloClient>.Instance.Off(CmdWrapper.Types.CmdType.PushViewportAdd, OnViewportAdd);
+            NoObjSingleton<PomeloClient>.Instance.Off(CmdWrapper.Types.CmdType.PushViewportDel, OnViewportDel);
+            NoObjSingleton<PomeloClient>.Instance.Off(CmdWrapper.Types.CmdType.PushViewportUpdate, OnViewportUpdate);
         }
 
         private void MoveCity(TilePoint movePoint)

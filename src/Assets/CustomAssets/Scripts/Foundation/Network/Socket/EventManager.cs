@@ -59,8 +59,8 @@ namespace Assets.CustomAssets.Scripts.Foundation.Network.Socket
         }
 
         /// <summary>
-        /// A duplicate callback is added again and so runs twice per event. No remove method
-        /// exists.
+        /// A duplicate callback is added again and so runs twice per event; RemoveOnEvent takes
+        /// one registration away.
         /// </summary>
         public void AddOnEvent(CmdType eventName, Action<byte[]> callback)
         {
@@ -74,6 +74,15 @@ namespace Assets.CustomAssets.Scripts.Foundation.Network.Socket
                 ccdaList = new List<Action<byte[]>>();
                 ccdaList.Add(callback);
                 _eventMap.Add(eventName, ccdaList);
+            }
+        }
+
+        public void RemoveOnEvent(CmdType eventName, Action<byte[]> callback)
+        {
+            List<Action<byte[]>> ccdaList;
+            if (_eventMap.TryGetValue(eventName, out ccdaList))
+            {
+                ccdaList.Remove(callback);
             }
         }
 
