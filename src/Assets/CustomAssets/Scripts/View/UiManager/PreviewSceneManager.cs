@@ -87,8 +87,10 @@ namespace Assets.CustomAssets.Scripts.View.UiManager
             _dicPointerResponsers.Add(UIModelType.Weapon, WeaponPointerResponser);
             _dicPointerResponsers.Add(UIModelType.Army, ArmyPointerResponser);
 
-            // Removed in OnDisable, so a disabled manager does not create models.
+            // Removed in OnDisable, so a disabled manager does not create models or turn them.
             ViewEventHelper.CreateModelEvent += CreatModel;
+            PointerResponser.BeginDragEvent += OnBeginDragEvent;
+            PointerResponser.EndDragEvent += OnEndDragEvent;
 
             // Must follow the map setup because SetType indexes _dicTypeRoot.
             SetType(CityView.CurUiModelType);
@@ -97,6 +99,8 @@ namespace Assets.CustomAssets.Scripts.View.UiManager
         protected void OnDisable()
         {
             ViewEventHelper.CreateModelEvent -= CreatModel;
+            PointerResponser.BeginDragEvent -= OnBeginDragEvent;
+            PointerResponser.EndDragEvent -= OnEndDragEvent;
         }
 
         protected void Update()
