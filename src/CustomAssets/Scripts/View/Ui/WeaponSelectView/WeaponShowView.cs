@@ -185,9 +185,9 @@ namespace CustomAssets.Scripts.View.Ui.WeaponSelectView
                     foreach (var weapon in PlayerModel.PlayerData.WeaponInfos)
                     {
                         var wb = GdsManager.Instance.GetGds<GdsWeaponBasic>().GetItemById(weapon.WeaponConfigId);
-                        // Filtering compares the config row Id with the enum value, so the enum
-                        // values must match config ids.
-                        if (wb.Id == (int) wlt)
+                        // Filtering compares the weapon's type with the enum value, as the
+                        // weapon change window's tabs do.
+                        if (wb.WeaponTypeId == (int) wlt)
                         {
                             filter.Add(weapon);
                         }
