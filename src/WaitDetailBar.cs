@@ -63,6 +63,7 @@ public class WaitDetailBar : MonoBehaviour
         pai.Count = (int)DragBar.value;
 
         var req = new ReqWoundedSoldierDimissed();
+        req.ArmyInfo = pai;
        NoObjSingleton<PomeloClient>.Instance.Request(global::Com.Albetro.Cod.Protocol.CmdWrapper.Types.CmdType.ReqWoundedSoldierDimissed, req, BackMsg);
 
     }
