@@ -79,8 +79,7 @@ namespace CustomAssets.Scripts.View.Ui.WeaponSelectView
         }
 
         /// <summary>
-        /// Stops at the first entry that matches either the old or the new index, so at most one
-        /// button changes state per call.
+        /// Deselects the buttons of the old index, then selects those of the new one.
         /// </summary>
         public void SetSelectIndex(int index)
         {
@@ -89,12 +88,10 @@ namespace CustomAssets.Scripts.View.Ui.WeaponSelectView
                 if (btn.Value.Index == _currentSelectIndex)
                 {
                     btn.Value.SetSelect(false);
-                    break;
                 }
                 if (btn.Value.Index == index)
                 {
                     btn.Value.SetSelect(true);
-                    break;
                 }
             }
             // Stored after the loop, so the next call deselects the index set here.
