@@ -1,8 +1,14 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using Assets.CustomAssets.Scripts.Foundation.Common;
 using Assets.CustomAssets.Scripts.Foundation.Utils;
+using Assets.CustomAssets.Scripts.Model.Account;
 using Assets.CustomAssets.Scripts.Model.ClientSync.Gds;
 using Assets.CustomAssets.Scripts.Model.Tip;
+using Com.Albetro.Cod.Protocol;
+using Google.Protobuf;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -50,6 +56,33 @@ namespace Game.Tests
             Terminal.Execute("click " + Box + "/ConfirmButtonBox/ConfirmButton", TextWriter.Null);
             Assert.True(confirmed);
             Assert.Null(GameObject.Find(Box));
+        }
+
+        [Fact]
+        public void ATicketServersFailingCodeStopsTheLoginWithItsMessage()
+        {
+            var ticket = new TcpListener(IPAddress.Loopback, 0);
+            ticket.Start();
+            try
+            {
+                TicketServerLogin.ServerHost = IPAddress.Loopback.ToString();
+                TicketServerLogin.ServerPort = ((IPEndPoint)ticket.LocalEndpoint).Port;
+                NoObjSingleton<TicketServerLogin>.Instance.Connnect();
+                var stream = ticket.AcceptTcpClient().GetStream();
+                Assert.True(PlayerLoop.RunUntil(() => stream.DataAvailable, 5));
+                var request = CmdWrapper.Parser.ParseDelimitedFrom(stream);
+                var refused = new ResGetLoginServerInfo { ResultCode = (ResGetLoginServerInfo.Types.ResultCode)1 };
+                new CmdWrapper { CmdType = request.CmdType, CmdNumber = request.CmdNumber, CmdData = refused.ToByteString() }.WriteDelimitedTo(stream);
+
+                Assert.True(PlayerLoop.RunUntil(() => GameObject.Find(Box) != null, 5));
+                Assert.Equal("The server could not do that.", GameObject.Find(Box + "/Contents/MessageContentText").GetComponent<Text>().text);
+            }
+            finally
+            {
+                NoObjSingleton<PomeloClient>.Instance.TicketServerLogining = false;
+                NoObjSingleton<PomeloClient>.Instance.Disconnect();
+                ticket.Stop();
+            }
         }
     }
 }

@@ -3,6 +3,7 @@ using Assets.CustomAssets.Scripts.Foundation.Network.Socket;
 using Assets.CustomAssets.Scripts.Foundation.NativeCaller;
 using Assets.CustomAssets.Scripts.Foundation.Utils;
 using Assets.CustomAssets.Scripts.Model.NetHelper;
+using Assets.CustomAssets.Scripts.Model.Tip;
 using Com.Albetro.Cod.Protocol;
 using CustomAssets.Scripts.Foundation.VersionBranch;
 using UnityEngine;
@@ -118,10 +119,14 @@ namespace Assets.CustomAssets.Scripts.Model.Account
         private static void LoginCallback(byte[] obj)
         {
             ResGetLoginServerInfo info = ResGetLoginServerInfo.Parser.ParseFrom(obj);
-            // A failing result code silently stops the login; nothing is saved and no connection
-            // is made.
+            // A failing result code stops the login with the code's message, as another error
+            // reply shows; nothing is saved and no connection is made.
             if (info.ResultCode != ResGetLoginServerInfo.Types.ResultCode.Success)
             {
+                MessageBoxManager.Show(new MessageBoxInfo
+                {
+                    Contents = LangUtil.GetString("NetMsgErrorCode_" + (int)info.ResultCode),
+                });
                 return;
             }
 
