@@ -259,6 +259,11 @@ namespace GameServer
                 case CmdType.ReqLogin:
                     // The player file holds no training queues.
                     _armyQueues.Clear();
+                    // What the buildings hold is what they hold at the login.
+                    foreach (var building in _player.BuildingList.Where(b => b.BuildingResource != null))
+                    {
+                        building.BuildingResource.ResourceUpdateTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+                    }
                     return new ResLogin
                     {
                         PlayerId = _player.Data.PlayerId,
