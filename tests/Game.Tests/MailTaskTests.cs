@@ -48,6 +48,8 @@ namespace Game.Tests
             _server.Start();
             // As the game's main object joins them.
             MailManager.RegisterPushMailInfo();
+            // Mails that another test's login or march left in the manager would change the newest id it sends.
+            MailManager.ClearAllLocalMails();
             PlayerNetManager.RegisterEvents();
             Session.Login(_server);
             SceneManager.SceneBuilder = Start.SceneRoots.Build;
