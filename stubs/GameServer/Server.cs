@@ -259,16 +259,17 @@ namespace GameServer
                 case CmdType.ReqLogin:
                     // The player file holds no training queues.
                     _armyQueues.Clear();
-                    // What the buildings hold is what they hold at the login.
+                    // What the buildings hold is what they hold at the login's time.
+                    var loginTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
                     foreach (var building in _player.BuildingList.Where(b => b.BuildingResource != null))
                     {
-                        building.BuildingResource.ResourceUpdateTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+                        building.BuildingResource.ResourceUpdateTime = loginTime;
                     }
                     return new ResLogin
                     {
                         PlayerId = _player.Data.PlayerId,
                         PlayerName = _player.Data.NickName,
-                        Time = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(),
+                        Time = loginTime,
                         PlayerInfo = _player,
                         UpdateStatus = ResLogin.Types.UpdateStatus.Normal
                     }.ToByteString();
